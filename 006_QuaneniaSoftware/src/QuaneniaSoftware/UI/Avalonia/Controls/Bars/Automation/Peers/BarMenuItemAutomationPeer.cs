@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Avalonia.Automation.Peers;
+
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
+
+/// <summary>
+/// Exposes a <see cref="BarMenuItem"/> to UI automation.
+/// </summary>
+public class BarMenuItemAutomationPeer : MenuItemAutomationPeer
+{
+	/// <summary>
+	/// Initializes a new instance of the <see cref="BarMenuItemAutomationPeer"/> class.
+	/// </summary>
+	/// <param name="owner">The owner of the automation peer.</param>
+	public BarMenuItemAutomationPeer(BarMenuItem owner)
+		: base(owner)
+	{
+	}
+
+	/// <inheritdoc/>
+	protected override string? GetAutomationIdCore()
+		=> this.ResolveAutomationId(base.GetAutomationIdCore);
+
+	/// <inheritdoc/>
+	protected override IReadOnlyList<AutomationPeer>? GetChildrenCore()
+		=> null;
+
+	/// <inheritdoc/>
+	protected override string GetClassNameCore()
+		=> Owner.GetType().Name;
+
+	/// <inheritdoc/>
+	protected override string GetLocalizedControlTypeCore()
+		=> "bar menu item";
+
+	/// <inheritdoc/>
+	protected override string? GetNameCore()
+		=> this.ResolveName(base.GetNameCore);
+}

@@ -1,0 +1,34 @@
+using Avalonia.Automation.Peers;
+
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
+
+/// <summary>
+/// Exposes a <see cref="BarMenuSeparator"/> to UI automation.
+/// </summary>
+public class BarMenuSeparatorAutomationPeer : ControlAutomationPeer
+{
+	/// <summary>
+	/// Initializes a new instance of the <see cref="BarMenuSeparatorAutomationPeer"/> class.
+	/// </summary>
+	/// <param name="owner">The owner of the automation peer.</param>
+	public BarMenuSeparatorAutomationPeer(BarMenuSeparator owner)
+		: base(owner)
+	{
+	}
+
+	/// <inheritdoc/>
+	protected override AutomationControlType GetAutomationControlTypeCore()
+		=> AutomationControlType.Separator;
+
+	/// <inheritdoc/>
+	protected override string GetClassNameCore()
+		=> Owner.GetType().Name;
+
+	/// <inheritdoc/>
+	protected override string GetLocalizedControlTypeCore()
+		=> "bar menu separator";
+
+	/// <inheritdoc/>
+	protected override bool IsContentElementCore()
+		=> false;
+}

@@ -1,0 +1,172 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Input;
+using Avalonia;
+using Avalonia.Collections;
+using Avalonia.Controls;
+using Avalonia.Controls.Metadata;
+using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Shapes;
+using Avalonia.Controls.Templates;
+using Avalonia.Input;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Markup.Xaml.Styling;
+using Avalonia.Styling;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Mvvm;
+namespace QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm
+{
+	public partial class BarsMvvmResources : global::Avalonia.Styling.Styles
+	{
+		private partial class XamlClosure_1
+		{
+			public static object Build_71(global::System.IServiceProvider param)
+			{
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> context = CreateContext(param);
+				context.IntermediateRoot = new global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem();
+				object xamlIlValueOriginal_71 = context.IntermediateRoot;
+				((global::System.ComponentModel.ISupportInitialize)xamlIlValueOriginal_71).BeginInit();
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlTargetTyped_71 = (global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem)xamlIlValueOriginal_71;
+				context.PushParent(xamlIlTargetTyped_71);
+				object xamlIlValueOriginal_76 = xamlIlValueOriginal_71;
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_73 = xamlIlTargetTyped_71;
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_79 = xamlIlTargetTyped_71;
+				global::Avalonia.StyledProperty<bool> xamlIlCurrentProperty_76 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.CanCloneToRibbonQuickAccessToolBarProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_76 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath455c500cbfc15f4d44b1d889ce21442a(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_76 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.CanCloneToRibbonQuickAccessToolBarProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_77 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_76).ProvideValue(xamlIlCurrentContext_76));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_79).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_76, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_77);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_84 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<global::System.Windows.Input.ICommand> xamlIlCurrentProperty_81 = global::Avalonia.Controls.MenuItem.CommandProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_81 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath3ba0f0ea48aff8163b8364c8c2f4c072(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_81 = context;
+				context.ProvideTargetProperty = global::Avalonia.Controls.MenuItem.CommandProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_82 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_81).ProvideValue(xamlIlCurrentContext_81));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_84).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_81, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_82);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_86 = xamlIlObjectInstance_73;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_86 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath4df982f3013318690c1a35e7b17cbc9f(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_88 = context;
+				context.ProvideTargetProperty = (global::Avalonia.StyledProperty<object>)global::Avalonia.Controls.MenuItem.CommandParameterProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_89 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_86).ProvideValue(xamlIlCurrentContext_88));
+				context.ProvideTargetProperty = null;
+				CompiledAvaloniaXaml.XamlDynamicSetters.SetCommandParameter(xamlIlObjectInstance_86, xamlIlValueCasted_89);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_91 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<string> xamlIlCurrentProperty_91 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.DescriptionProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_91 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath1ce744d355e441f702fbb20bad0de201(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_94 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.DescriptionProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_95 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_91).ProvideValue(xamlIlCurrentContext_94));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_91).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_91, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_95);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_96 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<global::Avalonia.Input.KeyGesture> xamlIlCurrentProperty_96 = global::Avalonia.Controls.MenuItem.InputGestureProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_96 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPathc2fb0c7d9e27077d0c9b789213b2241c(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_99 = context;
+				context.ProvideTargetProperty = global::Avalonia.Controls.MenuItem.InputGestureProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_100 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_96).ProvideValue(xamlIlCurrentContext_99));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_96).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_96, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_100);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_102 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<bool> xamlIlCurrentProperty_101 = global::Avalonia.Controls.MenuItem.IsCheckedProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_103 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath0a940942163b61071b2891fb5dc6b055(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				((global::Avalonia.Data.CompiledBinding)xamlIlValueCasted_103).Mode = global::Avalonia.Data.BindingMode.TwoWay;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_103 = context;
+				context.ProvideTargetProperty = global::Avalonia.Controls.MenuItem.IsCheckedProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_104 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_103).ProvideValue(xamlIlCurrentContext_103));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_102).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_101, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_104);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_105 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<bool> xamlIlCurrentProperty_104 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.IsInputGestureTextVisibleProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_106 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath42b2278f3c259f1c712095799830c648(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_106 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.IsInputGestureTextVisibleProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_107 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_106).ProvideValue(xamlIlCurrentContext_106));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_105).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_104, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_107);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_108 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<bool> xamlIlCurrentProperty_108 = global::Avalonia.Visual.IsVisibleProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_109 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath4cc053cf155907c81e0d221f816e7e39(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_111 = context;
+				context.ProvideTargetProperty = global::Avalonia.Visual.IsVisibleProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_112 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_109).ProvideValue(xamlIlCurrentContext_111));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_108).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_108, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_112);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_113 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<string> xamlIlCurrentProperty_114 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.KeyProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_114 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath292c79cf2e5ba47cafc818b43769fc93(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_116 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.KeyProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_117 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_114).ProvideValue(xamlIlCurrentContext_116));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_113).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_114, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_117);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_118 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<string> xamlIlCurrentProperty_121 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.KeyTipTextProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_122 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPathad542b862d2087e8d44d4c992ffd2ea5(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_124 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.KeyTipTextProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_125 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_122).ProvideValue(xamlIlCurrentContext_124));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_118).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_121, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_125);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_126 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<string> xamlIlCurrentProperty_129 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.LabelProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_130 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath92132b45d7ff068a2251bad76ca741a1(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_132 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.LabelProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_133 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_130).ProvideValue(xamlIlCurrentContext_132));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_126).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_129, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_133);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_134 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<bool> xamlIlCurrentProperty_137 = global::Avalonia.Controls.MenuItem.StaysOpenOnClickProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_138 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath859037d228e30d2b400113232af712b3(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_140 = context;
+				context.ProvideTargetProperty = global::Avalonia.Controls.MenuItem.StaysOpenOnClickProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_141 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_138).ProvideValue(xamlIlCurrentContext_140));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_134).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_137, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_141);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_142 = xamlIlObjectInstance_73;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_143 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath7bd069a6c9f8f32206379ef2ea98c24f(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_145 = context;
+				context.ProvideTargetProperty = (global::Avalonia.StyledProperty<object>)global::Avalonia.Controls.Control.TagProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_146 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_143).ProvideValue(xamlIlCurrentContext_145));
+				context.ProvideTargetProperty = null;
+				CompiledAvaloniaXaml.XamlDynamicSetters.SetTag(xamlIlObjectInstance_142, xamlIlValueCasted_146);
+				global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem xamlIlObjectInstance_148 = xamlIlObjectInstance_73;
+				global::Avalonia.StyledProperty<string> xamlIlCurrentProperty_150 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.TitleProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_151 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath0a299f38a74b07723f9af10327d551c2(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_153 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.TitleProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_154 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_151).ProvideValue(xamlIlCurrentContext_153));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_148).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_150, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_154);
+				((global::Avalonia.Controls.MenuItem)xamlIlObjectInstance_73).ToggleType = global::Avalonia.Controls.MenuItemToggleType.CheckBox;
+				global::Avalonia.StyledProperty<bool> xamlIlCurrentProperty_158 = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.UseLargeSizeProperty;
+				global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension xamlIlValueCasted_159 = new global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension(new global::Avalonia.Data.CompiledBindingPathBuilder().Property(CompiledAvaloniaXaml.XamlIlHelpers.AccessorPath97284c2e55c73a36c1acd23536d64550(), global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings.PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()) ;
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> xamlIlCurrentContext_161 = context;
+				context.ProvideTargetProperty = global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarMenuItem.UseLargeSizeProperty;
+				global::Avalonia.Data.CompiledBinding xamlIlValueCasted_162 = ((global::Avalonia.Data.CompiledBinding)((global::Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindingExtension)xamlIlValueCasted_159).ProvideValue(xamlIlCurrentContext_161));
+				context.ProvideTargetProperty = null;
+				((global::Avalonia.AvaloniaObject)xamlIlObjectInstance_73).Bind((global::Avalonia.AvaloniaProperty)xamlIlCurrentProperty_158, (global::Avalonia.Data.BindingBase)xamlIlValueCasted_162);
+				context.PopParent();
+				((global::System.ComponentModel.ISupportInitialize)xamlIlValueOriginal_76).EndInit();
+				return xamlIlValueOriginal_71;
+			}
+
+			public static unsafe object Build_72(global::System.IServiceProvider param)
+			{
+				CompiledAvaloniaXaml.XamlIlContext.Context<global::QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm.BarsMvvmResources> context = CreateContext(param);
+				global::Avalonia.Markup.Xaml.Templates.DataTemplate xamlIlValueOriginal_165 = new global::Avalonia.Markup.Xaml.Templates.DataTemplate();
+				global::Avalonia.Markup.Xaml.Templates.DataTemplate xamlIlTargetTyped_165 = (global::Avalonia.Markup.Xaml.Templates.DataTemplate)xamlIlValueOriginal_165;
+				context.PushParent(xamlIlTargetTyped_165);
+				xamlIlTargetTyped_165.DataType = typeof(global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.Mvvm.BarGalleryViewModel);
+				xamlIlTargetTyped_165.Content = (object)global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<global::Avalonia.Controls.Control> ((nint)(delegate* managed<global::System.IServiceProvider, object>)(&Build_73), context);
+				context.PopParent();
+				return xamlIlValueOriginal_165;
+			}
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
+
+namespace QuaneniaSoftware.Internal;
+
+/// <summary>
+/// Represents an object that holds breadcrumb entries.
+/// </summary>
+internal interface IBreadcrumbOwner
+{
+	/// <summary>
+	/// Gets the <see cref="DockHost"/>.
+	/// </summary>
+	DockHost DockHost { get; }
+
+	/// <summary>
+	/// Removes a breadcrumb entry.
+	/// </summary>
+	void RemoveBreadcrumb(To2 breadcrumb);
+
+	/// <summary>
+	/// Gets the <see cref="DockingWindowState"/>.
+	/// </summary>
+	DockingWindowState State { get; }
+}

@@ -1,0 +1,24 @@
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
+
+/// <summary>
+/// Represents a docking panel drag guide for docking at the bottom edge.
+/// </summary>
+[ToolboxItem(false)]
+public class DockGuideInnerBottom : DockGuideBase {
+	// Properties
+	/// <summary>
+	/// Gets whether the guide is an inner guide.
+	/// </summary>
+	/// <value>
+	/// <see langword="true"/> if this guide is an inner guide.
+	/// </value>
+	public override bool IsInner => true;
+
+	/// <summary>
+	/// Gets the guide direction.
+	/// </summary>
+	/// <value>
+	/// Always <see cref="Dock.Bottom"/>.
+	/// </value>
+	public override Dock? Side => Dock.Bottom;
+}

@@ -1,0 +1,11 @@
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
+
+/// <summary>
+/// Discard is zero, so it is the default for an unset value.
+/// </summary>
+public enum DockingWindowDeserializationBehavior
+{
+	Discard,
+	AutoCreate,
+	LazyLoad
+}
