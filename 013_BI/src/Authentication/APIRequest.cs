@@ -16,7 +16,8 @@ namespace Authentication {
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public static pbr::MessageDescriptor Descriptor {
-      get { return global::Authentication.APIRequestReflection.Descriptor.MessageTypes[15]; }
+      // LoginToMc is not part of APIRequest.proto; its descriptor comes from login_to_mc.proto.
+      get { return global::Authentication.LoginToMcReflection.Descriptor.MessageTypes[0]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -154,7 +155,8 @@ namespace Authentication {
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     public static pbr::MessageDescriptor Descriptor {
-      get { return global::Authentication.APIRequestReflection.Descriptor.MessageTypes[16]; }
+      // LoginToMc is not part of APIRequest.proto; its descriptor comes from login_to_mc.proto.
+      get { return global::Authentication.LoginToMcReflection.Descriptor.MessageTypes[1]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

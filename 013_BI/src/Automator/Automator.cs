@@ -21,7 +21,7 @@ namespace Automator {
     public static pbr::MessageDescriptor Descriptor {
       // Index 20 is this message's position among the file's message types; reordering messages in
       // the schema shifts it.
-      get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[20]; }
+      get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[2]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -335,7 +335,7 @@ namespace Automator {
     public static pbr::MessageDescriptor Descriptor {
       // Index 21 is this message's position among the file's message types; reordering messages in
       // the schema shifts it.
-      get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[21]; }
+      get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[3]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

@@ -70,7 +70,7 @@ public sealed class AutomatorResponse : pb::IMessage<AutomatorResponse>
   public static pbr::MessageDescriptor Descriptor {
     // Index 6 is this message's position in the file descriptor's type list. It has to follow any
     // reordering of messages in the schema.
-    get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[6]; }
+    get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[1]; }
   }
   pbr::MessageDescriptor pb::IMessage.Descriptor {
     get { return Descriptor; }

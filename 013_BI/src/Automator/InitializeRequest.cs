@@ -30,7 +30,7 @@ namespace Automator {
     public static pbr::MessageDescriptor Descriptor {
       // The index is this message's position among the messages declared in the schema file, so
       // reordering or inserting messages there changes which descriptor is returned.
-      get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[4]; }
+      get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[0]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCode]

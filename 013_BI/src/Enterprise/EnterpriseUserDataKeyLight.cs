@@ -22,7 +22,7 @@ public sealed class EnterpriseUserDataKeyLight : pb::IMessage<EnterpriseUserData
     {
         // The index must match this message's position among the messages declared in the schema;
         // reordering them there shifts it.
-        get { return global::Enterprise.EnterpriseReflection.Descriptor.MessageTypes[36]; }
+        get { return global::Enterprise.EnterpriseReflection.Descriptor.MessageTypes[0]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

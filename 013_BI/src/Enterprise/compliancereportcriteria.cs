@@ -20,7 +20,7 @@ namespace Enterprise
 
         [DebuggerNonUserCode]
         [GeneratedCode("protoc", null)]
-        public static MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[110];
+        public static MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[4];
 
         [DebuggerNonUserCode]
         [GeneratedCode("protoc", null)]

@@ -20,7 +20,7 @@ namespace Enterprise
 
         [DebuggerNonUserCode]
         [GeneratedCode("protoc", null)]
-        public static MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[109];
+        public static MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[3];
 
         [DebuggerNonUserCode]
         [GeneratedCode("protoc", null)]

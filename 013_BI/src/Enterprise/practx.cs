@@ -35,7 +35,7 @@ namespace Enterprise
         /// Index 92 is this message's position in the file descriptor's message list and must stay
         /// in step with it.
         /// </summary>
-        public static pbr::MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[92];
+        public static pbr::MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[1];
 
         pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
@@ -261,7 +261,7 @@ namespace Enterprise
         /// Index 93 is this message's position in the file descriptor's message list and must stay
         /// in step with it.
         /// </summary>
-        public static pbr::MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[93];
+        public static pbr::MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[2];
 
         pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 

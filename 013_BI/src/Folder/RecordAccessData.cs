@@ -125,7 +125,7 @@ namespace Folder {
       // The index selects this message's descriptor from the file's message list. It must stay in
       // step with the declaration order of the schema file, or reflection will describe the wrong
       // type.
-      get { return global::Folder.FolderReflection.Descriptor.MessageTypes[47]; }
+      get { return global::Folder.FolderReflection.Descriptor.MessageTypes[0]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCode]

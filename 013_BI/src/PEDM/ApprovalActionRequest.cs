@@ -22,7 +22,7 @@ namespace PEDM {
     public static pbr::MessageDescriptor Descriptor {
       // The index selects this message within the file descriptor's declaration order and must
       // change if messages are reordered in the schema.
-      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[20]; }
+      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[0]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

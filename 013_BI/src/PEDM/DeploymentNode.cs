@@ -22,7 +22,7 @@ namespace PEDM {
     public static pbr::MessageDescriptor Descriptor {
       // This index is the message's position among the file's declared messages and is tied to the
       // schema's declaration order.
-      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[21]; }
+      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[1]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

@@ -42,7 +42,7 @@ namespace PEDM {
     public static pbr::MessageDescriptor Descriptor {
       // The index is this message's position in the file descriptor and must stay in step with
       // PedmReflection.
-      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[24]; }
+      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[2]; }
     }
 
     [sd::DebuggerNonUserCodeAttribute]
@@ -318,7 +318,7 @@ namespace PEDM {
     public static pbr::MessageDescriptor Descriptor {
       // The index is this message's position in the file descriptor and must stay in step with
       // PedmReflection.
-      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[25]; }
+      get { return global::PEDM.PedmReflection.Descriptor.MessageTypes[3]; }
     }
 
     [sd::DebuggerNonUserCodeAttribute]

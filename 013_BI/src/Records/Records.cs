@@ -30,7 +30,7 @@ public sealed class FileGetStatus : pb::IMessage<FileGetStatus>
   public static pbr::MessageDescriptor Descriptor {
     // Index 35 into the message types of the RecordReflection descriptor. It must match this
     // message's position there, or reflection and JSON formatting will use the wrong schema.
-    get { return global::Records.RecordReflection.Descriptor.MessageTypes[35]; }
+    get { return global::Records.RecordReflection.Descriptor.MessageTypes[0]; }
   }
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.Runtime.CompilerServices.CompilerGeneratedAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -325,7 +325,7 @@ public sealed class ApplicationAddRequest : pb::IMessage<ApplicationAddRequest>
   public static pbr::MessageDescriptor Descriptor {
     // Index 37 into the RecordReflection message types. The same positional rule as for
     // FileGetStatus applies.
-    get { return global::Records.RecordReflection.Descriptor.MessageTypes[37]; }
+    get { return global::Records.RecordReflection.Descriptor.MessageTypes[1]; }
   }
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.Runtime.CompilerServices.CompilerGeneratedAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]

@@ -29,7 +29,7 @@ public sealed class TimeLimitedAccessRequest: IMessage<TimeLimitedAccessRequest>
     /// order in which messages are declared there.
     /// </summary>
     [DebuggerNonUserCode]
-    public static MessageDescriptor Descriptor => RecordReflection.Descriptor.MessageTypes[69];
+    public static MessageDescriptor Descriptor => RecordReflection.Descriptor.MessageTypes[2];
 
     [DebuggerNonUserCode]
     MessageDescriptor IMessage.Descriptor => Descriptor;
@@ -306,7 +306,7 @@ public sealed class TimeLimitedAccessStatus : IMessage<TimeLimitedAccessStatus>,
     public static MessageParser<TimeLimitedAccessStatus> Parser { get { return _parser; } }
 
     [DebuggerNonUserCode]
-    public static MessageDescriptor Descriptor => RecordReflection.Descriptor.MessageTypes[70];
+    public static MessageDescriptor Descriptor => RecordReflection.Descriptor.MessageTypes[3];
 
     [DebuggerNonUserCode]
     MessageDescriptor IMessage.Descriptor => Descriptor;

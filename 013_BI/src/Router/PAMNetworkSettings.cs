@@ -38,7 +38,7 @@ namespace Router
         public static Google.Protobuf.Reflection.MessageDescriptor Descriptor
         {
             // The index must match this message's position in the Router descriptor.
-            get { return RouterReflection.Descriptor.MessageTypes[33]; }
+            get { return RouterReflection.Descriptor.MessageTypes[0]; }
         }
 
         [System.Diagnostics.DebuggerNonUserCode]

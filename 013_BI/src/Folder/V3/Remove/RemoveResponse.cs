@@ -31,7 +31,7 @@ namespace Folder.V3.Remove {
     public static pbr::MessageDescriptor Descriptor {
       // Position 4 in the descriptor list of the remove schema; reordering messages there would
       // point this at the wrong type.
-      get { return global::Folder.V3.Remove.RemoveReflection.Descriptor.MessageTypes[4]; }
+      get { return global::Folder.V3.Remove.RemoveReflection.Descriptor.MessageTypes[0]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]

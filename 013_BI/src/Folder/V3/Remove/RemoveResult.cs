@@ -29,7 +29,7 @@ namespace Folder.V3.Remove {
     public static pbr::MessageDescriptor Descriptor {
       // Position 5 in the descriptor list of the remove schema; it must stay in step with the
       // message order there.
-      get { return global::Folder.V3.Remove.RemoveReflection.Descriptor.MessageTypes[5]; }
+      get { return global::Folder.V3.Remove.RemoveReflection.Descriptor.MessageTypes[1]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
