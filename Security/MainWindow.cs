@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using QuaneniaSoftware.UI.Avalonia.Controls.Barcodes;
 
 namespace Security;
 
@@ -10,5 +11,6 @@ public class MainWindow : Window
         Title = "Security";
         Width = 1200;
         Height = 800;
+        Content = new BarcodePresenter();
     }
 }

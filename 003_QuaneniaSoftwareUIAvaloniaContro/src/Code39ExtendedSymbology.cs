@@ -16,17 +16,17 @@ public class Code39ExtendedSymbology : Code39Symbology
 	{
 		// Mappings based on the American Barcode and RFID specification for Code 39 (Extended)
 		var asciiToValueMap = new Dictionary<char, string>();
-		// Codes 0-25 become '$' plus a letter, so 1 gives "$A"; 26-31 take the '%' pairs.
+		// Code 0 becomes "%U", codes 1-26 '$' plus a letter, so 1 gives "$A"; 27-31 take the '%' pairs.
 		for (var index = 0; index < 32; index++)
 			asciiToValueMap[(char)(ushort)index] = index switch
 			{
-				< 26 => $"${(char)('A' + index)}",
-				26 => "%A",
-				27 => "%B",
-				28 => "%C",
-				29 => "%D",
-				30 => "%E",
-				31 => "%F",
+				0 => "%U",
+				< 27 => $"${(char)('A' + index - 1)}",
+				27 => "%A",
+				28 => "%B",
+				29 => "%C",
+				30 => "%D",
+				31 => "%E",
 				_ => throw new InvalidOperationException(),
 			};
 
@@ -49,8 +49,6 @@ public class Code39ExtendedSymbology : Code39Symbology
 		for (var ch = '0'; ch <= '9'; ch++)
 			asciiToValueMap[ch] = ch.ToString();
 		asciiToValueMap[':'] = "/Z";
-		// This reuses "%F", the same pair given to code 31 above, so two inputs encode to one bar
-		// sequence.
 		asciiToValueMap[';'] = "%F";
 		asciiToValueMap['<'] = "%G";
 		asciiToValueMap['='] = "%H";

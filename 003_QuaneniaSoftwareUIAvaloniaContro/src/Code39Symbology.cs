@@ -188,8 +188,13 @@ public class Code39Symbology : LinearBarcodeSymbologyBase
 
 			// Encode the character
 			instructions.Add(LinearBarcodeSymbologyInstruction.EncodedCharacterStart);
-			foreach (var ch2 in c)
-				MapAndEncodingLoader.Value.Encode(instructions, ch2);
+			for (var index = 0; index < c.Length; index++)
+			{
+				// Expanded characters are separated by the same narrow space
+				if (index > 0)
+					instructions.Add(LinearBarcodeSymbologyInstruction.Space1);
+				MapAndEncodingLoader.Value.Encode(instructions, c[index]);
+			}
 			instructions.Add(LinearBarcodeSymbologyInstruction.EncodedCharacterEnd);
 		}
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Extensions;
 using QuaneniaSoftware.UI.Avalonia.Controls.Barcodes.Implementation;
-using QuaneniaSoftware.UI.Avalonia.Controls.Barcodes.Rendering.Implementation;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Barcodes;
 

@@ -10,7 +10,7 @@ public class GS1128Symbology : Code128Symbology
 {
 	/// <inheritdoc/>
 	private protected override List<Code128Symbol> EncodeSymbols(string value)
-		=> Code128Symbology.EncodeAuto(GS1ApplicationIdentifierParser.GetRawValue(value), isGS1Mode: true);
+		=> Code128Symbology.EncodeAuto(GS1ApplicationIdentifierParser.GetRawValue(value), supportFnc1: true);
 
 	/// Gets the example value for the barcode.
 	public override string ExampleValue => "(01)09521234543213(17)260315";

@@ -351,21 +351,22 @@ public abstract class LinearBarcodeSymbologyBase : BarcodeSymbologyBase {
 		var valueMarkerBaseline = BarcodeTextDecoration.CreateShapedTextRun(fontFamily, fontSize, "1", foreground ?? request.Foreground).Baseline;
 
 		var currentIndex = 0;
+		var groupCharacterCount = 0;
 		double? startingX = null;
 		double? supplementStartingX = null;
 		foreach (var instruction in instructionSet) {
 			switch (instruction) {
 				case LinearBarcodeSymbologyInstruction.EncodedCharacterEnd:
 					// The first EncodedCharacterEnd produces the leading character, drawn smaller
-					// and right-aligned 2 units left of the current position. It uses parts[0] and
-					// not its own bar span.
+					// and right-aligned 2 units left of the first bar. It uses parts[0] and not its
+					// own bar span.
 					if (currentIndex == 0 && hasSupplement) {
 						// UPC extension code 1
 						var upcText2 = parts.First();
 						var shapedTextRunUpc2 = BarcodeTextDecoration.CreateShapedTextRun(fontFamily, valueMarkerFontSize, upcText2, foreground ?? request.Foreground);
 						yield return new BarcodeTextDecoration() {
 							Bounds = new Rect(
-								x - shapedTextRunUpc2.Size.Width - 2, // Move left 2 to not be touching the bar
+								margin.Left - shapedTextRunUpc2.Size.Width - 2, // Move left 2 to not be touching the bar
 								(valueY + valueMarkerBaseline - shapedTextRunUpc2.Baseline),
 								shapedTextRunUpc2.Size.Width,
 								shapedTextRunUpc2.Size.Height),
@@ -375,8 +376,9 @@ public abstract class LinearBarcodeSymbologyBase : BarcodeSymbologyBase {
 							Brush = foreground,
 						};
 						currentIndex++;
-					} else if (startingX.HasValue && currentIndex < parts.Count) {
-						// UPC build-up
+						startingX = null;
+					} else if (startingX.HasValue && currentIndex < parts.Count - (hasSupplementParts ? 1 : 0) && ++groupCharacterCount == parts[currentIndex].Length) {
+						// UPC build-up: one text part centered under all the characters of its group
 						var totalPartWidth = x - startingX.Value;
 						var text = parts[currentIndex++];
 						var shapedTextRun = BarcodeTextDecoration.CreateShapedTextRun(fontFamily, fontSize, text, foreground ?? request.Foreground);
@@ -391,10 +393,11 @@ public abstract class LinearBarcodeSymbologyBase : BarcodeSymbologyBase {
 							FontSize = fontSize,
 							Brush = foreground,
 						};
-					}
 
-					// Reset for the next character
-					startingX = null;
+						// Reset for the next group
+						groupCharacterCount = 0;
+						startingX = null;
+					}
 					break;
 
 				case LinearBarcodeSymbologyInstruction.GuardEnd:

@@ -172,9 +172,9 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
         if (requestedVersion > 0)
         {
             var versionInfo = GetVersionInfo(requestedVersion);
-            // Capacity is the data codeword count times 8. For example, M2 Low has 5 data
-            // codewords, which gives 40 bits.
-            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * 8;
+            // Capacity is the data codeword count times 8, less 4 in M1 and M3, whose last data
+            // codeword holds 4 bits. For example, M2 Low has 5 data codewords, which gives 40 bits.
+            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * 8 - (requestedVersion is 1 or 3 ? 4 : 0);
             var segmentModeIndicatorBitCount = GetModeIndicatorBitCount(requestedVersion);
             var segments = OptimizeEncodingSegmentsForVersionGroup(
                 EciMode.Auto,
@@ -207,7 +207,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
             if (!versionInfo.ErrorCorrectionLevels.ContainsKey(requestedErrorCorrectionLevel))
                 continue;
 
-            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * 8;
+            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * 8 - (candidateVersion is 1 or 3 ? 4 : 0);
             var segmentModeIndicatorBitCount = GetModeIndicatorBitCount(candidateVersion);
 
             var areAllCharactersSupportedInVersion = true;
@@ -604,7 +604,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
 
     private static void PlaceFunctionPatterns(bool[,] modules, bool[,] functionModules)
     {
-        QrCodeSymbologyBase.PlaceFinderPattern(modules, functionModules, x: 0, y: 0);
+        QrCodeSymbologyBase.PlaceFinderPattern(modules, functionModules, originX: 0, originY: 0);
         PlaceTimingPatterns(modules, functionModules);
         ReserveFormatInformationModules(modules, functionModules);
     }
@@ -633,7 +633,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
         // Function patterns must be placed first so that data placement treats those modules as
         // occupied.
         PlaceFunctionPatterns(modules, functionModules);
-        QrCodeSymbologyBase.PlaceDataModules(modules, functionModules, finalMessageResult.Codewords, finalMessageResult.BitCount, startOffset: 0);
+        QrCodeSymbologyBase.PlaceDataModules(modules, functionModules, finalMessageResult.Codewords, finalMessageResult.BitCount, timingColumnToSkip: 0);
 
         return new MicroQrMatrixModulePlacementResult(finalMessageResult.VersionNumber, modules, functionModules);
     }

@@ -30,7 +30,7 @@ public partial class MicroQrCodeSymbology
 
     private static QrErrorCorrectionLevelInfo CreateLevel(QrBlockGroupInfo group1)
     {
-        return new QrErrorCorrectionLevelInfo(group1, group2: null);
+        return new QrErrorCorrectionLevelInfo(group1, Group2: null);
     }
 
     /// <summary>

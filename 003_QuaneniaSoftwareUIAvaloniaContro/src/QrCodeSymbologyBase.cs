@@ -434,7 +434,7 @@ public abstract partial class QrCodeSymbologyBase : BarcodeSymbologyBase
 	private protected static int CalculateDataBitCount(QrEncodingMode mode, int characterCount)
 		=> mode switch
 		{
-			QrEncodingMode.Numeric => (characterCount/3*10)+(characterCount%3 switch { 1 => 4, 2 => 7, _ => 0, }),
+			QrEncodingMode.Numeric => (characterCount/3*10)+((characterCount%3) switch { 1 => 4, 2 => 7, _ => 0, }),
 			QrEncodingMode.Alphanumeric => (characterCount/2*11)+(characterCount%2*6),
 			QrEncodingMode.Byte => characterCount*8,
 			QrEncodingMode.Kanji => characterCount*13,
@@ -591,6 +591,21 @@ public abstract partial class QrCodeSymbologyBase : BarcodeSymbologyBase
 
 	private protected static bool IsByteModeEncodable(char ch)
 		=> ch <= 0xFF;
+
+	private protected static bool IsKanjiModeEncodable(char ch)
+	{
+		var shiftJisEncoding = ShiftJisEncoding;
+		if (shiftJisEncoding is null)
+		{
+			return false;
+		}
+		Span<byte> encodedBytes = stackalloc byte[2];
+		Span<char> characterBuffer = stackalloc char[1];
+		characterBuffer[0]= ch;
+		// The replacement fallback gives one byte for a character Shift-JIS cannot map.
+		return shiftJisEncoding.GetBytes(characterBuffer, encodedBytes)==2
+			&& IsQrKanjiShiftJisValue((encodedBytes[0]<<8)|encodedBytes[1]);
+	}
 
 	private protected static bool IsModeEncodable(EciMode eciMode, QrEncodingMode mode, char ch)
 		=> mode switch

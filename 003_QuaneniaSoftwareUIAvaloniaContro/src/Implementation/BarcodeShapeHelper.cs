@@ -331,8 +331,8 @@ internal static class BarcodeShapeHelper {
 		// Finder and alignment modules always keep the default square shape, whatever shape is
 		// requested for the other modules.
 		return module.Kind switch {
-			BarcodeModuleKind.Finder => BarcodeShapeKind.Default,
-			BarcodeModuleKind.Alignment => BarcodeShapeKind.Default,
+			BarcodeModuleKind.FinderPatternOuter or BarcodeModuleKind.FinderPatternInner => BarcodeShapeKind.Default,
+			BarcodeModuleKind.AlignmentPatternOuter or BarcodeModuleKind.AlignmentPatternInner => BarcodeShapeKind.Default,
 			_ => moduleShapeKind
 		};
 	}

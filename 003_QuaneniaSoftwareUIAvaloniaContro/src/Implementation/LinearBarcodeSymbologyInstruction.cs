@@ -93,5 +93,85 @@ internal enum LinearBarcodeSymbologyInstruction
 	/// <summary>
 	/// The characters following do no longer contribute to the encoding of data.
 	/// </summary>
-	EncodedCharacterEnd = 17
+	EncodedCharacterEnd = 17,
+
+	/// <summary>
+	/// The next module is a bar of thickness 1.
+	/// </summary>
+	Module1 = Bar1,
+
+	/// <summary>
+	/// The next module is a bar of thickness 2.
+	/// </summary>
+	Module2 = Bar2,
+
+	/// <summary>
+	/// The next module is a bar of thickness 3.
+	/// </summary>
+	Module3 = Bar3,
+
+	/// <summary>
+	/// The next module is a bar of thickness 4.
+	/// </summary>
+	Module4 = Bar4,
+
+	/// <summary>
+	/// The characters following are hidden format characters.
+	/// </summary>
+	FormatCharacterStart = ControlCharacterStart,
+
+	/// <summary>
+	/// The characters following are no longer hidden format characters.
+	/// </summary>
+	FormatCharacterEnd = ControlCharacterEnd,
+
+	/// <summary>
+	/// The symbol following is a hidden control symbol.
+	/// </summary>
+	ControlSymbolStart = ControlCharacterStart,
+
+	/// <summary>
+	/// The symbol following is no longer a hidden control symbol.
+	/// </summary>
+	ControlSymbolEnd = ControlCharacterEnd,
+
+	/// <summary>
+	/// The characters following are a hidden start/stop control character.
+	/// </summary>
+	HumanNonReadableStartControlCharacterStart = ControlCharacterStart,
+
+	/// <summary>
+	/// The characters following are no longer a hidden start/stop control character.
+	/// </summary>
+	HumanNonReadableStartControlCharacterEnd = ControlCharacterEnd,
+
+	/// <summary>
+	/// The characters following are a hidden checksum character.
+	/// </summary>
+	ChecksumCharacterStart = ControlCharacterStart,
+
+	/// <summary>
+	/// The characters following are no longer a hidden checksum character.
+	/// </summary>
+	ChecksumCharacterEnd = ControlCharacterEnd,
+
+	/// <summary>
+	/// The characters following are a shown start/stop control character.
+	/// </summary>
+	HumanReadableStartControlCharacterStart = EncodedCharacterStart,
+
+	/// <summary>
+	/// The characters following are no longer a shown start/stop control character.
+	/// </summary>
+	HumanReadableStartControlCharacterEnd = EncodedCharacterEnd,
+
+	/// <summary>
+	/// The characters following are a shown alphanumeric control character.
+	/// </summary>
+	AlphaNumericControlCharacterStart = EncodedCharacterStart,
+
+	/// <summary>
+	/// The characters following are no longer a shown alphanumeric control character.
+	/// </summary>
+	AlphaNumericControlCharacterEnd = EncodedCharacterEnd
 }
