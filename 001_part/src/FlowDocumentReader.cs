@@ -502,11 +502,11 @@ internal sealed class FlowDocumentReader
     {
         return kind switch
         {
-            TextDocumentNodeKind.Bold => new BoldInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
-            TextDocumentNodeKind.Italic => new ItalicInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
-            TextDocumentNodeKind.Underline => new UnderlineInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
-            TextDocumentNodeKind.Superscript => new SuperscriptInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
-            TextDocumentNodeKind.Subscript => new SubscriptInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
+            _ when kind == TextDocumentNodeKind.Bold => new BoldInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
+            _ when kind == TextDocumentNodeKind.Italic => new ItalicInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
+            _ when kind == TextDocumentNodeKind.Underline => new UnderlineInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
+            _ when kind == TextDocumentNodeKind.Superscript => new SuperscriptInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
+            _ when kind == TextDocumentNodeKind.Subscript => new SubscriptInlineDraft { Formatting = inlineFormatting, ElementFormatting = elementFormatting },
             _ => new SpanInlineDraft(inlineFormatting, elementFormatting),
         };
     }

@@ -69,8 +69,8 @@ internal sealed class DocumentSnapshotReader
 
         var elements = body.Elements().ToList();
         // Sections are opened for paragraph-level section breaks, for the container marker, or for
-        // body section properties unless option b is set.
-        bool wrapInSection = HasParagraphSectionBreaks(elements) || _preserveSectionContainer || (!_options.b && _hasBodySectionProperties);
+        // body section properties unless PreserveSectionBreakParagraphs is set.
+        bool wrapInSection = HasParagraphSectionBreaks(elements) || _preserveSectionContainer || (!_options.PreserveSectionBreakParagraphs && _hasBodySectionProperties);
         bool inSection = false;
 
         if (wrapInSection)
@@ -233,12 +233,12 @@ internal sealed class DocumentSnapshotReader
             {
                 PageWidthTwips = pageWidth,
                 PageHeightTwips = pageHeight,
-                MarginTopTwips = marginTop,
-                MarginBottomTwips = marginBottom,
-                MarginLeftTwips = marginLeft,
-                MarginRightTwips = marginRight,
-                HeaderTwips = header,
-                FooterTwips = footer,
+                TopMarginTwips = marginTop,
+                BottomMarginTwips = marginBottom,
+                LeftMarginTwips = marginLeft,
+                RightMarginTwips = marginRight,
+                HeaderDistanceTwips = header,
+                FooterDistanceTwips = footer,
                 GutterTwips = gutter,
             });
         }
@@ -284,8 +284,9 @@ internal sealed class DocumentSnapshotReader
 
         bool isBoundary = IsSectionBreakBoundary(sectionProperties);
         // An empty break paragraph is left out when it is marked as a boundary, or always when
-        // option b is off. With b on, unmarked empty break paragraphs are kept as paragraphs.
-        if (IsParagraphEmpty(paragraph) && (isBoundary || !_options.b))
+        // PreserveSectionBreakParagraphs is off. With it on, unmarked empty break paragraphs are
+        // kept as paragraphs.
+        if (IsParagraphEmpty(paragraph) && (isBoundary || !_options.PreserveSectionBreakParagraphs))
         {
             skipParagraph = true;
         }
@@ -483,7 +484,7 @@ internal sealed class DocumentSnapshotReader
             }
             else if (child is W.Break or W.CarriageReturn)
             {
-                _builder.AddInline(new LineBreakInlineDraft(preserveInSnapshot: true));
+                _builder.AddInline(new LineBreakInlineDraft(hard: true));
             }
             else if (child is W.TabChar)
             {
@@ -633,8 +634,8 @@ internal sealed class DocumentSnapshotReader
 
                 if (previousProperties?.Justification?.Val != null)
                 {
-                    var justificationValue = previousProperties.Justification.Val.Value;
-                    justification = justificationValue.ToString();
+                    var justificationValue = previousProperties.Justification.Val;
+                    justification = justificationValue.InnerText;
                 }
 
                 var markerJustification = levelElement.LevelJustification?.Val?.InnerText;
@@ -753,7 +754,7 @@ internal sealed class DocumentSnapshotReader
                     }
                     else if (runChild is W.Break or W.CarriageReturn)
                     {
-                        inlines.Add(new LineBreakInlineDraft(preserveInSnapshot: true));
+                        inlines.Add(new LineBreakInlineDraft(hard: true));
                     }
                 }
             }
@@ -1069,8 +1070,8 @@ internal sealed class DocumentSnapshotReader
         _builder.SetListFormatMetadata(new ListMetadata
         {
             AbstractNumberId = definition.NumberId,
-            NumberId = numberId,
-            Levels = [.. levels],
+            NumberingDefinitionId = numberId,
+            LevelDefinitions = [.. levels],
             LevelOverrides = definition.LevelOverrides,
         });
     }
@@ -1353,7 +1354,7 @@ internal sealed class DocumentSnapshotReader
                         ?? GetBorderColor(borders.LeftBorder)
                         ?? GetBorderColor(borders.BottomBorder)
                         ?? GetBorderColor(borders.RightBorder);
-                    _builder.SetTableCellBorders(thickness, borderColor);
+                    _builder.SetTableCellBorders(thickness, borderColor, null);
                 }
             }
         }
@@ -1419,7 +1420,7 @@ internal sealed class DocumentSnapshotReader
                 width = parsedWidth;
             }
 
-            widthType = properties.TableWidth.Type?.Value.ToString()?.ToLowerInvariant();
+            widthType = properties.TableWidth.Type?.InnerText?.ToLowerInvariant();
         }
 
         string layout = null;
@@ -1454,11 +1455,11 @@ internal sealed class DocumentSnapshotReader
         metadata = new TableFormatMetadata
         {
             StyleId = styleId,
-            Width = width,
-            WidthType = widthType,
-            Layout = layout,
+            PreferredTableWidthTwips = width,
+            PreferredTableWidthUnitType = widthType,
+            TableLayoutType = layout,
             GridColumnWidthsTwips = gridColumnTwips,
-            CellSpacingTwips = cellSpacing,
+            PreferredCellSpacingTwips = cellSpacing,
             CellMarginTwips = cellMarginTwips,
         };
         return true;

@@ -46,8 +46,8 @@ internal static partial class DocxFormattingHelpers {
     internal static double TwipsToPixels(int twips) => twips * (1.0 / 15.0);
 
     /// <summary>
-    /// 1 px is 0.75 pt, which is 1.5 half-points. Results are rounded, for example 11 px gives 17
-    /// (16.5 rounded to even is 16; Math.Round uses banker's rounding).
+    /// 1 px is 0.75 pt, which is 1.5 half-points. Results are rounded to even, for example 11 px
+    /// gives 16 (16.5; Math.Round uses banker's rounding).
     /// </summary>
     internal static int PixelsToHalfPoints(double pixels) => (int)Math.Round(pixels * 1.5);
 
@@ -574,7 +574,7 @@ internal static partial class DocxFormattingHelpers {
         // Option line spacing is written verbatim with its rule. Otherwise LineHeight becomes an
         // exact spacing in twips, for example 20 px = 300 twips. A height that rounds to zero
         // twips is left out.
-        if (options?.LineSpacing is { } line) {
+        if (options?.LineSpacingTwips is { } line) {
             spacing.Line = line.ToString();
             if (options.LineSpacingRule != null) {
                 spacing.LineRule = ToLineSpacingRule(options.LineSpacingRule);
@@ -589,14 +589,14 @@ internal static partial class DocxFormattingHelpers {
 
         // Before and After are always written, as 0 when there is no margin. A value from the
         // options wins over the block margin.
-        if (options?.SpacingBefore is { } before) {
+        if (options?.SpacingBeforeTwips is { } before) {
             spacing.Before = before.ToString();
         } else {
             var beforeTwips = PixelsToTwips(block.Margin?.Top ?? 0);
             spacing.Before = beforeTwips.ToString();
         }
 
-        if (options?.SpacingAfter is { } after) {
+        if (options?.SpacingAfterTwips is { } after) {
             spacing.After = after.ToString();
         } else {
             var afterTwips = PixelsToTwips(block.Margin?.Bottom ?? 0);
@@ -605,11 +605,11 @@ internal static partial class DocxFormattingHelpers {
 
         properties.SpacingBetweenLines = spacing;
 
-        if (block.TextIndent is not null || block.Margin is not null || convertPadding || options?.FirstLineIndent is not null || options?.HangingIndent is not null || options?.LeftIndent is not null || options?.RightIndent is not null) {
+        if (block.TextIndent is not null || block.Margin is not null || convertPadding || options?.FirstLineIndentTwips is not null || options?.HangingIndentTwips is not null || options?.LeftIndentTwips is not null || options?.RightIndentTwips is not null) {
             var indentation = new Indentation();
             var hasIndentation = false;
 
-            if (options?.LeftIndent is { } leftIndent) {
+            if (options?.LeftIndentTwips is { } leftIndent) {
                 indentation.Left = leftIndent.ToString();
                 hasIndentation = true;
             } else {
@@ -631,7 +631,7 @@ internal static partial class DocxFormattingHelpers {
                 }
             }
 
-            if (options?.RightIndent is { } rightIndent) {
+            if (options?.RightIndentTwips is { } rightIndent) {
                 indentation.Right = rightIndent.ToString();
                 hasIndentation = true;
             } else {
@@ -650,10 +650,10 @@ internal static partial class DocxFormattingHelpers {
             // Hanging beats first-line, and both beat the block's TextIndent. A negative
             // TextIndent is written as a hanging indent of the same size. A TextIndent of zero
             // still attaches an Indentation element.
-            if (options?.HangingIndent is { } hanging) {
+            if (options?.HangingIndentTwips is { } hanging) {
                 indentation.Hanging = hanging.ToString();
                 hasIndentation = true;
-            } else if (options?.FirstLineIndent is { } firstLine) {
+            } else if (options?.FirstLineIndentTwips is { } firstLine) {
                 indentation.FirstLine = firstLine.ToString();
                 hasIndentation = true;
             } else if (block.TextIndent is { } textIndent) {
@@ -800,7 +800,7 @@ internal static partial class DocxFormattingHelpers {
         if (properties.SpacingBetweenLines is { } spacing) {
             if (spacing.Line is not null && int.TryParse(spacing.Line, out var line)) {
                 lineSpacing = line;
-                lineRule = spacing.LineRule?.Value.ToString();
+                lineRule = spacing.LineRule?.InnerText;
                 lineHeight = LineSpacingToPixels(line, spacing.LineRule?.Value);
             }
 
@@ -920,8 +920,8 @@ internal static partial class DocxFormattingHelpers {
 
                     stops.Add(new DocxTabStop {
                         PositionTwips = tab.Position?.Value ?? 0,
-                        Alignment = tab.Val?.Value.ToString(),
-                        Leader = tab.Leader?.Value.ToString()
+                        Alignment = tab.Val?.InnerText,
+                        Leader = tab.Leader?.InnerText
                     });
                 }
             }
@@ -973,14 +973,14 @@ internal static partial class DocxFormattingHelpers {
             StyleId = styleId,
             NumberingId = numberingId,
             NumberingLevel = numberingLevel,
-            LineSpacing = lineSpacing,
+            LineSpacingTwips = lineSpacing,
             LineSpacingRule = lineRule,
-            SpacingBefore = spacingBefore,
-            SpacingAfter = spacingAfter,
-            FirstLineIndent = firstLineIndent,
-            HangingIndent = hangingIndent,
-            LeftIndent = leftIndent,
-            RightIndent = rightIndent,
+            SpacingBeforeTwips = spacingBefore,
+            SpacingAfterTwips = spacingAfter,
+            FirstLineIndentTwips = firstLineIndent,
+            HangingIndentTwips = hangingIndent,
+            LeftIndentTwips = leftIndent,
+            RightIndentTwips = rightIndent,
             KeepNext = keepNext,
             KeepLines = keepLines,
             PageBreakBefore = pageBreakBefore,
@@ -1036,13 +1036,13 @@ internal static partial class DocxFormattingHelpers {
     private static bool HasBorderSpacing(DocxParagraphOptions options) => options is not null && (options.TopBorderSpace is not null || options.LeftBorderSpace is not null || options.RightBorderSpace is not null || options.BottomBorderSpace is not null);
 
     private static void AddParagraphPaddingAttribute(ParagraphProperties properties, BlockFormatting block, DocumentSerializerOptions serializerOptions) {
-        // Both PreserveParagraphPadding and EmitExtensionAttributes must be explicitly true. A
+        // Both PreserveParagraphPadding and EmitAcademicDocumentMetadata must be explicitly true. A
         // null options object emits nothing.
         if (serializerOptions?.PreserveParagraphPadding != true) {
             return;
         }
 
-        if (serializerOptions?.EmitExtensionAttributes != true) {
+        if (serializerOptions?.EmitAcademicDocumentMetadata != true) {
             return;
         }
 
@@ -1099,8 +1099,8 @@ internal static partial class DocxFormattingHelpers {
 
     internal static void AddListPaddingAttribute(ParagraphProperties properties, BlockFormatting block, DocumentSerializerOptions serializerOptions) {
         // Unlike the paragraph attribute, this one is emitted when the serializer options are
-        // null. Only an explicit false for EmitExtensionAttributes suppresses it.
-        if (!(serializerOptions?.EmitExtensionAttributes ?? true)) {
+        // null. Only an explicit false for EmitAcademicDocumentMetadata suppresses it.
+        if (!(serializerOptions?.EmitAcademicDocumentMetadata ?? true)) {
             return;
         }
 
@@ -1357,14 +1357,14 @@ internal static partial class DocxFormattingHelpers {
         // Options are produced only when the source sets at least one spacing or indent value, and
         // carry just those raw twip values.
         var options = (source.SpacingBefore is not null || source.SpacingAfter is not null || source.LineSpacing is not null || source.LineSpacingRule is not null || source.LeftIndent is not null || source.RightIndent is not null || source.FirstLineIndent is not null || source.HangingIndent is not null) ? new DocxParagraphOptions {
-            SpacingBefore = source.SpacingBefore,
-            SpacingAfter = source.SpacingAfter,
-            LineSpacing = source.LineSpacing,
+            SpacingBeforeTwips = source.SpacingBefore,
+            SpacingAfterTwips = source.SpacingAfter,
+            LineSpacingTwips = source.LineSpacing,
             LineSpacingRule = source.LineSpacingRule,
-            LeftIndent = source.LeftIndent,
-            RightIndent = source.RightIndent,
-            FirstLineIndent = source.FirstLineIndent,
-            HangingIndent = source.HangingIndent
+            LeftIndentTwips = source.LeftIndent,
+            RightIndentTwips = source.RightIndent,
+            FirstLineIndentTwips = source.FirstLineIndent,
+            HangingIndentTwips = source.HangingIndent
         } : null;
 
         return (block, options);
@@ -1378,7 +1378,7 @@ internal static partial class DocxFormattingHelpers {
         // After merging layers, the margin is corrected for border space in the same way as on
         // import. This is needed because the indent in the options still includes the space.
         if (padding.HasValue && options != null) {
-            AdjustMarginForBorderSpacing(ref margin, padding, borderThickness, options.LeftBorderSpace, options.RightBorderSpace, options.LeftIndent, options.RightIndent);
+            AdjustMarginForBorderSpacing(ref margin, padding, borderThickness, options.LeftBorderSpace, options.RightBorderSpace, options.LeftIndentTwips, options.RightIndentTwips);
         }
 
         return new BlockFormatting {
@@ -1413,14 +1413,14 @@ internal static partial class DocxFormattingHelpers {
             StyleId = primary.StyleId ?? fallback.StyleId,
             NumberingId = primary.NumberingId ?? fallback.NumberingId,
             NumberingLevel = primary.NumberingLevel ?? fallback.NumberingLevel,
-            LineSpacing = primary.LineSpacing ?? fallback.LineSpacing,
+            LineSpacingTwips = primary.LineSpacingTwips ?? fallback.LineSpacingTwips,
             LineSpacingRule = primary.LineSpacingRule ?? fallback.LineSpacingRule,
-            SpacingBefore = primary.SpacingBefore ?? fallback.SpacingBefore,
-            SpacingAfter = primary.SpacingAfter ?? fallback.SpacingAfter,
-            FirstLineIndent = primary.FirstLineIndent ?? fallback.FirstLineIndent,
-            HangingIndent = primary.HangingIndent ?? fallback.HangingIndent,
-            LeftIndent = primary.LeftIndent ?? fallback.LeftIndent,
-            RightIndent = primary.RightIndent ?? fallback.RightIndent,
+            SpacingBeforeTwips = primary.SpacingBeforeTwips ?? fallback.SpacingBeforeTwips,
+            SpacingAfterTwips = primary.SpacingAfterTwips ?? fallback.SpacingAfterTwips,
+            FirstLineIndentTwips = primary.FirstLineIndentTwips ?? fallback.FirstLineIndentTwips,
+            HangingIndentTwips = primary.HangingIndentTwips ?? fallback.HangingIndentTwips,
+            LeftIndentTwips = primary.LeftIndentTwips ?? fallback.LeftIndentTwips,
+            RightIndentTwips = primary.RightIndentTwips ?? fallback.RightIndentTwips,
             KeepNext = primary.KeepNext ?? fallback.KeepNext,
             KeepLines = primary.KeepLines ?? fallback.KeepLines,
             PageBreakBefore = primary.PageBreakBefore ?? fallback.PageBreakBefore,

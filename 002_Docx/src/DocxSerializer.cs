@@ -23,7 +23,7 @@ using VerticalAlignment = Avalonia.Layout.VerticalAlignment;
 /// <summary>
 /// Serializes a <see cref="DocumentSnapshot"/> to DOCX format using the Open XML SDK.
 /// </summary>
-internal sealed partial class DocxSerializer
+public sealed partial class DocxSerializer
 {
     /// <summary>
     /// Attributes in this namespace are written under the "acd" prefix. They carry layout details
@@ -128,7 +128,7 @@ internal sealed partial class DocxSerializer
             AppendDocumentSectionProperties(
                 snapshot,
                 renderedSectionCount > 0,
-                renderedSectionCount == 1 && _options.EmitExtensionMetadata);
+                renderedSectionCount == 1 && _options.EmitAcademicDocumentMetadata);
 
             _mainPart.Document.Save();
             package.Save();
@@ -325,7 +325,7 @@ internal sealed partial class DocxSerializer
             // the last section because the body-level sectPr written afterwards closes it.
             if (sectionIndex < sections.Count - 1)
             {
-                AppendMidDocumentSectionBreak(_options.EmitExtensionMetadata);
+                AppendMidDocumentSectionBreak(_options.EmitAcademicDocumentMetadata);
             }
         }
     }
@@ -446,7 +446,7 @@ internal sealed partial class DocxSerializer
             {
                 SerializeHyperlinkNode(snapshot, hyperlink, container);
             }
-            else if (child is InlineSnapshotNode { Kind: TextDocumentNodeKind.LineBreak })
+            else if (child is InlineSnapshotNode lineBreak && lineBreak.Kind == TextDocumentNodeKind.LineBreak)
             {
                 // An explicit LineBreak node becomes a run with a w:br and no run properties.
                 container.Append(new DocumentFormat.OpenXml.Wordprocessing.Run(new DocumentFormat.OpenXml.Wordprocessing.Break()));
@@ -1274,7 +1274,7 @@ internal sealed partial class DocxSerializer
         }
 
         // Export margins as custom metadata so they round-trip through WordprocessingML serialization.
-        if (_options.EmitExtensionMetadata)
+        if (_options.EmitAcademicDocumentMetadata)
         {
             if (tableNode.BlockFormatting.Margin is { } roundTripMargin)
             {
@@ -1285,7 +1285,7 @@ internal sealed partial class DocxSerializer
             }
         }
 
-        if (_options.EmitExtensionMetadata && tableFormatting.Columns is { Length: > 0 })
+        if (_options.EmitAcademicDocumentMetadata && tableFormatting.Columns is { Length: > 0 })
         {
             AppendTableColumnDefinitionsMetadata(tableProperties, tableFormatting.Columns);
         }
@@ -1299,7 +1299,7 @@ internal sealed partial class DocxSerializer
         // built.
         if (tableFormatting.Columns is { Length: > 0 } columns)
         {
-            var columnDefinitions = tableMetadata?.ColumnWidthDefinitions;
+            var columnDefinitions = tableMetadata?.GridColumnWidthsTwips;
             if (columnDefinitions is { Length: > 0 })
             {
                 columnWidthsTwips = columnDefinitions;

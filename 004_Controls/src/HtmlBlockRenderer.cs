@@ -3,8 +3,11 @@ using Avalonia.Controls.Documents.Serialization.Snapshot;
 using Markdig.Syntax;
 
 /// <summary>
-/// No Write override is present, so this renderer writes nothing itself for HTML blocks.
+/// Writes nothing, so HTML blocks are dropped from the snapshot.
 /// </summary>
 internal sealed class HtmlBlockRenderer : NodeRenderer<HtmlBlock>
 {
+    protected override void Write( SnapshotMarkdownRenderer renderer,HtmlBlock block )
+    {
+    }
 }

@@ -18,7 +18,7 @@ internal sealed class ListItemNodeKindHandler : BlockNodeKindHandler
 
     public override DocumentNode? CreateDocumentNode(RichTextElement element)
     {
-        return new ListItemNode((ListItem)element);
+        return new ListMarkerNode((ListItem)element);
     }
 
     /// <summary>

@@ -96,7 +96,7 @@ internal static class NestingRules
 	/// </summary>
 	internal static bool IsEmptyInlineNode(TextNode node)
 	{
-		if (node.u_.b > 0 || node.p_.Count > 0)
+		if (node.Span.Length > 0 || node.ChildNodes.Count > 0)
 		{
 			return false;
 		}
@@ -109,11 +109,11 @@ internal static class NestingRules
 	}
 	internal static bool IsBlockNode(TextNode node)
 	{
-		return IsBlockKind(node.m);
+		return IsBlockKind(node.Kind);
 	}
 	internal static bool IsInlineNode(TextNode node)
 	{
-		return (node.m.Flags & NodeKindFlags.Inline) != 0;
+		return (node.Kind.Flags & NodeKindFlags.Inline) != 0;
 	}
 	internal static bool IsInlineContainerKind(TextDocumentNodeKind kind)
 	{
@@ -174,7 +174,7 @@ internal static class NestingRules
 		}
 		else
 		{
-			return element.Node?.o_?.aa as RichTextElement;
+			return element.Node?.Parent?.Element as RichTextElement;
 		}
 	}
 }

@@ -47,8 +47,8 @@ internal sealed class ParagraphTextSource2 : ITextSource
         _document = document ?? throw new ArgumentNullException(nameof(document));
         _node = paragraphNode ?? throw new ArgumentNullException(nameof(paragraphNode));
         _property = defaultProperties ?? throw new ArgumentNullException(nameof(defaultProperties));
-        _markerStart = paragraphNode.v;
-        _mergedLength = paragraphNode.u_.b;
+        _markerStart = paragraphNode.StartOffset;
+        _mergedLength = paragraphNode.Span.Length;
         _measuringSize = measuringSize;
         _onMeasureChild = onMeasureChild;
     }
@@ -67,11 +67,11 @@ internal sealed class ParagraphTextSource2 : ITextSource
             return new TextEndOfParagraph();
 
         // Text run.
-        if (node.m == TextDocumentNodeKind.Run)
+        if (node.Kind == TextDocumentNodeKind.Run)
             return CreateTextRun(node, offset);
 
         // Line break.
-        if (node.m == TextDocumentNodeKind.LineBreak)
+        if (node.Kind == TextDocumentNodeKind.LineBreak)
             return CreateLineBreakRun(node, offset);
 
         // Inline UI container — embedded as an atomic element.
@@ -84,10 +84,10 @@ internal sealed class ParagraphTextSource2 : ITextSource
 
     private TextRun CreateTextRun(TextNode runNode, int absoluteOffset)
     {
-        var nodeStart = runNode.v;
+        var nodeStart = runNode.StartOffset;
         var paraEnd = _markerStart + _mergedLength;
         var offsetInNode = absoluteOffset - nodeStart;
-        var remainingInNode = runNode.u_.b - offsetInNode;
+        var remainingInNode = runNode.Span.Length - offsetInNode;
         var remainingInParagraph = paraEnd - absoluteOffset;
         // The chunk is cut off at the node end or the paragraph end, whichever comes first. For
         // example, a node at 10 of length 8, a paragraph ending at 15 and offset 12 give min(6, 3)
@@ -111,10 +111,10 @@ internal sealed class ParagraphTextSource2 : ITextSource
 
     private TextRun CreateLineBreakRun(TextNode lineBreakNode, int absoluteOffset)
     {
-        var nodeStart = lineBreakNode.v;
+        var nodeStart = lineBreakNode.StartOffset;
         var paraEnd = _markerStart + _mergedLength;
         var offsetInNode = absoluteOffset - nodeStart;
-        var remainingInNode = lineBreakNode.u_.b - offsetInNode;
+        var remainingInNode = lineBreakNode.Span.Length - offsetInNode;
         var remainingInParagraph = paraEnd - absoluteOffset;
         var chunkLength = Math.Min(remainingInNode, remainingInParagraph);
         if (chunkLength <= 0)
@@ -127,7 +127,7 @@ internal sealed class ParagraphTextSource2 : ITextSource
 
     private TextRun CreateEmbeddedRun(TextNode nodeWithUiContainer)
     {
-        if ((nodeWithUiContainer.aa ?? nodeWithUiContainer.i()) is RichInlineUIContainer { Child: { } child })
+        if ((nodeWithUiContainer.Element ?? nodeWithUiContainer.EnsureElement()) is RichInlineUIContainer { Child: { } child })
         {
             // Without a measuring size the child is not measured here. The callback still runs
             // either way.
@@ -146,14 +146,14 @@ internal sealed class ParagraphTextSource2 : ITextSource
 
     private TextRun DescendAndCreateRun(TextNode parentNode, int absoluteOffset)
     {
-        if (parentNode.p_.Count > 0)
+        if (parentNode.ChildNodes.Count > 0)
         {
-            foreach (var child in parentNode.p_)
+            foreach (var child in parentNode.ChildNodes)
             {
                 // Child offsets are relative to the parent. For example, a parent at 100 with a
                 // child at 5 of length 4 covers 105 to 108.
-                var childStart = parentNode.v + child.u_.a;
-                var childEnd = childStart + child.u_.b;
+                var childStart = parentNode.StartOffset + child.Span.Start;
+                var childEnd = childStart + child.Span.Length;
                 // The range is half-open and the first matching child wins. If no child contains
                 // the offset, the paragraph ends.
                 if (absoluteOffset >= childStart && absoluteOffset < childEnd)
@@ -168,12 +168,12 @@ internal sealed class ParagraphTextSource2 : ITextSource
 
     private TextRun CreateRunFromNode(TextNode node, int absoluteOffset)
     {
-        if (node.m == TextDocumentNodeKind.Run)
+        if (node.Kind == TextDocumentNodeKind.Run)
         {
             return CreateTextRun(node, absoluteOffset);
         }
 
-        if (node.m == TextDocumentNodeKind.LineBreak)
+        if (node.Kind == TextDocumentNodeKind.LineBreak)
         {
             return CreateLineBreakRun(node, absoluteOffset);
         }
@@ -189,13 +189,13 @@ internal sealed class ParagraphTextSource2 : ITextSource
     private static bool IsEmbeddedElement(TextNode node)
     {
         // InlineUIContainer nodes are atomic
-        if (node.m == TextDocumentNodeKind.InlineUIContainer)
+        if (node.Kind == TextDocumentNodeKind.InlineUIContainer)
             return true;
 
         // An inline kind that is neither a container nor a leaf, and has no children, is also
         // treated as atomic.
-        return (node.m.Flags&(NodeKindFlags.Inline | NodeKindFlags.InlineContainer | NodeKindFlags.Leaf)) == NodeKindFlags.Inline &&
-               node.p_.Count == 0;
+        return (node.Kind.Flags&(NodeKindFlags.Inline | NodeKindFlags.InlineContainer | NodeKindFlags.Leaf)) == NodeKindFlags.Inline &&
+               node.ChildNodes.Count == 0;
     }
 
     private TextNode? GetParagraphNode(int absoluteOffset)
@@ -215,10 +215,10 @@ internal sealed class ParagraphTextSource2 : ITextSource
         }
 
         // A paragraph without children serves every offset from its own node.
-        if (_node.p_.Count == 0)
+        if (_node.ChildNodes.Count == 0)
             return _node;
 
-        return _document.fc(_node, absoluteOffset);
+        return _document.GetLeafAtOffset(_node, absoluteOffset);
     }
 }
 
@@ -262,10 +262,10 @@ internal sealed class ParagraphTextSource : ITextSource
         _paraProperties = defaultProperties ?? throw new ArgumentNullException(nameof(defaultProperties));
         // This is the fallback element when no node on a leaf's parent chain has a
         // RichTextElement.
-        _cachedRichText = (paragraphNode.aa ?? paragraphNode.i()) as RichTextElement;
+        _cachedRichText = (paragraphNode.Element ?? paragraphNode.EnsureElement()) as RichTextElement;
 
-        _contentStart = paragraphNode.v;
-        _contentLength = paragraphNode.u_.b;
+        _contentStart = paragraphNode.StartOffset;
+        _contentLength = paragraphNode.Span.Length;
         _measuringSize = measuringSize;
         _onMeasureChild = onMeasureChild;
     }
@@ -281,10 +281,10 @@ internal sealed class ParagraphTextSource : ITextSource
         if (node is null)
             return new TextEndOfParagraph();
 
-        if (node.m == TextDocumentNodeKind.Run)
+        if (node.Kind == TextDocumentNodeKind.Run)
             return CreateTextRun(node, offset);
 
-        if (node.m == TextDocumentNodeKind.LineBreak)
+        if (node.Kind == TextDocumentNodeKind.LineBreak)
             return CreateLineBreakRun(node, offset);
 
         // Image or inline UI container — embedded as an atomic element.
@@ -296,10 +296,10 @@ internal sealed class ParagraphTextSource : ITextSource
 
     private TextRun CreateTextRun(TextNode runNode, int absoluteOffset)
     {
-        var nodeStart = runNode.v;
+        var nodeStart = runNode.StartOffset;
         var paraEnd = _contentStart + _contentLength;
         var offsetInNode = absoluteOffset - nodeStart;
-        var remainingInNode = runNode.u_.b - offsetInNode;
+        var remainingInNode = runNode.Span.Length - offsetInNode;
         var remainingInParagraph = paraEnd - absoluteOffset;
         var chunkLength = Math.Min(remainingInNode, remainingInParagraph);
         if (chunkLength <= 0)
@@ -316,10 +316,10 @@ internal sealed class ParagraphTextSource : ITextSource
 
     private TextRun CreateLineBreakRun(TextNode lineBreakNode, int absoluteOffset)
     {
-        var nodeStart = lineBreakNode.v;
+        var nodeStart = lineBreakNode.StartOffset;
         var paraEnd = _contentStart + _contentLength;
         var offsetInNode = absoluteOffset - nodeStart;
-        var remainingInNode = lineBreakNode.u_.b - offsetInNode;
+        var remainingInNode = lineBreakNode.Span.Length - offsetInNode;
         var remainingInParagraph = paraEnd - absoluteOffset;
         var chunkLength = Math.Min(remainingInNode, remainingInParagraph);
         if (chunkLength <= 0)
@@ -330,7 +330,7 @@ internal sealed class ParagraphTextSource : ITextSource
 
     private TextRun CreateEmbeddedRun(TextNode nodeWithUiContainer)
     {
-        if ((nodeWithUiContainer.aa ?? nodeWithUiContainer.i()) is RichInlineUIContainer { Child: { } child })
+        if ((nodeWithUiContainer.Element ?? nodeWithUiContainer.EnsureElement()) is RichInlineUIContainer { Child: { } child })
         {
             if (_measuringSize is { } measuringSize)
                 child.Measure(measuringSize);
@@ -346,12 +346,12 @@ internal sealed class ParagraphTextSource : ITextSource
     private TextRun DescendAndCreateRun(TextNode parentNode, int absoluteOffset)
     {
         // Descend into children to find the run containing the offset
-        if (parentNode.p_.Count > 0)
+        if (parentNode.ChildNodes.Count > 0)
         {
-            foreach (var child in parentNode.p_)
+            foreach (var child in parentNode.ChildNodes)
             {
-                var childStart = parentNode.v + child.u_.a;
-                var childEnd = childStart + child.u_.b;
+                var childStart = parentNode.StartOffset + child.Span.Start;
+                var childEnd = childStart + child.Span.Length;
 
                 if (absoluteOffset >= childStart && absoluteOffset < childEnd)
                 {
@@ -365,12 +365,12 @@ internal sealed class ParagraphTextSource : ITextSource
 
     private TextRun CreateRunFromNode(TextNode node, int absoluteOffset)
     {
-        if (node.m == TextDocumentNodeKind.Run)
+        if (node.Kind == TextDocumentNodeKind.Run)
         {
             return CreateTextRun(node, absoluteOffset);
         }
 
-        if (node.m == TextDocumentNodeKind.LineBreak)
+        if (node.Kind == TextDocumentNodeKind.LineBreak)
         {
             return CreateLineBreakRun(node, absoluteOffset);
         }
@@ -386,12 +386,12 @@ internal sealed class ParagraphTextSource : ITextSource
     private static bool IsEmbeddedElement(TextNode node)
     {
         // InlineUIContainer/Image nodes are atomic
-        if (node.m == TextDocumentNodeKind.InlineUIContainer || node.m == TextDocumentNodeKind.Image)
+        if (node.Kind == TextDocumentNodeKind.InlineUIContainer || node.Kind == TextDocumentNodeKind.Image)
             return true;
 
-        return (node.m.Flags & (NodeKindFlags.Inline | NodeKindFlags.InlineContainer | NodeKindFlags.Leaf))
+        return (node.Kind.Flags & (NodeKindFlags.Inline | NodeKindFlags.InlineContainer | NodeKindFlags.Leaf))
                == NodeKindFlags.Inline
-               && node.p_.Count == 0;
+               && node.ChildNodes.Count == 0;
     }
 
     private TextNode? GetParagraphNode(int absoluteOffset)
@@ -406,10 +406,10 @@ internal sealed class ParagraphTextSource : ITextSource
             return null;
         }
 
-        if (_node.p_.Count == 0)
+        if (_node.ChildNodes.Count == 0)
             return _node;
 
-        return _document.fc(_node, absoluteOffset);
+        return _document.GetLeafAtOffset(_node, absoluteOffset);
     }
 
     // Walks up from the leaf to the nearest node that maps to a RichTextElement and uses
@@ -417,12 +417,12 @@ internal sealed class ParagraphTextSource : ITextSource
     // default properties.
     private TextRunProperties ResolveCharacterProperties(TextNode textLeaf)
     {
-        for (var current = textLeaf; current != null; current = current.o_)
+        for (var current = textLeaf; current != null; current = current.Parent)
         {
-            AvaloniaObject? element = current.aa;
-            // i() is consulted only when v_ is set and aa is null.
-            if (element == null && current.v_)
-                element = current.i();
+            AvaloniaObject? element = current.Element;
+            // EnsureElement() is consulted only when CanCreateElement is set and Element is null.
+            if (element == null && current.CanCreateElement)
+                element = current.EnsureElement();
 
             if (element is RichTextElement richTextElement)
                 return ParagraphNode.GetTextRunProperties(richTextElement);

@@ -107,9 +107,9 @@ internal static class TextRunFactory
         // Each property is filled with ??=, so the nearest node that sets it wins. The base node's
         // own formatting is still read, because the stop check comes after it. If baseNode is
         // never met, the walk goes on until the parent chain ends.
-        for (var current = node; current != null; current = current.o_)
+        for (var current = node; current != null; current = current.Parent)
         {
-            var snapshotNode = current.f();
+            var snapshotNode = current.GetSnapshotNode();
 
             if (snapshotNode != null)
             {
@@ -146,7 +146,7 @@ internal static class TextRunFactory
                         sawSub = true;
                 }
             }
-            else if (current.aa is RichTextElement richTextElement)
+            else if (current.Element is RichTextElement richTextElement)
             {
                 return ParagraphNode.GetTextRunProperties(richTextElement);
             }

@@ -4,21 +4,21 @@ internal sealed class FontTable
 {
     private readonly Dictionary<int, string> _styles = new();
 
-    public int Cursor { get; set; }
+    public int DefaultFontIndex { get; set; }
 
     /// <summary>
     /// A repeated index replaces the earlier name.
     /// </summary>
-    public void Set(int index, string name) => _styles[index] = name;
+    public void AddFont(int index, string name) => _styles[index] = name;
 
-    public string? Get(int index) => _styles.TryGetValue(index, out var name) ? name : null;
+    public string? GetFontName(int index) => _styles.TryGetValue(index, out var name) ? name : null;
 
     public int Count => _styles.Count;
 
     public void Clear()
     {
         _styles.Clear();
-        // Cursor returns to 0 along with the entries.
-        Cursor = 0;
+        // The default font index returns to 0 along with the entries.
+        DefaultFontIndex = 0;
     }
 }

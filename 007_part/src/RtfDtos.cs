@@ -2,98 +2,102 @@ using Avalonia.Controls.Documents.Serialization.Rtf;
 
 internal abstract class RtfMetadataBase
 {
-    public string? Key { get; init; }
+    public string? Key { get; set; }
 }
 
 internal sealed class RunFormatMetadata : RtfMetadataBase
 {
+    public int? AsciiFontIndex { get; set; }
+
+    public int? ForeColorIndex { get; set; }
+
+    public int? BackColorIndex { get; set; }
+
     /// <summary>
-    /// This Key hides the base Key. Code holding an RtfMetadataBase reference reads the base
-    /// property, which initializing this one does not set.
+    /// The underline word (uldb, uld, ulwave ...) when it is not a plain ul.
     /// </summary>
-    public new string? Key { get; init; }
-
-    public int? StartAt { get; init; }
-
-    public int? LeftIndent { get; init; }
-
-    public int? FirstLineIndent { get; init; }
-
-    public int? TextIndent { get; init; }
-
-    public int? TabPosition { get; init; }
-
-    public int? Alignment { get; init; }
+    public string? UnderlineKeyword { get; set; }
 }
 
 internal sealed class ImageMetadata : RtfMetadataBase
 {
     /// <summary>
-    /// This hides the base Key in the same way as RunFormatMetadata does, so base-typed access does
-    /// not see this value.
+    /// The picture type word, pngblip or jpegblip.
     /// </summary>
-    public new string? Key { get; init; }
+    public string? RtfType { get; set; }
 
-    public int? StartAt { get; init; }
+    public int? PictWidthTwips { get; set; }
 
-    public int? LeftIndent { get; init; }
+    public int? PictHeightTwips { get; set; }
 
-    public int? FirstLineIndent { get; init; }
+    public int? GoalWidthTwips { get; set; }
 
-    public int? TextIndent { get; init; }
+    public int? GoalHeightTwips { get; set; }
 
-    public int? TabPosition { get; init; }
+    public int? ScaleXPercent { get; set; }
 
-    public int? Alignment { get; init; }
+    public int? ScaleYPercent { get; set; }
 }
 
 internal sealed class ParagraphFormatMetadata : RtfMetadataBase
 {
+    public RtfTabStopMetadata[]? TabStops { get; set; }
+
+    public RtfBorderMetadata? LeftBorder { get; set; }
+
+    public RtfBorderMetadata? RightBorder { get; set; }
+
+    public RtfBorderMetadata? TopBorder { get; set; }
+
+    public RtfBorderMetadata? BottomBorder { get; set; }
+
+    public int? SpaceBeforeTwips { get; set; }
+
+    public int? SpaceAfterTwips { get; set; }
+
+    public int? LeftIndentTwips { get; set; }
+
+    public int? RightIndentTwips { get; set; }
+
+    public int? FirstLineIndentTwips { get; set; }
+
+    public int? Alignment { get; set; }
+
+    public int? LineSpacingTwips { get; set; }
+
+    public int? LineSpacingRule { get; set; }
+
+    public int? OutlineLevel { get; set; }
+
+    public int? ListId { get; set; }
+
+    public int? ListLevel { get; set; }
+
+    public int? StyleIndex { get; set; }
+
+    public int? ContextId { get; set; }
+
+    public bool? KeepTogether { get; set; }
+
+    public bool? KeepWithNext { get; set; }
+
+    public bool? PageBreakBefore { get; set; }
+
+    public bool? WidowOrphanControl { get; set; }
+
     /// <summary>
-    /// This Key hides the base string Key with a tab stop array, so base-typed access sees only the
-    /// string.
+    /// The \shadingN percentage.
     /// </summary>
-    public new RtfTabStopMetadata[]? Key { get; init; }
+    public int? ShadingPercent { get; set; }
 
-    public RtfBorderMetadata? LeftBorder { get; init; }
+    public int? ShadingForegroundColorIndex { get; set; }
 
-    public RtfBorderMetadata? RightBorder { get; init; }
+    public int? ShadingBackgroundColorIndex { get; set; }
 
-    public RtfBorderMetadata? TopBorder { get; init; }
+    /// <summary>
+    /// The list item's own indents, kept on the list item rather than its paragraph.
+    /// </summary>
+    public int? ListLeftIndentTwips { get; set; }
 
-    public RtfBorderMetadata? BottomBorder { get; init; }
-
-    public int? SpaceBefore { get; init; }
-
-    public int? SpaceAfter { get; init; }
-
-    public int? LeftIndent { get; init; }
-
-    public int? RightIndent { get; init; }
-
-    public int? FirstLineIndent { get; init; }
-
-    public int? Alignment { get; init; }
-
-    public int? LineSpacing { get; init; }
-
-    public int? LineSpacingRule { get; init; }
-
-    public int? OutlineLevel { get; init; }
-
-    public int? ListId { get; init; }
-
-    public int? ListLevel { get; init; }
-
-    public int? StyleId { get; init; }
-
-    public int? ContextId { get; init; }
-
-    public bool? KeepLines { get; init; }
-
-    public bool? KeepWithNext { get; init; }
-
-    public bool? PageBreakBefore { get; init; }
-
-    public bool? WidowControl { get; init; }
+    public int? ListFirstLineIndentTwips { get; set; }
 }

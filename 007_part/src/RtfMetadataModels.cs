@@ -3,9 +3,6 @@ using Avalonia.Controls.Documents.Primitives.DocumentNodes;
 using Avalonia.Controls.Documents.Serialization.Rtf;
 using Avalonia.Media;
 
-/// <summary>
-/// Yields argb, or 0 when it is null.
-/// </summary>
 internal readonly record struct BorderSpec
 {
     public BlockBorderStyle Style { get; init; }
@@ -19,7 +16,7 @@ internal readonly record struct BorderSpec
 
 internal readonly record struct ShadingSpec
 {
-    public int Pattern { get; init; }
+    public int Percent { get; init; }
 
     public uint ForegroundArgb { get; init; }
 
@@ -38,6 +35,8 @@ internal readonly record struct ListLevel
 
     public double TextIndent { get; init; }
 
+    public double TabPosition { get; init; }
+
     public TextAlignment TextAlignment { get; init; }
 }
 
@@ -48,7 +47,7 @@ internal sealed class ColorTable
     /// </summary>
     private readonly List<Color> _colors = [];
 
-    public void Add(Color color) => _colors.Add(color);
+    public void AddColor(Color color) => _colors.Add(color);
 
     /// <summary>
     /// Indices are 1-based. Index 1 returns the first added color. An index of 0 or below returns

@@ -620,7 +620,7 @@ internal sealed class RtfParser
                 levelIndex = 0;
               ListLevel level = definition.Levels[levelIndex];
               this.state.ListMarkerStyle = level.MarkerStyle;
-              this.state.ListStart = level.StartAt;
+              this.state.ListStart = level.StartIndex;
               if (this.state.LeftIndentTwips == 0 && level.LeftIndent > 0.0)
                 this.state.LeftIndentTwips = (int) (level.LeftIndent * 15.0);
               if (this.state.FirstLineIndentTwips == 0 && level.FirstLineIndent != 0.0)
@@ -639,7 +639,7 @@ internal sealed class RtfParser
         {
           ListLevel level = this.state.ListLevels[this.state.ListLevelIndex];
           this.state.ListMarkerStyle = level.MarkerStyle;
-          this.state.ListStart = level.StartAt;
+          this.state.ListStart = level.StartIndex;
           // An indent equal to level 0's counts as inherited, so it can be replaced by the deeper
           // level's indent; an explicitly different indent is kept.
           int baseLeftIndent = this.state.ListLevels.Count <= 0 || !(this.state.ListLevels[0].LeftIndent > 0.0) ? 0 : (int) (this.state.ListLevels[0].LeftIndent * 15.0);
@@ -1746,8 +1746,8 @@ internal sealed class RtfParser
       BottomBorder = RtfParser.CreateBorderMetadataWithColor(a.BottomBorder, a.BottomBorderColorIndex)
     };
     metadata.ShadingPercent = a.Shading.Percent == 0 ? new int?() : new int?(a.Shading.Percent);
-    metadata.ForegroundColorIndex = a.ForegroundColorIndex <= 0 ? new int?() : new int?(a.ForegroundColorIndex);
-    metadata.BackgroundColorIndex = a.BackgroundColorIndex <= 0 ? new int?() : new int?(a.BackgroundColorIndex);
+    metadata.ShadingForegroundColorIndex = a.ForegroundColorIndex <= 0 ? new int?() : new int?(a.ForegroundColorIndex);
+    metadata.ShadingBackgroundColorIndex = a.BackgroundColorIndex <= 0 ? new int?() : new int?(a.BackgroundColorIndex);
     metadata.LineSpacingTwips = a.LineSpacingTwips == 0 ? new int?() : new int?(a.LineSpacingTwips);
     metadata.LineSpacingRule = a.LineSpacingTwips == 0 ? new int?() : new int?((int) a.LineSpacingRule);
     metadata.FirstLineIndentTwips = a.FirstLineIndentTwips == 0 ? new int?() : new int?(a.FirstLineIndentTwips);
@@ -1759,7 +1759,7 @@ internal sealed class RtfParser
     metadata.KeepTogether = !a.KeepTogether ? new bool?() : new bool?(true);
     metadata.PageBreakBefore = !a.PageBreakBefore ? new bool?() : new bool?(true);
     // Widow control is on by default, so only its absence is recorded.
-    metadata.WidowControl = a.WidowControl ? new bool?() : new bool?(false);
+    metadata.WidowOrphanControl = a.WidowControl ? new bool?() : new bool?(false);
     metadata.StyleIndex = a.StyleIndex == 0 ? new int?() : new int?(a.StyleIndex);
     this.trace?.Trace("CreateMetadata.Exit", a, (string) null, (object) metadata);
     return metadata;
@@ -2850,7 +2850,7 @@ internal sealed class RtfParser
         this.pendingListLevel = this.pendingListLevel with { MarkerStyle = RtfParser.MapLevelNumberFormat(parameter.GetValueOrDefault()) };
         break;
       case "levelstartat":
-        this.pendingListLevel = this.pendingListLevel with { StartAt = parameter.GetValueOrDefault(1) };
+        this.pendingListLevel = this.pendingListLevel with { StartIndex = parameter.GetValueOrDefault(1) };
         break;
       // Indent and font words count only inside a listlevel, since the same words can also appear
       // on the list itself.
@@ -2976,8 +2976,8 @@ internal sealed class RtfParser
       if (fontName != null)
         this.pendingListLevel = this.pendingListLevel with { MarkerStyle = RtfParser.GetBulletStyleForFont(fontName, this.levelBulletChar) };
     }
-    if (this.pendingListLevel.StartAt <= 0)
-      this.pendingListLevel = this.pendingListLevel with { StartAt = 1 };
+    if (this.pendingListLevel.StartIndex <= 0)
+      this.pendingListLevel = this.pendingListLevel with { StartIndex = 1 };
     this.pendingListLevels.Add(this.pendingListLevel);
     this.inListLevel = false;
     this.inLevelText = false;
@@ -3281,7 +3281,7 @@ internal sealed class RtfParser
     // are used.
     TableColumnWidth[] columnWidths = RtfParser.ParseColumnWidths(this.tableColumnSpec, columnEdges.Count);
     if (columnWidths != null)
-      this.builder.SetTableColumns((IReadOnlyList<TableColumnWidth>) columnWidths);
+      this.builder.SetTableColumnWidths((IReadOnlyList<TableColumnWidth>) columnWidths);
     else
       this.builder.SetTableColumns((IReadOnlyList<double>) widths);
     this.builder.SetTableFormatMetadata((object) new TableFormatMetadata()

@@ -28,6 +28,10 @@ internal static partial class RtfSnapshotConverter
         }
     }
 
+    /// <summary>
+    /// Yields argb, or 0 when it is null. The colour index is not looked up: the converter has no
+    /// colour table.
+    /// </summary>
     private static uint GetBgr(int? colorIndex, uint? argb)
     {
         return argb.GetValueOrDefault();

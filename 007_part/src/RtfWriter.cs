@@ -233,16 +233,16 @@ internal sealed partial class RtfWriter
                     LeftBorder = borderMetadata.LeftBorder,
                     RightBorder = borderMetadata.RightBorder,
                     BottomBorder = borderMetadata.BottomBorder,
-                    ShadingColorIndex = borderMetadata.ShadingColorIndex,
+                    ShadingPercent = borderMetadata.ShadingPercent,
                     ShadingForegroundColorIndex = borderMetadata.ShadingForegroundColorIndex,
                     ShadingBackgroundColorIndex = borderMetadata.ShadingBackgroundColorIndex ?? bgIndex,
-                    LineSpacing = borderMetadata.LineSpacing,
+                    LineSpacingTwips = borderMetadata.LineSpacingTwips,
                     LineSpacingRule = borderMetadata.LineSpacingRule,
-                    FirstLineIndent = borderMetadata.FirstLineIndent,
-                    LeftIndent = borderMetadata.LeftIndent,
-                    RightIndent = borderMetadata.RightIndent,
-                    SpaceBefore = borderMetadata.SpaceBefore,
-                    SpaceAfter = borderMetadata.SpaceAfter
+                    FirstLineIndentTwips = borderMetadata.FirstLineIndentTwips,
+                    LeftIndentTwips = borderMetadata.LeftIndentTwips,
+                    RightIndentTwips = borderMetadata.RightIndentTwips,
+                    SpaceBeforeTwips = borderMetadata.SpaceBeforeTwips,
+                    SpaceAfterTwips = borderMetadata.SpaceAfterTwips
                 });
                 _diagnostics?.Emit("AfterMetadataUpdate.Preserved", "Block", metadata: node.FormatMetadata);
             }
@@ -465,7 +465,7 @@ internal sealed partial class RtfWriter
     {
         switch (node.Kind)
         {
-            case TextDocumentNodeKind.List:
+            case var kind when kind == TextDocumentNodeKind.List:
                 SerializeList(
                     snapshot,
                     node,
@@ -474,11 +474,11 @@ internal sealed partial class RtfWriter
                     ref isFirstParagraph);
                 break;
 
-            case TextDocumentNodeKind.Table:
+            case var kind when kind == TextDocumentNodeKind.Table:
                 SerializeTable(snapshot, node, ref previousRunStyle, ref isFirstParagraph);
                 break;
 
-            case TextDocumentNodeKind.Paragraph:
+            case var kind when kind == TextDocumentNodeKind.Paragraph:
                 SerializeParagraph(
                     snapshot,
                     node,
@@ -715,7 +715,7 @@ internal sealed partial class RtfWriter
 
         // Shading words are written only when a shading percentage other than 0 is stored. The
         // \cbpat fallback uses the run's background colour, which is registered on demand.
-        if (meta.ShadingColorIndex is { } shading && shading != 0)
+        if (meta.ShadingPercent is { } shading && shading != 0)
         {
             _diagnostics?.Emit("EmitControlWord.shading", text: $"\\shading{shading}");
             _writer.Write(@"\shading");
@@ -743,31 +743,31 @@ internal sealed partial class RtfWriter
             }
         }
 
-        if (meta.FirstLineIndent is { } fi && fi != 0)
+        if (meta.FirstLineIndentTwips is { } fi && fi != 0)
         {
             _writer.Write(@"\fi");
             WriteInt(fi);
         }
 
-        if (meta.LeftIndent is { } li && li != 0)
+        if (meta.LeftIndentTwips is { } li && li != 0)
         {
             _writer.Write(@"\li");
             WriteInt(li);
         }
 
-        if (meta.RightIndent is { } ri && ri != 0)
+        if (meta.RightIndentTwips is { } ri && ri != 0)
         {
             _writer.Write(@"\ri");
             WriteInt(ri);
         }
 
-        if (meta.SpaceBefore is { } sb && sb != 0)
+        if (meta.SpaceBeforeTwips is { } sb && sb != 0)
         {
             _writer.Write(@"\sb");
             WriteInt(sb);
         }
 
-        if (meta.SpaceAfter is { } sa && sa != 0)
+        if (meta.SpaceAfterTwips is { } sa && sa != 0)
         {
             _writer.Write(@"\sa");
             WriteInt(sa);
@@ -775,7 +775,7 @@ internal sealed partial class RtfWriter
 
         // A LineSpacingRule of 2 adds \slmult1, so the reader treats \sl as a multiple of single
         // spacing. Any other rule leaves \sl as an exact or minimum height in twips.
-        if (meta.LineSpacing is { } ls && ls != 0)
+        if (meta.LineSpacingTwips is { } ls && ls != 0)
         {
             _writer.Write(@"\sl");
             WriteInt(ls);
@@ -1267,7 +1267,7 @@ internal sealed partial class RtfWriter
         var inline = node is InlineSnapshotNode inlineNode ? inlineNode.InlineFormatting : InlineFormatting.Default;
         var effectiveInline = MergeInline(inline, inheritedInline);
         var tef = MergeTef(node.TextElementFormatting, inheritedTef);
-        var underlineStyle = node.GetFormatMetadata<RunFormatMetadata>()?.UnderlineStyle ?? inheritedUnderlineStyle;
+        var underlineStyle = node.GetFormatMetadata<RunFormatMetadata>()?.UnderlineKeyword ?? inheritedUnderlineStyle;
 
         foreach (var child in node.Children)
         {
@@ -1288,7 +1288,7 @@ internal sealed partial class RtfWriter
                 var childInline = child is InlineSnapshotNode inl ? inl.InlineFormatting : InlineFormatting.Default;
                 var childEffInline = MergeInline(childInline, effectiveInline);
                 var childTef = MergeTef(child.TextElementFormatting, tef);
-                var childUnderlineStyle = child.GetFormatMetadata<RunFormatMetadata>()?.UnderlineStyle ?? underlineStyle;
+                var childUnderlineStyle = child.GetFormatMetadata<RunFormatMetadata>()?.UnderlineKeyword ?? underlineStyle;
                 WriteRunFormatting(childTef, childEffInline, childUnderlineStyle, ref previousRunStyle);
 
                 WriteChildTextContentWithFormatting(snapshot, child);
@@ -1514,10 +1514,10 @@ internal sealed partial class RtfWriter
             }
         }
 
-        // Half-points are the \fs unit, so the size is doubled and truncated: 10.75 gives 21. A
+        // Half-points are the \fs unit and a pixel is 1.5 of them, rounded: 14 px gives 21. A
         // missing size returns to \fs24, which is 12 pt and is written only if a size was set
         // earlier. Sizes that round to 0 half-points are handled as missing.
-        var fontSizeHalfPts = tef.FontSize.HasValue ? (int)(tef.FontSize.Value * 2) : 0;
+        var fontSizeHalfPts = tef.FontSize.HasValue ? (int)Math.Round(tef.FontSize.Value * 1.5) : 0;
         if (fontSizeHalfPts == 0 && previousRunStyle.FontSize != 0)
         {
             _writer.Write(@"\fs24 ");
@@ -1636,7 +1636,7 @@ internal sealed partial class RtfWriter
     {
         _writer.Write(@"{\listlevel");
 
-        var nfc = ToRtfListNumberFormat(level.Marker);
+        var nfc = ToRtfListNumberFormat(level.MarkerStyle);
         _writer.Write(@"\levelnfc");
         WriteInt(nfc);
 
@@ -1657,15 +1657,15 @@ internal sealed partial class RtfWriter
 
         if (nfc == 23)
         {
-            WriteListLevelText(level.Marker);
+            WriteListLevelText(level.MarkerStyle);
             _writer.Write(@"{\levelnumbers;}");
-            var symFontIdx = RegisterFont(GetListLevelNumbersFont(level.Marker));
+            var symFontIdx = RegisterFont(GetListLevelNumbersFont(level.MarkerStyle));
             _writer.Write(@"\f");
             WriteInt(symFontIdx);
         }
         else
         {
-            WriteNumberedListLevelText(level.Marker);
+            WriteNumberedListLevelText(level.MarkerStyle);
         }
 
         _writer.Write('}');
@@ -1732,7 +1732,7 @@ internal sealed partial class RtfWriter
         var listData = FindListDefinition(listNode, list);
 
         var marker = listData?.Levels.Count > 0
-            ? listData.Levels[0].Marker
+            ? listData.Levels[0].MarkerStyle
             : list?.ListFormatting.MarkerStyle ?? TextMarkerStyle.Disc;
         var startIndex = listData?.Levels.Count > 0
             ? listData.Levels[0].StartIndex
@@ -1880,18 +1880,18 @@ internal sealed partial class RtfWriter
                     listItem.FormatMetadata is ParagraphFormatMetadata cMeta)
                 {
                     _diagnostics?.Emit("WriteListItem.UsingMetadata", "ListItem", metadata: cMeta);
-                    if (cMeta.ListItemLeftIndent.HasValue)
+                    if (cMeta.ListLeftIndentTwips.HasValue)
                     {
                         _writer.Write(@"\li");
-                        WriteInt(cMeta.ListItemLeftIndent.Value);
-                        _diagnostics?.Emit("EmitControlWord.li", "ListItem", metadata: cMeta, text: $"\\li{cMeta.ListItemLeftIndent.Value}");
+                        WriteInt(cMeta.ListLeftIndentTwips.Value);
+                        _diagnostics?.Emit("EmitControlWord.li", "ListItem", metadata: cMeta, text: $"\\li{cMeta.ListLeftIndentTwips.Value}");
                     }
 
-                    if (cMeta.ListItemFirstLineIndent.HasValue)
+                    if (cMeta.ListFirstLineIndentTwips.HasValue)
                     {
                         _writer.Write(@"\fi");
-                        WriteInt(cMeta.ListItemFirstLineIndent.Value);
-                        _diagnostics?.Emit("EmitControlWord.fi", "ListItem", metadata: cMeta, text: $"\\fi{cMeta.ListItemFirstLineIndent.Value}");
+                        WriteInt(cMeta.ListFirstLineIndentTwips.Value);
+                        _diagnostics?.Emit("EmitControlWord.fi", "ListItem", metadata: cMeta, text: $"\\fi{cMeta.ListFirstLineIndentTwips.Value}");
                     }
 
                     WriteListItemParagraphFormatting(itemBlock.BlockFormatting, iLvl, useTemplateIndents: true);
@@ -2353,7 +2353,7 @@ internal sealed partial class RtfWriter
                 rowHeightWritten = true;
             }
 
-            if (rowMeta.HeaderRow == true)
+            if (rowMeta.IsHeaderRow == true)
             {
                 _writer.Write(@"\trhdr");
             }
@@ -3034,13 +3034,13 @@ internal sealed partial class RtfWriter
 
         if (node.FormatMetadata is ParagraphFormatMetadata carried)
         {
-            if (carried.LeftIndent is { } li && li > 0)
+            if (carried.LeftIndentTwips is { } li && li > 0)
             {
                 // Carried indents are in twips, so dividing by 15 turns them back into DIP.
                 inset += li / 15d;
             }
 
-            if (carried.RightIndent is { } ri && ri > 0)
+            if (carried.RightIndentTwips is { } ri && ri > 0)
             {
                 inset += ri / 15d;
             }
@@ -3067,7 +3067,7 @@ internal sealed partial class RtfWriter
         var tableMetadata = tableNode.FormatMetadata as TableFormatMetadata;
         var hasDeclaredColumns =
             table?.TableFormatting.Columns is { Length: > 0 } ||
-            tableMetadata?.Columns is { Length: > 0 };
+            tableMetadata?.ColumnWidths is { Length: > 0 };
 
         if (!hasDeclaredColumns)
         {
@@ -3103,7 +3103,7 @@ internal sealed partial class RtfWriter
 
         var declaredColumns = table?.TableFormatting.Columns;
         if (declaredColumns is not { Length: > 0 } &&
-            tableMetadata?.Columns is { Length: > 0 } metadataColumns)
+            tableMetadata?.ColumnWidths is { Length: > 0 } metadataColumns)
         {
             declaredColumns = metadataColumns;
         }
@@ -3304,15 +3304,15 @@ internal sealed partial class RtfWriter
 
         var tableMetadata = tableNode.FormatMetadata as TableFormatMetadata;
         if (tableMetadata is not null &&
-            !string.IsNullOrWhiteSpace(tableMetadata.AcdTblCols))
+            !string.IsNullOrWhiteSpace(tableMetadata.ColumnSpec))
         {
             _writer.Write(@"{\*\acdtblcols ");
-            _writer.Write(tableMetadata.AcdTblCols);
+            _writer.Write(tableMetadata.ColumnSpec);
             _writer.Write('}');
             return;
         }
 
-        var columns = tableMetadata?.Columns;
+        var columns = tableMetadata?.ColumnWidths;
         if (columns is not { Length: > 0 })
         {
             columns = table?.TableFormatting.Columns;
@@ -3420,12 +3420,12 @@ internal sealed partial class RtfWriter
         {
             levels[level] = new ListLevel
             {
-                Marker = marker,
+                MarkerStyle = marker,
                 StartIndex = level == 0 ? baseStart : 1,
                 LeftIndent = 48 * (level + 1),
                 FirstLineIndent = -24,
                 TabPosition = 0,
-                Alignment = TextAlignment.Left
+                TextAlignment = TextAlignment.Left
             };
         }
 

@@ -249,11 +249,11 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 	}
 
 	/// <summary>
-	/// Both values must pass IsOrdinaryRangeWidth and differ by at most 0.01.
+	/// Both values must be finite and differ by at most 0.01.
 	/// </summary>
 	internal static bool AreTextTransitionRangeWidthsEquivalent(double rangeWidth, double fragmentWidth)
-		=> IsOrdinaryRangeWidth(rangeWidth) &&
-			IsOrdinaryRangeWidth(fragmentWidth) &&
+		=> IsTextTransitionFiniteDouble(rangeWidth) &&
+			IsTextTransitionFiniteDouble(fragmentWidth) &&
 			Math.Abs(rangeWidth - fragmentWidth) <= 0.01;
 
 	internal static bool CanUseWholeLineTextTransition(
@@ -261,11 +261,11 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 		TextTransitionEndpointLayout newEndpoint)
 	{
 		// Culture and flow direction must match on both ends, and both endpoints must have valid
-		// geometry. When this fails, CreateTextTransitionLayout returns null.
+		// geometry. When this fails, CreateDefaultTextTransitionLayout returns null.
 		return Equals(oldEndpoint.Culture, newEndpoint.Culture) &&
 			oldEndpoint.FlowDirection == newEndpoint.FlowDirection &&
-			AreTextTransitionEndpointLayoutGeometryValid(oldEndpoint) &&
-			AreTextTransitionEndpointLayoutGeometryValid(newEndpoint);
+			IsValidTextTransitionEndpointLayout(oldEndpoint) &&
+			IsValidTextTransitionEndpointLayout(newEndpoint);
 	}
 
 	private TextTransitionForegroundResources<FormattedText> CreateTextTransitionForegroundResources(
@@ -302,7 +302,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 			transitionForegroundResource);
 	}
 
-	private TextTransitionLayout? CreateTextTransitionLayout(
+	private TextTransitionLayout? CreateDefaultTextTransitionLayout(
 		TextTransitionEndpoint oldEndpoint,
 		TextTransitionEndpoint newEndpoint)
 	{
@@ -546,10 +546,10 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 			temporaryForegroundOpacity);
 	}
 
-	private void DrawTextTransitionLayout(CanvasDrawContext drawingContext, ActiveTextTransition activeTransition)
+	private void DrawTextTransitionLayout(CanvasDrawContext drawingContext, TextTransition activeTransition)
 	{
-		TextTransitionLayout textTransition = activeTransition.Layout;
-		double progress = activeTransition.GetProgress();
+		TextTransitionLayout textTransition = activeTransition.TransitionLayout;
+		double progress = activeTransition.Progress;
 		double layoutProgress = GetLayoutProgress(progress);
 		double opacityProgress = GetOpacityProgress(progress);
 		double foregroundProgress = GetForegroundTransitionProgress(progress);
@@ -928,7 +928,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 			newTextResources.NewForegroundResource!;
 		double lineHeight = Math.Max(
 			drawingContext.Bounds.Height,
-			Math.Max(GetTextTransitionDesiredSize(oldMeasurement).Height, GetTextTransitionDesiredSize(newMeasurement).Height));
+			Math.Max(GetTextTransitionResourceSize(oldMeasurement).Height, GetTextTransitionResourceSize(newMeasurement).Height));
 		var clipBounds = new Rect(origin, new Size(width, lineHeight));
 
 		using (drawingContext.PushClip(CreateRectangleClip(clipBounds)))
@@ -1175,7 +1175,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 			oldSize.Height + (newSize.Height - oldSize.Height) * progress);
 	}
 
-	private Easing ResolveTransitionEasing() => TransitionEasing ?? D0A;
+	private Easing ResolveTransitionEasing() => TransitionEasing ?? textTransitionDefaultEasing;
 
 	internal static double GetForegroundTransitionProgress(double progress)
 		=> GetLayoutProgress(progress);
@@ -1184,7 +1184,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 	{
 		progress = progress.ClampToPercentage();
 		// The eased value is clamped again because an easing curve may overshoot the 0 to 1 range.
-		return D0A.Ease(progress).ClampToPercentage();
+		return textTransitionDefaultEasing.Ease(progress).ClampToPercentage();
 	}
 
 	internal static double GetOpacityProgress(double progress)
@@ -1192,7 +1192,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl
 		// Progress is doubled, so the opacity easing completes by the halfway point. An input of
 		// 0.25 is eased as 0.5, and anything from 0.5 up is eased as 1.
 		progress = (progress * 2d).ClampToPercentage();
-		return W08.Ease(progress).ClampToPercentage();
+		return textTransitionOldTextEasing.Ease(progress).ClampToPercentage();
 	}
 
 	/// <summary>

@@ -368,7 +368,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 	}
 
 	/// <summary>Creates the layout slots for all transition parts.</summary>
-	private Boolean TryCreateTextTransitionLayoutSlots(TextTransitionEndpointLayout firstEndpoint, TextTransitionEndpointLayout secondEndpoint, TextTransitionPart[] transitionParts, TextTransitionLayoutMode renderingMode, CultureInfo culture, IBrush? oldForeground, IBrush? newForeground, IBrush? transitionForeground, IBrush? numericDecreaseTransitionForeground, IBrush? numericIncreaseTransitionForeground, out TextTransitionLayoutSlot[] layoutSlots) {
+	private Boolean TrySliceTextTransition(TextTransitionEndpointLayout firstEndpoint, TextTransitionEndpointLayout secondEndpoint, TextTransitionPart[] transitionParts, TextTransitionLayoutMode renderingMode, CultureInfo culture, IBrush? oldForeground, IBrush? newForeground, IBrush? transitionForeground, IBrush? numericDecreaseTransitionForeground, IBrush? numericIncreaseTransitionForeground, out TextTransitionLayoutSlot[] layoutSlots) {
 		// Parts must cover both texts completely. An empty part list or a gap fails before any
 		// resources are built.
 		if (transitionParts.Length == 0 || !AreTextTransitionPartRangesComplete(firstEndpoint.Text, secondEndpoint.Text, transitionParts)) {
@@ -499,7 +499,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 	}
 
 	/// <summary>Draws the formatted text with the specified opacity.</summary>
-	private static void DrawFormattedText(CanvasDrawContext drawContext, FormattedText? formattedText, Point origin, Double opacity) {
+	private static void DrawTextTransitionForegroundResource(CanvasDrawContext drawContext, FormattedText? formattedText, Point origin, Double opacity) {
 		// Zero or negative opacity draws nothing.
 		if (formattedText is null || opacity <= 0) {
 			return;
@@ -576,7 +576,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 		Double oldForegroundOpacity,
 		Double newForegroundOpacity,
 		Double transitionForegroundOpacity) {
-		// The text layouts are only present after InitializeTextTransitionTextLayoutResources.
+		// The text layouts are only present after EnsureTextTransitionDrawingLayouts.
 		// Until then the formatted text resources are drawn.
 		TextTransitionForegroundResources<TextLayout> textLayoutResources = resources.TextLayoutResources;
 		// Use cached text-layout resources when they have been initialized.
@@ -591,7 +591,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 				transitionForegroundOpacity);
 			return;
 		}
-		DrawTextTransitionFormattedTextResources(drawContext, resources.FormattedTextResources, origin,
+		DrawTextTransitionForegroundResourcesInClip(drawContext, resources.FormattedTextResources, origin,
 			oldForegroundOpacity,
 			newForegroundOpacity,
 			transitionForegroundOpacity);
@@ -603,8 +603,8 @@ public partial class AnimatedTextPresenter : CanvasControl {
 				? default(Size)
 				: new Size(resource.WidthIncludingTrailingWhitespace, resource.Height);
 
-	/// <summary>Gets the geometry for text-transition range visuals.</summary>
-	private static Rect GetTransitionRangeSnappedGeometry(Rect bounds) => bounds;
+	/// <summary>Gets the clip rectangle for text-transition range visuals.</summary>
+	private static Rect CreateRectangleClip(Rect bounds) => bounds;
 
 	/// <summary>Gets the visual bounds for a text transition range, mirrored for right-to-left endpoints.</summary>
 	internal static Rect GetTextTransitionRangeVisualBounds(TextTransitionEndpointLayout endpoint, Rect bounds) {
@@ -617,7 +617,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 	}
 
 	/// <summary>Initializes the text transition layout resources.</summary>
-	private void InitializeTextTransitionTextLayoutResources(
+	private void EnsureTextTransitionDrawingLayouts(
 		TextTransitionEndpointLayout oldEndpoint,
 		TextTransitionEndpointLayout newEndpoint,
 		IBrush? foreground,

@@ -206,19 +206,19 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 
 			/// <summary>Represents a part of a tokenization pattern.</summary>
 			/// <param name="Kind">The part kind.</param>
-			/// <param name="DigitValue">The digit value for digit role parts.</param>
+			/// <param name="Offset">The offset of the part within the prefix or suffix text.</param>
 			/// <param name="Text">The text.</param>
 			private readonly record struct NumericTextPatternPart(
 				NumericTextTokenPartKind Kind,
-				int DigitValue,
+				int Offset,
 				string Text)
 			{
 				#region Public Properties
 
 				public NumericTextTokenPartKind Kind { get; } = Kind;
 
-				/// <summary>Gets the digit value for digit role parts.</summary>
-				public int DigitValue { get; } = DigitValue;
+				/// <summary>Gets the offset of the part within the prefix or suffix text.</summary>
+				public int Offset { get; } = Offset;
 
 				#endregion
 			}
@@ -393,8 +393,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 					// Digit pairs come first, from most to least significant, then decoration
 					// pairs ordered by part kind. The pair index stored is the one just consumed.
 					foreach (NumericTextTokenPartPair partPair in numericTokenPair.DigitPartPairs.Concat(numericTokenPair.DecorationPartPairs)
-						.OrderBy(static x => x.MagnitudeIndex.HasValue ? 0 : 1)
-						.ThenBy(static x => x.MagnitudeIndex.HasValue ? -x.MagnitudeIndex.GetValueOrDefault() : 0)
+						.OrderBy(static x => x.DigitPlace.HasValue ? 0 : 1)
+						.ThenBy(static x => x.DigitPlace.HasValue ? -x.DigitPlace.GetValueOrDefault() : 0)
 						.ThenBy(static x => x.OldPart?.Kind ?? x.NewPart.GetValueOrDefault().Kind))
 						parts.Add(new(nextNumericTokenPairIndex - 1, numericTokenPair, partPair));
 				}
@@ -439,7 +439,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 			/// <param name="culture">The culture that supplies digits and numeric formatting symbols.</param>
 			/// <returns>The tokenized text.</returns>
 			internal static IReadOnlyList<TextTransitionToken> TokenizeNumericText(string text, CultureInfo culture)
-				=> new NumericTextTokenizer(culture).Tokenize(text);
+				=> new NumericTextTokenizer(culture).EnumerateTextTransitionTokens(text);
 
 			/// <summary>Attempts to create transition parts for numeric text changes that keep the same tokenized shape.</summary>
 			/// <param name="oldText">The old text value.</param>
@@ -454,8 +454,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 				out AnimatedTextPresenter.TextTransitionPart[] parts)
 			{
 				NumericTextTokenizer tokenizer = new(culture);
-				IReadOnlyList<TextTransitionToken> oldTokens = tokenizer.Tokenize(oldText);
-				IReadOnlyList<TextTransitionToken> newTokens = tokenizer.Tokenize(newText);
+				IReadOnlyList<TextTransitionToken> oldTokens = tokenizer.EnumerateTextTransitionTokens(oldText);
+				IReadOnlyList<TextTransitionToken> newTokens = tokenizer.EnumerateTextTransitionTokens(newText);
 				if (!TryCreateNumericTextTokenPairs(oldTokens, newTokens, out IReadOnlyList<NumericTextTokenPair> numericTokenPairs))
 				{
 					parts = [];

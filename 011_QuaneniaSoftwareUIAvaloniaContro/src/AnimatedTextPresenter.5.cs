@@ -8,45 +8,45 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 	internal static partial class NumericTransitionModel {
 		internal sealed partial class NumericTextToken {
 			public NumericTextToken(NumericTextDigitFamily digitFamily, IReadOnlyList<string> digitGlyphs, string fractionalDigits, string integerDigits, bool isNegative, int normalizedSign, string normalizedFractionalDigits, string normalizedIntegerDigits, IReadOnlyList<NumericTextTokenPart> parts, int startIndex, NumericTextTokenStyle style, string text) {
-				this.mJO = digitFamily;
-				this.vJI = digitGlyphs;
-				this.iJb = fractionalDigits;
-				this.IJQ = integerDigits;
-				this.iJg = isNegative;
-				this.FJV = normalizedFractionalDigits;
-				this.NJk = normalizedIntegerDigits;
-				this.dJy = normalizedSign;
-				this.pJt = parts;
-				this.cJ5 = startIndex;
-				this.VJj = style;
-				this.CJZ = text;
+				this.digitFamily = digitFamily;
+				this.digits = digitGlyphs;
+				this.fractionalDigits = fractionalDigits;
+				this.integerDigits = integerDigits;
+				this.isNegative = isNegative;
+				this.normalizedFractionalDigits = normalizedFractionalDigits;
+				this.normalizedIntegerDigits = normalizedIntegerDigits;
+				this.normalizedSign = normalizedSign;
+				this.parts = parts;
+				this.startIndex = startIndex;
+				this.style = style;
+				this.text = text;
 			}
 
-			public NumericTextDigitFamily DigitFamily => this.mJO;
+			public NumericTextDigitFamily DigitFamily => this.digitFamily;
 
-			public IReadOnlyList<string> DigitGlyphs => this.vJI;
+			public IReadOnlyList<string> DigitGlyphs => this.digits;
 
-			public string FractionalDigits => this.iJb;
+			public string FractionalDigits => this.fractionalDigits;
 
-			public string IntegerDigits => this.IJQ;
+			public string IntegerDigits => this.integerDigits;
 
-			public bool IsNegative => this.iJg;
+			public bool IsNegative => this.isNegative;
 
 			public int Length => this.Text.Length;
 
-			public string NormalizedFractionalDigits => this.FJV;
+			public string NormalizedFractionalDigits => this.normalizedFractionalDigits;
 
-			public string NormalizedIntegerDigits => this.NJk;
+			public string NormalizedIntegerDigits => this.normalizedIntegerDigits;
 
-			public int NormalizedSign => this.dJy;
+			public int NormalizedSign => this.normalizedSign;
 
-			public IReadOnlyList<NumericTextTokenPart> Parts => this.pJt;
+			public IReadOnlyList<NumericTextTokenPart> Parts => this.parts;
 
-			public int StartIndex => this.cJ5;
+			public int StartIndex => this.startIndex;
 
-			public NumericTextTokenStyle Style => this.VJj;
+			public NumericTextTokenStyle Style => this.style;
 
-			public string Text => this.CJZ;
+			public string Text => this.text;
 		}
 
 		internal sealed class NumericTextTokenPair {
@@ -87,22 +87,22 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 			public NumericTextValueTrend ValueTrend => this.valueTrend;
 		}
 
-		private sealed partial class NumericTextParser {
+		private sealed partial class NumericTextTokenizer {
 			private readonly string[] markers;
-			private readonly U0u[] digitSets;
+			private readonly NumericTextPartFamily[] digitSets;
 			private readonly System.Globalization.NumberFormatInfo numberFormat;
-			private readonly W0C[] patterns;
+			private readonly NumericTextPattern[] patterns;
 
-			public NumericTextParser(System.Globalization.CultureInfo culture) {
+			public NumericTextTokenizer(System.Globalization.CultureInfo culture) {
 				this.numberFormat = culture.NumberFormat;
 				this.digitSets = CreateDigitSets(this.numberFormat);
 				this.patterns = CreatePatterns(this.numberFormat);
 				this.markers = CreateMarkers(this.numberFormat, this.patterns);
 			}
 
-			private static void AddDecorationParts(List<NumericTextTokenPart> parts, IReadOnlyList<EJR> decorations, int offset) {
-				foreach (EJR decoration in decorations) {
-					parts.Add(new NumericTextTokenPart(decoration.Kind, default(int?), offset + decoration.dJf(), decoration.Text));
+			private static void AddDecorationParts(List<NumericTextTokenPart> parts, IReadOnlyList<NumericTextPatternPart> decorations, int offset) {
+				foreach (NumericTextPatternPart decoration in decorations) {
+					parts.Add(new NumericTextTokenPart(decoration.Kind, default(int?), offset + decoration.Offset, decoration.Text));
 				}
 			}
 
@@ -114,29 +114,29 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				}
 			}
 
-			private static void AddPattern(List<W0C> patterns, HashSet<string> keys, System.Globalization.NumberFormatInfo numberFormat, bool isNegative, NumericTextTokenStyle style, string patternText) {
-				if (!TryCreatePattern(numberFormat, isNegative, style, patternText, out W0C pattern)) {
+			private static void AddPattern(List<NumericTextPattern> patterns, HashSet<string> keys, System.Globalization.NumberFormatInfo numberFormat, bool isNegative, NumericTextTokenStyle style, string patternText) {
+				if (!TryCreatePattern(numberFormat, isNegative, style, patternText, out NumericTextPattern pattern)) {
 					return;
 				}
 				// Patterns whose key repeats one already added are dropped, since several format
 				// indexes can expand to the same prefix and suffix once symbols are filled in.
-				string key = $"{style}|{isNegative}|{pattern.CJ0()}|{pattern.vJc()}";
+				string key = $"{style}|{isNegative}|{pattern.PrefixText}|{pattern.SuffixText}";
 				if (keys.Add(key)) {
 					patterns.Add(pattern);
 				}
 			}
 
-			private static void AppendDecoration(List<EJR> decorations, System.Text.StringBuilder builder, NumericTextTokenPartKind kind, string text) {
+			private static void AppendDecoration(List<NumericTextPatternPart> decorations, System.Text.StringBuilder builder, NumericTextTokenPartKind kind, string text) {
 				// Empty symbols add no decoration, so a pattern still builds when the culture
 				// leaves a symbol blank.
 				if (text.Length == 0) {
 					return;
 				}
-				decorations.Add(new EJR(kind, builder.Length, text));
+				decorations.Add(new NumericTextPatternPart(kind, builder.Length, text));
 				builder.Append(text);
 			}
 
-			private static string[] CreateMarkers(System.Globalization.NumberFormatInfo numberFormat, W0C[] patterns) {
+			private static string[] CreateMarkers(System.Globalization.NumberFormatInfo numberFormat, NumericTextPattern[] patterns) {
 				var markers = new HashSet<string>(System.StringComparer.Ordinal);
 				AddMarker(markers, numberFormat.CurrencyDecimalSeparator);
 				AddMarker(markers, numberFormat.CurrencyGroupSeparator);
@@ -150,11 +150,11 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				AddMarker(markers, numberFormat.PositiveSign);
 				AddMarker(markers, "(");
 				AddMarker(markers, ")");
-				foreach (W0C pattern in patterns) {
-					foreach (EJR prefixDecoration in pattern.p0z()) {
+				foreach (NumericTextPattern pattern in patterns) {
+					foreach (NumericTextPatternPart prefixDecoration in pattern.PrefixParts) {
 						AddMarker(markers, prefixDecoration.Text);
 					}
-					foreach (EJR suffixDecoration in pattern.vJr()) {
+					foreach (NumericTextPatternPart suffixDecoration in pattern.SuffixParts) {
 						AddMarker(markers, suffixDecoration.Text);
 					}
 				}
@@ -163,25 +163,25 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderByDescending(markers, x => x.Length));
 			}
 
-			private static U0u[] CreateDigitSets(System.Globalization.NumberFormatInfo numberFormat) {
+			private static NumericTextPartFamily[] CreateDigitSets(System.Globalization.NumberFormatInfo numberFormat) {
 				string[] asciiDigits = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 10), digit => ((char)('0' + digit)).ToString()));
-				var asciiDigitSet = new U0u(NumericTextDigitFamily.Ascii, asciiDigits);
+				var asciiDigitSet = new NumericTextPartFamily(NumericTextDigitFamily.Ascii, asciiDigits);
 				string[] nativeDigits = numberFormat.NativeDigits;
 				// Native digits are used only when they are ten distinct single chars unlike the
 				// ASCII ones, so a digit char always maps to one value in one set.
 				if (nativeDigits.Length == 10 && !System.Linq.Enumerable.SequenceEqual(nativeDigits, asciiDigits, System.StringComparer.Ordinal) && System.Linq.Enumerable.Count(System.Linq.Enumerable.Distinct(nativeDigits, System.StringComparer.Ordinal)) == 10 && System.Linq.Enumerable.All(nativeDigits, digit => digit.Length == 1) && !System.Linq.Enumerable.Any(nativeDigits, digit => Array.IndexOf(asciiDigits, digit) >= 0)) {
-					return new[] { asciiDigitSet, new U0u(NumericTextDigitFamily.Native, nativeDigits) };
+					return new[] { asciiDigitSet, new NumericTextPartFamily(NumericTextDigitFamily.Native, nativeDigits) };
 				}
 				return new[] { asciiDigitSet };
 			}
 
-			private static W0C[] CreatePatterns(System.Globalization.NumberFormatInfo numberFormat) {
-				var patterns = new List<W0C>();
+			private static NumericTextPattern[] CreatePatterns(System.Globalization.NumberFormatInfo numberFormat) {
+				var patterns = new List<NumericTextPattern>();
 				var keys = new HashSet<string>(System.StringComparer.Ordinal);
 				AddPattern(patterns, keys, numberFormat, false, NumericTextTokenStyle.Number, "n");
 				// Every negative pattern of the culture's format family is tried, not only the
 				// culture's own, so text in another layout still parses.
-				for (int i = 0; i < oSx.Length; i++) {
+				for (int i = 0; i < NumberPatterns.Length; i++) {
 					// Explicit positive patterns are built only when the culture has a positive
 					// sign; an empty sign would add nothing to tell them apart.
 					if (!string.IsNullOrEmpty(numberFormat.PositiveSign)) {
@@ -192,10 +192,10 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				// Without a currency symbol, currency patterns are skipped because they would look
 				// just like number patterns.
 				if (!string.IsNullOrEmpty(numberFormat.CurrencySymbol)) {
-					for (int i = 0; i < OSp.Length; i++) {
+					for (int i = 0; i < TrailingCurrencyPatterns.Length; i++) {
 						AddPattern(patterns, keys, numberFormat, false, NumericTextTokenStyle.Currency, GetCurrencyPositivePattern(i));
 					}
-					for (int i = 0; i < YS6.Length; i++) {
+					for (int i = 0; i < CurrencyPatterns.Length; i++) {
 						if (!string.IsNullOrEmpty(numberFormat.PositiveSign)) {
 							AddPattern(patterns, keys, numberFormat, false, NumericTextTokenStyle.Currency, GetCurrencyExplicitPositivePattern(i, numberFormat.CurrencyPositivePattern));
 						}
@@ -203,10 +203,10 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 					}
 				}
 				if (!string.IsNullOrEmpty(numberFormat.PercentSymbol)) {
-					for (int i = 0; i < PSI.Length; i++) {
+					for (int i = 0; i < TrailingPercentPatterns.Length; i++) {
 						AddPattern(patterns, keys, numberFormat, false, NumericTextTokenStyle.Percent, GetPercentPositivePattern(i));
 					}
-					for (int i = 0; i < RSO.Length; i++) {
+					for (int i = 0; i < PercentPatterns.Length; i++) {
 						if (!string.IsNullOrEmpty(numberFormat.PositiveSign)) {
 							AddPattern(patterns, keys, numberFormat, false, NumericTextTokenStyle.Percent, GetPercentExplicitPositivePattern(i, numberFormat.PercentPositivePattern));
 						}
@@ -214,12 +214,12 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 					}
 				}
 				// Patterns are ordered by yJA() descending before matching.
-				return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderByDescending(patterns, x => x.yJA()));
+				return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderByDescending(patterns, x => x.PrefixText.Length + x.SuffixText.Length));
 			}
 
-			private static string GetCurrencyNegativePattern(int patternIndex) => GetPattern(YS6, patternIndex);
+			private static string GetCurrencyNegativePattern(int patternIndex) => GetPattern(CurrencyPatterns, patternIndex);
 
-			private static string GetCurrencyPositivePattern(int patternIndex) => GetPattern(OSp, patternIndex);
+			private static string GetCurrencyPositivePattern(int patternIndex) => GetPattern(TrailingCurrencyPatterns, patternIndex);
 
 			private static string GetDecimalSeparator(System.Globalization.NumberFormatInfo numberFormat, NumericTextTokenStyle style) {
 				string separator;
@@ -285,7 +285,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				return sizes;
 			}
 
-			private static string GetNumberNegativePattern(int patternIndex) => GetPattern(oSx, patternIndex);
+			private static string GetNumberNegativePattern(int patternIndex) => GetPattern(NumberPatterns, patternIndex);
 
 			private static string GetPattern(string[] patterns, int patternIndex) {
 				if (patternIndex < 0 || patternIndex >= patterns.Length) {
@@ -294,9 +294,9 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				return patterns[patternIndex];
 			}
 
-			private static string GetPercentNegativePattern(int patternIndex) => GetPattern(RSO, patternIndex);
+			private static string GetPercentNegativePattern(int patternIndex) => GetPattern(PercentPatterns, patternIndex);
 
-			private static string GetPercentPositivePattern(int patternIndex) => GetPattern(PSI, patternIndex);
+			private static string GetPercentPositivePattern(int patternIndex) => GetPattern(TrailingPercentPatterns, patternIndex);
 
 			private static string GetCurrencyExplicitPositivePattern(int patternIndex, int positivePatternIndex) => CreateExplicitPositivePattern(GetCurrencyNegativePattern(patternIndex), GetCurrencyPositivePattern(positivePatternIndex));
 
@@ -388,10 +388,10 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				return trimmed;
 			}
 
-			private static bool TryCreatePattern(System.Globalization.NumberFormatInfo numberFormat, bool isNegative, NumericTextTokenStyle style, string patternText, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out W0C pattern) {
-				var prefixDecorations = new List<EJR>();
+			private static bool TryCreatePattern(System.Globalization.NumberFormatInfo numberFormat, bool isNegative, NumericTextTokenStyle style, string patternText, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out NumericTextPattern pattern) {
+				var prefixDecorations = new List<NumericTextPatternPart>();
 				var prefix = new System.Text.StringBuilder();
-				var suffixDecorations = new List<EJR>();
+				var suffixDecorations = new List<NumericTextPatternPart>();
 				var suffix = new System.Text.StringBuilder();
 				bool hasNumber = false;
 				for (int i = 0; i < patternText.Length; i++) {
@@ -407,7 +407,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 					}
 					// Characters before 'n' go to the prefix and those after it to the suffix;
 					// each decoration stores its offset within that text.
-					List<EJR> decorations = hasNumber ? suffixDecorations : prefixDecorations;
+					List<NumericTextPatternPart> decorations = hasNumber ? suffixDecorations : prefixDecorations;
 					System.Text.StringBuilder builder = hasNumber ? suffix : prefix;
 					switch (ch) {
 						case '+':
@@ -439,7 +439,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 					pattern = null;
 					return false;
 				}
-				pattern = new W0C(isNegative, prefixDecorations, prefix.ToString(), style, suffixDecorations, suffix.ToString());
+				pattern = new NumericTextPattern(isNegative, prefixDecorations, prefix.ToString(), style, suffixDecorations, suffix.ToString());
 				return true;
 			}
 
@@ -475,9 +475,9 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				return true;
 			}
 
-			private bool TryMatchDigit(string text, int index, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out U0u digitSet, out int digitValue, out int length) {
-				foreach (U0u candidate in this.digitSets) {
-					if (candidate.x07(text, index, out digitValue, out length)) {
+			private bool TryMatchDigit(string text, int index, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out NumericTextPartFamily digitSet, out int digitValue, out int length) {
+				foreach (NumericTextPartFamily candidate in this.digitSets) {
+					if (candidate.TryCreateText(text, index, out digitValue, out length)) {
 						digitSet = candidate;
 						return true;
 					}
@@ -522,17 +522,17 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 				var fractional = new System.Text.StringBuilder();
 				var groupLengths = new List<int>();
 				var integer = new System.Text.StringBuilder();
-				U0u digitSet = null;
+				NumericTextPartFamily digitSet = null;
 				int groupLength = 0;
 				bool hasDecimal = false;
 				bool hasGroup = false;
 				int index = start;
 				while (index < end) {
-					U0u matchedSet = digitSet;
+					NumericTextPartFamily matchedSet = digitSet;
 					int digitValue, length;
 					// The first digit fixes the digit set, and later digits must come from that
 					// same set, so ASCII and native digits are never mixed in one number.
-					if (!(matchedSet == null ? this.TryMatchDigit(text, index, out matchedSet, out digitValue, out length) : matchedSet.x07(text, index, out digitValue, out length))) {
+					if (!(matchedSet == null ? this.TryMatchDigit(text, index, out matchedSet, out digitValue, out length) : matchedSet.TryCreateText(text, index, out digitValue, out length))) {
 						// Only the first decimal separator is accepted; a second one ends the loop
 						// and fails the index != end check below.
 						if (!hasDecimal && decimalSeparator.Length > 0 && MatchesAt(text, index, decimalSeparator)) {
@@ -610,8 +610,8 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 						return false;
 					}
 				}
-				digitFamily = digitSet.m0M();
-				digitGlyphs = digitSet.p0s();
+				digitFamily = digitSet.DigitFamily;
+				digitGlyphs = digitSet.Digits;
 				fractionalDigits = fractional.ToString();
 				integerDigits = integer.ToString();
 				parts = partList;
@@ -620,8 +620,8 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 
 			private bool TryMatchToken(string text, int start, int end, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out NumericTextToken token) {
 				NumericTextToken match = null;
-				foreach (W0C pattern in this.patterns) {
-					if (this.uSE(text, start, end, pattern, out NumericTextToken candidate)) {
+				foreach (NumericTextPattern pattern in this.patterns) {
+					if (this.TryParsePatternToken(text, start, end, pattern, out NumericTextToken candidate)) {
 						// A match from more than one pattern is ambiguous and fails instead of
 						// choosing one.
 						if (match != null) {

@@ -20,46 +20,46 @@ public partial class AnimatedTextPresenter : CanvasControl {
 		/// uses this to move a slot without rebuilding its text resources.
 		/// </summary>
 		private TextTransitionLayoutSlot(TextTransitionLayoutSlot slot, double oldX, double newX) {
-			this.EdK = slot.IsChanged;
-			this.Odi = slot.IsInserted;
-			this.rdG = slot.IsRemoved;
-			this.AdT = slot.NewNumericDigitTexts;
-			this.Odu = slot.NewTextStartIndex;
-			this.Wdq = slot.NewTextResources;
-			this.bd7 = slot.NewWidth;
-			this.BdM = newX;
-			this.FdP = slot.NumericDigitPath;
-			this.sdh = slot.NumericGroupId;
-			this.Lde = slot.NumericTransitionDirection;
-			this.rdL = slot.NumericValueTrend;
-			this.ddC = slot.OldNumericDigitTexts;
-			this.NdD = slot.OldTextStartIndex;
-			this.vd4 = slot.OldTextResources;
-			this.Ndz = slot.OldWidth;
-			this.lrm = oldX;
-			this.wr0 = slot.TransitionForeground;
-			this.BrJ = slot.TransitionNumericDigitTexts;
+			this.isChanged = slot.IsChanged;
+			this.isInserted = slot.IsInserted;
+			this.isRemoved = slot.IsRemoved;
+			this.newNumericDigitTexts = slot.NewNumericDigitTexts;
+			this.newTextStartIndex = slot.NewTextStartIndex;
+			this.newTextResources = slot.NewTextResources;
+			this.newWidth = slot.NewWidth;
+			this.newX = newX;
+			this.numericDigitPath = slot.NumericDigitPath;
+			this.numericGroupId = slot.NumericGroupId;
+			this.numericTransitionDirection = slot.NumericTransitionDirection;
+			this.numericValueTrend = slot.NumericValueTrend;
+			this.oldNumericDigitTexts = slot.OldNumericDigitTexts;
+			this.oldTextStartIndex = slot.OldTextStartIndex;
+			this.oldTextResources = slot.OldTextResources;
+			this.oldWidth = slot.OldWidth;
+			this.oldX = oldX;
+			this.transitionForeground = slot.TransitionForeground;
+			this.transitionNumericDigitTexts = slot.TransitionNumericDigitTexts;
 		}
 
-		public bool IsChanged => this.EdK;
-		public bool IsInserted => this.Odi;
-		public bool IsRemoved => this.rdG;
-		public FormattedText[]? NewNumericDigitTexts => this.AdT;
-		public int NewTextStartIndex => this.Odu;
-		public TextTransitionForegroundResources<FormattedText> NewTextResources => this.Wdq;
-		public double NewWidth => this.bd7;
-		public double NewX => this.BdM;
-		public NumericTransitionModel.NumericTextDigitPath? NumericDigitPath => this.FdP;
-		public int? NumericGroupId => this.sdh;
-		public AnimatedTextPresenterTransitionDirection? NumericTransitionDirection => this.Lde;
-		public NumericTransitionModel.NumericTextValueTrend? NumericValueTrend => this.rdL;
-		public FormattedText[]? OldNumericDigitTexts => this.ddC;
-		public int OldTextStartIndex => this.NdD;
-		public TextTransitionForegroundResources<FormattedText> OldTextResources => this.vd4;
-		public double OldWidth => this.Ndz;
-		public double OldX => this.lrm;
-		public IBrush? TransitionForeground => this.wr0;
-		public FormattedText[]? TransitionNumericDigitTexts => this.BrJ;
+		public bool IsChanged => this.isChanged;
+		public bool IsInserted => this.isInserted;
+		public bool IsRemoved => this.isRemoved;
+		public FormattedText[]? NewNumericDigitTexts => this.newNumericDigitTexts;
+		public int NewTextStartIndex => this.newTextStartIndex;
+		public TextTransitionForegroundResources<FormattedText> NewTextResources => this.newTextResources;
+		public double NewWidth => this.newWidth;
+		public double NewX => this.newX;
+		public NumericTransitionModel.NumericTextDigitPath? NumericDigitPath => this.numericDigitPath;
+		public int? NumericGroupId => this.numericGroupId;
+		public AnimatedTextPresenterTransitionDirection? NumericTransitionDirection => this.numericTransitionDirection;
+		public NumericTransitionModel.NumericTextValueTrend? NumericValueTrend => this.numericValueTrend;
+		public FormattedText[]? OldNumericDigitTexts => this.oldNumericDigitTexts;
+		public int OldTextStartIndex => this.oldTextStartIndex;
+		public TextTransitionForegroundResources<FormattedText> OldTextResources => this.oldTextResources;
+		public double OldWidth => this.oldWidth;
+		public double OldX => this.oldX;
+		public IBrush? TransitionForeground => this.transitionForeground;
+		public FormattedText[]? TransitionNumericDigitTexts => this.transitionNumericDigitTexts;
 
 		public TextTransitionLayoutSlot WithPositions(double oldX, double newX) => new TextTransitionLayoutSlot(this, oldX, newX);
 	}
@@ -83,7 +83,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 				this.NumericGroupId = default;
 				this.NumericPartKind = default;
 				// For plain text, the direction is derived from the whole old and new strings.
-				this.NumericTransitionDirection = GetTransitionDirection(oldText, newText);
+				this.NumericTransitionDirection = AreNumericValuesConvertible(oldText ?? string.Empty, newText ?? string.Empty);
 				this.NumericValueTrend = default;
 				this.OldText = oldText!;
 				this.OldTextStartIndex = oldTextStartIndex;
@@ -176,6 +176,19 @@ public partial class AnimatedTextPresenter : CanvasControl {
 		private static byte GetComponent(byte start, byte end, double progress) => (byte)Math.Round(start + ((end - start) * progress));
 
 		public SolidColorBrush Brush => this.brush;
+
+		/// <summary>
+		/// Moves the blend brush from the old colour and opacity to the new ones.
+		/// </summary>
+		public void Update(double progress) {
+			progress = Math.Clamp(progress, 0d, 1d);
+			this.brush.Color = Color.FromArgb(
+				GetComponent(this.startColor.A, this.endColor.A, progress),
+				GetComponent(this.startColor.R, this.endColor.R, progress),
+				GetComponent(this.startColor.G, this.endColor.G, progress),
+				GetComponent(this.startColor.B, this.endColor.B, progress));
+			this.brush.Opacity = this.startOpacity + ((this.endOpacity - this.startOpacity) * progress);
+		}
 
 		/// <summary>
 		/// A blend is only possible between two distinct solid brushes. The same instance on both
@@ -281,9 +294,24 @@ public partial class AnimatedTextPresenter : CanvasControl {
 		public IBrush? TransitionForeground => this.transitionForeground;
 	}
 
+	/// <summary>
+	/// Collects the texts of the parts being built and the pieces of the part in progress.
+	/// </summary>
+	private readonly struct TextTransitionPartBuffer {
+		public TextTransitionPartBuffer() {
+		}
+
+		public List<string> Parts { get; } = [];
+
+		public List<string> PendingTexts { get; } = [];
+	}
+
 	internal enum TextTransitionLayoutMode {
 		Fragment,
 		EndpointSlice,
 		WholeLine,
+		// The names the other half of the merged code uses for the same two modes.
+		Transition = Fragment,
+		EndpointDrawing = EndpointSlice,
 	}
 }

@@ -279,7 +279,7 @@ public partial class AnimatedTextPresenter
 	/// <summary>
 	/// Tracks an active text transition and the resources it owns.
 	/// </summary>
-	private sealed class TextTransitionState : System.IDisposable
+	private sealed class TextTransition : System.IDisposable
 	{
 		private IDisposable? animationHandle;
 		private bool isDisposed;
@@ -289,12 +289,12 @@ public partial class AnimatedTextPresenter
 		private double progress;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="TextTransitionState"/> class.
+		/// Initializes a new instance of the <see cref="TextTransition"/> class.
 		/// </summary>
 		/// <param name="oldEndpoint">The outgoing endpoint.</param>
 		/// <param name="newEndpoint">The incoming endpoint.</param>
 		/// <param name="layout">The owned transition layout.</param>
-		public TextTransitionState(TextTransitionEndpoint oldEndpoint, TextTransitionEndpoint newEndpoint, TextTransitionLayout layout)
+		public TextTransition(TextTransitionEndpoint oldEndpoint, TextTransitionEndpoint newEndpoint, TextTransitionLayout layout)
 		{
 			this.layout = layout;
 			this.newEndpoint = newEndpoint;
@@ -304,7 +304,7 @@ public partial class AnimatedTextPresenter
 		/// <summary>
 		/// Gets or sets the handle of the running animation.
 		/// </summary>
-		public IDisposable? AnimationHandle
+		public IDisposable? AnimationCoordinator
 		{
 			get => animationHandle;
 			set => animationHandle = value;
@@ -324,8 +324,8 @@ public partial class AnimatedTextPresenter
 
 			// The handle is cleared before it is disposed, so any code reached from the handle's
 			// Dispose reads a null handle rather than a stopped one.
-			var handle = this.AnimationHandle;
-			this.AnimationHandle = null;
+			var handle = this.AnimationCoordinator;
+			this.AnimationCoordinator = null;
 			handle?.Dispose();
 
 			// The state owns its current layout, and only that one is released here; layouts
@@ -340,7 +340,7 @@ public partial class AnimatedTextPresenter
 		/// <summary>
 		/// Gets or sets the owned transition layout, disposing a replaced layout.
 		/// </summary>
-		public TextTransitionLayout Layout
+		public TextTransitionLayout TransitionLayout
 		{
 			get => layout;
 			set

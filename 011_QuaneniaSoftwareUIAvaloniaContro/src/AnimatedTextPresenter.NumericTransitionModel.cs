@@ -107,7 +107,7 @@ public partial class AnimatedTextPresenter
 				{
 					// When no numeric token can start here, the loop moves ahead by a whole text
 					// element so surrogate pairs and combining marks stay intact.
-					if (!TryFindNumericTokenEnd(measureText, index, out var end))
+					if (!this.TryScanNumber(measureText, index, out var end))
 					{
 						index += StringInfo.GetNextTextElement(measureText, index).Length;
 						continue;
@@ -147,7 +147,7 @@ public partial class AnimatedTextPresenter
 			/// </summary>
 			private bool TryParseNumericToken(string text, int start, int end, [NotNullWhen(true)] out NumericTextToken? token)
 			{
-				if (TryParseExactNumericToken(text, start, end, out token))
+				if (this.TryMatchToken(text, start, end, out token))
 					return true;
 
 				// Text elements are walked from the end to find the last one that can start a
@@ -157,7 +157,7 @@ public partial class AnimatedTextPresenter
 				for (var i = elements.Length - 1; i >= 0; i--)
 				{
 					var element = start + elements[i];
-					if (!IsNumberStart(text, element))
+					if (!IsDecimalDigit(text, element))
 						continue;
 
 					markerEnd = element + StringInfo.GetNextTextElement(text, element).Length;
@@ -167,35 +167,35 @@ public partial class AnimatedTextPresenter
 
 				// The trimmed tail must be non-empty, must stay inside the candidate, and must
 				// itself match a numeric pattern; otherwise the retry fails.
-				if (markerEnd <= start || markerEnd >= end || !MatchesAnyNumericPattern(text, markerEnd, end))
+				if (markerEnd <= start || markerEnd >= end || !this.ContainsOnlySeparators(text, markerEnd, end))
 				{
 					token = null;
 					return false;
 				}
 
-				return TryParseExactNumericToken(text, start, markerEnd, out token);
+				return this.TryMatchToken(text, start, markerEnd, out token);
 			}
 
 			/// <summary>
 			/// Tries to parse a numeric token that is framed by the prefix and suffix of a pattern.
 			/// </summary>
-			private bool TryParsePatternToken(string text, int start, int end, NumericTextTokenPattern pattern, [NotNullWhen(true)] out NumericTextToken? token)
+			private bool TryParsePatternToken(string text, int start, int end, NumericTextPattern pattern, [NotNullWhen(true)] out NumericTextToken? token)
 			{
 				// Length is checked after the prefix match and before the suffix match, so a
 				// prefix and suffix cannot overlap in a short span.
-				if (!MatchesAt(text, start, pattern.Prefix)
-					|| end - start < pattern.Prefix.Length + pattern.Suffix.Length
-					|| !MatchesAt(text, end - pattern.Suffix.Length, pattern.Suffix))
+				if (!MatchesAt(text, start, pattern.PrefixText)
+					|| end - start < pattern.PrefixText.Length + pattern.SuffixText.Length
+					|| !MatchesAt(text, end - pattern.SuffixText.Length, pattern.SuffixText))
 				{
 					token = null;
 					return false;
 				}
 
-				var bodyStart = start + pattern.Prefix.Length;
-				var bodyEnd = end - pattern.Suffix.Length;
+				var bodyStart = start + pattern.PrefixText.Length;
+				var bodyEnd = end - pattern.SuffixText.Length;
 				// Only the body between prefix and suffix is parsed as digits; the pattern's style
 				// decides which separators it accepts.
-				if (!TryParseNumericBody(text, bodyStart, bodyEnd, pattern.Style, out var digitFamily, out var digits, out var fractionDigits, out var integerDigits, out var bodyParts))
+				if (!this.TryParseDigits(text, bodyStart, bodyEnd, pattern.Style, out var digitFamily, out var digits, out var fractionDigits, out var integerDigits, out var bodyParts))
 				{
 					token = null;
 					return false;
@@ -204,12 +204,12 @@ public partial class AnimatedTextPresenter
 				var parts = new List<NumericTextTokenPart>(pattern.PrefixParts.Count + bodyParts.Count + pattern.SuffixParts.Count);
 				// Prefix parts get indexes from the token start and suffix parts from the body
 				// end, so every part keeps its index in the source text.
-				AddPatternParts(parts, pattern.PrefixParts, start);
+				AddDecorationParts(parts, pattern.PrefixParts, start);
 				parts.AddRange(bodyParts);
-				AddPatternParts(parts, pattern.SuffixParts, bodyEnd);
+				AddDecorationParts(parts, pattern.SuffixParts, bodyEnd);
 
-				var normalizedFractionDigits = NormalizeFractionDigits(fractionDigits);
-				var normalizedIntegerDigits = NormalizeIntegerDigits(integerDigits);
+				var normalizedFractionDigits = TrimTrailingZeros(fractionDigits);
+				var normalizedIntegerDigits = TrimLeadingZeros(integerDigits);
 
 				// Zero has no sign; otherwise the pattern decides it.
 				var sign = StringComparer.Ordinal.Equals(normalizedIntegerDigits, "0") && normalizedFractionDigits.Length == 0

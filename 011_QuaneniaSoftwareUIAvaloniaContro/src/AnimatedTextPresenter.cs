@@ -247,12 +247,12 @@ public partial class AnimatedTextPresenter : CanvasControl {
       // removed and both it and the replaced transition are disposed before the exception is
       // rethrown.
       try {
-        transition.SetAnimationCoordinator(this.StartAnimation(
+        transition.AnimationCoordinator = this.StartAnimation(
           duration,
           value => this.UpdateTextTransition(value, transition),
           null,
           default,
-          () => this.FinishTextTransition(transition)));
+          () => this.FinishTextTransition(transition));
       }
       catch {
         this.textTransition = null;
@@ -401,7 +401,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 
     // Progress is clamped first, so eased values that overshoot past 0 or 1 never reach the
     // layout.
-    transition.SetProgress(progress.ClampToPercentage());
+    transition.Progress = progress.ClampToPercentage();
 
     // Measure is invalidated on every frame only while the size changes during the transition; at
     // completion, the finish path invalidates it instead.
@@ -484,7 +484,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
     if (textTransition is null)
       return this.MeasureCurrentText();
 
-    return textTransition.TransitionLayout.GetDesiredSize(this.GetLayoutProgress(textTransition.Progress));
+    return textTransition.TransitionLayout.GetDesiredSize(GetLayoutProgress(textTransition.Progress));
   }
 
   /// <summary>
@@ -555,12 +555,12 @@ public partial class AnimatedTextPresenter : CanvasControl {
   private void DrawMonospacedText(CanvasDrawContext context) {
     var layoutTransition = this.textTransition;
     if (layoutTransition is not null)
-      this.DrawAnimatingText(context, layoutTransition);
+      this.DrawTextTransitionLayout(context, layoutTransition);
     else
-      this.DrawText(context, this.CreateTextLayout(this.Text, this.GetRenderForeground(), this.Foreground), default);
+      DrawTextLayout(context, this.CreateTextLayout(this.Text, this.ResolveTextTransitionCulture(), this.Foreground, 0d), default, 1d);
   }
 
-  private Size MeasureCurrentText() => this.MeasureText(this.CreateTextLayout(this.Text, this.GetRenderForeground(), this.Foreground));
+  private Size MeasureCurrentText() => this.CreateTextLayout(this.Text, this.ResolveTextTransitionCulture(), this.Foreground, 0d) is { } layout ? this.MeasureText(layout) : default;
 
   /// <summary>
   /// Gets or sets the text to present.
@@ -646,7 +646,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
   /// piece. For example, "e" followed by a combining accent stays as one element instead of two.
   /// Empty text yields an empty array.
   /// </summary>
-  private static string[] SplitTextElements(string text) {
+  private static string[] ConvertTextValue(string text) {
     var combiningCharacterIndices = global::System.Globalization.StringInfo.ParseCombiningCharacters(text);
     if (combiningCharacterIndices.Length == 0)
       return [];
@@ -672,8 +672,8 @@ public partial class AnimatedTextPresenter : CanvasControl {
     if (transitionScope == AnimatedTextPresenterTransitionScope.Line)
       return [];
 
-    var oldParts = GetTextElements(oldText, transitionScope);
-    var newParts = GetTextElements(newText, transitionScope);
+    var oldParts = ConvertToUniformTextValue(oldText, transitionScope);
+    var newParts = ConvertToUniformTextValue(newText, transitionScope);
 
     var prefixLength = 0;
     while (prefixLength < Math.Min(oldParts.Length, newParts.Length) && string.Equals(oldParts[prefixLength], newParts[prefixLength], StringComparison.Ordinal))
@@ -696,8 +696,8 @@ public partial class AnimatedTextPresenter : CanvasControl {
     if (changedCount == 0)
       return [];
 
-    var unchangedPrefix = GetText(newParts, 0, prefixLength);
-    var unchangedSuffix = GetText(newParts, newParts.Length - suffixLength, suffixLength);
+    var unchangedPrefix = GetTextTransitionFragment(newParts, 0, prefixLength);
+    var unchangedSuffix = GetTextTransitionFragment(newParts, newParts.Length - suffixLength, suffixLength);
 
     // The array length is the changed slots plus one slot each for a non-empty prefix and suffix.
     // This length must match the number of writes below, or the last entry stays null or the index
@@ -719,7 +719,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
     // padded at the front so changes line up from the trailing edge. For example, 2 old and 3 new
     // changed elements give oldOffset 1, so old element 0 pairs with new element 1 and new element
     // 0 pairs with an empty string.
-    var alignsFromTrailingEdge = AllScopedSegmentsUseWholeText(oldParts, prefixLength, changedOldCount) && AllScopedSegmentsUseWholeText(newParts, prefixLength, changedNewCount);
+    var alignsFromTrailingEdge = IsNumericDigitValueWithoutSignificantNumericText(oldParts, prefixLength, changedOldCount) && IsNumericDigitValueWithoutSignificantNumericText(newParts, prefixLength, changedNewCount);
     var oldOffset = alignsFromTrailingEdge ? changedCount - changedOldCount : 0;
     var newOffset = alignsFromTrailingEdge ? changedCount - changedNewCount : 0;
 

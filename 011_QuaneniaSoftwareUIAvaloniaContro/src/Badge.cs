@@ -65,7 +65,7 @@ public class Badge : ContentControl
 	{
 		// Override metadata
 		IsVisibleProperty.OverrideMetadata<Badge>(
-			new StyledPropertyMetadata<bool>(coerceValue: (obj, value) => (obj is Badge badge) ? CoerceIsVisible(badge, value) : value));
+			new StyledPropertyMetadata<bool>(coerce: (obj, value) => (obj is Badge badge) ? CoerceIsVisible(badge, value) : value));
 
 		// Class property change handlers
 		KindProperty.Changed.AddClassHandler<Badge>(RefreshAppearanceAndIsVisibleCoersion);

@@ -110,7 +110,7 @@ public partial class BorderBeam
 	/// Gets or sets the content controlled by the <see cref="BorderBeam"/>.
 	/// </summary>
 	/// <value>The control that is the content of this <see cref="BorderBeam"/>.  The default is <see langword="null"/>.</value>
-	[Avalonia.Metadata.Content]
+	[global::Avalonia.Metadata.Content]
 	public Control? Child
 	{
 		// Setting this moves the control into this control's logical tree and into the surface's

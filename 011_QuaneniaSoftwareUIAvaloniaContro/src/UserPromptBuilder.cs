@@ -1462,7 +1462,8 @@ public sealed class UserPromptBuilder {
 
 		var options = new UserPromptWindowOptions() {
 			Title = this.Title,
-			Owner = this.Owner as Window,
+			// The resolved owner (explicit, else the default prompt owner), as the overlay path uses.
+			Owner = this.GetOwner() as Window,
 			InitializeAction = this.OnWindowInitialized,
 			CanResize = this.CanResize,
 			ChromedDecorations = this.DialogChromedDecorations,
@@ -1504,28 +1505,21 @@ public sealed class UserPromptBuilder {
 				overlayHost.TemplateApplied += (sender, e) => TryInitializeWindowControl();
 		}
 
-		MessageBoxResult? result = null;
+		var result = new TaskCompletionSource<MessageBoxResult>(TaskCreationOptions.RunContinuationsAsynchronously);
 		// A cancelled response leaves the overlay open. A response that does not parse as a
 		// MessageBoxResult is reported as None.
 		instance.Responding += (sender, e) => {
 			if (e.Cancel)
 				return;
 
-			result = Enum.TryParse<MessageBoxResult>(e.Response?.ToString(), out var response) ? response : MessageBoxResult.None;
+			result.TrySetResult(Enum.TryParse<MessageBoxResult>(e.Response?.ToString(), out var response) ? response : MessageBoxResult.None);
 			WindowOverlayManager.Hide(topLevel, overlayHost);
 		};
 
 		WindowOverlayManager.Show(topLevel, overlayHost);
 
-		// The overlay has no modal loop, so completion is detected by polling the result every 250
-		// ms off the UI thread.
-		await Task.Run(async () => {
-			do {
-				await Task.Delay(250);
-			} while (!result.HasValue);
-		});
-
-		return result.GetValueOrDefault(MessageBoxResult.None);
+		// The overlay has no modal loop, so the task completes when the prompt responds.
+		return await result.Task;
 	}
 
 	private static bool TryGetScreenWorkingArea(Window? window, out Size size, out Point scaling) {

@@ -1,12 +1,12 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls;
 
 /// <summary>
-/// Indicates how the title is displayed in a <see cref="UserPrompt" /> displayed as an overlay.
+/// Indicates how the title is displayed in a <see cref="UserPromptControl" /> displayed as an overlay.
 /// </summary>
 public enum UserPromptOverlayTitleMode
 {
 	/// <summary>
-	/// Indicates that the overlay title will only be shown when the <see cref="UserPrompt.IsHeaderVisible" /> property is set to <c>false</c>.
+	/// Indicates that the overlay title will only be shown when the <see cref="UserPromptControl" /> has no header.
 	/// </summary>
 	ShowWhenNoHeader,
 
@@ -16,7 +16,7 @@ public enum UserPromptOverlayTitleMode
 	AlwaysHide,
 
 	/// <summary>
-	/// Indicates that the overlay title will always be shown, even if <see cref="UserPrompt.IsHeaderVisible" /> is set to <c>true</c>.
+	/// Indicates that the overlay title will always be shown, even if the <see cref="UserPromptControl" /> has a header.
 	/// </summary>
 	AlwaysShow,
 }

@@ -302,7 +302,7 @@ internal sealed class BorderBeamPresenter : CanvasControl
 				hasPerimeterGeometry = true;
 			}
 
-			return borderBeamPerimeterGeometry!;
+			return borderBeamPerimeterGeometry.Value;
 		}
 	}
 

@@ -63,7 +63,7 @@ namespace QuaneniaSoftware.Internal
 
 						// Check for cast
 						if (((w1 = (x.GetNode() as To2)) != null) && ((w2 = (y.GetNode() as To2)) != null))
-							return w2.iop().CompareTo(w1.iop());
+							return w2.GetCreatedTime().CompareTo(w1.GetCreatedTime());
 							
 						// Return zero
 						return 0;

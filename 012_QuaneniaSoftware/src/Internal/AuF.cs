@@ -136,7 +136,7 @@ namespace QuaneniaSoftware.Internal {
                             var topLevel = Avalonia.Controls.TopLevel.GetTopLevel(window) as Avalonia.Controls.WindowBase;
                             if (topLevel != null) topLevel.Activate();
                         }));
-                    Cso.psk(window);
+                    FocusExtensions.Focus(window);
                 }
             }
         }
@@ -202,13 +202,13 @@ namespace QuaneniaSoftware.Internal {
                     // Candidates are taken from the same host first, then from the whole site.
                     // Auto-hidden windows are never chosen, since activating them would pop them
                     // open.
-                    var candidates = m2H.r2y<DockingWindow>(dockHost, c => c != window && !ignored.Contains(c) && c.Bji() != DockingWindowState.AutoHide)
-                        .Select(entry => entry.Np1())
+                    var candidates = ArrangementHelper.GetNodes<DockingWindow>(dockHost, c => c != window && !ignored.Contains(c) && c.Bji() != DockingWindowState.AutoHide)
+                        .Select(entry => entry.GetNode())
                         .OrderByDescending(c => c.LastActiveDateTime);
                     var next = candidates.FirstOrDefault();
                     if (next == null) {
-                        candidates = m2H.r2y<DockingWindow>(dockSite, c => c != window && !ignored.Contains(c) && c.Bji() != DockingWindowState.AutoHide)
-                            .Select(entry => entry.Np1())
+                        candidates = ArrangementHelper.GetNodes<DockingWindow>(dockSite, c => c != window && !ignored.Contains(c) && c.Bji() != DockingWindowState.AutoHide)
+                            .Select(entry => entry.GetNode())
                             .OrderByDescending(c => c.LastActiveDateTime);
                         next = candidates.FirstOrDefault();
                     }
@@ -304,7 +304,7 @@ namespace QuaneniaSoftware.Internal {
                                     dockedSize = tabbedContainer.STz();
                                 // Materialized with ToArray because RemoveWindow changes the
                                 // container being walked.
-                                foreach (var window in m2H.r2y<DockingWindow>(container, null).Select(entry => entry.Np1()).ToArray()) {
+                                foreach (var window in ArrangementHelper.GetNodes<DockingWindow>(container, null).Select(entry => entry.GetNode()).ToArray()) {
                                     if (window != null) {
                                         if (window.iOl?.RemoveWindow(window) ?? false) {
                                             window.ContainerDockedSize = dockedSize;
@@ -346,9 +346,9 @@ namespace QuaneniaSoftware.Internal {
                                 }
                             }
                             else if (isTabbed) {
-                                var mdiHostEntry = m2H.r2y<tpx>(dockHost, c => c == targetContainer).FirstOrDefault();
+                                var mdiHostEntry = ArrangementHelper.GetNodes<tpx>(dockHost, c => c == targetContainer).FirstOrDefault();
                                 if (mdiHostEntry != null) {
-                                    var mdiHost = mdiHostEntry.qpk() as TabbedMdiHost;
+                                    var mdiHost = mdiHostEntry.GetParentNode() as TabbedMdiHost;
                                     if (mdiHost != null) {
                                         InvalidateDockHost(dockHost);
                                         var mdiChild = mdiHost.Child;
@@ -468,8 +468,8 @@ namespace QuaneniaSoftware.Internal {
                     if (!location.HasValue && !size.HasValue) {
                         var rootId = firstWindow.UniqueId;
                         var floatState = isToolWindow ? DockingWindowState.Docked : DockingWindowState.Document;
-                        foreach (var entry in m2H.w2X<R1D>(dockSite.FloatingDockHosts, b => b.UniqueId == rootId)) {
-                            if (entry.qpk() is DpL owner && owner.State == floatState) {
+                        foreach (var entry in ArrangementHelper.GetNodesFromRoots<R1D>(dockSite.FloatingDockHosts, b => b.UniqueId == rootId)) {
+                            if (entry.GetParentNode() is DpL owner && owner.State == floatState) {
                                 var ownerDockHost = owner.DockHost;
                                 if (ownerDockHost != null) {
                                     Detach(firstWindow);
@@ -618,8 +618,8 @@ namespace QuaneniaSoftware.Internal {
                     yield return rootWindow.UniqueId;
                     yield break;
                 }
-                foreach (var entry in m2H.r2y<DockingWindowContainerBase>(dockHost, null)) {
-                    OpJ container = entry?.Np1();
+                foreach (var entry in ArrangementHelper.GetNodes<DockingWindowContainerBase>(dockHost, null)) {
+                    OpJ container = entry?.GetNode();
                     var nodes = container?.ChildNodes;
                     if (nodes != null) {
                         foreach (var node in nodes) {
@@ -699,7 +699,7 @@ namespace QuaneniaSoftware.Internal {
                     CleanUpDockHost(dockHost);
             }
         }
-        private void CleanUpDockHost(DockHost dockHost) {
+        internal void CleanUpDockHost(DockHost dockHost) {
             if (dockHost != null) {
                 // Every removal loop runs backward so RemoveAt does not shift entries not yet
                 // visited.
@@ -929,14 +929,14 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         private void ClearBreadcrumbs(Boolean includeDocuments) {
-            foreach (var entry in m2H.r2y<R1D>(dockSite, null)) {
-                var breadcrumb = entry.Np1();
+            foreach (var entry in ArrangementHelper.GetNodes<R1D>(dockSite, null)) {
+                var breadcrumb = entry.GetNode();
                 if (breadcrumb != null) {
                     var window = dockSite.Ck8(breadcrumb.UniqueId);
                     // Tool breadcrumbs are always cleared. Document breadcrumbs are cleared only
                     // when requested. For a window no longer on the site, pkm decides by id.
                     if (includeDocuments || ((window != null) ? window is ToolWindow : dockSite.pkm(breadcrumb.UniqueId, DockingWindowItemKind.Tool))) {
-                        var owner = entry.qpk() as DpL;
+                        var owner = entry.GetParentNode() as DpL;
                         if (owner != null) {
                             var ownerDockHost = owner.DockHost;
                             if (ownerDockHost != null)
@@ -953,20 +953,20 @@ namespace QuaneniaSoftware.Internal {
         /// that state lose the breadcrumb.
         /// </summary>
         private void RemoveBreadcrumbs(Guid id, DockingWindowState? state, DockHost dockHost) {
-            IList<VpV<R1D>> entries;
+            IList<NodeWrapper<R1D>> entries;
             if (dockHost != null) {
                 if (dockHost.sGh()) {
-                    entries = m2H.r2y<R1D>(dockHost, b => b.UniqueId == id);
+                    entries = ArrangementHelper.GetNodes<R1D>(dockHost, b => b.UniqueId == id);
                 }
                 else {
-                    entries = m2H.w2X<R1D>(dockSite.FloatingDockHosts, b => b.UniqueId == id);
+                    entries = ArrangementHelper.GetNodesFromRoots<R1D>(dockSite.FloatingDockHosts, b => b.UniqueId == id);
                 }
             }
             else {
-                entries = m2H.r2y<R1D>(dockSite, b => b.UniqueId == id);
+                entries = ArrangementHelper.GetNodes<R1D>(dockSite, b => b.UniqueId == id);
             }
             foreach (var entry in entries) {
-                if (entry.qpk() is DpL owner) {
+                if (entry.GetParentNode() is DpL owner) {
                     if (state.HasValue) {
                         if (owner.State != state.Value)
                             continue;
@@ -975,7 +975,7 @@ namespace QuaneniaSoftware.Internal {
                     if (ownerDockHost != null) {
                         InvalidateDockHost(ownerDockHost);
                     }
-                    owner.RemoveBreadcrumb(entry.Np1());
+                    owner.RemoveBreadcrumb(entry.GetNode());
                 }
             }
         }
@@ -1052,7 +1052,7 @@ namespace QuaneniaSoftware.Internal {
             // With a group name, the default target is the most recently active other open window
             // of the same group and state.
             if (!string.IsNullOrEmpty(groupName))
-                args.Target = m2H.r2y<DockingWindow>(dockSite, v => v != window && v.IsCurrentlyOpen && v.Bji() == state && v.WindowGroupName == groupName).OrderByDescending(v => v.Np1().LastActiveDateTime).Select(v => v.Np1()).FirstOrDefault();
+                args.Target = ArrangementHelper.GetNodes<DockingWindow>(dockSite, v => v != window && v.IsCurrentlyOpen && v.Bji() == state && v.WindowGroupName == groupName).OrderByDescending(v => v.GetNode().LastActiveDateTime).Select(v => v.GetNode()).FirstOrDefault();
             args.ShouldFloat = !hasTargetDockHost && window.IsFloating;
             window.ijb(args);
             // Rebuilt so the result of the window's own handling, ijb, is what the site-level
@@ -1131,18 +1131,18 @@ namespace QuaneniaSoftware.Internal {
             var restored = false;
             if (window != null) {
                 var id = window.UniqueId;
-                var entries = m2H.r2y<R1D>(dockSite, b => b.UniqueId == id);
+                var entries = ArrangementHelper.GetNodes<R1D>(dockSite, b => b.UniqueId == id);
                 // When a host is given, breadcrumbs in container owners of other hosts are
                 // dropped. Non-container owners are kept.
                 if (dockHost != null && entries.Any()) {
                     for (int i = entries.Count - 1; i >= 0; i--) {
-                        var container = entries[i].qpk() as tpx;
+                        var container = entries[i].GetParentNode() as tpx;
                         if (container != null && container.DockHost != dockHost)
                             entries.RemoveAt(i);
                     }
                 }
                 foreach (var entry in entries) {
-                    var toolContainer = entry.qpk() as ToolWindowContainer;
+                    var toolContainer = entry.GetParentNode() as ToolWindowContainer;
                     if (toolContainer != null) {
                         if (toolContainer.State == state) {
                             var toolDockHost = toolContainer.DockHost;
@@ -1153,27 +1153,27 @@ namespace QuaneniaSoftware.Internal {
                             // Only the first matching breadcrumb restores the window. For
                             // auto-hide with a side, its container must be on that side.
                             if (!restored && toolWindow != null && (!side.HasValue || state != DockingWindowState.AutoHide || toolContainer.XRT() == side)) {
-                                restored = toolContainer.DTZ(entry.Np1(), toolWindow);
+                                restored = toolContainer.DTZ(entry.GetNode(), toolWindow);
                                 RequestLayout(toolDockHost);
                                 continue;
                             }
                             // Breadcrumbs after the first are discarded, except docked ones in a
                             // host for which UGA() is false. Those are kept for later restores.
                             if (state != DockingWindowState.Docked || toolDockHost == null || toolDockHost.UGA())
-                                toolContainer.xTD(entry.Np1());
+                                toolContainer.xTD(entry.GetNode());
                         }
                     }
                     else if (state == DockingWindowState.Document) {
-                        var tabbedContainer = entry.qpk() as TabbedMdiContainer;
+                        var tabbedContainer = entry.GetParentNode() as TabbedMdiContainer;
                         if (tabbedContainer != null) {
                             var tabbedDockHost = tabbedContainer.DockHost;
                             if (!restored && tabbedDockHost != null) {
                                 InvalidateDockHost(tabbedDockHost);
-                                restored = tabbedContainer.DTZ(entry.Np1(), window);
+                                restored = tabbedContainer.DTZ(entry.GetNode(), window);
                                 RequestLayout(tabbedDockHost);
                             }
                             else
-                                tabbedContainer.xTD(entry.Np1());
+                                tabbedContainer.xTD(entry.GetNode());
                         }
                     }
                 }
@@ -1232,7 +1232,7 @@ namespace QuaneniaSoftware.Internal {
                     Commit();
             }
         }
-        public void Luq(IEnumerable<ToolWindow> windows, Dock? side) {
+        public void AutoHide(IEnumerable<ToolWindow> windows, Dock? side) {
             if (windows != null) {
                 var toolWindows = windows.ToArray();
                 var firstWindow = toolWindows.FirstOrDefault();
@@ -1332,7 +1332,7 @@ namespace QuaneniaSoftware.Internal {
             if (newMdiHost != null)
                 newMdiHost.DockHost = dockHost ?? oldMdiHost?.DockHost;
             if (oldMdiHost != null) {
-                var windows = m2H.r2y<DockingWindow>(oldMdiHost, null).Select(entry => entry.Np1()).OrderByDescending(w => w.LastActiveDateTime).ToArray();
+                var windows = ArrangementHelper.GetNodes<DockingWindow>(oldMdiHost, null).Select(entry => entry.GetNode()).OrderByDescending(w => w.LastActiveDateTime).ToArray();
                 if (windows != null) {
                     TrackWindows(windows);
                     var primaryWindow = oldMdiHost.PrimaryWindow;
@@ -1372,9 +1372,9 @@ namespace QuaneniaSoftware.Internal {
                 if (result) {
                     // After a successful close, an emptied host for which UGA() is true hands
                     // focus to the primary host.
-                    if (Cso.Cs3(dockSite) is DockHost dockHost && dockHost.UGA() && dockHost.IsEmpty) {
+                    if (FocusExtensions.GetFocusedElement(dockSite) is DockHost dockHost && dockHost.UGA() && dockHost.IsEmpty) {
                         var primaryDockHost = dockSite.PrimaryDockHost;
-                        if (primaryDockHost != null) Cso.psk(primaryDockHost);
+                        if (primaryDockHost != null) FocusExtensions.Focus(primaryDockHost);
                     }
                 }
                 Commit();
@@ -1415,23 +1415,23 @@ namespace QuaneniaSoftware.Internal {
                     // With no side, every window in the host is moved into the target as a batch.
                     // Any deferred move content is dropped first.
                     if (side == null) {
-                        var entries = m2H.r2y<DockingWindow>(dockHost, null);
+                        var entries = ArrangementHelper.GetNodes<DockingWindow>(dockHost, null);
                         if (entries != null && entries.Any()) {
-                            var windows = entries.Select(entry => entry.Np1());
+                            var windows = entries.Select(entry => entry.GetNode());
                             TrackWindows(windows);
                             if (dockHost.KG8()) {
                                 dockHost.Tfc(null);
                                 dockHost.CfV = null;
                             }
                             InvalidateDockHost(dockHost);
-                            IMV(windows, target.GetState(side), target);
+                            SetState(windows, target.GetState(side), target);
                             return true;
                         }
                     }
                     else {
                         var targetDockHost = target.DockHost;
                         if (targetDockHost != null && targetDockHost != dockHost) {
-                            var windows = m2H.r2y<DockingWindow>(dockHost, null).Select(entry => entry.Np1());
+                            var windows = ArrangementHelper.GetNodes<DockingWindow>(dockHost, null).Select(entry => entry.GetNode());
                             TrackWindows(windows);
                             var closedWindows = windows.Where(w => !w.IsCurrentlyOpen).ToArray();
                             if (closedWindows.Length != 0)
@@ -1439,7 +1439,7 @@ namespace QuaneniaSoftware.Internal {
                             var activeWindow = dockSite.ActiveWindow;
                             var wasActive = activeWindow != null && windows.Contains(activeWindow);
                             if (wasActive)
-                                Cso.zs5(targetDockHost);
+                                FocusExtensions.TryToFocus(targetDockHost);
                             var state = target.GetState(side);
                             // Ids are collected before the content leaves the host, since the lazy
                             // iterator would otherwise walk the emptied host.
@@ -1505,7 +1505,7 @@ namespace QuaneniaSoftware.Internal {
             return false;
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        public void IMV(IEnumerable<DockingWindow> windows, DockingWindowState state, IDockTarget target) {
+        public void SetState(IEnumerable<DockingWindow> windows, DockingWindowState state, IDockTarget target) {
             if (windows != null) {
                 var windowArray = windows.ToArray();
                 if (windowArray.Length != 0) {
@@ -1572,7 +1572,7 @@ namespace QuaneniaSoftware.Internal {
                     var activeWindow = dockSite.ActiveWindow;
                     var wasActive = activeWindow == window;
                     if (wasActive)
-                        Cso.zs5(targetDockHost);
+                        FocusExtensions.TryToFocus(targetDockHost);
                     // Old breadcrumbs in the destination host and state are removed first, so they
                     // cannot later restore a second copy of the position.
                     RemoveBreadcrumbs(window.UniqueId, target.GetState(side), targetDockHost);
@@ -1627,10 +1627,10 @@ namespace QuaneniaSoftware.Internal {
         }
         public void TMl() {
             CleanUpDockHosts();
-            var entries = m2H.r2y<DockingWindowContainerBase>(dockSite, null);
+            var entries = ArrangementHelper.GetNodes<DockingWindowContainerBase>(dockSite, null);
             if (entries != null) {
                 foreach (var entry in entries)
-                    entry.Np1().wTA();
+                    entry.GetNode().wTA();
             }
         }
         public void EMj(DocumentWindow documentWindow, Avalonia.Point? location, Avalonia.Size? size) {
@@ -1656,8 +1656,8 @@ namespace QuaneniaSoftware.Internal {
                     // which UGA() is true, is reopened there instead of in a new floating window.
                     if (!location.HasValue && !size.HasValue && !selectedWindow.IsCurrentlyOpen && selectedWindow.Bji() == DockingWindowState.Docked && windows.Count() == 1) {
                         var rootId = selectedWindow.UniqueId;
-                        foreach (var entry in m2H.r2y<R1D>(dockSite, b => b.UniqueId == rootId)) {
-                            if (entry.qpk() is DpL owner && owner.State == DockingWindowState.Docked) {
+                        foreach (var entry in ArrangementHelper.GetNodes<R1D>(dockSite, b => b.UniqueId == rootId)) {
+                            if (entry.GetParentNode() is DpL owner && owner.State == DockingWindowState.Docked) {
                                 if (owner.DockHost?.UGA() ?? false) {
                                     DM5(selectedWindow);
                                     return;
@@ -1681,7 +1681,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        public void vM1(ToolWindowContainer toolWindowContainer, Avalonia.Vector offset, PointerPressedEventArgs pointerArgs, PixelPoint? screenPosition) {
+        public void DragTo(ToolWindowContainer toolWindowContainer, Avalonia.Vector offset, PointerPressedEventArgs pointerArgs, PixelPoint? screenPosition) {
             if (toolWindowContainer != null && toolWindowContainer.Windows.Count > 0) {
                 // The move is deferred when the site requires it or when any window cannot float.
                 // The windows stay put, and moveWindows is kept in CfV to run later.
@@ -1736,7 +1736,7 @@ namespace QuaneniaSoftware.Internal {
                 floatingDockHost.mV1(Avalonia.Vector.Zero, pointerArgs, screenPosition);
             }
         }
-        public void wMb(DockingWindow dockingWindow, Avalonia.Vector offset, PointerPressedEventArgs pointerArgs, PixelPoint? screenPosition) {
+        public void DragTo(DockingWindow dockingWindow, Avalonia.Vector offset, PointerPressedEventArgs pointerArgs, PixelPoint? screenPosition) {
             if (dockingWindow != null) {
                 var wasOpen = dockingWindow.IsCurrentlyOpen;
                 // A window that was closed, cannot float, or whose site requires it has its move
@@ -1822,7 +1822,7 @@ namespace QuaneniaSoftware.Internal {
                 }
                 else {
                     moveWindow(this, floatingDockHost, false);
-                    Cso.psk(dockingWindow);
+                    FocusExtensions.Focus(dockingWindow);
                 }
                 Commit();
                 floatingDockHost.mV1(Avalonia.Vector.Zero, pointerArgs, screenPosition);
@@ -1830,7 +1830,7 @@ namespace QuaneniaSoftware.Internal {
         }
         public Boolean dMk(DockHost dockHost) {
             if (dockHost != null) {
-                var windows = m2H.r2y<DockingWindow>(dockHost, null).Select(entry => entry.Np1());
+                var windows = ArrangementHelper.GetNodes<DockingWindow>(dockHost, null).Select(entry => entry.GetNode());
                 // The host is floated only if it has windows and every one of them can float
                 // within this site.
                 if (windows.Any() && windows.All(CanFloat)) {
@@ -1847,7 +1847,7 @@ namespace QuaneniaSoftware.Internal {
                         dockHost.CfV = null;
                     }
                     floatingWindow.RW8(false, true, false);
-                    Cso.psk(floatingDockHost);
+                    FocusExtensions.Focus(floatingDockHost);
                     Commit();
                     return true;
                 }

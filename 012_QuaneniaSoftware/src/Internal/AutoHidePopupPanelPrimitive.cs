@@ -125,7 +125,7 @@ namespace QuaneniaSoftware.Internal
 		private void OnDragOver()
 		{
 			// Keep open when drag-drop is over it
-			this.dockHost.DockSiteAutoHideController.KeepPopupOpen();
+			this.dockHost.DockSiteAutoHideController.DisableBrowseHandling(); // KeepPopupOpen: the controller names it DisableBrowseHandling
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			// Keep open when has focus
 			if (!e.GetNewValue<bool>())
-				this.dockHost.DockSiteAutoHideController.AllowPopupToClose();
+				this.dockHost.DockSiteAutoHideController.EnableBrowseHandling(); // AllowPopupToClose: the controller names it EnableBrowseHandling
 		}
 
 		/// <summary>
@@ -445,13 +445,13 @@ namespace QuaneniaSoftware.Internal
 			base.OnPointerEntered(e);
 
 			// Keep open while the pointer is over it
-			this.dockHost.DockSiteAutoHideController.KeepPopupOpen();
+			this.dockHost.DockSiteAutoHideController.DisableBrowseHandling(); // KeepPopupOpen: the controller names it DisableBrowseHandling
 		}
 
 		protected override void OnPointerExited(PointerEventArgs e)
 		{
 			base.OnPointerExited(e);
-			this.dockHost.DockSiteAutoHideController.AllowPopupToClose();
+			this.dockHost.DockSiteAutoHideController.EnableBrowseHandling(); // AllowPopupToClose: the controller names it EnableBrowseHandling
 		}
 
 		private void OnAnimationCompleted(Task task)

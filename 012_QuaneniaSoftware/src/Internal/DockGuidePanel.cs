@@ -176,7 +176,7 @@ internal partial class DockGuidePanel : Grid {
 	}
 
 	internal void AnimateOpacity(bool isEnter) {
-		this.timeline.Apply(this, 
+		this.timeline.AnimateAsync(this, // Timeline.Apply: the animator under its kept name (DockingAnimationHelper)
 			new Maybe<Setter>(new Setter(OpacityProperty, this.Opacity)),
 			new Maybe<Setter>(new Setter(OpacityProperty, isEnter ? 1d : 0d)),
 			isEnter ? AnimationSettings.Instance.StandardEnterDuration : AnimationSettings.Instance.StandardExitDuration,

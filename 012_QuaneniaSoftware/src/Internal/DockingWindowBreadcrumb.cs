@@ -7,7 +7,7 @@ using global::QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 /// <summary>
 /// Represents a breadcrumb item for a docked window.
 /// </summary>
-internal class DockingWindowBreadcrumb : AvaloniaObject, global::QuaneniaSoftware.Internal.yZ4
+internal class DockingWindowBreadcrumb : AvaloniaObject, global::QuaneniaSoftware.Internal.IHierarchyNode
 {
 	#region Fields
 
@@ -69,7 +69,7 @@ internal class DockingWindowBreadcrumb : AvaloniaObject, global::QuaneniaSoftwar
 	/// <summary>
 	/// Gets child nodes of this node.
 	/// </summary>
-	IEnumerable<global::QuaneniaSoftware.Internal.yZ4> global::QuaneniaSoftware.Internal.yZ4.ChildNodes
+	IEnumerable<global::QuaneniaSoftware.Internal.IHierarchyNode> global::QuaneniaSoftware.Internal.IHierarchyNode.ChildNodes
 	{
 		get
 		{

@@ -470,21 +470,22 @@ namespace QuaneniaSoftware.Internal {
 				// Handlers are moved from the old window to the new one so events are never
 				// received twice or missed.
 				oldWindow.Activated -= this.OnWindowActivated;
+				// ChromedWindow raises DragMove, DragStarted, DragStopped and TitleBarRightButtonUp (the handlers were subscribed by other names).
 				if (oldWindow is SystemChromedWindow oldChromedWindow) {
-					oldChromedWindow.Moved -= this.OnWindowMoved;
-					oldChromedWindow.StartDragging -= this.OnWindowStartDragging;
-					oldChromedWindow.StopDragging -= this.OnWindowStopDragging;
-					oldChromedWindow.TitleBarPointerReleased -= this.OnWindowTitleBarPointerReleased;
+					oldChromedWindow.DragMove -= this.OnWindowMoved;
+					oldChromedWindow.DragStarted -= this.OnWindowStartDragging;
+					oldChromedWindow.DragStopped -= this.OnWindowStopDragging;
+					oldChromedWindow.TitleBarRightButtonUp -= this.OnWindowTitleBarPointerReleased;
 				}
 			}
 
 			if (newWindow != null) {
 				newWindow.Activated += this.OnWindowActivated;
 				if (newWindow is SystemChromedWindow newChromedWindow) {
-					newChromedWindow.Moved += this.OnWindowMoved;
-					newChromedWindow.StartDragging += this.OnWindowStartDragging;
-					newChromedWindow.StopDragging += this.OnWindowStopDragging;
-					newChromedWindow.TitleBarPointerReleased += this.OnWindowTitleBarPointerReleased;
+					newChromedWindow.DragMove += this.OnWindowMoved;
+					newChromedWindow.DragStarted += this.OnWindowStartDragging;
+					newChromedWindow.DragStopped += this.OnWindowStopDragging;
+					newChromedWindow.TitleBarRightButtonUp += this.OnWindowTitleBarPointerReleased;
 				}
 			}
 

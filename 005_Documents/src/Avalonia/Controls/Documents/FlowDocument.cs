@@ -24,7 +24,6 @@ namespace Avalonia.Controls.Documents
     /// <summary>
     /// FlowDocument container for arbitrary content.
     /// </summary>
-    [ContentProperty(nameof(Blocks))]
     public class FlowDocument : StyledElement, IAddChild<Block>, IAddChild<Control>,
         IAddChild<RichInline>, IChildIndexProvider, ILogicalContainer, DocumentHost
     {
@@ -95,7 +94,7 @@ namespace Avalonia.Controls.Documents
             // An empty result stops type initialization before any product matching takes place.
             if (licenses.Count == 0)
             {
-                throw new LicenseException(AvaloniaUI.Licensing.Strings.NoLicenseFound);
+                throw new LicenseException(CynoNor.Licensing.Strings.NoLicenseFound);
             }
 
             // When several licences cover the product, the one with the latest expiration is
@@ -105,7 +104,7 @@ namespace Avalonia.Controls.Documents
                 .FirstOrDefault(x => x.IsValidForProduct(product));
             if (license is null)
             {
-                throw new LicenseException(AvaloniaUI.Licensing.Strings.ProductNotLicensed(product));
+                throw new LicenseException(CynoNor.Licensing.Strings.ProductNotLicensed(product));
             }
 
             // Only the selected licence is validated. Other matching licences are not tried if
@@ -265,6 +264,7 @@ namespace Avalonia.Controls.Documents
         /// <summary>
         /// Gets a collection of top-level block elements of a <see cref="FlowDocument" />.
         /// </summary>
+        [Content]
         public BlockCollection Blocks
         {
             get
@@ -302,7 +302,7 @@ namespace Avalonia.Controls.Documents
         /// </remarks>
         public TextRange? ContentRange => _textDocument?.ContentRange;
 
-        IAvaloniaList<ILogical> ILogicalContainer.ChildCollection => LogicalChildren;
+        IAvaloniaList<ILogical> ILogicalContainer.LogicalChildrenOfContainer => LogicalChildren;
 
         int IChildIndexProvider.GetChildIndex(ILogical child)
         {
@@ -367,7 +367,7 @@ namespace Avalonia.Controls.Documents
 
         TextDocument? DocumentHost.TextDocument => _textDocument;
 
-        TextNode? DocumentHost.Storage => _textDocument?.RootNode;
+        TextNode? DocumentHost.TextElementNode => _textDocument?.RootNode;
 
         /// <summary>
         /// Creates a new instance of <see cref="TextDocument"/> class that contains content of current <see cref="FlowDocument"/> object.

@@ -76,15 +76,15 @@ namespace Avalonia.Controls.Documents
         {
             // Background and Foreground use mode b, while the properties that affect glyph shape
             // or size use mode d.
-            global::DocumentProperties.a(BackgroundProperty, global::PropertyInvalidationMode.b);
-            global::DocumentProperties.a(FontFamilyProperty, global::PropertyInvalidationMode.d);
-            global::DocumentProperties.a(FontFeaturesProperty, global::PropertyInvalidationMode.d);
-            global::DocumentProperties.a(FontSizeProperty, global::PropertyInvalidationMode.d);
-            global::DocumentProperties.a(FontStyleProperty, global::PropertyInvalidationMode.d);
-            global::DocumentProperties.a(FontWeightProperty, global::PropertyInvalidationMode.d);
-            global::DocumentProperties.a(FontStretchProperty, global::PropertyInvalidationMode.d);
-            global::DocumentProperties.a(ForegroundProperty, global::PropertyInvalidationMode.b);
-            global::DocumentProperties.a(LetterSpacingProperty, global::PropertyInvalidationMode.d);
+            global::DocumentProperties.Register(BackgroundProperty, global::PropertyInvalidationMode.Render);
+            global::DocumentProperties.Register(FontFamilyProperty, global::PropertyInvalidationMode.Measure);
+            global::DocumentProperties.Register(FontFeaturesProperty, global::PropertyInvalidationMode.Measure);
+            global::DocumentProperties.Register(FontSizeProperty, global::PropertyInvalidationMode.Measure);
+            global::DocumentProperties.Register(FontStyleProperty, global::PropertyInvalidationMode.Measure);
+            global::DocumentProperties.Register(FontWeightProperty, global::PropertyInvalidationMode.Measure);
+            global::DocumentProperties.Register(FontStretchProperty, global::PropertyInvalidationMode.Measure);
+            global::DocumentProperties.Register(ForegroundProperty, global::PropertyInvalidationMode.Render);
+            global::DocumentProperties.Register(LetterSpacingProperty, global::PropertyInvalidationMode.Measure);
 
             // The licence check runs once per process, when the type is first used, and any
             // failure throws from the static constructor.
@@ -93,22 +93,22 @@ namespace Avalonia.Controls.Documents
             var query = new global::LicenseInfo.LicenseQuery();
             query.product = product;
             // No licence at all is reported before any product-specific lookup is tried.
-            IReadOnlyCollection<global::LicenseInfo> licenses = global::LicenseInfo.n(null);
+            IReadOnlyCollection<global::LicenseInfo> licenses = global::LicenseInfo.FindLicenses(null);
             if (licenses.Count == 0)
-                throw new global::LicenseException(AvaloniaUI.Licensing.Strings.s);
+                throw new global::LicenseException(CynoNor.Licensing.Strings.NoLicenseFound);
             // Licences are tried in order of latest expiry first, so the first one that matches
             // the query is the longest-lived match.
             global::LicenseInfo? license = licenses
-                .OrderByDescending<global::LicenseInfo, DateTimeOffset>(global::LicenseInfo.LicenseComparers.LicenseExpiryComparer.ang)
-                .FirstOrDefault(query.ank);
+                .OrderByDescending<global::LicenseInfo, DateTimeOffset>(global::LicenseInfo.LicenseComparers.LicenseExpiryComparer.GetExpiry)
+                .FirstOrDefault(query.Matches);
             // Licences exist, but none of them covers this product.
             if (license == null)
-                throw new global::LicenseException(AvaloniaUI.Licensing.Strings.h(query.product));
+                throw new global::LicenseException(CynoNor.Licensing.Strings.ProductNotLicensed(query.product));
             // The found licence is then checked against the build date and the product name, in
             // that order.
-            license.g(buildDate);
-            license.j(query.product);
-            license.k(true, false);
+            license.ValidateBuildDate(buildDate);
+            license.ValidateProduct(query.product);
+            license.Validate(true, false);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Avalonia.Controls.Documents
         /// together with the document.
         /// </summary>
         internal global::TextNode Node { get; private set; }
-        global::TextNode global::DocumentHost.ContentNode => Node;
+        global::TextNode global::DocumentHost.TextElementNode => Node;
 
         /// <summary>
         /// Gets the parent <see cref="TextDocument"/>.
@@ -129,13 +129,13 @@ namespace Avalonia.Controls.Documents
         public bool IsAttachedToDocument
         {
             // Having a node is not enough to count as attached: the node must also have a parent
-            // (o_) or be the document root. A node that has been cut out of the tree therefore
+            // (Parent) or be the document root. A node that has been cut out of the tree therefore
             // reads as detached even while _document is still set.
             get
             {
                 if (_document is null || Node is null)
                     return false;
-                return Node.o_ != null || Node == _document.RootNode;
+                return Node.Parent != null || Node == _document.RootNode;
             }
         }
 
@@ -149,14 +149,14 @@ namespace Avalonia.Controls.Documents
         public TextPointer? ContentStart
         {
             // The cached pointer is reused only while the document's PositionVersion matches the
-            // version stored in the pointer (aa_). Any edit that moves positions forces a fresh
+            // version stored in the pointer (Version). Any edit that moves positions forces a fresh
             // pointer to be built.
             get
             {
                 if (!IsAttachedToDocument)
                     return null;
                 long version = _document!.PositionVersion;
-                if (_contentStart is { aa_: var pointerVersion } && pointerVersion == version)
+                if (_contentStart is { Version: var pointerVersion } && pointerVersion == version)
                     return _contentStart;
                 // The assignment refreshes the cache and returns the new pointer in one step.
                 return _contentStart = _document.GetForwardPointer(Node);
@@ -179,7 +179,7 @@ namespace Avalonia.Controls.Documents
                 long version = _document!.PositionVersion;
                 // This follows the same version rule as ContentStart, so the two ends can go stale
                 // independently.
-                if (_contentEnd is { aa_: var pointerVersion } && pointerVersion == version)
+                if (_contentEnd is { Version: var pointerVersion } && pointerVersion == version)
                     return _contentEnd;
                 return _contentEnd = _document.GetBackwardPointer(Node);
             }
@@ -211,13 +211,13 @@ namespace Avalonia.Controls.Documents
         public int ContentLength
         {
             // Once detached, the length comes from the element itself through GetContentLength,
-            // which is 0 unless overridden. Once attached, it comes from the node (u_.b), so the
+            // which is 0 unless overridden. Once attached, it comes from the node (Span.Length), so the
             // two values can differ for the same element.
             get
             {
                 if (!IsAttachedToDocument)
                     return GetContentLength();
-                return Node!.u_.b;
+                return Node!.Span.Length;
             }
         }
 
@@ -312,18 +312,18 @@ namespace Avalonia.Controls.Documents
             // null whenever the element is detached.
             get
             {
-                if (!IsAttachedToDocument || Node?.o_ is null)
+                if (!IsAttachedToDocument || Node?.Parent is null)
                     return null;
-                var parentNode = Node.o_;
-                var index = Node.v();
-                // A negative index from v() means the node was not found among its parent's
+                var parentNode = Node.Parent;
+                var index = Node.GetIndexInParent();
+                // A negative index from GetIndexInParent() means the node was not found among its parent's
                 // children. The upper bound guards against reading past the last child.
-                if (index >= 0 && index + 1 < parentNode.p_.Count)
+                if (index >= 0 && index + 1 < parentNode.ChildNodes.Count)
                 {
-                    var sibling = parentNode.p_[index + 1];
-                    // An existing element (aa) is preferred; i() is only the fallback when a node
+                    var sibling = parentNode.ChildNodes[index + 1];
+                    // An existing element (Element) is preferred; EnsureElement() is only the fallback when a node
                     // has no element yet. Nodes that do not map to a RichTextElement yield null.
-                    return (sibling.aa ?? sibling.i()) as RichTextElement;
+                    return (sibling.Element ?? sibling.EnsureElement()) as RichTextElement;
                 }
                 return null;
             }
@@ -337,14 +337,14 @@ namespace Avalonia.Controls.Documents
         {
             get
             {
-                if (!IsAttachedToDocument || Node?.o_ is null)
+                if (!IsAttachedToDocument || Node?.Parent is null)
                     return null;
-                var index = Node.v();
+                var index = Node.GetIndexInParent();
                 // An index of 0 or below covers both the first child and the not-found case.
                 if (index > 0)
                 {
-                    var sibling = Node.o_.p_[index - 1];
-                    return (sibling.aa ?? sibling.i()) as RichTextElement;
+                    var sibling = Node.Parent.ChildNodes[index - 1];
+                    return (sibling.Element ?? sibling.EnsureElement()) as RichTextElement;
                 }
                 return null;
             }
@@ -356,16 +356,16 @@ namespace Avalonia.Controls.Documents
         /// <returns>This element's first child, or null if this element has no children.</returns>
         public RichTextElement? FirstChildElement
         {
-            // Children are read from the document nodes (p_); logical children that were never
+            // Children are read from the document nodes (ChildNodes); logical children that were never
             // materialized into nodes are not seen here.
             get
             {
                 if (!IsAttachedToDocument || Node is null)
                     return null;
-                if (Node.p_.Count > 0)
+                if (Node.ChildNodes.Count > 0)
                 {
-                    var child = Node.p_[0];
-                    return (child.aa ?? child.i()) as RichTextElement;
+                    var child = Node.ChildNodes[0];
+                    return (child.Element ?? child.EnsureElement()) as RichTextElement;
                 }
                 return null;
             }
@@ -381,10 +381,10 @@ namespace Avalonia.Controls.Documents
             {
                 if (!IsAttachedToDocument || Node is null)
                     return null;
-                if (Node.p_.Count > 0)
+                if (Node.ChildNodes.Count > 0)
                 {
-                    var child = Node.p_[Node.p_.Count - 1];
-                    return (child.aa ?? child.i()) as RichTextElement;
+                    var child = Node.ChildNodes[Node.ChildNodes.Count - 1];
+                    return (child.Element ?? child.EnsureElement()) as RichTextElement;
                 }
                 return null;
             }
@@ -424,12 +424,12 @@ namespace Avalonia.Controls.Documents
         }
 
         /// <summary>
-        /// The node releases this element (b) first, while Node is still set. The cached pointers
+        /// The node releases this element (ReleaseElement) first, while Node is still set. The cached pointers
         /// are then cleared so that no stale position survives a later re-attach.
         /// </summary>
         internal void Detach()
         {
-            Node?.b(this);
+            Node?.ReleaseElement(this);
             _document = null;
             Node = null!;
             _contentStart = null;
@@ -473,7 +473,7 @@ namespace Avalonia.Controls.Documents
 
         internal virtual void AddChild(RichTextElement child)
         {
-            global::DocumentProperties.d(this, child);
+            global::DocumentProperties.OnChildAdded(this, child);
         }
 
         /// <summary>
@@ -486,9 +486,9 @@ namespace Avalonia.Controls.Documents
             if (!IsAttachedToDocument)
                 return;
 
-            if (global::DocumentProperties.c(e.Property))
+            if (global::DocumentProperties.IsRegistered(e.Property))
             {
-                _document?.gn(this, e);
+                _document?.OnElementPropertyChanged(this, e);
             }
         }
 

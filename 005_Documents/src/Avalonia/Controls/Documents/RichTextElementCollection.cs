@@ -113,7 +113,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
         {
             if (_elementHost?.IsAttachedToDocument == true && _elementHost.TextElementNode is not null)
             {
-                return _elementHost.TextElementNode.Children.Count;
+                return _elementHost.TextElementNode.ChildNodes.Count;
             }
 
             return _orphanedChildren.Count;
@@ -136,10 +136,10 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
         {
             if (_elementHost?.IsAttachedToDocument == true && _elementHost.TextElementNode is not null)
             {
-                var node = _elementHost.TextElementNode.Children[index];
+                var node = _elementHost.TextElementNode.ChildNodes[index];
                 // A node may carry its element directly or produce it on demand. A node with
                 // neither is treated as a broken tree, not as a missing entry.
-                var element = node.AssociatedRichTextElement ?? node.GetElement();
+                var element = node.Element ?? node.EnsureElement();
                 if (element is null)
                 {
                     throw new InvalidOperationException("Node has no element");
@@ -185,7 +185,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
 
         if (Owner is ILogicalContainer ownerLogical)
         {
-            ownerLogical.LogicalChildren.Add(item);
+            ownerLogical.LogicalChildrenOfContainer.Add(item);
         }
 
         if (_elementHost?.IsAttachedToDocument == true && _elementHost.TextDocument is { } doc)
@@ -209,8 +209,8 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
                             // A zero-length span at the end offset means a host with content
                             // length 10 gets its new child at offset 10 before any text is
                             // attached.
-                            var child = NodeFactory.Create(item, new TextSpan(ownerNode.Span.Length, 0));
-                            ownerNode.AppendChild(child);
+                            var child = NodeFactory.CreateForElement(item, new TextSpan(ownerNode.Span.Length, 0));
+                            ownerNode.AddChild(child);
                             doc.AttachElement(child, item);
                         }
                     }
@@ -263,7 +263,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
         {
             if (item.Parent is ILogicalContainer previousParent)
             {
-                previousParent.LogicalChildren.Remove(item);
+                previousParent.LogicalChildrenOfContainer.Remove(item);
             }
         }
     }
@@ -308,7 +308,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
         {
             // The logical index equals the collection index only while the owner's logical
             // children are exactly this collection's items in order.
-            ownerLogical.LogicalChildren.Insert(index, item);
+            ownerLogical.LogicalChildrenOfContainer.Insert(index, item);
         }
 
         if (_elementHost?.IsAttachedToDocument == true && _elementHost.TextDocument is { } doc)
@@ -328,7 +328,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
                         {
                             // The span starts at 0 whatever the index. The document's own
                             // bookkeeping is relied on to place the node once it is attached.
-                            var child = NodeFactory.Create(item, new TextSpan(0, 0));
+                            var child = NodeFactory.CreateForElement(item, new TextSpan(0, 0));
                             ownerNode.InsertChild(index, child);
                             doc.AttachElement(child, item);
                         }
@@ -402,7 +402,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
 
         if (removed && Owner is ILogicalContainer ownerLogical)
         {
-            ownerLogical.LogicalChildren.Remove(item);
+            ownerLogical.LogicalChildrenOfContainer.Remove(item);
         }
 
         return removed;
@@ -420,11 +420,11 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
         // one, and indexes out of range, are ignored instead of throwing.
         if (_elementHost?.IsAttachedToDocument == true && _elementHost.TextElementNode is not null && _elementHost.TextDocument is { } doc)
         {
-            var collection = _elementHost.TextElementNode.Children;
+            var collection = _elementHost.TextElementNode.ChildNodes;
             if (index >= 0 && index < collection.Count)
             {
                 var child = collection[index];
-                var childElement = child.AssociatedRichTextElement;
+                var childElement = child.Element;
                 if (childElement is not null)
                 {
                     removed = childElement as T;
@@ -457,7 +457,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
 
         if (removed is not null && Owner is ILogicalContainer ownerLogical)
         {
-            ownerLogical.LogicalChildren.Remove(removed);
+            ownerLogical.LogicalChildrenOfContainer.Remove(removed);
         }
     }
 
@@ -474,9 +474,9 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
                 // Children are removed from the front until none remain, because removing a node
                 // shifts the rest down. Iterating with foreach would change the collection while
                 // it is being enumerated.
-                while (n.Children.Count > 0)
+                while (n.ChildNodes.Count > 0)
                 {
-                    var child = n.Children[0];
+                    var child = n.ChildNodes[0];
                     doc.RemoveNode(child);
                 }
             }
@@ -500,7 +500,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
         {
             // All logical children of the owner are cleared, including any that did not come from
             // this collection.
-            ownerLogical.LogicalChildren.Clear();
+            ownerLogical.LogicalChildrenOfContainer.Clear();
         }
     }
 
@@ -563,9 +563,9 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
     {
         if (_elementHost?.IsAttachedToDocument == true && _elementHost.TextElementNode is not null)
         {
-            foreach (var child in _elementHost.TextElementNode.Children)
+            foreach (var child in _elementHost.TextElementNode.ChildNodes)
             {
-                var element = child.AssociatedRichTextElement ?? child.GetElement();
+                var element = child.Element ?? child.EnsureElement();
                 // Nodes whose element is missing or of another type are skipped, so during
                 // enumeration the count can be lower than Count.
                 if (element is T t)
@@ -640,7 +640,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
             // other. The set keeps orphaned items already present as logical children from being
             // added a second time.
             logicalChildren = new HashSet<ILogical>(ReferenceEqualityComparer.Instance);
-            foreach (var logicalChild in ownerLogical.LogicalChildren)
+            foreach (var logicalChild in ownerLogical.LogicalChildrenOfContainer)
             {
                 logicalChildren.Add(logicalChild);
             }
@@ -660,15 +660,15 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
                 var ownerNode = _elementHost.TextElementNode;
                 if (ownerNode is not null)
                 {
-                    var childNode = NodeFactory.Create(node, new TextSpan(ownerNode.Span.Length, 0));
-                    ownerNode.AppendChild(childNode);
+                    var childNode = NodeFactory.CreateForElement(node, new TextSpan(ownerNode.Span.Length, 0));
+                    ownerNode.AddChild(childNode);
                     _elementHost.TextDocument.AttachElement(childNode, node);
                 }
             }
 
             if (Owner is ILogicalContainer ownerLogicalForAdd && logicalChildren?.Add(node) == true)
             {
-                ownerLogicalForAdd.LogicalChildren.Add(node);
+                ownerLogicalForAdd.LogicalChildrenOfContainer.Add(node);
             }
 
             node.Owner = null; // Clear orphan status
@@ -680,7 +680,7 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
 
         if (Owner is ILogicalContainer ownerLogicalForCleanup)
         {
-            foreach (var logical in ownerLogicalForCleanup.LogicalChildren)
+            foreach (var logical in ownerLogicalForCleanup.LogicalChildrenOfContainer)
             {
                 if (logical is not RichTextElement element)
                     continue;
@@ -700,8 +700,8 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
                         var ownerNode = _elementHost.TextElementNode;
                         if (ownerNode is not null)
                         {
-                            var childNode = NodeFactory.Create(element, new TextSpan(ownerNode.Span.Length, 0));
-                            ownerNode.AppendChild(childNode);
+                            var childNode = NodeFactory.CreateForElement(element, new TextSpan(ownerNode.Span.Length, 0));
+                            ownerNode.AddChild(childNode);
                             _elementHost.TextDocument.AttachElement(childNode, element);
                         }
                     }

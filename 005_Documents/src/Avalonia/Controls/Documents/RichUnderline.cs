@@ -16,7 +16,7 @@ namespace Avalonia.Controls.Documents
         {
             // Only the default for this type changes; other inlines keep the general default for
             // text decorations.
-            RichInline.TextDecorationsProperty.OverrideDefaultValue<RichUnderline>(TextDecorations.Underline);
+            RichInline.TextDecorationsProperty.OverrideDefaultValue<RichUnderline>(Avalonia.Media.TextDecorations.Underline);
         }
 
         /// <summary>

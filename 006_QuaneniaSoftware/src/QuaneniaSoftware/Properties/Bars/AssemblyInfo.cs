@@ -1,4 +1,5 @@
 using QuaneniaSoftware.UI.Avalonia;
+using QuaneniaSoftware.Properties.Shared.UI;
 
 namespace QuaneniaSoftware.Properties.Bars {
 

@@ -1,4 +1,5 @@
 using QuaneniaSoftware.UI.Avalonia.Markup;
+using QuaneniaSoftware.Properties.Shared;
 
 namespace QuaneniaSoftware.Properties.Bars {
 	/// <summary>Provides access to localized string resources.</summary>

@@ -519,10 +519,10 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
             TextNode? textNode = node.CompositionObject;
             if (textNode is not null && textNode.Parent is not null)
             {
-                int index = textNode.GetCurrentOrderedIndexWithinParent();
+                int index = textNode.GetIndexInParent();
                 // When the preceding sibling has zero length, the empty line is returned as the
                 // previous line.
-                if (index > 0 && textNode.Parent.Children[index - 1].SpanBounds.Second == 0)
+                if (index > 0 && textNode.Parent.ChildNodes[index - 1].Span.Length == 0)
                     return GetEmptyLineAtOrBeforeCore(currentLine);
             }
         }
@@ -594,7 +594,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         TextPointer? target = sibling;
         // Moving backward into a non-empty block targets its end, so the caret lands on its last
         // line.
-        if (!forward && siblingNode.SpanBounds.Second > 0)
+        if (!forward && siblingNode.Span.Length > 0)
             target = _textDocument.GetBackwardPointer(siblingNode);
 
         adjacentLine = GetLineFromPosition(target);
@@ -837,7 +837,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         }
 
         // Update anchor if document structure changed outside of index notifications.
-        if (_rootNode is not null && _rootNode.Children.Count != _documentCount)
+        if (_rootNode is not null && _rootNode.ChildNodes.Count != _documentCount)
             UpdateVisualLineNodes();
 
         // Handle null or empty document.
@@ -1380,7 +1380,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         TextNode cursor = contentPosition;
         while (cursor.Parent is not null && !cursor.Parent.IsRootCompositionObject)
         {
-            int index = cursor.GetCurrentOrderedIndexWithinParent();
+            int index = cursor.GetIndexInParent();
             if (index < 0)
                 return null;
 
@@ -1417,7 +1417,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (_rootNode is null)
             return;
 
-        IReadOnlyList<TextNode> lines = _rootNode.Children;
+        IReadOnlyList<TextNode> lines = _rootNode.ChildNodes;
         int newDocumentCount = lines.Count;
         if (_visualLineNodes is null || _visualLineNodes.Length < newDocumentCount)
         {
@@ -1520,7 +1520,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
             if (!isTopAnchor && _anchorVerticalDelta > 0)
                 _anchorVerticalDelta = 0;
         }
-        _anchorComposition = _rootNode.Children[_anchorIndex];
+        _anchorComposition = _rootNode.ChildNodes[_anchorIndex];
     }
 
     /// <summary>
@@ -1531,7 +1531,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (_rootNode is null)
             return;
 
-        int newDocumentCount = _rootNode.Children.Count;
+        int newDocumentCount = _rootNode.ChildNodes.Count;
         int previousCount = _documentCount;
         int deltaCount = newCount - oldCount;
 
@@ -1650,7 +1650,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         }
 
         _anchorIndex = MathUtilities.Clamp(_anchorIndex, 0, newDocumentCount - 1);
-        _anchorComposition = _rootNode.Children[_anchorIndex];
+        _anchorComposition = _rootNode.ChildNodes[_anchorIndex];
     }
 
     /// <summary>
@@ -1771,7 +1771,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
     /// </summary>
     private (int FirstIndex, int LastIndex) EnsureMeasuredLineRange(ref double maxWidth)
     {
-        IReadOnlyList<TextNode> nodes = _rootNode!.Children;
+        IReadOnlyList<TextNode> nodes = _rootNode!.ChildNodes;
         var padding = PagePadding;
         int elementCount = _documentCount;
         double containerHeight = _viewport.Height;
@@ -1942,8 +1942,8 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (node is null)
         {
             // Create node on demand from composition.
-            TextNode line = _rootNode!.Children[index];
-            RichTextElement? element = line.GetElement();
+            TextNode line = _rootNode!.ChildNodes[index];
+            RichTextElement? element = line.EnsureElement();
             // A line with no element gets no node and counts as one estimated line.
             if (element is null)
                 return _estimatedLineHeight;
@@ -2012,7 +2012,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (_visualLineNodes is null || _rootNode is null || _contentHost is null)
             return;
 
-        IReadOnlyList<TextNode> parentElements = _rootNode.Children;
+        IReadOnlyList<TextNode> parentElements = _rootNode.ChildNodes;
         int elementCount = parentElements.Count;
 
         int slot = 0;
@@ -2023,7 +2023,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
             if (node is null)
             {
                 TextNode element = parentElements[i];
-                RichTextElement? dynamicLayoutable = element.GetElement();
+                RichTextElement? dynamicLayoutable = element.EnsureElement();
                 if (dynamicLayoutable is null)
                     continue;
 
@@ -2090,7 +2090,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         TextNode position = composition;
         while (position.Parent is not null && !position.Parent.IsRootCompositionObject)
         {
-            int index = position.GetCurrentOrderedIndexWithinParent();
+            int index = position.GetIndexInParent();
             if (index < 0)
                 return null;
 
@@ -2147,12 +2147,12 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
 
     private static int FindCompositionLineIndex(TextNode root, TextNode position)
     {
-        IReadOnlyList<TextNode> lines = root.Children;
+        IReadOnlyList<TextNode> lines = root.ChildNodes;
         var count = lines.Count;
         // Fast path: binary search by start offset, valid because the root's children are ordered
         // by offset; if the match is not the same node (stale or equal offsets) it falls back to a
         // linear reference search.
-        var startOffset = position.SpanBounds.First;
+        var startOffset = position.Span.Start;
         if (startOffset >= 0 && count > 0)
         {
             int low = 0;
@@ -2160,7 +2160,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
             while (low <= high)
             {
                 int mid = low + ((high - low) >> 1);
-                int lineStart = lines[mid].SpanBounds.First;
+                int lineStart = lines[mid].Span.Start;
                 if (lineStart < startOffset)
                 {
                     low = mid + 1;

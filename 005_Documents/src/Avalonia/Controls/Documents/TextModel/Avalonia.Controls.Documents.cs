@@ -97,11 +97,11 @@ namespace Avalonia.Controls.Documents.TextModel
                 .OrderByDescending(global::LicenseInfo.LicenseComparers.LicenseExpiryComparer.GetExpiry)
                 .FirstOrDefault(query.Matches);
             if (license == null)
-                throw new global::LicenseException(CynoNor.Licensing.Strings.NoLicenseForProduct(query.product));
+                throw new global::LicenseException(CynoNor.Licensing.Strings.ProductNotLicensed(query.product));
 
             // The build date is set before validation, so that validation has a date to check the
             // licence against.
-            license.SetBuildDate(buildDate);
+            license.ValidateBuildDate(buildDate);
             license.ValidateProduct(query.product);
             license.Validate(true, false);
         }
@@ -109,9 +109,9 @@ namespace Avalonia.Controls.Documents.TextModel
         internal Paragraph GetOrCreateFirstParagraph()
         {
             this.EnsureContentLoaded();
-            if (RootNode.Children.Count > 0)
+            if (RootNode.ChildNodes.Count > 0)
             {
-                var d = RootNode.Children[0];
+                var d = RootNode.ChildNodes[0];
                 return (d.Element ?? d.EnsureElement()) as Paragraph;
             }
             using (BeginChange())
@@ -176,7 +176,7 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 // A pointer that does not resolve to a block is accepted only when the document
                 // has no blocks at all. In that case, a paragraph is created to split.
-                if (RootNode.Children.Count == 0)
+                if (RootNode.ChildNodes.Count == 0)
                 {
                     position = this.AppendParagraph(RootNode);
                     precedingBlock = ResolveNode(position);
@@ -187,12 +187,12 @@ namespace Avalonia.Controls.Documents.TextModel
                 }
             }
             else if (global::NestingRules.IsBlockContainerKind(precedingBlock.Kind) &&
-                     precedingBlock.Children.Count == 0)
+                     precedingBlock.ChildNodes.Count == 0)
             {
                 position = this.AppendParagraph(precedingBlock);
                 precedingBlock = ResolveNode(position);
             }
-            else if (global::NestingRules.IsBlockContainerKind(precedingBlock.Kind) && precedingBlock.Children.Count > 0)
+            else if (global::NestingRules.IsBlockContainerKind(precedingBlock.Kind) && precedingBlock.ChildNodes.Count > 0)
             {
                 var btn = FindBlockForOffset(precedingBlock, position);
                 if (btn != null)
@@ -239,7 +239,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
             using (CreateNodeScope(documentParent))
             {
-                precedingBlock.IndexInParent();
+                precedingBlock.GetIndexInParent();
                 return SplitBlockAtOffset(precedingBlock, localOffset);
             }
         }
@@ -248,14 +248,14 @@ namespace Avalonia.Controls.Documents.TextModel
         {
             var root = RootNode;
 
-            if (root.Children.Count == 0)
+            if (root.ChildNodes.Count == 0)
                 return false;
 
             bool structureChanged = false;
 
             // --- Handle last child if it's a Table ---
-            var lastIndex = root.Children.Count - 1;
-            var lastChild = root.Children[lastIndex];
+            var lastIndex = root.ChildNodes.Count - 1;
+            var lastChild = root.ChildNodes[lastIndex];
 
             // The last child is handled before the first. When the document is a single table,
             // this lets that table get both a trailing and a leading paragraph, and the root index
@@ -268,7 +268,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
             // --- Handle first child if it's a Table ---
 
-            var firstChild = root.Children[0];
+            var firstChild = root.ChildNodes[0];
 
             if (firstChild.Kind == TextDocumentNodeKind.Table)
             {
@@ -286,7 +286,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
             while (current != null && global::NestingRules.IsBlockContainerKind(current.Kind))
             {
-                if (current.Children.Count == 0)
+                if (current.ChildNodes.Count == 0)
                     return null;
 
                 global::TextNode? inner = null;
@@ -296,9 +296,9 @@ namespace Avalonia.Controls.Documents.TextModel
                 // chosen. In both cases non-block children are skipped.
                 if (offset <= current.ContentStart)
                 {
-                    for (int i = 0; i < current.Children.Count; i++)
+                    for (int i = 0; i < current.ChildNodes.Count; i++)
                     {
-                        var c = current.Children[i];
+                        var c = current.ChildNodes[i];
                         if (global::NestingRules.IsBlockKind(c.Kind))
                         {
                             inner = c;
@@ -308,9 +308,9 @@ namespace Avalonia.Controls.Documents.TextModel
                 }
                 else if (offset >= current.ContentEnd)
                 {
-                    for (int i = current.Children.Count - 1; i >= 0; i--)
+                    for (int i = current.ChildNodes.Count - 1; i >= 0; i--)
                     {
-                        var c = current.Children[i];
+                        var c = current.ChildNodes[i];
                         if (global::NestingRules.IsBlockKind(c.Kind))
                         {
                             inner = c;
@@ -321,9 +321,9 @@ namespace Avalonia.Controls.Documents.TextModel
                 else
                 {
                     // Offset is in the middle; find the containing child
-                    for (int i = 0; i < current.Children.Count; i++)
+                    for (int i = 0; i < current.ChildNodes.Count; i++)
                     {
-                        var c = current.Children[i];
+                        var c = current.ChildNodes[i];
                         if (global::NestingRules.IsBlockKind(c.Kind))
                         {
                             // Both bounds are inclusive, so an offset on a boundary between two
@@ -357,7 +357,7 @@ namespace Avalonia.Controls.Documents.TextModel
         {
             blockNode = null;
 
-            var containingBlock = FindContainingBlock(position.Node);
+            var containingBlock = FindContainingBlock(position.InternalNode);
             if (containingBlock == null || containingBlock.Kind == TextDocumentNodeKind.Document)
                 return false;
 
@@ -387,7 +387,7 @@ namespace Avalonia.Controls.Documents.TextModel
         private bool TryGetStartInsertTarget(TextPointer position, out global::TextNode blockNode)
         {
             blockNode = null;
-            var containingBlock = FindContainingBlock(position.Node);
+            var containingBlock = FindContainingBlock(position.InternalNode);
             if (containingBlock == null || containingBlock.Kind == TextDocumentNodeKind.Document)
                 return false;
 
@@ -416,7 +416,7 @@ namespace Avalonia.Controls.Documents.TextModel
             // The new empty paragraph is placed at the block's content end, one child index after
             // the block, so it follows the block in both offset and order.
             int parentContentStart = blockNode.ContentEnd;
-            int insertPos = blockNode.IndexInParent() + 1;
+            int insertPos = blockNode.GetIndexInParent() + 1;
 
             using (CreateNodeScope(parent))
             {
@@ -433,7 +433,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 throw new InvalidOperationException("Cannot insert before a root block.");
 
             int parentContentStart = blockNode.ContentStart;
-            int insertPos = blockNode.IndexInParent();
+            int insertPos = blockNode.GetIndexInParent();
 
             using (CreateNodeScope(parent))
             {
@@ -451,7 +451,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
             CopyInheritedProperties(blockNode, newBlock, false);
 
-            int blockIdx = blockNode.IndexInParent();
+            int blockIdx = blockNode.GetIndexInParent();
 
             // The empty node takes the block's start offset and is inserted at the block's old
             // index. The original block therefore follows it, and the returned pointer stays on
@@ -473,7 +473,7 @@ namespace Avalonia.Controls.Documents.TextModel
             var blockLevelProps = activeSelection?.GetSpringloadProperties();
             CopyInheritedProperties(blockNode, newBlock, true, blockLevelProps);
 
-            int blockIndex = blockNode.IndexInParent();
+            int blockIndex = blockNode.GetIndexInParent();
 
             global::TextNode emptyBlockNode = global::NodeFactory.CreateForElement(newBlock, new global::TextSpan(blockNode.Span.End, 0));
             blockNode.Parent.InsertChild(blockIndex + 1, emptyBlockNode);
@@ -511,7 +511,7 @@ namespace Avalonia.Controls.Documents.TextModel
             // That point is where the tail text is reinserted.
             int nodeContentBase = blockNode.Span.End;
             global::TextNode newNode = global::NodeFactory.CreateForElement(newBlock, new global::TextSpan(nodeContentBase, 0));
-            int blockIndex = blockNode.IndexInParent();
+            int blockIndex = blockNode.GetIndexInParent();
             parent.InsertChild(blockIndex + 1, newNode);
             AttachElement(newNode, newBlock);
 
@@ -718,7 +718,7 @@ namespace Avalonia.Controls.Documents.TextModel
             var n = node;
             while (n.HasChildren)
             {
-                var kids = n.Children;
+                var kids = n.ChildNodes;
                 var next = fromEnd ? kids[kids.Count - 1] : kids[0];
                 n = next;
             }
@@ -746,9 +746,9 @@ namespace Avalonia.Controls.Documents.TextModel
             if (documentParent == null)
                 return null;
 
-            int listStart = listNode.IndexInParent();
-            int itemIndex = listItemNode.IndexInParent();
-            int childCount = listNode.Children.Count;
+            int listStart = listNode.GetIndexInParent();
+            int itemIndex = listItemNode.GetIndexInParent();
+            int childCount = listNode.ChildNodes.Count;
 
             // The marker style is looked up only when the item is in the middle of the list. Only
             // then does a tail list have to be rebuilt, and this keeps its style. It falls back to
@@ -762,17 +762,17 @@ namespace Avalonia.Controls.Documents.TextModel
                 markerStyle = (listNode.Element as List)?.MarkerStyle;
                 if (!markerStyle.HasValue)
                 {
-                    markerStyle = (listNode.GetSnapshot() as Avalonia.Controls.Documents.Serialization.Snapshot.ListSnapshotNode)
+                    markerStyle = (listNode.GetSnapshotNode() as Avalonia.Controls.Documents.Serialization.Snapshot.ListSnapshotNode)
                         ?.ListFormatting.MarkerStyle;
                 }
             }
             using (CreateNodeScope(documentParent))
             {
-                var snapItemNodes = new global::TextNode[listItemNode.Children.Count];
+                var snapItemNodes = new global::TextNode[listItemNode.ChildNodes.Count];
                 // Children are detached from last to first so that the remaining indices stay
                 // valid while detaching.
                 for (int j = snapItemNodes.Length - 1; j >= 0; j--)
-                    snapItemNodes[j] = this.DetachNode(listItemNode.Children[j]);
+                    snapItemNodes[j] = this.DetachNode(listItemNode.ChildNodes[j]);
 
                 global::TextNode[] snapTailItemNodes = null;
                 if (!isLast)
@@ -780,7 +780,7 @@ namespace Avalonia.Controls.Documents.TextModel
                     int tailCount = childCount - itemIndex - 1;
                     snapTailItemNodes = new global::TextNode[tailCount];
                     for (int j = tailCount - 1; j >= 0; j--)
-                        snapTailItemNodes[j] = this.DetachNode(listNode.Children[itemIndex + 1 + j]);
+                        snapTailItemNodes[j] = this.DetachNode(listNode.ChildNodes[itemIndex + 1 + j]);
                 }
 
                 RemoveNode(listItemNode, false, false);
@@ -853,14 +853,14 @@ namespace Avalonia.Controls.Documents.TextModel
                 return null;
             if (listNode == null || listNode.Kind != TextDocumentNodeKind.List)
                 return null;
-            if (listNode.Children.Count == 0)
+            if (listNode.ChildNodes.Count == 0)
                 return null;
 
-            var firstChild = listNode.Children[0];
-            if (firstChild.Kind != TextDocumentNodeKind.ListItem || firstChild.Children.Count == 0)
+            var firstChild = listNode.ChildNodes[0];
+            if (firstChild.Kind != TextDocumentNodeKind.ListItem || firstChild.ChildNodes.Count == 0)
                 return null;
 
-            var existingPara = firstChild.Children[0];
+            var existingPara = firstChild.ChildNodes[0];
             if (existingPara.Kind != TextDocumentNodeKind.Paragraph)
                 return null;
 
@@ -919,7 +919,7 @@ namespace Avalonia.Controls.Documents.TextModel
             int containerStart = container.ContentStart;
             int localOffset = splitPosition.Offset - containerStart;
 
-            int itemIndex = listItemNode.IndexInParent();
+            int itemIndex = listItemNode.GetIndexInParent();
             using (CreateNodeScope(listNode))
             {
                 // Case 1: split at start of the resolved block = "Insert List Item Before"
@@ -929,13 +929,13 @@ namespace Avalonia.Controls.Documents.TextModel
                     var insertPos = itemIndex;
                     InsertSubtree(listNode, insertPos, newItem, listItemNode.ContentStart);
                     RefreshNodeTree(newItem);
-                    CopyListItemFormatting(container, newItem.Children[0], false);
+                    CopyListItemFormatting(container, newItem.ChildNodes[0], false);
                     return GetForwardPointer(container);
                 }
 
                 // Case 2: split at the end of the container's own content.
                 int containerContentLength = container.Span.Length;
-                bool isLastChild = container == listItemNode.Children[listItemNode.Children.Count - 1];
+                bool isLastChild = container == listItemNode.ChildNodes[listItemNode.ChildNodes.Count - 1];
                 // An end split adds an empty item only when the caret is in the last child.
                 // Otherwise the trailing sibling blocks have to move, and this is handled as a
                 // middle split.
@@ -946,25 +946,25 @@ namespace Avalonia.Controls.Documents.TextModel
                     int hostEnd = listItemNode.ContentEnd;
                     InsertSubtree(listNode, insertPos, newItem, hostEnd);
                     RefreshNodeTree(newItem);
-                    CopyListItemFormatting(container, newItem.Children[0], true);
-                    return this.GetForwardPointer(newItem.Children[0]);
+                    CopyListItemFormatting(container, newItem.ChildNodes[0], true);
+                    return this.GetForwardPointer(newItem.ChildNodes[0]);
                 }
 
                 // Case 3: In-middle split (or last child with offset strictly within) - do a true split
                 // WITHIN the container and then move the suffix siblings after the container into a
                 // brand-new ListItem at itemIndex + 1.
-                int containerIndexInItem = container.IndexInParent();
+                int containerIndexInItem = container.GetIndexInParent();
                 // After this call the second half sits at containerIndexInItem + 1, which is where
                 // the tail that moves starts.
                 SplitBlockAtOffset(container, localOffset);
 
                 // After the split:
-                //   listItem.Children[containerIndexInItem]   = Block.A (first half, content length = localOffset)
-                //   listItem.Children[containerIndexInItem +1] = Block.B (second half, content length = containerContentLength - localOffset)
-                //   listItem.Children[containerIndexInItem +2..]  = original tail siblings.
+                //   listItem.ChildNodes[containerIndexInItem]   = Block.A (first half, content length = localOffset)
+                //   listItem.ChildNodes[containerIndexInItem +1] = Block.B (second half, content length = containerContentLength - localOffset)
+                //   listItem.ChildNodes[containerIndexInItem +2..]  = original tail siblings.
                 // Move the tail siblings into a brand new ListItem placed at itemIndex+1.
                 int tailStart = containerIndexInItem + 1;
-                int tailCount = listItemNode.Children.Count - tailStart;
+                int tailCount = listItemNode.ChildNodes.Count - tailStart;
                 if (tailCount <= 0)
                     throw new InvalidOperationException("SplitBlockAtOffset did not produce a sibling block for InsertListItemAfter.");
 
@@ -972,7 +972,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 // Tail blocks are detached from last to first so the indices stay valid. They are
                 // then added in order, so the document order is kept.
                 for (int k = tailCount - 1; k >= 0; k--)
-                    tailSnaps[k] = this.DetachNode(listItemNode.Children[tailStart + k]);
+                    tailSnaps[k] = this.DetachNode(listItemNode.ChildNodes[tailStart + k]);
 
                 var newList = global::NodeFactory.CreateNode(TextDocumentNodeKind.ListItem, 0, 0);
                 int newListContentLength = 0;
@@ -989,7 +989,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 var listHostEnd = listItemNode.ContentEnd;
                 InsertSubtree(listNode, itemIndex + 1, newList, listHostEnd);
                 RefreshNodeTree(newList);
-                return this.GetForwardPointer(newList.Children[0]);
+                return this.GetForwardPointer(newList.ChildNodes[0]);
             }
         }
 
@@ -1027,7 +1027,7 @@ namespace Avalonia.Controls.Documents.TextModel
         private static void RefreshNodeChildren(global::TextNode node)
         {
             node.EnsureElement();
-            foreach (var c in node.Children)
+            foreach (var c in node.ChildNodes)
             {
                 RefreshNodeChildren(c);
             }
@@ -1061,7 +1061,7 @@ namespace Avalonia.Controls.Documents.TextModel
         /// </summary>
         internal static bool IsFirstChild(global::TextNode node)
         {
-            return node.Parent != null && node.IndexInParent() == 0;
+            return node.Parent != null && node.GetIndexInParent() == 0;
         }
 
         /// <summary>
@@ -1069,7 +1069,7 @@ namespace Avalonia.Controls.Documents.TextModel
         /// </summary>
         internal static bool IsLastChild(global::TextNode node)
         {
-            return node.Parent != null && node.IndexInParent() == (node.Parent.Children.Count - 1);
+            return node.Parent != null && node.GetIndexInParent() == (node.Parent.ChildNodes.Count - 1);
         }
 
         /// <summary>
@@ -1077,7 +1077,7 @@ namespace Avalonia.Controls.Documents.TextModel
         /// </summary>
         internal static bool IsOnlyChild(global::TextNode node)
         {
-            return node.Parent != null && node.Parent.Children.Count == 1;
+            return node.Parent != null && node.Parent.ChildNodes.Count == 1;
         }
 
         private TextPointer AppendParagraph(global::TextNode parentBlock)
@@ -1089,7 +1089,7 @@ namespace Avalonia.Controls.Documents.TextModel
             using var _ = CreateNodeScope(parentBlock);
 
             var parentPara = global::NodeFactory.CreateNode(TextDocumentNodeKind.Paragraph, 0, 0);
-            this.InsertSubtree(parentBlock, parentBlock.Children.Count, parentPara, insertIdx);
+            this.InsertSubtree(parentBlock, parentBlock.ChildNodes.Count, parentPara, insertIdx);
 
             return GetForwardPointer(parentPara);
         }
@@ -1140,7 +1140,7 @@ namespace Avalonia.Controls.Documents.TextModel
         internal TextPointer CreatePointerRelativeTo(int offset, LogicalDirection direction, TextPointer reference)
         {
             offset = Math.Max(0, Math.Min(offset, Length));
-            global::TextNode node = FindNodeNear(offset, direction, reference.Node);
+            global::TextNode node = FindNodeNear(offset, direction, reference.InternalNode);
             return new TextPointer(this, offset, direction, node, PositionVersion);
         }
 

@@ -16,7 +16,7 @@ namespace Avalonia.Controls.Documents.TextModel
             if (tableNode.Kind != TextDocumentNodeKind.Table) throw new ArgumentException("Node must be a Table.", nameof(tableNode));
             if (cell == null) throw new ArgumentNullException(nameof(cell));
 
-            var table = tableNode.GetElement() as Table
+            var table = tableNode.EnsureElement() as Table
                 ?? throw new InvalidOperationException("Table node must have a Table element.");
 
             // The grid map gives each cell its resolved row, column and spans; a cell missing from
@@ -72,7 +72,7 @@ namespace Avalonia.Controls.Documents.TextModel
                     // ColumnSpan - 1 cells are added, right after it.
                     if (rowIndex == info.Row)
                     {
-                        insertIndex = cellNode.GetIndex() + 1;
+                        insertIndex = cellNode.GetIndexInParent() + 1;
                         insertCount = info.ColumnSpan - 1;
                     }
                     else
@@ -123,7 +123,7 @@ namespace Avalonia.Controls.Documents.TextModel
             if (cellNode == null) throw new ArgumentNullException(nameof(cellNode));
             if (cellNode.Kind != TextDocumentNodeKind.TableCell) throw new ArgumentException("Node must be a TableCell.", nameof(cellNode));
 
-            return cellNode.GetIndex();
+            return cellNode.GetIndexInParent();
         }
 
         internal static int GetRowCellCount(TextNode rowNode)
@@ -148,7 +148,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 throw new InvalidOperationException("TableRow must have a TableRowGroup parent.");
 
             var cellCount = rowNode.ChildNodes.Count;
-            var rowIndex = rowNode.GetIndex();
+            var rowIndex = rowNode.GetIndexInParent();
             var insertIndex = insertAfter ? rowIndex + 1 : rowIndex;
             // The insert offset is the source row's start or end in document text, matching
             // whether the new row goes before or after it.
@@ -179,7 +179,7 @@ namespace Avalonia.Controls.Documents.TextModel
             if (tableNode == null) throw new ArgumentNullException(nameof(tableNode));
             if (tableNode.Kind != TextDocumentNodeKind.Table) throw new ArgumentException("Node must be a Table.", nameof(tableNode));
 
-            var table = tableNode.GetElement() as Table
+            var table = tableNode.EnsureElement() as Table
                 ?? throw new InvalidOperationException("Table node must have a Table element.");
 
             using (CreateNodeScope(tableNode))
@@ -271,10 +271,10 @@ namespace Avalonia.Controls.Documents.TextModel
                 // Each cell's formatting depends on its row and column position within the table
                 // size.
                 var rowNode = CreateTableRow(r, rowCount, columnCount);
-                rowGroupNode.AddNode(rowNode);
+                rowGroupNode.AddChild(rowNode);
             }
 
-            tableNode.AddNode(rowGroupNode);
+            tableNode.AddChild(rowGroupNode);
             return tableNode;
         }
 
@@ -290,7 +290,7 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 var formatting = GetTableCellFormatting(rowIndex, c, rowCount, columnCount);
                 var cellNode = CreateCell(formatting);
-                rowNode.AddNode(cellNode);
+                rowNode.AddChild(cellNode);
             }
 
             return rowNode;
@@ -309,7 +309,7 @@ namespace Avalonia.Controls.Documents.TextModel
                     ? formattings[c]
                     : BlockFormatting.Default;
                 var cellNode = CreateCell(formatting);
-                rowNode.AddNode(cellNode);
+                rowNode.AddChild(cellNode);
             }
 
             return rowNode;
@@ -351,7 +351,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 return blockSnapshot.BlockFormatting;
             }
 
-            if (node.TextElement is TableCell tableCell)
+            if (node.Element is TableCell tableCell)
             {
                 return new BlockFormatting
                 {
@@ -391,7 +391,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
             using (BeginChange())
             {
-                return InsertTextCore(position.Offset, position.AtNode, position.LogicalDirection, text);
+                return InsertTextCore(position.Offset, position.InternalNode, position.LogicalDirection, text);
             }
         }
 
@@ -422,7 +422,7 @@ namespace Avalonia.Controls.Documents.TextModel
             var changeType = DocumentChangeKind.Insert;
             // Changing is raised before the text store changes, so handlers still see the old
             // text.
-            Changing?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
+            DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
 
             ReadOnlyMemory<char> undoText = default;
             if (UndoManager != null)
@@ -474,7 +474,7 @@ namespace Avalonia.Controls.Documents.TextModel
             using (BeginChange())
             {
                 var insertedLength = snapshot.Length;
-                Changing?.Invoke(this, new DocumentChangedEventArgs2(startOffset, 0, insertedLength, DocumentChangeKind.Insert));
+                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(startOffset, 0, insertedLength, DocumentChangeKind.Insert));
                 TextStore.Insert(startOffset, snapshot.Text());
                 UpdateTextBufferLength(node, startOffset, insertedLength);
 
@@ -512,7 +512,7 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 var insertedLength = text.Length;
                 var changeType = DocumentChangeKind.Insert;
-                Changing?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
+                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
 
                 ReadOnlyMemory<char> undoText = default;
                 if (UndoManager != null)
@@ -551,7 +551,7 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 var insertedLength = snapshot.Length;
                 var changeType = DocumentChangeKind.Insert;
-                Changing?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
+                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
 
                 TextNode newNode;
                 // A detached atNode is ignored, and the leaf is then found by offset alone.
@@ -675,7 +675,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
         private static bool HasLocalProperties(TextNode node)
         {
-            var element = node.TextElement;
+            var element = node.Element;
             if (element == null)
             {
                 return false;
@@ -696,7 +696,7 @@ namespace Avalonia.Controls.Documents.TextModel
         {
             using (CreateNodeScope(scopeNode))
             {
-                Changing?.Invoke(this, new DocumentChangedEventArgs2(offset, count, 0, DocumentChangeKind.Delete));
+                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, count, 0, DocumentChangeKind.Delete));
                 TextStore.Delete(offset, count);
 
                 TextNode affectedNode = DeleteInPieceCore(offset, count, out var precedingLeaf, ancestor);
@@ -716,7 +716,7 @@ namespace Avalonia.Controls.Documents.TextModel
         /// </summary>
         private TextPointer DeleteRangeFromNodes(int offset, int count, TextNode? ancestor, TextNode? atNode = null, FormattingSnapshot? formatting = null)
         {
-            Changing?.Invoke(this, new DocumentChangedEventArgs2(offset, count, 0, DocumentChangeKind.Delete));
+            DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, count, 0, DocumentChangeKind.Delete));
 
             SnapshotData undoText = default;
             if (UndoManager != null)
@@ -790,7 +790,7 @@ namespace Avalonia.Controls.Documents.TextModel
             // Zero count means an insert, empty text means a delete, and both together mean a
             // replace; the case with neither returned earlier.
             var changeType = count <= 0 ? DocumentChangeKind.Insert : insertedLength > 0 ? DocumentChangeKind.Replace : DocumentChangeKind.Delete;
-            Changing?.Invoke(this, new DocumentChangedEventArgs2(offset, count, insertedLength, changeType));
+            DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, count, insertedLength, changeType));
 
             SnapshotData undoDeletedText = default;
             ReadOnlyMemory<char> undoInsertedText = default;
@@ -909,7 +909,7 @@ namespace Avalonia.Controls.Documents.TextModel
             }
 
             var run = NodeFactory.CreateNode(TextDocumentNodeKind.Run, 0, 0);
-            node.AddNode(run);
+            node.AddChild(run);
             return run;
         }
 
@@ -927,7 +927,7 @@ namespace Avalonia.Controls.Documents.TextModel
             }
 
             var end = breakNode.StartOffset + breakNode.TextBuffer.Length;
-            var breakIndex = breakNode.GetIndex();
+            var breakIndex = breakNode.GetIndexInParent();
             // An offset at or past the line break's end puts the new run after the break;
             // otherwise it goes before it.
             if (offset >= end)
@@ -936,7 +936,7 @@ namespace Avalonia.Controls.Documents.TextModel
             }
 
             var newRun = NodeFactory.CreateNode(TextDocumentNodeKind.Run, 0, 0);
-            breakParent.InsertChildNode(breakIndex, newRun);
+            breakParent.InsertChild(breakIndex, newRun);
             return newRun;
         }
 
@@ -945,7 +945,7 @@ namespace Avalonia.Controls.Documents.TextModel
             if (NestingRules.IsBlockContainerKind(node.Kind) && node.ChildNodes.Count == 0)
             {
                 var paragraph = NodeFactory.CreateNode(TextDocumentNodeKind.Paragraph, 0, 0);
-                node.AddNode(paragraph);
+                node.AddChild(paragraph);
                 node = paragraph;
             }
 
@@ -1005,7 +1005,7 @@ namespace Avalonia.Controls.Documents.TextModel
             List<(AvaloniaProperty Property, object? Value)>? blockProperties = null;
             List<(AvaloniaProperty Property, object? Value)>? runProperties = null;
 
-            if (node.GetElement() is Block block)
+            if (node.EnsureElement() is Block block)
             {
                 // Values are read from the first edge leaf or snapshot, where the caret would sit,
                 // falling back to the block itself.
@@ -1025,7 +1025,7 @@ namespace Avalonia.Controls.Documents.TextModel
                         // block only inherits from its ancestors are not copied.
                         for (var current = source; current != null; current = current.Parent)
                         {
-                            var element = current.GetElement();
+                            var element = current.EnsureElement();
                             if (element != null && element.IsSet(property))
                             {
                                 blockProperties ??= new List<(AvaloniaProperty Property, object? Value)>();
@@ -1041,7 +1041,7 @@ namespace Avalonia.Controls.Documents.TextModel
                     }
                     else
                     {
-                        var sourceElement = source.GetElement();
+                        var sourceElement = source.EnsureElement();
                         if (sourceElement == null)
                         {
                             continue;
@@ -1087,7 +1087,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
         private void ApplyFormatting(FormattingSnapshot snapshot, TextNode node, bool recordUndo)
         {
-            if (node.GetElement() is not Block block)
+            if (node.EnsureElement() is not Block block)
             {
                 return;
             }

@@ -47,7 +47,7 @@ public sealed partial class TextDocument
         // An empty last block that is not the first child is addressed from its start with a
         // forward pointer, so the caret stays inside it instead of resolving to the end of the
         // preceding sibling.
-        if (block.Span.Length == 0 && block.GetNodeIndex() > 0)
+        if (block.Span.Length == 0 && block.GetIndexInParent() > 0)
             return GetForwardPointer(block);
 
         return GetBackwardPointer(block);
@@ -105,7 +105,7 @@ public sealed partial class TextDocument
         var length = lengthOverride ?? snapshot.Length;
         // Every node is created at offset 0; positions are derived from sibling lengths once
         // children are added, so snapshot start offsets are not used here.
-        var node = NodeFactory.Create(snapshot.Kind, 0, length);
+        var node = NodeFactory.CreateNode(snapshot.Kind, 0, length);
 
         var childCount = snapshot.Children.Count;
         if (childCount == 0)
@@ -290,8 +290,8 @@ public sealed partial class TextDocument
             return;
         }
 
-        var startIndex = startNode.GetNodeIndex();
-        var endIndex = endNode.GetNodeIndex();
+        var startIndex = startNode.GetIndexInParent();
+        var endIndex = endNode.GetIndexInParent();
 
         // A negative index means the ancestor is no longer in its parent, so nothing is collected
         // and the caller falls back to a plain paragraph.
@@ -564,7 +564,7 @@ public sealed partial class TextDocument
         return TextStore.GetTextMemory(startOffset, length);
     }
 
-    private void EndChange()
+    internal void EndChange()
     {
         // An unbalanced EndChange throws before the depth can go negative.
         if (editDepth <= 0)
@@ -946,7 +946,7 @@ public sealed partial class TextDocument
             if (pointer.Offset == nodeStart && node.Parent != null)
             {
                 // At boundary - get previous node
-                var idx = node.GetNodeIndex();
+                var idx = node.GetIndexInParent();
                 if (idx > 0)
                 {
                     var prevNode = node.Parent.ChildNodes[idx - 1];
@@ -1010,7 +1010,7 @@ public sealed partial class TextDocument
         // returns null.
         for (var current = node; current.Parent != null; current = current.Parent)
         {
-            var nodeIndex = current.GetNodeIndex();
+            var nodeIndex = current.GetIndexInParent();
             if (nodeIndex + 1 < current.Parent.ChildNodes.Count)
             {
                 var nextSibling = current.Parent.ChildNodes[nodeIndex + 1];
@@ -1032,7 +1032,7 @@ public sealed partial class TextDocument
 
         for (var current = node; current.Parent != null; current = current.Parent)
         {
-            var nodeIndex = current.GetNodeIndex();
+            var nodeIndex = current.GetIndexInParent();
             if (nodeIndex > 0)
             {
                 var previousSibling = current.Parent.ChildNodes[nodeIndex - 1];
@@ -1059,7 +1059,7 @@ public sealed partial class TextDocument
         // children.
         var newNode = NodeFactory.CreateForElement(child, new TextSpan(parentLength, length));
 
-        parentNode.Append(newNode);
+        parentNode.AddChild(newNode);
         AttachElement(newNode, child);
     }
 
@@ -1070,7 +1070,7 @@ public sealed partial class TextDocument
 
         var parentNode = parent.Node;
         var newNode = NodeFactory.CreateForElement(child, new TextSpan(0, length));
-        parentNode.InsertAt(index, newNode);
+        parentNode.InsertChild(index, newNode);
         // InsertAt does not update ancestor lengths here, so the new length is propagated
         // explicitly.
         PropagateLengthChange(parentNode, length);
@@ -1089,7 +1089,7 @@ public sealed partial class TextDocument
     {
         // An element is created when the node has none so OnContentChanging is raised for every
         // node in the subtree.
-        if ((node.Element ?? node.CreateElement()) is RichTextElement element)
+        if ((node.Element ?? node.EnsureElement()) is RichTextElement element)
         {
             element.OnContentChanging();
         }
@@ -1127,7 +1127,7 @@ public sealed partial class TextDocument
         if (parent == null)
             throw new InvalidOperationException("Parent node cannot be null");
 
-        parent.Append(child);
+        parent.AddChild(child);
     }
 
     internal static void InsertChildNode(TextNode parent, int index, TextNode child)
@@ -1135,7 +1135,7 @@ public sealed partial class TextDocument
         if (parent == null)
             throw new InvalidOperationException("Parent node cannot be null");
 
-        parent.InsertAt(index, child);
+        parent.InsertChild(index, child);
     }
 
     internal void RemoveNodeFromParent(TextNode? node)
@@ -1144,7 +1144,7 @@ public sealed partial class TextDocument
             return;
 
         var parent = node.Parent;
-        var index = node.GetNodeIndex();
+        var index = node.GetIndexInParent();
         var textLength = node.TextLength;
         var startOffset = node.StartOffset;
 
@@ -1177,7 +1177,7 @@ public sealed partial class TextDocument
         // tree matches the content tree.
         if (element != null && container != null)
         {
-            ((ICollection<ILogical>)container.LogicalChildren).Remove(element);
+            ((ICollection<ILogical>)container.LogicalChildrenOfContainer).Remove(element);
         }
     }
 

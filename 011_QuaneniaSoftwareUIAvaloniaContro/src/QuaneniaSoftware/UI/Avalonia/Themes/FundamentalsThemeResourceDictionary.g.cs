@@ -2,14 +2,16 @@
 
 namespace QuaneniaSoftware.UI.Avalonia.Themes
 {
-    using Avalonia;
-    using Avalonia.Controls;
-    using Avalonia.Controls.Primitives;
-    using Avalonia.Controls.Shapes;
-    using Avalonia.Controls.Presenters;
-    using Avalonia.Data;
+    using global::Avalonia;
+    using global::Avalonia.Controls;
+    using global::Avalonia.Controls.Primitives;
+    using global::Avalonia.Controls.Shapes;
+    using global::Avalonia.Controls.Presenters;
+    using global::Avalonia.Data;
     using QuaneniaSoftware.UI.Avalonia.Themes.Generation;
     using QuaneniaSoftware.UI.Avalonia.Utility;
+    using QuaneniaSoftware.UI.Avalonia.Controls;
+    using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
     
     internal class FundamentalsThemeResourceDictionary : ControlThemeResourceDictionaryBase
     {

@@ -1289,7 +1289,7 @@ public class AdvancedTabControl : TabControl {
 					this,
 					TabStripPlacementProperty,
 					BindingMode.OneWay,
-					new DockToOrientationConverter { IsTabStrip = true }
+					new DockToOrientationConverter { IsRightToLeft = true } // 'IsTabStrip' never existed: the swapped mapping (Top/Bottom -> Horizontal) is IsRightToLeft
 				);
 		}
 	}
@@ -1323,7 +1323,7 @@ public class AdvancedTabControl : TabControl {
 
 	private void AnimateNewTabButtonOpacity(double opacity) {
 		if (this.NewTabButton is { } newTabButton)
-			this.newTabButtonAnimator.Animate(
+			this.newTabButtonAnimator.AnimateAsync( // ControlAnimator.Animate: the animator under its kept name (DockingAnimationHelper)
 				newTabButton,
 				new SingleItemList<Setter>(new Setter(OpacityProperty, newTabButton.Opacity)),
 				new SingleItemList<Setter>(new Setter(OpacityProperty, opacity.ClampToRange(0d, 1d))),
@@ -1444,9 +1444,10 @@ public class AdvancedTabControl : TabControl {
 				}
 
 				// A new tab button, or a scrolling or menu overflow mode, puts other parts after
-				// the last tab, so the far corner can only be flush in Grow or Shrink mode.
+				// the last tab, so the far corner can only be flush in None or Shrink mode ('Grow' was never a
+				// member; None is the mode that lets the tabs grow with nothing after them).
 				if (!this.HasNewTabButton &&
-					this.TabOverflowBehavior is TabOverflowBehavior.Grow or TabOverflowBehavior.Shrink) {
+					this.TabOverflowBehavior is TabOverflowBehavior.None or TabOverflowBehavior.Shrink) {
 					var lastItem = this.tabPanel.GetTabItemElements(null).LastOrDefault();
 					if (lastItem is not null) {
 						// Is the tab panel scrolled backward?

@@ -948,7 +948,7 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockTargetCore, 
                                 if (DockCommand.CanExecute(null))
                                     DockCommand.Execute(null);
                                 break;
-                            case FloatingWindowTitleBarDoubleClickMode.Toggle:
+                            case FloatingWindowTitleBarDoubleClickMode.ToggleMaximized: // was 'Toggle', a name the enum never had
                                 // Restore comes before maximize, so a maximized window returns to
                                 // normal and a normal one maximizes.
                                 if (IsRestoreButtonVisible)

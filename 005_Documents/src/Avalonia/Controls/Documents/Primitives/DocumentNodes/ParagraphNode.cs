@@ -3,6 +3,7 @@ using System.Buffers;
 using System.Collections.Generic;
 using Avalonia.Collections;
 using Avalonia.Controls.Documents.TextModel;
+using LogicalDirection = Avalonia.Controls.Documents.TextModel.LogicalDirection;
 using Avalonia.Input;
 using Avalonia.Logging;
 using Avalonia.Media;
@@ -343,7 +344,7 @@ public class ParagraphNode : DocumentNode
 
         while (node != null)
         {
-            AvaloniaObject? effectiveObject = node.ItemData ?? (node.HasValueData ? node.GetValueData() : null);
+            AvaloniaObject? effectiveObject = node.Element ?? (node.CanCreateElement ? node.EnsureElement() : null);
 
             if (effectiveObject is not RichInline richInline)
             {
@@ -975,7 +976,7 @@ public class ParagraphNode : DocumentNode
         // matching inline.
         while (node != null && node != textNode)
         {
-            if (node.ItemData is T inline)
+            if (node.Element is T inline)
             {
                 return inline;
             }

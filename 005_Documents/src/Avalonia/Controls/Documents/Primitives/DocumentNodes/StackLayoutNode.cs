@@ -3,6 +3,7 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Media.TextFormatting;
 using Avalonia.Controls.Documents.TextModel;
+using LogicalDirection = Avalonia.Controls.Documents.TextModel.LogicalDirection;
 namespace Avalonia.Controls.Documents.Primitives.DocumentNodes;
 /// <summary>
 /// Stack-style layout (vertical by default) for non-row child sequences like

@@ -302,7 +302,7 @@ public sealed class DocumentSnapshot
             {
                 // A cached node is returned unchanged only if its child count, StartOffset and
                 // Length all match the source. Any mismatch forces a rebuild.
-                if (candidate.Children.Count == src.Children.Count
+                if (candidate.Children.Count == src.ChildNodes.Count
                     && candidate.StartOffset == src.StartOffset)
                 {
                     if (candidate.Length == src.Length)
@@ -318,7 +318,7 @@ public sealed class DocumentSnapshot
             }
         }
 
-        int childCount = src.Children.Count;
+        int childCount = src.ChildNodes.Count;
         SnapshotNodeChildren capturedChildren;
         if (childCount == 0)
         {
@@ -332,7 +332,7 @@ public sealed class DocumentSnapshot
             var childIndex = 0;
             for (var i = 0; i < childCount; i++)
             {
-                SnapshotNode childNode = BuildNode(src.Children[i]);
+                SnapshotNode childNode = BuildNode(src.ChildNodes[i]);
                 if (childNode != null)
                 {
                     children[childIndex++] = childNode;
@@ -425,7 +425,7 @@ public sealed class DocumentSnapshot
             cachedNode = src.GetSnapshotNodeCache();
 
         SnapshotNodeChildren capturedChildren;
-        int childCount = src.Children.Count;
+        int childCount = src.ChildNodes.Count;
         if (childCount == 0)
         {
             capturedChildren = SnapshotNode.EmptyChildren;
@@ -438,7 +438,7 @@ public sealed class DocumentSnapshot
             {
                 // Children are clipped against the original range, not against this node's
                 // overlap. Each child computes its own overlap.
-                SnapshotNode childNode = CreateSnapshotNodeInRange(src.Children[i], start, end);
+                SnapshotNode childNode = CreateSnapshotNodeInRange(src.ChildNodes[i], start, end);
                 if (childNode != null)
                 {
                     children[childIndex++] = childNode;

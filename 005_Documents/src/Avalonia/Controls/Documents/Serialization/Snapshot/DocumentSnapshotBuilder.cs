@@ -112,7 +112,7 @@ public sealed class DocumentSnapshotBuilder
             _text.Append(offset, text);
             _charLength += text.Length;
 
-            var runNode = new RunSnapshotNode(offset, text.Length, InlineFormatting.Default, SnapshotNode.Empty);
+            var runNode = new RunSnapshotNode(offset, text.Length, InlineFormatting.Default, SnapshotNode.EmptyChildren);
             _currentParagraph.AddChild(runNode);
         }
 
@@ -244,7 +244,7 @@ public sealed class DocumentSnapshotBuilder
         // Record a single run child that spans the paragraph's range.
         if (length > 0)
         {
-            var runNode = new RunSnapshotNode(offset, length, InlineFormatting.Default, SnapshotNode.Empty);
+            var runNode = new RunSnapshotNode(offset, length, InlineFormatting.Default, SnapshotNode.EmptyChildren);
             _currentParagraph.AddChild(runNode);
         }
 
@@ -283,7 +283,7 @@ public sealed class DocumentSnapshotBuilder
         _text.Append(offset, text);
         _charLength += text.Length;
 
-        var run = new RunSnapshotNode(offset, text.Length, InlineFormatting.Default, SnapshotNode.Empty);
+        var run = new RunSnapshotNode(offset, text.Length, InlineFormatting.Default, SnapshotNode.EmptyChildren);
         _currentParagraph.AddChild(run);
 
         return this;
@@ -1390,7 +1390,7 @@ public sealed class DocumentSnapshotBuilder
 
             // The run's length is read from run.Text even when the text is null, unlike the guard
             // just above it.
-            var runNode = new RunSnapshotNode(runStart, run.Text.Length, run.Formatting, SnapshotNode.Empty, run.ElementFormatting);
+            var runNode = new RunSnapshotNode(runStart, run.Text.Length, run.Formatting, SnapshotNode.EmptyChildren, run.ElementFormatting);
 
             if (run.FormatMetadata is not null)
             {
@@ -1417,7 +1417,7 @@ public sealed class DocumentSnapshotBuilder
                 textLength = lineBreakText.Length;
             }
 
-            var lbNode = new InlineSnapshotNode(TextDocumentNodeKind.LineBreak, lbStart, textLength, br.Formatting, SnapshotNode.Empty, br.ElementFormatting);
+            var lbNode = new InlineSnapshotNode(TextDocumentNodeKind.LineBreak, lbStart, textLength, br.Formatting, SnapshotNode.EmptyChildren, br.ElementFormatting);
             if (br.FormatMetadata is not null)
             {
                 lbNode.FormatMetadata = br.FormatMetadata;
@@ -1439,7 +1439,7 @@ public sealed class DocumentSnapshotBuilder
                 image.Kind,
                 imgStart,
                 1,
-                SnapshotNode.Empty,
+                SnapshotNode.EmptyChildren,
                 image.ImageData,
                 image.ImageMimeType,
                 image.Width,
@@ -1467,7 +1467,7 @@ public sealed class DocumentSnapshotBuilder
 
         if (inline.Inlines.Count == 0)
         {
-            children = SnapshotNode.Empty;
+            children = SnapshotNode.EmptyChildren;
         }
         else
         {
@@ -1658,7 +1658,7 @@ public sealed class DocumentSnapshotBuilder
             // The children collection wraps the builder's own array instead of copying it, so the
             // builder must not be reused after CreateNode.
             var childrenCollection = _childCount == 0
-                ? SnapshotNode.Empty
+                ? SnapshotNode.EmptyChildren
                 : new SnapshotNodeChildren(_internalChildren, _childCount);
 
             // A block's length is the sum of its direct children's lengths, not a span over the

@@ -314,10 +314,11 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 	{
 		ArgumentNullException.ThrowIfNull(container);
 		// Measuring with infinite width gives the natural width. The height is limited to the
-		// container's ascent for the available size.
+		// container's ascent for the available size. The arguments are named as the parameters
+		// of CreateSize.
 		Measure(container.CreateSize(
-			width: double.PositiveInfinity,
-			height: container.GetSizeAscent(availableSize)));
+			extent: double.PositiveInfinity,
+			ascent: container.GetSizeAscent(availableSize)));
 		return DesiredSize;
 	}
 
@@ -695,8 +696,9 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 	/// <returns>The newly highlighted item.</returns>
 	private object? HighlightItemInDirection(NavigationDirection direction)
 	{
-		// Try to highlight the next/previous item in the drop-down menu
-		return this.galleryHost?.HighlightNextItem(direction, bringIntoView: true);
+		// Try to highlight the next/previous item in the drop-down menu (the argument is named
+		// as the method's parameter)
+		return this.galleryHost?.HighlightNextItem(direction, canFocusExternal: true);
 	}
 
 	/// <summary>
@@ -888,13 +890,14 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 		// nested elements are ignored.
 		if (b.Handled || b.Source != this.TextBox) return;
 
+		// Key is qualified because the control's own string Key property hides the Avalonia.Input.Key enum here.
 		switch (b.Key)
 		{
-			case Key.Up:
-			case Key.Down:
+			case global::Avalonia.Input.Key.Up:
+			case global::Avalonia.Input.Key.Down:
 				if (this.IsPopupOpen)
 				{
-					var nextItem = this.HighlightItemInDirection((b.Key == Key.Up) ? NavigationDirection.Up : NavigationDirection.Down);
+					var nextItem = this.HighlightItemInDirection((b.Key == global::Avalonia.Input.Key.Up) ? NavigationDirection.Up : NavigationDirection.Down);
 					if (nextItem is not null)
 					{
 						this.SetText(this.GetStringValue(nextItem));
@@ -913,7 +916,7 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 
 			// The commit happens before focus moves. Otherwise LostFocus would trigger its own
 			// commit first.
-			case Key.Enter:
+			case global::Avalonia.Input.Key.Enter:
 				// Commit the text
 				this.CommitText();
 
@@ -928,7 +931,7 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 				b.Handled = true;
 				break;
 
-			case Key.Escape:
+			case global::Avalonia.Input.Key.Escape:
 				// Escape with any modifier is left to other handlers.
 				if (b.KeyModifiers == KeyModifiers.None)
 				{
@@ -946,13 +949,13 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 				}
 				break;
 
-			case Key.Left:
-			case Key.Right:
+			case global::Avalonia.Input.Key.Left:
+			case global::Avalonia.Input.Key.Right:
 				// Left and Right navigate only in a multi-column popup. With one column, the
 				// default here, they stay as caret movement in the text box.
 				if (this.IsPopupOpen && this.MaxMenuColumnCount > 1)
 				{
-					var nextItem = this.HighlightItemInDirection((b.Key == Key.Left) ? NavigationDirection.Left : NavigationDirection.Right);
+					var nextItem = this.HighlightItemInDirection((b.Key == global::Avalonia.Input.Key.Left) ? NavigationDirection.Left : NavigationDirection.Right);
 					if (nextItem is not null)
 					{
 						this.SetText(this.GetStringValue(nextItem));
@@ -1436,9 +1439,10 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 		if (!e.Handled && !this.IsEditable)
 		{
 			var key = e.Key;
+			// Key is qualified because the control's own string Key property hides the Avalonia.Input.Key enum here.
 			switch (key)
 			{
-				case Key.Back:
+				case global::Avalonia.Input.Key.Back:
 					e.Handled = true;
 					if (this.inputBuffer.Length > 0)
 					{
@@ -1451,8 +1455,8 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 					}
 					break;
 
-				case Key.Up:
-				case Key.Down:
+				case global::Avalonia.Input.Key.Up:
+				case global::Avalonia.Input.Key.Down:
 					// Up and Down open the popup only with Alt. Alt+Up/Down on an already open
 					// popup is still consumed.
 					if (e.KeyModifiers.HasFlag(KeyModifiers.Alt))
@@ -1466,8 +1470,8 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 					}
 					break;
 
-				case Key.Enter:
-				case Key.Space:
+				case global::Avalonia.Input.Key.Enter:
+				case global::Avalonia.Input.Key.Space:
 					// Enter and Space are left unhandled when the popup is already open, so the
 					// base class or popup can act on them.
 					if (!this.IsPopupOpen)

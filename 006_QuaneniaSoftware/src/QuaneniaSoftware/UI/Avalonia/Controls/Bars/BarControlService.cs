@@ -1,11 +1,11 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
 using System;
-using Avalonia.Data;
-using Avalonia.Input;
-using Avalonia.Layout;
-using Avalonia.Media;
-using Avalonia.VisualTree;
+using global::Avalonia.Data;
+using global::Avalonia.Input;
+using global::Avalonia.Layout;
+using global::Avalonia.Media;
+using global::Avalonia.VisualTree;
 using ComponentModel;
 using Images;
 using Primitives;

@@ -120,7 +120,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		public static string? GetObjectKey(object? item)
 		{
 			// Non-Avalonia objects have no key and yield null, which never equals a non-null key.
-			return (item as AvaloniaObject)?.GetKey();
+			// GetKey is a plain static method of BarControlService, not an extension.
+			return item is AvaloniaObject obj ? BarControlService.GetKey(obj) : null;
 		}
 	}
 }

@@ -106,7 +106,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		public static readonly StyledProperty<int> MaxColumnCountProperty = AvaloniaProperty.Register<BarMenuGallery, int>(
 			nameof(MaxColumnCount),
 			defaultValue: Int32.MaxValue,
-			validate: x => x.IsPositive());
+			// IsPositive is a plain static method (not an extension), used as in the other galleries.
+			validate: Int32Extensions.IsPositive);
 
 		/// <summary>
 		/// Identifies the <see cref="MinColumnCount"/> property.
@@ -114,7 +115,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		public static readonly StyledProperty<int> MinColumnCountProperty = AvaloniaProperty.Register<BarMenuGallery, int>(
 			nameof(MinColumnCount),
 			defaultValue: 1,
-			validate: x => x.IsPositive());
+			validate: Int32Extensions.IsPositive);
 
 		/// <summary>
 		/// Identifies the <see cref="ResizeMode"/> property.
@@ -673,7 +674,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		{
 			base.OnGotFocus(e);
 
-			if (SelectingItemsControl.ItemsControlFromItemContainer(this) is { } itemsControl)
+			// UpdateSelectionFromEvent is a member of SelectingItemsControl, so the owner is matched as one.
+			if (SelectingItemsControl.ItemsControlFromItemContainer(this) is SelectingItemsControl itemsControl)
 				itemsControl.UpdateSelectionFromEvent(this, e);
 		}
 
@@ -788,6 +790,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		}
 
 		private Primitives.BarMenuGalleryResizablePanel? ResizablePanel { get => this.resizablePanel; set => this.resizablePanel = value; }
+
+		/// <summary>
+		/// Gets whether the user requested a size by resizing the menu.
+		/// </summary>
+		internal bool HasRequestedSize => this.ResizablePanel?.RequestedSize != null;
 
 		internal double? SurroundingMenuItemMaxWidth { get => this.surroundingMenuItemMaxWidth; set => this.surroundingMenuItemMaxWidth = value; }
 

@@ -81,7 +81,8 @@ public class BarSplitMenuItem : BarMenuItem {
 	protected override void OnKeyDown(KeyEventArgs e) {
 		// Enter runs the main action; the base handler still runs afterwards even though the event
 		// is marked handled.
-		if (e.Key == Key.Enter) {
+		// Key is qualified because the control's own string Key property hides the Avalonia.Input.Key enum here.
+		if (e.Key == global::Avalonia.Input.Key.Enter) {
 			e.Handled = true;
 			this.OnClick(e);
 		}

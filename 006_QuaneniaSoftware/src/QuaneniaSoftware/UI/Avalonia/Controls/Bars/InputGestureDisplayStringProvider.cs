@@ -38,7 +38,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 			{
 				// An input gesture attached to the item takes priority over any gesture read from
 				// the object's own type.
-				var gesture = item.GetInputGesture();
+				// GetInputGesture is a plain static method of BarControlService, not an extension.
+				var gesture = BarControlService.GetInputGesture(item);
 				if (gesture is not null)
 					return this.GetKeyGestureDisplayString(gesture);
 			}

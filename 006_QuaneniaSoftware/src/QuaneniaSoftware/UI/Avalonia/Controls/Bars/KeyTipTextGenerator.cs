@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		{
 			// Order sets priority. A leading number of one or two digits comes first, then starts
 			// of words of three or more characters, upper before lower, then any word start. For
-			// example, "Go to Page" yields "G", and "a to" yields "A".
+			// example, "Go to Page" yields "P", and "a to" yields "A".
 			yield return _regexDigit;
 			yield return _regexUpperNotSingle;
 			yield return _regexLowerNotSingle;

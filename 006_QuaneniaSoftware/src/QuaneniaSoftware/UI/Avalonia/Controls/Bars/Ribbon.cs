@@ -1988,8 +1988,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 
 			var resolvedMenu = e.Menu as MenuFlyout;
 			// Menus other than context menus open unless cancelled. A context menu needs a
-			// MenuFlyout with items after the handlers run.
-			return !e.Cancel && (c is not ContextMenu || (resolvedMenu?.Items?.Count > 0));
+			// MenuFlyout with items after the handlers run. The type is qualified because the
+			// ContextMenu property of this control hides it.
+			return !e.Cancel && (c is not global::Avalonia.Controls.ContextMenu || (resolvedMenu?.Items?.Count > 0));
 		}
 
 		/// <summary>
@@ -2334,7 +2335,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 			bool isAbove = (location == RibbonQuickAccessToolBarLocation.Above);
 			menu.Items.Add(MenuHelper.CreateBarMenuItem(
 				isAbove ? "ShowQuickAccessToolBarBelow" : "ShowQuickAccessToolBarAbove",
-				SR.GetString(isAbove ? SRName.UIRibbonMenuItemShowQatBelowText : SRName.UIRibbonMenuItemShowQatAboveText),
+				SR.GetString(isAbove ? SRName.UIRibbonMenuItemShowBelowRibbonText : SRName.UIRibbonMenuItemShowAboveRibbonText),
 				SetQuickAccessToolBarLocationCommand,
 				isAbove ? RibbonQuickAccessToolBarLocation.Below : RibbonQuickAccessToolBarLocation.Above,
 				null));
@@ -2352,7 +2353,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 				bool allowLabels = AllowLabelsOnQuickAccessToolBar;
 				menu.Items.Add(MenuHelper.CreateBarMenuItem(
 					!allowLabels ? "ShowQuickAccessToolBarLabels" : "HideQuickAccessToolBarLabels",
-					SR.GetString(!allowLabels ? SRName.UIRibbonMenuItemShowQatLabelsText : SRName.UIRibbonMenuItemHideQatLabelsText),
+					SR.GetString(!allowLabels ? SRName.UIRibbonMenuItemShowQatItemLabelsText : SRName.UIRibbonMenuItemHideQatItemLabelsText),
 					ToggleAllowLabelsOnQuickAccessToolBarCommand,
 					null,
 					null));

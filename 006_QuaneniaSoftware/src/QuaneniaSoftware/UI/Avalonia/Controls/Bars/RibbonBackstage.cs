@@ -150,7 +150,8 @@ public class RibbonBackstage : TabControl, ICustomKeyboardNavigation
 	}
 
 	/// <inheritdoc />
-	(bool Handled, IInputElement? NextTarget) ICustomKeyboardNavigation.GetNext(IInputElement element, NavigationDirection direction)
+	// The tuple names are those of ICustomKeyboardNavigation.GetNext.
+	(bool handled, IInputElement? next) ICustomKeyboardNavigation.GetNext(IInputElement element, NavigationDirection direction)
 	{
 		var next = KeyboardNavigationHelper.GetNext(element, direction, this);
 		// A null result falls through to the default navigation instead of being marked handled.

@@ -4,9 +4,9 @@ using System.ComponentModel;
 
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 
-using Avalonia;
-using Avalonia.Automation.Peers;
-using Avalonia.Controls;
+using global::Avalonia;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
 
 /// <summary>
 /// Represents a horizontal separator for <see cref="RibbonBackstage"/> items.

@@ -3,10 +3,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.Extensions;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 
-using Avalonia;
-using Avalonia.Controls;
-using Avalonia.Input;
-using Avalonia.Layout;
+using global::Avalonia;
+using global::Avalonia.Controls;
+using global::Avalonia.Input;
+using global::Avalonia.Layout;
 using System;
 using System.Linq;
 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
-using Avalonia;
-using Avalonia.Controls;
+using global::Avalonia;
+using global::Avalonia.Controls;
 
 /// <summary>
 /// Represents a group of <see cref="RibbonContextualTabItem"/> controls that can be shown or hidden.

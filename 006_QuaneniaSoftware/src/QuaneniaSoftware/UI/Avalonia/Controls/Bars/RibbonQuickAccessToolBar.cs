@@ -289,8 +289,9 @@ public class RibbonQuickAccessToolBar : ItemsControl, IOverflowingBarItemsContro
         AvaloniaObject? containerToReturn = null;
         // A null or empty key never matches anything. When several children share a key, only the
         // first one visited is returned.
+        // ExecuteOnItemsControlChildren is a plain static method of BarsHelper, not an extension.
         if (!String.IsNullOrEmpty(key))
-            this.ExecuteOnItemsControlChildren<Control>(
+            BarsHelper.ExecuteOnItemsControlChildren<Control>(this,
                 obj => {
                     if (containerToReturn is null && BarControlService.GetKey(obj) == key)
                         containerToReturn = obj;
@@ -634,8 +635,9 @@ public class RibbonQuickAccessToolBar : ItemsControl, IOverflowingBarItemsContro
         return false;
     }
 
+    // TransferPropertyValueToItemsControlChildren is a plain static method of BarsHelper, not an extension.
     private void TransferVariantSizePropertyToItems() =>
-        this.TransferPropertyValueToItemsControlChildren<Control>(
+        BarsHelper.TransferPropertyValueToItemsControlChildren<Control>(this,
             BarControlService.VariantSizeProperty,
             obj => this.GetVariantSizeFromItem(obj)
         );
@@ -769,8 +771,9 @@ public class RibbonQuickAccessToolBar : ItemsControl, IOverflowingBarItemsContro
     protected override void PrepareContainerForItemOverride(Control container, object? item, int index) {
         container.BindToCommonPropertiesFromParentElement(this, BarControlService.IsInRibbonQuickAccessToolBarProperty, BarControlService.IsInWindowTitleBarProperty, ThemeProperties.IsActiveProperty);
         // Each container gets its size from the same rule used when location or labels change, so
-        // new and existing items agree.
-        container.TransferPropertyValueToControlChild(BarControlService.VariantSizeProperty, this.GetVariantSizeFromItem(container));
+        // new and existing items agree. TransferPropertyValueToControlChild is a plain static
+        // method of BarsHelper, and its type argument cannot be inferred.
+        BarsHelper.TransferPropertyValueToControlChild<Control>(container, BarControlService.VariantSizeProperty, this.GetVariantSizeFromItem(container));
         base.PrepareContainerForItemOverride(container, item, index);
     }
 }

@@ -1,6 +1,6 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
-	using Avalonia.Input;
-	using Avalonia.Interactivity;
+	using global::Avalonia.Input;
+	using global::Avalonia.Interactivity;
 
 	/// <summary>
 	/// Provides routed event arguments for the <see cref="Ribbon.QuickAccessToolBarItemAddedEvent"/>.

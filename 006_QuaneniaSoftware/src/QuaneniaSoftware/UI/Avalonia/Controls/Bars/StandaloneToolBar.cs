@@ -367,8 +367,9 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 		var menuFlyout = e.Menu as MenuFlyout;
 		// Only a ContextMenu is held to the non-empty rule; for submenus and popup button menus,
 		// opening depends on Cancel alone. The count is read from e.Menu cast to MenuFlyout, so a
-		// menu of any other type counts as empty here.
-		return e.Cancel ? false : ((menu is not ContextMenu) || ((menuFlyout?.Items?.Count ?? 0) > 0));
+		// menu of any other type counts as empty here. The type is qualified because the
+		// ContextMenu property of this control hides it.
+		return e.Cancel ? false : ((menu is not global::Avalonia.Controls.ContextMenu) || ((menuFlyout?.Items?.Count ?? 0) > 0));
 	}
 
 	/// <summary>

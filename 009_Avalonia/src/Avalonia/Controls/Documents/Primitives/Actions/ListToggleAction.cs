@@ -82,7 +82,7 @@ public sealed partial class ListToggleAction : EditorAction, IToggleAction
             if (item.Node is null)
                 return false;
 
-            var list = TextDocument.FindAncestor(item.Node, TextDocumentNodeKind.List)?.Element as List;
+            var list = TextDocument.FindAncestorOfKind(item.Node, TextDocumentNodeKind.List)?.Element as List;
             if (list is null)
                 return false; // Not in a list
 

@@ -285,14 +285,10 @@ public sealed partial class TextEditorKeyboard : TextViewKeyboard
         // matters for an empty selection.
         if (DeleteSelection())
         {
-            TextSource.EndChange();
-
             return;
         }
 
         DeleteAtCaret(direction);
-
-        TextSource.EndChange();
     }
 
     private bool DeleteSelection()
@@ -324,7 +320,7 @@ public sealed partial class TextEditorKeyboard : TextViewKeyboard
         TextPointer caret,
         LogicalDirection direction)
     {
-        if (FindTableCell(caret.Node) is null)
+        if (FindTableCell(caret.InternalNode) is null)
         {
             return false;
         }
@@ -345,7 +341,7 @@ public sealed partial class TextEditorKeyboard : TextViewKeyboard
 
     private static bool IsTableNode(TextDocumentNodeKind kind)
     {
-        return kind is TextDocumentNodeKind.TableCell;
+        return kind == TextDocumentNodeKind.TableCell;
     }
 
     /// <summary>

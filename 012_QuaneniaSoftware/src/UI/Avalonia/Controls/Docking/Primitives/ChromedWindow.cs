@@ -115,7 +115,7 @@ public class ChromedWindow : Window {
 	public static readonly StyledProperty<double> TitleBarMinHeightProperty =
 		AvaloniaProperty.Register<ChromedWindow, double>(nameof(TitleBarMinHeight),
 			defaultValue: 28d,
-			validate: DoubleExtensions.IsNonnegative,
+			validate: QuaneniaSoftware.Extensions.DoubleExtensions.IsNonnegative, // the internal DoubleExtensions hid the shared one
 			defaultBindingMode: BindingMode.OneWay);
 
 	/// <summary>

@@ -51,8 +51,8 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		dockSite.ApplyTemplate();
 		// Templates are applied to every docking element as well as the site, so their template
 		// parts exist before the tree is read or rebuilt.
-		foreach (var result in TreeSearch.FindAll<IDockingElement>(dockSite, null)) {
-			if (result.GetItem() is Control control)
+		foreach (var result in ArrangementHelper.GetNodes<IDockingElement>(dockSite, null)) {
+			if (result.GetNode() is Control control)
 				control.ApplyTemplate();
 		}
 	}
@@ -618,7 +618,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 			}
 
 			if (wasFocusWithin)
-				activationDockingWindows = TreeSearch.FindAll<DockingWindow>(dockSite, null).OrderByDescending(x => x.GetItem().LastActiveDateTime).Select(x => x.GetItem());
+				activationDockingWindows = ArrangementHelper.GetNodes<DockingWindow>(dockSite, null).OrderByDescending(x => x.GetNode().LastActiveDateTime).Select(x => x.GetNode());
 		}
 		
 		// Ensure content controls are all loaded to prevent a whole bunch of unnecessary notifications and events (e.g. DockingWindow.DockStateChanged is raised once per floating dock host, and then again during final deserialization)
@@ -698,7 +698,8 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 				// When a Layout-format file has an MDI host, tool windows that were open as
 				// documents are reopened in the primary host. The check on IsOpen skips any that
 				// the content pass already placed.
-				if (xmlLayout.SerializationFormat == DockSiteSerializationBehavior.Layout && primaryDockHost.GetMdiHost() != null) {
+				if (xmlLayout.SerializationFormat == DockSiteSerializationBehavior.ToolWindowsOnly && // Layout mode was written as 'Layout', a name the enum never had: it is ToolWindowsOnly
+					 primaryDockHost.GetMdiHost() != null) {
 					foreach (var xmlToolWindow in xmlLayout.ToolWindows) {
 						if (!xmlToolWindow.IsOpen || xmlToolWindow.State != DockingWindowState.Document)
 							continue;
@@ -1377,7 +1378,8 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		
 		// Layout mode never resolves document references, so documents are not placed into
 		// containers from a layout-only load.
-		if (this.SerializationBehavior == DockSiteSerializationBehavior.Layout)
+		// 'Layout' (a name the enum never had) is ToolWindowsOnly: reuse the workspace and MDI host.
+		if (this.SerializationBehavior == DockSiteSerializationBehavior.ToolWindowsOnly)
 			return null;
 		
 		object? content = dockSite.DocumentWindows.FirstOrDefault(dw => dw?.UniqueId == xmlDocumentWindowReference.UniqueId);
@@ -1415,8 +1417,9 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		if (xmlDockHost.Content != null) {
 			// The existing workspace and MDI host are reused only in Layout mode. In All mode the
 			// content is built new.
-			var workspace = this.SerializationBehavior == DockSiteSerializationBehavior.Layout ? dockHost.Workspace : null;
-			var mdiHost = this.SerializationBehavior == DockSiteSerializationBehavior.Layout ? dockHost.GetMdiHost() : null;
+			// 'Layout' (never an enum member) is ToolWindowsOnly.
+			var workspace = this.SerializationBehavior == DockSiteSerializationBehavior.ToolWindowsOnly ? dockHost.Workspace : null;
+			var mdiHost = this.SerializationBehavior == DockSiteSerializationBehavior.ToolWindowsOnly ? dockHost.GetMdiHost() : null;
 			dockHost.Child = this.DeserializeContent(dockSite, xmlLayout, dockHost, workspace, mdiHost, xmlDockHost.Content) as Control;
 		}
 		
@@ -1426,8 +1429,8 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		// filled, through an element factory or cached lazy data. Otherwise it is destroyed.
 		if (dockHost.IsEmpty) {
 			var dockSiteEmptyAfterCleanup = true;
-			foreach (var placeholder in TreeSearch.FindAll<DockingWindowBreadcrumb>(dockHost, null)) {
-				if (dockSite.FindElementFactory(placeholder.GetItem().UniqueId) == null && !dockSite.HasCachedLazyLoadData(placeholder.GetItem().UniqueId, null))
+			foreach (var placeholder in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockHost, null)) {
+				if (dockSite.FindElementFactory(placeholder.GetNode().UniqueId) == null && !dockSite.HasCachedLazyLoadData(placeholder.GetNode().UniqueId, null))
 					continue;
 
 				dockSiteEmptyAfterCleanup = false;

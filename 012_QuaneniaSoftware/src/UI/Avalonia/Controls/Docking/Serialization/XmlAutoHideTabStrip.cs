@@ -3,7 +3,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using QuaneniaSoftware.UI.Avalonia.Serialization;
-using Avalonia.Controls;
+using global::Avalonia.Controls;
 
 /// <summary>
 /// Represents serializable information about an <see cref="AutoHideTabStrip" /> instance.

@@ -6,8 +6,8 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 using QuaneniaSoftware.UI.Avalonia.Serialization;
-using Avalonia;
-using Avalonia.Controls;
+using global::Avalonia;
+using global::Avalonia.Controls;
 
 /// <summary>
 /// Represents serializable information about a <see cref="DockHost" /> instance.

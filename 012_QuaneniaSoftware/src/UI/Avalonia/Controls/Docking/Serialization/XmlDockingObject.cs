@@ -3,7 +3,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 using System;
 using System.Xml.Serialization;
 using QuaneniaSoftware.UI.Avalonia.Serialization;
-using Avalonia;
+using global::Avalonia;
 
 /// <summary>
 /// Represents the serializable base for docking-related objects.

@@ -77,8 +77,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
 			get
 			{
 				// If the theme does not supply a double-valued scroll bar thickness, this falls
-				// back to 20.
-				if (this.TryGetResource(ThemeResourceKind.ScrollBarThickness.ToResourceKey(), out var value) && (value is double width))
+				// back to 20. The look-up takes the panel's actual theme variant.
+				if (this.TryGetResource(ThemeResourceKind.ScrollBarThickness.ToResourceKey(), this.ActualThemeVariant, out var value) && (value is double width))
 					return width;
 				return 20.0;
 			}

@@ -44,7 +44,8 @@ public class BarMenuPanel : Panel, ICustomKeyboardNavigation, INavigableContaine
 	/// <inheritdoc />
 	void IRenderingControl.Render(DrawingContext context) {
 		if (this.separatorPositions.Count > 0) {
-			if ((Application.Current?.TryGetResource(ThemeResourceKind.BarMenuSeparatorBackground.ToResourceKey(), this.ActualThemeVariant, out var resourceValue) ?? false) && (resourceValue is IBrush brush)) {
+			// The application is matched first so that resourceValue is assigned when it is read.
+			if ((Application.Current is { } app && app.TryGetResource(ThemeResourceKind.BarMenuSeparatorBackground.ToResourceKey(), this.ActualThemeVariant, out var resourceValue)) && (resourceValue is IBrush brush)) {
 				foreach (var yOffset in this.separatorPositions)
 					context.DrawRectangle(brush, null, new Rect(0, yOffset, this.Bounds.Width, 1));
 			}

@@ -261,7 +261,8 @@ public abstract class BarPopupButtonBase : MenuBase, ICommandSource
 	/// </summary>
 	private void CommandProperty_Changed(AvaloniaPropertyChangedEventArgs e)
 	{
-		if (IsAttachedToLogicalTree)
+		// IsAttachedToLogicalTree is an explicit member of ILogical.
+		if (((ILogical)this).IsAttachedToLogicalTree)
 		{
 			var (oldValue, newValue) = e.GetOldAndNewValue<ICommand>();
 
@@ -372,7 +373,8 @@ public abstract class BarPopupButtonBase : MenuBase, ICommandSource
 	/// </summary>
 	private void PopupOpeningCommandOrPopupClosedCommandChanged(AvaloniaPropertyChangedEventArgs e)
 	{
-		if (IsAttachedToLogicalTree)
+		// IsAttachedToLogicalTree is an explicit member of ILogical.
+		if (((ILogical)this).IsAttachedToLogicalTree)
 		{
 			var (oldValue, newValue) = e.GetOldAndNewValue<ICommand>();
 

@@ -137,9 +137,10 @@ public class RibbonGroupCollapsedButton : BarButton, IHasNestedKeyTipElements
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		// Handle key
+		// Key is qualified because the control's own string Key property hides the Avalonia.Input.Key enum here.
 		switch (e.Key)
 		{
-			case Key.Down:
+			case global::Avalonia.Input.Key.Down:
 				if (e.KeyModifiers.HasFlag(KeyModifiers.Alt))
 				{
 					if (!IsPopupOpen)
@@ -152,7 +153,7 @@ public class RibbonGroupCollapsedButton : BarButton, IHasNestedKeyTipElements
 					}
 				}
 				break;
-			case Key.Up:
+			case global::Avalonia.Input.Key.Up:
 				if (e.KeyModifiers.HasFlag(KeyModifiers.Alt))
 				{
 					if (IsPopupOpen)

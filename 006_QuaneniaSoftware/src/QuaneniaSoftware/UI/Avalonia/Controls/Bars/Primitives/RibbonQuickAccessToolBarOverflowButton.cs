@@ -72,7 +72,8 @@ public class RibbonQuickAccessToolBarOverflowButton : BarButton
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		var key = e.Key;
-		if (key == Key.Up)
+		// Key is qualified because the control's own string Key property hides the Avalonia.Input.Key enum here.
+		if (key == global::Avalonia.Input.Key.Up)
 		{
 			// Only Alt+Up closes the dropdown; a plain Up falls through to the base handling
 			// unchanged.
@@ -82,7 +83,7 @@ public class RibbonQuickAccessToolBarOverflowButton : BarButton
 				e.Handled = true;
 			}
 		}
-		else if (key == Key.Down)
+		else if (key == global::Avalonia.Input.Key.Down)
 		{
 			// Only Alt+Down opens the dropdown, matching the Alt+Up close gesture.
 			if (e.KeyModifiers.HasFlag(KeyModifiers.Alt))

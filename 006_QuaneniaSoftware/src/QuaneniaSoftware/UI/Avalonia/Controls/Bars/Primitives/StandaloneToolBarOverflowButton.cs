@@ -47,7 +47,7 @@ public class StandaloneToolBarOverflowButton : BarButton
 		base.OnFlyoutClosed();
 		if (_popupFirstFocusableVisualDescendant != null)
 		{
-			KeyTipService.Current.UpdateAttachedInputEvents(_popupFirstFocusableVisualDescendant, registerEvents: false);
+			KeyTipService.Current.UpdateAttachedInputEvents(_popupFirstFocusableVisualDescendant, attach: false);
 			_popupFirstFocusableVisualDescendant = null;
 		}
 	}
@@ -62,7 +62,8 @@ public class StandaloneToolBarOverflowButton : BarButton
 			return;
 		}
 		_popupFirstFocusableVisualDescendant = content;
-		KeyTipService.Current.UpdateAttachedInputEvents(_popupFirstFocusableVisualDescendant, registerEvents: true);
+		// The argument is named as the parameter of UpdateAttachedInputEvents.
+		KeyTipService.Current.UpdateAttachedInputEvents(_popupFirstFocusableVisualDescendant, attach: true);
 	}
 
 	protected override void OnKeyTipInvoked(KeyTipInvokedEventArgs e)
