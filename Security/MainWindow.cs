@@ -1,16 +1,30 @@
 using Avalonia.Controls;
+using QuaneniaSoftware.UI.Avalonia.Controls;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Barcodes;
 
 namespace Security;
 
-/// <summary>The program's main window; each part's main control is joined here as the part comes into the build.</summary>
-public class MainWindow : Window
+/// <summary>The program's main window: a ribbon window holding each part's main control.
+/// The suite's controls check their licence when they are created: with none installed, creating the window stops there.</summary>
+public class MainWindow : RibbonWindow
 {
     public MainWindow()
     {
         Title = "Security";
         Width = 1200;
         Height = 800;
-        Content = new BarcodePresenter();
+        var ribbon = new Ribbon();
+        DockPanel.SetDock(ribbon, Dock.Top);
+        Content = new DockPanel
+        {
+            Children =
+            {
+                ribbon,
+                new InfoBar { Title = "Security", IsOpen = true },
+                new SettingsGroup { Header = "Settings" },
+                new BarcodePresenter(),
+            },
+        };
     }
 }

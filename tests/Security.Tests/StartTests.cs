@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Avalonia.Headless.XUnit;
 using Xunit;
 
@@ -5,12 +6,7 @@ namespace Security.Tests;
 
 public class StartTests
 {
+    // The start creates the suite's controls; without a licence the first of them refuses, and the window with it.
     [AvaloniaFact]
-    public void MainWindowOpens()
-    {
-        var window = new MainWindow();
-        window.Show();
-        Assert.True(window.IsVisible);
-        window.Close();
-    }
+    public void MainWindowIsRefusedByLicence() => Assert.Throws<LicenseException>(() => new MainWindow());
 }

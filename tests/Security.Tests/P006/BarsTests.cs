@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ComponentModel;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Layout;
+using Avalonia.Media;
+using QuaneniaSoftware.UI.Avalonia.Controls;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
+using Xunit;
+
+namespace Security.Tests.P006;
+
+public class BarsTests
+{
+    // Job: a ribbon window with a ribbon. Both stop at the licence check (no licence ships).
+    [AvaloniaFact]
+    public void RibbonWindowAndRibbonAreRefusedByTheLicenceCheck()
+    {
+        Assert.Throws<LicenseException>(() => new RibbonWindow());
+        Assert.Throws<LicenseException>(() => new RibbonSerializer().Serialize(new Ribbon()));
+        Assert.Throws<ArgumentNullException>(() => new RibbonSerializer().Serialize(null!));
+    }
+
+    [Theory]
+    [InlineData("Go to Page", "P")]
+    [InlineData("12 Items", "12")]
+    [InlineData("to Be", "B")]
+    [InlineData("a to", "A")]
+    [InlineData(" ", null)]
+    public void KeyTipTextFromLabel(string label, string? expected)
+        => Assert.Equal(expected, new KeyTipTextGenerator().FromLabel(label));
+
+    [Theory]
+    [InlineData(Key.B, "B")]
+    [InlineData(Key.F1, null)]
+    public void KeyTipTextFromKeyGesture(Key key, string? expected)
+        => Assert.Equal(expected, new KeyTipTextGenerator().FromKeyGesture(new KeyGesture(key)));
+
+    [Theory]
+    [InlineData("MyTab-Home", "Mytab Home")]
+    [InlineData("home", "Home")]
+    [InlineData("XMLFile", "XML File")]
+    [InlineData("MyTab2", "My Tab 2")]
+    [InlineData("has space", "has space")]
+    [InlineData("", null)]
+    public void LabelFromKey(string key, string? expected)
+        => Assert.Equal(expected, new LabelGenerator().FromKey(key));
+
+    [AvaloniaFact]
+    public void InputGestureDisplayStrings()
+    {
+        var provider = new InputGestureDisplayStringProvider();
+        var gesture = new KeyGesture(Key.S, KeyModifiers.Control);
+        var control = new Border();
+        BarControlService.SetInputGesture(control, gesture);
+        Assert.Equal("Ctrl+S", provider.GetDisplayString(gesture));
+        Assert.Equal("Ctrl+S", provider.GetDisplayString(control));
+        Assert.Equal("Ctrl+S", provider.GetDisplayString(new KeyBinding { Gesture = gesture }));
+        Assert.Null(provider.GetDisplayString(new Border()));
+        Assert.Null(provider.GetDisplayString("Ctrl+S"));
+    }
+
+    [Theory]
+    [InlineData("#FFFFFF", "White, Darker 5%", false)]
+    [InlineData("#000000", "Black, Lighter 50%", true)]
+    [InlineData("#F0E68C", "Khaki, Darker 10%", false)]
+    [InlineData("#00008B", "Navy, Lighter 80%", true)]
+    public void ColorShades(string color, string firstName, bool lighter)
+    {
+        var source = Color.Parse(color);
+        var shades = ColorShadeGenerator.Generate(source, firstName.Split(',')[0]);
+        Assert.Equal(5, shades.Count);
+        Assert.Equal(firstName, shades[0].Name!.Replace("\u00a0", "").Replace(" %", "%"));
+        double Sum(Color c) => c.R + c.G + c.B;
+        Assert.Equal(lighter, Sum(shades[0].Color) > Sum(source));
+    }
+
+    // Variant sizing shrinks the last item first, one size at a time: Medium, then Small, then Collapsed.
+    [Fact]
+    public void VariantsShrinkItemsFromLastToFirst()
+    {
+        var container = new Container("a", "b", "c");
+        var order = new VariantSizeItemContainerHelper(container).VariantsInternal.Select(v => $"{v.TargetKey}{v.Size}");
+        Assert.Equal(["cMedium", "bMedium", "aMedium", "cSmall", "bSmall", "aSmall", "cCollapsed", "bCollapsed", "aCollapsed"], order);
+
+        // With an explicit variant only the automatic collapse pass follows it.
+        container.Variants = [new SizeVariant("a", VariantSize.Small)];
+        order = new VariantSizeItemContainerHelper(container).VariantsInternal.Select(v => $"{v.TargetKey}{v.Size}");
+        Assert.Equal(["aSmall", "cCollapsed", "bCollapsed", "aCollapsed"], order);
+    }
+
+    [Theory]
+    [InlineData(300, "Large Large Large")]
+    [InlineData(250, "Large Medium Medium")]
+    [InlineData(100, "Small Small Small")]
+    [InlineData(10, "Collapsed Collapsed Collapsed")]
+    public void ApplyVariantSizingFitsTheAvailableWidth(double width, string sizes)
+    {
+        var container = new Container("a", "b", "c");
+        var size = new VariantSizeItemContainerHelper(container).ApplyVariantSizing(new Size(width, 50));
+        Assert.Equal(sizes, string.Join(" ", container.Items.Select(i => i.VariantSize)));
+        Assert.True(size.Width <= width);
+    }
+
+    private sealed class Item(string key) : IVariantSizeItem
+    {
+        public string Key => key;
+        public VariantSize VariantSize { get; set; } = VariantSize.Large;
+        public int VariantStepIndex { get; set; }
+        public int GetVariantStepCount(VariantSize variantSize) => 1;
+        public bool IsVariantSizeSupported(IVariantSizeItemContainer container, VariantSize variantSize) => variantSize > VariantSize.None;
+        public Size MeasureDesiredSize(IVariantSizeItemContainer container, Size availableSize)
+            => new(VariantSize switch { VariantSize.Large => 100, VariantSize.Medium => 75, VariantSize.Small => 30, _ => 0 }, 40);
+    }
+
+    private sealed class Container(params string[] keys) : IVariantSizeItemContainer
+    {
+        private readonly IVariantSizeItem[] items = keys.Select(k => (IVariantSizeItem)new Item(k)).ToArray();
+        public Orientation Orientation => Orientation.Horizontal;
+        public bool HasOverflowedItems { get; set; }
+        public IEnumerable<IVariantSizeItem> Items => items;
+        public IEnumerable<IVariant>? Variants { get; set; }
+        public Size ApplyVariantSizing(Size availableSize) => default;
+    }
+}
