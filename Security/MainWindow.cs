@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Mvvm;
 using QuaneniaSoftware.UI.Avalonia.Controls.Barcodes;
 
 namespace Security;
@@ -14,7 +15,7 @@ public class MainWindow : RibbonWindow
         Title = "Security";
         Width = 1200;
         Height = 800;
-        var ribbon = new Ribbon();
+        var ribbon = new Ribbon { TabRowToolBarContent = new RibbonTabRowToolBarViewModel() };
         DockPanel.SetDock(ribbon, Dock.Top);
         Content = new DockPanel
         {

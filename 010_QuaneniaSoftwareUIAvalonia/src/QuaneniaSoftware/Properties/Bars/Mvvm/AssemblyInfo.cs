@@ -5,7 +5,8 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
     /// <summary>
     /// Represents product information for the <strong>QuaneniaSoftware.Avalonia.Bars.Mvvm</strong> assembly.
     /// </summary> 
-    public sealed class AssemblyInfo : UIAssemblyInfoBase {
+    // UIAssemblyInfoBase is the shared layer's, in QuaneniaSoftware.Properties.Shared.UI.
+    public sealed class AssemblyInfo : QuaneniaSoftware.Properties.Shared.UI.UIAssemblyInfoBase {
         
         #region Singleton
         

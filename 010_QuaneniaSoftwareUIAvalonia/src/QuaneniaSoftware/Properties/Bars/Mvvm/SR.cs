@@ -3,7 +3,8 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
     /// <summary>
     /// Provides access to string resources.
     /// </summary> 
-    public sealed class SR : QuaneniaSoftware.Properties.SRBase {
+    // SRBase is the shared layer's, in QuaneniaSoftware.Properties.Shared.
+    public sealed class SR : QuaneniaSoftware.Properties.Shared.SRBase {
         
         #region Singleton
         
@@ -39,7 +40,8 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
         /// </summary>
         /// <param name="name"> A resource name. </param>
         /// <returns> True if a custom string value is set; otherwise, false. </returns> 
-        public static bool ContainsCustomString(QuaneniaSoftware.SRName name) {
+        // The names are this assembly's own QuaneniaSoftware.Properties.Bars.Mvvm.SRName, the enum its callers pass.
+        public static bool ContainsCustomString(QuaneniaSoftware.Properties.Bars.Mvvm.SRName name) {
             // The key is the SRName member's text, which every method here builds the same way, so
             // they all address one entry per member.
             return QuaneniaSoftware.Properties.Bars.Mvvm.SR.Instance.ContainsCustomStringCore(name.ToString());
@@ -50,7 +52,7 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
         /// </summary>
         /// <param name="name"> A resource name. </param>
         /// <returns> A customize string if a value has been previously set (used for debugging purposes only); otherwise, null. </returns> 
-        public static string? GetCustomString(QuaneniaSoftware.SRName name) {
+        public static string? GetCustomString(QuaneniaSoftware.Properties.Bars.Mvvm.SRName name) {
             return QuaneniaSoftware.Properties.Bars.Mvvm.SR.Instance.GetCustomStringCore(name.ToString());
         }
         
@@ -60,7 +62,7 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
         /// <param name="name"> A resource name. </param>
         /// <param name="args"> An array of format strings. </param>
         /// <returns> The string value of the specified resource. </returns> 
-        public static string? GetString(QuaneniaSoftware.SRName name, params object?[] args) {
+        public static string? GetString(QuaneniaSoftware.Properties.Bars.Mvvm.SRName name, params object?[] args) {
             // With no extra arguments, params passes an empty array, never null.
             return QuaneniaSoftware.Properties.Bars.Mvvm.SR.Instance.GetStringCore(name.ToString(), args);
         }
@@ -69,7 +71,7 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
         /// Removes any custom string that has been set for the specified resource.
         /// </summary>
         /// <param name="name"> A resource name. </param>
-        public static void RemoveCustomString(QuaneniaSoftware.SRName name) {
+        public static void RemoveCustomString(QuaneniaSoftware.Properties.Bars.Mvvm.SRName name) {
             QuaneniaSoftware.Properties.Bars.Mvvm.SR.Instance.RemoveCustomStringCore(name.ToString());
         }
         
@@ -89,7 +91,7 @@ namespace QuaneniaSoftware.Properties.Bars.Mvvm {
         /// </summary>
         /// <param name="name"> A resource name. </param>
         /// <param name="value"> A string value. </param>
-        public static void SetCustomString(QuaneniaSoftware.SRName name, string value) {
+        public static void SetCustomString(QuaneniaSoftware.Properties.Bars.Mvvm.SRName name, string value) {
             // A value stored here is found later by ContainsCustomString, GetCustomString and
             // RemoveCustomString, because all of them use the same name-based key.
             QuaneniaSoftware.Properties.Bars.Mvvm.SR.Instance.SetCustomStringCore(name.ToString(), value);
