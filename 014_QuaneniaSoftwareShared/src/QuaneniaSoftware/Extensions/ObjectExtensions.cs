@@ -37,6 +37,10 @@ public static class ObjectExtensions {
 	/// <summary>Returns the bounds of the rectangle transformed by the matrix.</summary>
 	public static Rect Transform(this Rect rect, Matrix matrix) => rect.TransformToAABB(matrix);
 
+	/// <summary>Returns <c>null</c> (unset) for a brush that draws nothing visible, else the brush.</summary>
+	public static IBrush? ToUnsetBrushIfTransparentBrush(this IBrush? brush) =>
+		brush is null || brush.Opacity == 0 || brush is ISolidColorBrush { Color.A: 0 } ? null : brush;
+
 	/// <summary>Returns a sequence holding only the object.</summary>
 	public static IEnumerable<AvaloniaObject> Wrap(this AvaloniaObject obj) {
 		yield return obj;

@@ -95,15 +95,14 @@ public static class TrustedCodeService {
 /// </summary>
 public abstract class DisposableObjectBase : IDisposable {
 
-	/// <summary>Gets whether the object has been disposed.</summary>
-	public bool IsDisposed { get; private set; }
+	private bool isDisposed;
 
 	/// <inheritdoc/>
 	public void Dispose() {
-		if (this.IsDisposed)
+		if (this.isDisposed)
 			return;
+		this.isDisposed = true;
 		this.Dispose(true);
-		this.IsDisposed = true;
 		GC.SuppressFinalize(this);
 	}
 

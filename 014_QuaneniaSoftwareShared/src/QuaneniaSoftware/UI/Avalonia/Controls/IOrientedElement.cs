@@ -28,6 +28,12 @@ public static class OrientedElementExtensions {
 	/// <summary>Returns the length of the size across the orientation.</summary>
 	public static double GetSizeAscent(this IOrientedElement element, Size size) => element.Orientation == Orientation.Horizontal ? size.Height : size.Width;
 
+	/// <summary>Returns the length of the size along the element's orientation.</summary>
+	public static double GetSizeExtent(this Size size, IOrientedElement element) => element.GetSizeExtent(size);
+
+	/// <summary>Returns the length of the size across the element's orientation.</summary>
+	public static double GetSizeAscent(this Size size, IOrientedElement element) => element.GetSizeAscent(size);
+
 	/// <summary>Returns the length of the rectangle along the orientation.</summary>
 	public static double GetSizeExtent(this IOrientedElement element, Rect rect) => element.GetSizeExtent(rect.Size);
 

@@ -72,14 +72,6 @@ public class ChromedTitleBar : TemplatedControl {
 /// </summary>
 public class ChromedPopup : Popup {
 
-	/// <summary>Gets or sets the content inside the chrome.</summary>
-	public Control? ChromeChild {
-		get => this.Child is Decorator chrome ? chrome.Child : this.Child;
-		set {
-			if (this.Child is Decorator chrome)
-				chrome.Child = value;
-			else
-				this.Child = value;
-		}
-	}
+	/// <summary>Gets the content inside the chrome: the child of the chrome decorator, or the popup's child when it has no chrome.</summary>
+	public Control? ChromeChild => this.Child is Decorator chrome ? chrome.Child : this.Child;
 }
