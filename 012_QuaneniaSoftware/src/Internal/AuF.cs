@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Internal {
     using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-    internal class AuF {
+    internal partial class AuF {
         private readonly DockSite dockSite;
         /// <summary>
         /// Hosts needing a refresh at the next Commit. A set, so that each host is flagged and

@@ -344,10 +344,10 @@ internal partial class DockGuidePanel : Grid {
 	}
 
 	private bool UpdatePreview() {
-		var hoverTarget = this.Destination?.GetTarget();
+		var hoverTarget = this.Destination?.Target; // GetTarget()/GetDock(): DockGuideTarget names them Target and TargetDock
 		if (hoverTarget is not null) {
 			// Get the dock guide kind
-			var dockGuideKind = this.Destination!.GetDock();
+			var dockGuideKind = this.Destination!.TargetDock;
 			if (dockGuideKind.HasValue) {
 				var dock = dockGuideKind.Value;
 				// Guides on the target host itself use whole-host bounds; guides on containers use
@@ -735,11 +735,11 @@ internal partial class DockGuidePanel : Grid {
 			var localPoint = (transform is not null) ? transform.Value.Transform(screenPoint) : screenPoint;
 
 			// Get destination
-			destination = contractControl.OverInternal(localPoint);
+			destination = contractControl.HitTest(localPoint); // OverInternal: the guide names its hit test HitTest
 		}
 		else {
 			// Determine the hover target
-			var hoverTarget = DockTargetHitTest.HitTest(this.GetTargetDockHost(), screenPoint);
+			var hoverTarget = ArrangementHelper.GetLayoutSubregionAt(this.GetTargetDockHost(), screenPoint); // DockTargetHitTest.HitTest: the tree walk under its kept name
 			// If hoverTarget is the dragged control, then ignore it
 			if (hoverTarget is not null && this.exceptDockTarget is not null) {
 				if (hoverTarget == this.exceptDockTarget)

@@ -390,7 +390,7 @@ namespace QuaneniaSoftware.Internal {
 				var containers = VisualTreeWalker.GetVisualDescendantsOfType<QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer>(this.DockHost, null);
 				if (containers != null) {
 					foreach (var descendant in containers) {
-						if (descendant.GetElement() is QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer container) {
+						if (descendant is QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer container) { // the walker yields the containers themselves (no GetElement wrapper)
 							if (container.SelectedWindow != null) {
 								e.Handled = container.HandlePointerReleased();
 								break;

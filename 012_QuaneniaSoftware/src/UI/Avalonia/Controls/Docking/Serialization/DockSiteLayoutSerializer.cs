@@ -698,8 +698,8 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 				// When a Layout-format file has an MDI host, tool windows that were open as
 				// documents are reopened in the primary host. The check on IsOpen skips any that
 				// the content pass already placed.
-				if (xmlLayout.SerializationFormat == DockSiteSerializationBehavior.ToolWindowsOnly && // Layout mode was written as 'Layout', a name the enum never had: it is ToolWindowsOnly
-					 primaryDockHost.GetMdiHost() != null) {
+				// 'Layout' (a name the enum never had) is ToolWindowsOnly.
+				if (xmlLayout.SerializationFormat == DockSiteSerializationBehavior.ToolWindowsOnly && primaryDockHost.GetMdiHost() != null) {
 					foreach (var xmlToolWindow in xmlLayout.ToolWindows) {
 						if (!xmlToolWindow.IsOpen || xmlToolWindow.State != DockingWindowState.Document)
 							continue;

@@ -8,7 +8,7 @@ using global::Avalonia;
 /// <summary>
 /// Represents the serializable base for docking-related objects.
 /// </summary>
-public abstract class XmlDockingObject : XmlObjectBase
+public abstract partial class XmlDockingObject : XmlObjectBase
 {
 	/// <summary>
 	/// Deserializes information into the specified object.

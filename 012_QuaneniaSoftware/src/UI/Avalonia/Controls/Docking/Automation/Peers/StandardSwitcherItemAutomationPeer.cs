@@ -120,7 +120,7 @@ public class StandardSwitcherItemAutomationPeer : ControlAutomationPeer, IInvoke
 		var switcherItem = Owner;
 		if (switcherItem is not null)
 		{
-			if (switcherItem.Item is DocumentWindow documentWindow)
+			if (switcherItem.DockingWindow is DocumentWindow documentWindow) // the item's window is its DockingWindow (it was read as Item)
 			{
 				string? fileName = documentWindow.FileName;
 				// The file name becomes help text only when it is non-empty and differs from the
@@ -146,7 +146,7 @@ public class StandardSwitcherItemAutomationPeer : ControlAutomationPeer, IInvoke
 	protected override string? GetNameCore()
 	{
 		// A null or empty title falls back to the base name.
-		if (Owner.Item?.Title is { Length: > 0 } title)
+		if (Owner.DockingWindow?.Title is { Length: > 0 } title)
 			return title;
 		return base.GetNameCore();
 	}
@@ -158,7 +158,7 @@ public class StandardSwitcherItemAutomationPeer : ControlAutomationPeer, IInvoke
 	{
 		// The argument is passed through to Activate; with no associated item, Invoke does
 		// nothing.
-		Owner.Item?.Activate(true);
+		Owner.DockingWindow?.Activate(true);
 	}
 
 	/// <summary>

@@ -1,0 +1,45 @@
+// The docking files assume these namespaces (spec 012 section 8); the suite's list comes from <SuiteUsings>.
+// QuaneniaSoftware.Internal stays out: both it and the public namespace hold a DockingMenuEventArgs.
+global using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
+global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
+global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
+
+// Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
+global using OpJ = QuaneniaSoftware.Internal.IHierarchyNode;
+global using yZ4 = QuaneniaSoftware.Internal.IHierarchyNode;
+global using xZD = QuaneniaSoftware.Internal.IHierarchyNode;
+global using IDockingElement = QuaneniaSoftware.Internal.IHierarchyNode;
+global using tpx = QuaneniaSoftware.Internal.IResizableNode;
+global using ISplitContainerElement = QuaneniaSoftware.Internal.IResizableNode;
+global using ISplitLayoutItem = QuaneniaSoftware.Internal.IResizableNode;
+global using apR = QuaneniaSoftware.Internal.IDockHostControl;
+global using xZm = QuaneniaSoftware.Internal.IDockHostControl;
+global using IDockTargetCore = QuaneniaSoftware.Internal.IDockHostControl;
+global using IDockTargetInternal = QuaneniaSoftware.Internal.IDockHostControl;
+global using IOrientedElementCore = QuaneniaSoftware.Internal.IDockableContainer;
+global using TabbedDockContainer = QuaneniaSoftware.Internal.IDockableContainer;
+global using OZ7 = QuaneniaSoftware.Internal.IDockHostOrientedElement;
+global using R1D = QuaneniaSoftware.Internal.DockingWindowBreadcrumb;
+global using To2 = QuaneniaSoftware.Internal.DockingWindowBreadcrumb;
+global using DpL = QuaneniaSoftware.Internal.IBreadcrumbOwner;
+global using kpD = QuaneniaSoftware.Internal.IMdiHostContainer;
+global using MdiDockContainer = QuaneniaSoftware.Internal.IMdiHostContainer;
+global using jpZ = QuaneniaSoftware.UI.Avalonia.Controls.Docking.MdiHostBase;
+global using fZR = QuaneniaSoftware.UI.Avalonia.Controls.Docking.MdiHostBase;
+global using CoreMdiChild = QuaneniaSoftware.UI.Avalonia.Controls.Docking.MdiHostBase;
+global using aZc = QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives.StandardMdiWindowControl;
+global using DockContainer = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockingWindowContainerBase;
+global using DockDestination = QuaneniaSoftware.Internal.DockGuideTarget;
+global using DockGuideItem = QuaneniaSoftware.Internal.DockGuideTarget;
+global using CoreDockSite = QuaneniaSoftware.Internal.AuF;
+global using kl8 = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHostLayoutKind;
+global using DockLayoutKind = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHostLayoutKind;
+global using RotatedThicknessConverter = QuaneniaSoftware.Internal.TabbedContainerThicknessConverter;
+global using ControlAnimator = QuaneniaSoftware.Internal.DockingAnimationHelper;
+global using PropertyAnimator = QuaneniaSoftware.Internal.DockingAnimationHelper;
+global using Timeline = QuaneniaSoftware.Internal.DockingAnimationHelper;
+global using FocusHelper = QuaneniaSoftware.Internal.FocusExtensions;
+global using fjv = QuaneniaSoftware.Internal.DragTargetAdorner;
+global using C16 = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHost;
+global using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
+global using DragEventState = QuaneniaSoftware.Internal.GestureDetectorBase;
