@@ -7,7 +7,8 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 
 namespace Security;
 
-/// <summary>The program's main window: a ribbon window holding a ribbon and a dock site with each part's main control.
+/// <summary>The program's main window: a ribbon window holding a ribbon and a dock site with each part's main control
+/// (the rich-text editor on its FlowDocument, the Markdown viewer, a barcode presenter, the fundamentals controls).
 /// The suite's controls check their licence when they are created: with none installed, creating the window stops there.</summary>
 public class MainWindow : RibbonWindow
 {
@@ -32,8 +33,28 @@ public class MainWindow : RibbonWindow
                     {
                         Children =
                         {
-                            new ToolWindowContainer { Windows = { new ToolWindow { Title = "Settings", Content = new SettingsGroup { Header = "Settings" } } } },
-                            new Workspace { Content = new TabbedMdiHost { Child = new TabbedMdiContainer { Windows = { new DocumentWindow { Title = "Barcode", Content = new BarcodePresenter() } } } } },
+                            new ToolWindowContainer
+                            {
+                                Windows =
+                                {
+                                    new ToolWindow { Title = "Markdown", Content = new Markdown() },
+                                    new ToolWindow { Title = "Settings", Content = new SettingsGroup { Header = "Settings" } },
+                                },
+                            },
+                            new Workspace
+                            {
+                                Content = new TabbedMdiHost
+                                {
+                                    Child = new TabbedMdiContainer
+                                    {
+                                        Windows =
+                                        {
+                                            new DocumentWindow { Title = "Document", Content = new RichTextEditor() },
+                                            new DocumentWindow { Title = "Barcode", Content = new BarcodePresenter() },
+                                        },
+                                    },
+                                },
+                            },
                         },
                     },
                 },

@@ -1448,7 +1448,7 @@ public sealed partial class DocxSerializer
         // The merge plan maps cells onto grid positions so that spans and vertical merges can be
         // emitted. Without a column count, rows fall back to sequential single cells.
         var mergePlanRows = columnCount > 0
-            ? TableGridBuilder.BuildMergePlan(node, columnCount)
+            ? TableMergeCells.BuildCellMaps(node, columnCount)
             : null;
 
         SerializeTableRows(snapshot, node, table, columnWidthsTwips, mergePlanRows);
@@ -1461,7 +1461,7 @@ public sealed partial class DocxSerializer
         SnapshotNode tableNode,
         DocumentFormat.OpenXml.Wordprocessing.Table table,
         int[]? columnWidthsTwips,
-        List<List<PendingCell>>? mergePlanRows)
+        List<List<TableCellSlot>>? mergePlanRows)
     {
         var rowNodes = new List<SnapshotNode>();
         // Rows are flattened across row groups in document order, so plan row indices line up with
@@ -1499,7 +1499,7 @@ public sealed partial class DocxSerializer
         SnapshotNode rowNode,
         DocumentFormat.OpenXml.Wordprocessing.Table table,
         int[]? columnWidthsTwips,
-        List<PendingCell>? mergeEntries)
+        List<TableCellSlot>? mergeEntries)
     {
         var tableRow = new DocumentFormat.OpenXml.Wordprocessing.TableRow();
 
@@ -1529,7 +1529,7 @@ public sealed partial class DocxSerializer
             {
                 // A continuation entry stands for a cell covered by a vertical merge from a row
                 // above. It gets a placeholder cell with vMerge "continue" instead of content.
-                if (mergeEntry.IsContinuation)
+                if (mergeEntry.IsContinuationCell)
                 {
                     AppendVerticalContinuationCell(
                         mergeEntry,
@@ -1541,9 +1541,9 @@ public sealed partial class DocxSerializer
 
                 SerializeTableCell(
                     snapshot,
-                    mergeEntry.Cell,
+                    mergeEntry.Node,
                     tableRow,
-                    mergeEntry.ColumnIndex,
+                    mergeEntry.StartColumn,
                     mergeEntry.ColumnSpan,
                     mergeEntry.RowSpan,
                     columnWidthsTwips,
@@ -1870,7 +1870,7 @@ public sealed partial class DocxSerializer
     }
 
     private void AppendVerticalContinuationCell(
-        PendingCell mergeEntry,
+        TableCellSlot mergeEntry,
         DocumentFormat.OpenXml.Wordprocessing.TableRow tableRow,
         int[]? columnWidthsTwips,
         uint? rowBackgroundArgb = null)
@@ -1880,12 +1880,12 @@ public sealed partial class DocxSerializer
         var cellProperties = new TableCellProperties();
 
         if (columnWidthsTwips != null
-            && mergeEntry.ColumnIndex >= 0
-            && mergeEntry.ColumnIndex < columnWidthsTwips.Length)
+            && mergeEntry.StartColumn >= 0
+            && mergeEntry.StartColumn < columnWidthsTwips.Length)
         {
             var width = ComputeVerticalContinuationWidth(
                 columnWidthsTwips,
-                mergeEntry.ColumnIndex,
+                mergeEntry.StartColumn,
                 mergeEntry.ColumnSpan);
 
             cellProperties.TableCellWidth = new DocumentFormat.OpenXml.Wordprocessing.TableCellWidth

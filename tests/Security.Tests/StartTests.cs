@@ -8,5 +8,5 @@ public class StartTests
 {
     // The start creates the suite's controls; without a licence the first of them refuses, and the window with it.
     [AvaloniaFact]
-    public void MainWindowIsRefusedByLicence() => Assert.Throws<LicenseException>(() => new MainWindow());
+    public void MainWindowIsRefusedByLicence() => Assert.Throws<System.ComponentModel.LicenseException>(() => new MainWindow());
 }

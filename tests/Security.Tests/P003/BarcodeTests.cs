@@ -23,14 +23,14 @@ public class BarcodeTests
 
     [AvaloniaFact]
     public void ShowingABarcodeIsRefusedByTheLicenceCheck()
-        => Assert.Throws<LicenseException>(() => new BarcodePresenter { Symbology = new Code128Symbology(), Value = "ABC-123" });
+        => Assert.Throws<System.ComponentModel.LicenseException>(() => new BarcodePresenter { Symbology = new Code128Symbology(), Value = "ABC-123" });
 
     [Theory]
     [InlineData(typeof(Ean13Symbology))]
     [InlineData(typeof(Code39ExtendedSymbology))]
     [InlineData(typeof(MicroQrCodeSymbology))]
     public void CreatingASymbologyIsRefused(Type type)
-        => Assert.IsType<LicenseException>(Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(type)).InnerException);
+        => Assert.IsType<System.ComponentModel.LicenseException>(Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(type)).InnerException);
 
     [Theory]
     [InlineData("01234567890", '5')]

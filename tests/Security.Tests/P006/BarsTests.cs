@@ -20,8 +20,8 @@ public class BarsTests
     [AvaloniaFact]
     public void RibbonWindowAndRibbonAreRefusedByTheLicenceCheck()
     {
-        Assert.Throws<LicenseException>(() => new RibbonWindow());
-        Assert.Throws<LicenseException>(() => new RibbonSerializer().Serialize(new Ribbon()));
+        Assert.Throws<System.ComponentModel.LicenseException>(() => new RibbonWindow());
+        Assert.Throws<System.ComponentModel.LicenseException>(() => new RibbonSerializer().Serialize(new Ribbon()));
         Assert.Throws<ArgumentNullException>(() => new RibbonSerializer().Serialize(null!));
     }
 

@@ -22,12 +22,12 @@ public class FundamentalsTests
     public void ControlConstructionIsRefusedByLicence(Type type)
     {
         var e = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(type));
-        Assert.IsType<LicenseException>(e.InnerException);
+        Assert.IsType<System.ComponentModel.LicenseException>(e.InnerException);
     }
 
     [AvaloniaFact]
     public async Task MessageBoxShowIsRefusedByLicence()
-        => await Assert.ThrowsAsync<LicenseException>(() => MessageBox.Show("Saved.", "Title", MessageBoxButtons.OKCancel));
+        => await Assert.ThrowsAsync<System.ComponentModel.LicenseException>(() => MessageBox.Show("Saved.", "Title", MessageBoxButtons.OKCancel));
 
     [Theory]
     [InlineData(MessageBoxResult.OK, "_OK")]
@@ -77,7 +77,7 @@ public class AnimatedTextPresenterTests
 {
     [AvaloniaFact]
     public void ConstructionIsRefusedByLicence()
-        => Assert.Throws<LicenseException>(() => new AnimatedTextPresenter());
+        => Assert.Throws<System.ComponentModel.LicenseException>(() => new AnimatedTextPresenter());
 
     // Digits line up from the trailing edge, so 99 -> 100 inserts the leading digit.
     [Theory]

@@ -26,7 +26,7 @@ public class DockingTests
 		var site = new DockSite();
 		var tool = new ToolWindow { Title = "Output" };
 		site.ToolWindows.Add(tool);
-		Assert.Throws<LicenseException>(() => tool.Activate());
+		Assert.Throws<System.ComponentModel.LicenseException>(() => tool.Activate());
 		Assert.False(tool.IsOpen);
 	}
 

@@ -51,7 +51,7 @@ public class SharedTests
     [Fact]
     public void ValidateLicenseRefusesConstruction()
     {
-        var ex = Assert.Throws<LicenseException>(() => new ProductInfo().ValidateLicense(this));
+        var ex = Assert.Throws<System.ComponentModel.LicenseException>(() => new ProductInfo().ValidateLicense(this));
         Assert.Equal(typeof(SharedTests), ex.LicensedType);
         Assert.Contains("976895", ex.Message);
     }

@@ -20,7 +20,6 @@ using Markdig.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Avalonia.Controls.Documents.Serialization.Html;
 using System.Diagnostics.CodeAnalysis;
 using Avalonia.Threading;
 
@@ -802,15 +801,15 @@ namespace Avalonia.Controls
             var product = "Avalonia.Controls.Markdown";
             var buildDate = DateTimeOffset.FromUnixTimeSeconds(1785456000L);
 
-            var query = new LicenseRecord.LicenseQuery();
+            var query = new LicenseInfo.LicenseQuery();
             query.product = product;
 
-            var licenses = LicenseRecord.LoadAll(null);
+            var licenses = LicenseInfo.FindLicenses(null);
             if (licenses.Count == 0)
                 throw new LicenseException(CynoNor.Licensing.Strings.NoLicenseFound);
 
             var license = licenses
-                .OrderByDescending(LicenseRecord.LicenseSortCache.ExpiryKeySelector.GetExpiry)
+                .OrderByDescending(LicenseInfo.LicenseComparers.LicenseExpiryComparer.GetExpiry)
                 .FirstOrDefault(query.Matches);
             if (license is null)
                 throw new LicenseException(CynoNor.Licensing.Strings.ProductNotLicensed(query.product));

@@ -10,6 +10,7 @@ using Avalonia.Threading;
 using Markdig;
 using Markdig.Renderers;
 using Markdig.Syntax;
+using Block = Markdig.Syntax.Block;
 
 namespace Avalonia.Controls;
 

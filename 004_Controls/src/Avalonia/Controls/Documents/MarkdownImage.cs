@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Documents.Imaging;
 using Avalonia.Media;
 
 namespace Avalonia.Controls.Documents

@@ -509,6 +509,12 @@ namespace Avalonia.Controls.Documents
         }
 
         /// <summary>
+        /// The range of top-level lines the last change touched. Changes are reported as a full
+        /// reset, so no range is known and views update all lines.
+        /// </summary>
+        internal TextSpanBounds? GetLineChange() => null;
+
+        /// <summary>
         /// The pending caret can be taken only once. A second call returns null until
         /// SetPendingCaret is called again.
         /// </summary>

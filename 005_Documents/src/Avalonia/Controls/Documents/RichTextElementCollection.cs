@@ -22,6 +22,11 @@ public sealed class BlockCollection : RichTextElementCollection<Block>
     {
     }
 
+    /// <summary>
+    /// Called when the owning document gets its text document: the blocks added before move into it.
+    /// </summary>
+    internal void ClearTextDocumentReferences() => MoveItemsToDocument();
+
     protected override void ValidateChild(Block item)
     {
         if (item is null)

@@ -26,7 +26,7 @@ namespace Avalonia.Controls.Documents
         {
             // SetCurrentValue writes the underline without outranking styles or bindings, so a
             // style can still replace or clear it.
-            SetCurrentValue(RichInline.TextDecorationsProperty, TextDecorations.Underline);
+            SetCurrentValue(RichInline.TextDecorationsProperty, Avalonia.Media.TextDecorations.Underline);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Avalonia.Controls.Documents
         {
             // The base constructor has already taken the child, so the underline is set after the
             // child is in place; it follows the same rule as the parameterless constructor.
-            SetCurrentValue(RichInline.TextDecorationsProperty, TextDecorations.Underline);
+            SetCurrentValue(RichInline.TextDecorationsProperty, Avalonia.Media.TextDecorations.Underline);
         }
     }
 }

@@ -12,6 +12,7 @@ using Avalonia.Media;
 using Avalonia.Metadata;
 using Avalonia.Styling;
 using Avalonia.Utilities;
+using Avalonia.VisualTree;
 
 namespace Avalonia.Controls.Documents.Primitives;
 
@@ -290,6 +291,11 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
     /// <inheritdoc />
     bool ITextView.IsLayoutValid => IsArrangeValid;
 
+    /// <summary>
+    /// Gets whether the view's layout is up to date.
+    /// </summary>
+    public bool IsLayoutValid => IsArrangeValid;
+
     /// <inheritdoc />
     event EventHandler? ITextView.LayoutUpdated
     {
@@ -438,7 +444,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (range is not null
             && position.Offset == range.End.Offset
             && position.LogicalDirection == LogicalDirection.Forward
-            && !IsContentPosition(position.Node, node.CompositionObject))
+            && !IsContentPosition(position.InternalNode, node.CompositionObject))
         {
             // A forward position at the end of a block belongs to the next block.
             int nextIndex = lineIndex + 1;
@@ -742,7 +748,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (position is null || _rootNode is null || _documentCount == 0)
             return;
 
-        TextNode lineNode = position.Node;
+        TextNode lineNode = position.InternalNode;
         while (lineNode.Parent is not null && !lineNode.Parent.IsRootCompositionObject)
         {
             lineNode = lineNode.Parent;
@@ -2074,6 +2080,11 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
     }
 
     /// <summary>
+    /// Returns the realized layout node of a block, or null when it is not in view.
+    /// </summary>
+    internal DocumentNode? GetInsertionPositionDocumentNode(Block block) => FindNodeForRichElement(block);
+
+    /// <summary>
     /// Gets the realized node that visualizes the specified element.
     /// </summary>
     internal DocumentNode? FindNodeForRichElement(RichTextElement element)
@@ -2133,7 +2144,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
     /// </summary>
     private (DocumentNode? Node, int NodeIndex) GetNodeFromPosition(TextPointer textPointer)
     {
-        TextNode position = textPointer.Node;
+        TextNode position = textPointer.InternalNode;
         while (position.Parent is not null && !position.Parent.IsRootCompositionObject)
         {
             position = position.Parent;
@@ -2360,7 +2371,7 @@ public class TextViewBase : TemplatedControl, ITextView, ILogicalScrollable
         if (ancestor is null)
             return false;
 
-        for (Visual? p = candidate.VisualParent; p is not null; p = p.VisualParent)
+        for (Visual? p = candidate.GetVisualParent(); p is not null; p = p.GetVisualParent())
         {
             if (ReferenceEquals(p, ancestor))
                 return true;

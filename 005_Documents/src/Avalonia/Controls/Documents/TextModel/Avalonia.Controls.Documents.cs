@@ -232,7 +232,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 throw new InvalidOperationException("Cannot split block - no parent container found.");
 
             int offsetInParentContainer = position.Offset;
-            int docStartOffset = precedingBlock.ContentStart;
+            int docStartOffset = precedingBlock.StartOffset;
             // The local offset is relative to the block's content start. For example, a pointer at
             // 57 in a block starting at 50 gives 7.
             int localOffset = offsetInParentContainer - docStartOffset;
@@ -294,7 +294,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 // When the offset is at or before the container's start, the first block child is
                 // chosen. When it is at or after the container's end, the last block child is
                 // chosen. In both cases non-block children are skipped.
-                if (offset <= current.ContentStart)
+                if (offset <= current.StartOffset)
                 {
                     for (int i = 0; i < current.ChildNodes.Count; i++)
                     {
@@ -328,7 +328,7 @@ namespace Avalonia.Controls.Documents.TextModel
                         {
                             // Both bounds are inclusive, so an offset on a boundary between two
                             // blocks resolves to the earlier one.
-                            if (offset >= c.ContentStart && offset <= c.ContentEnd)
+                            if (offset >= c.StartOffset && offset <= c.ContentEnd)
                             {
                                 inner = c;
                                 break;
@@ -392,7 +392,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 return false;
 
             int offset = position.Offset;
-            if (offset != containingBlock.ContentStart)
+            if (offset != containingBlock.StartOffset)
                 return false;
 
             var node = FindInlineAtStart(position);
@@ -432,7 +432,7 @@ namespace Avalonia.Controls.Documents.TextModel
             if (parent == null)
                 throw new InvalidOperationException("Cannot insert before a root block.");
 
-            int parentContentStart = blockNode.ContentStart;
+            int parentContentStart = blockNode.StartOffset;
             int insertPos = blockNode.GetIndexInParent();
 
             using (CreateNodeScope(parent))
@@ -489,7 +489,7 @@ namespace Avalonia.Controls.Documents.TextModel
             // Worked example: for a block whose content starts at 100 with length 10, splitting at
             // local offset 4 removes 6 characters from position 104 onward. Those characters are
             // later reinserted at 104, as the new block's content.
-            int tailLocalStart = blockNode.ContentStart + localOffset;
+            int tailLocalStart = blockNode.StartOffset + localOffset;
             int tailLength = blockNode.Span.Length - localOffset;
 
             // ---- Snapshot the tail inlines BEFORE removing them --------------
@@ -875,8 +875,8 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 int existingLen = existingPara.Span.Length;
                 int paraLen = para.Span.Length;
-                int paraStart = para.ContentStart;
-                int existingStart = existingPara.ContentStart;
+                int paraStart = para.StartOffset;
+                int existingStart = existingPara.StartOffset;
                 // The text of the list's first paragraph is appended after the merged paragraph's
                 // text. The original copy is then removed at its shifted position, which has moved
                 // by existingLen because of the insertion.
@@ -916,7 +916,7 @@ namespace Avalonia.Controls.Documents.TextModel
             if (container == null || FindAncestorOfKind(container, TextDocumentNodeKind.ListItem) != listItemNode)
                 throw new InvalidOperationException("Split position must be within the specified list item");
 
-            int containerStart = container.ContentStart;
+            int containerStart = container.StartOffset;
             int localOffset = splitPosition.Offset - containerStart;
 
             int itemIndex = listItemNode.GetIndexInParent();
@@ -927,7 +927,7 @@ namespace Avalonia.Controls.Documents.TextModel
                 {
                     var newItem = CreateEmptyListItem();
                     var insertPos = itemIndex;
-                    InsertSubtree(listNode, insertPos, newItem, listItemNode.ContentStart);
+                    InsertSubtree(listNode, insertPos, newItem, listItemNode.StartOffset);
                     RefreshNodeTree(newItem);
                     CopyListItemFormatting(container, newItem.ChildNodes[0], false);
                     return GetForwardPointer(container);
@@ -1084,7 +1084,7 @@ namespace Avalonia.Controls.Documents.TextModel
         {
             // The paragraph is placed at the parent's content end and as its last child, so the
             // existing content keeps its offsets.
-            int insertIdx = parentBlock.ContentStart + parentBlock.Span.Length;
+            int insertIdx = parentBlock.StartOffset + parentBlock.Span.Length;
 
             using var _ = CreateNodeScope(parentBlock);
 

@@ -179,7 +179,7 @@ public class ParagraphNode : DocumentNode
                         {
                             foreach (var decoration in decorations)
                             {
-                                decoration.Draw(context, shapedTextRun.GlyphRun, shapedTextRun.TextMetrics, foreground);
+                                TextLineImpl.DrawDecoration(decoration, context, shapedTextRun.GlyphRun, shapedTextRun.TextMetrics, foreground);
                             }
                         }
                     }
@@ -676,7 +676,7 @@ public class ParagraphNode : DocumentNode
             }
             else if (_textSource is ParagraphTextSource fts)
             {
-                fts.FormattingSize = new Size(availableSize.Width, double.PositiveInfinity);
+                fts.AvailableSize = new Size(availableSize.Width, double.PositiveInfinity);
             }
             _textLayout = CreateTextLayout(availableSize.Width);
             _cachedAvailableWidth = availableSize.Width;
@@ -705,7 +705,7 @@ public class ParagraphNode : DocumentNode
             }
             else if (_textSource is ParagraphTextSource fts)
             {
-                fts.FormattingSize = new Size(contentRect.Width, double.PositiveInfinity);
+                fts.AvailableSize = new Size(contentRect.Width, double.PositiveInfinity);
             }
             _textLayout = CreateTextLayout(contentRect.Width);
             _cachedAvailableWidth = contentRect.Width;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using Avalonia.Controls.Documents.TextModel;
 using Avalonia.Controls.Documents.TextModel.Formatting;
+using Avalonia.Controls.Documents.TextModel.Handlers;
 using Avalonia.Media;
 
 namespace Avalonia.Controls.Documents.Serialization.Snapshot;

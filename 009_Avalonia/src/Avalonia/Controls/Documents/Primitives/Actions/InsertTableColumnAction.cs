@@ -34,6 +34,18 @@ public sealed class InsertTableColumnAction : EditorAction
         return cell != null;
     }
 
+    public override void Execute(ITextEditorHost host)
+    {
+        if (!CanExecute(host) || EditorActions.GetSelectedCell(host) is not { } cell)
+            return;
+
+        var document = host.TextDocument;
+        using (document.BeginChange())
+        {
+            document.InsertTableColumn(cell, _isAfter);
+        }
+    }
+
     /// <summary>
     /// The constructor is private, so these two shared instances are the only ones, and they differ
     /// only in which side they insert on.

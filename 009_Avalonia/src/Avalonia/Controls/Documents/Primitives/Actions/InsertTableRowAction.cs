@@ -34,6 +34,18 @@ public sealed class InsertTableRowAction : EditorAction
         return row != null;
     }
 
+    public override void Execute(ITextEditorHost host)
+    {
+        if (!CanExecute(host) || EditorActions.GetSelectedRow(host) is not { } row)
+            return;
+
+        var document = host.TextDocument;
+        using (document.BeginChange())
+        {
+            document.InsertTableRow(row, _isAfter);
+        }
+    }
+
     /// <summary>
     /// The constructor is private, so Before and After are the only instances; they differ only in
     /// side and in their Id.

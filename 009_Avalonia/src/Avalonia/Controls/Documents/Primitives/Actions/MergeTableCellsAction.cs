@@ -21,6 +21,18 @@ public sealed class MergeTableCellsAction : EditorAction
         return GetSelectedCells(host).Count >= 2;
     }
 
+    public override void Execute(ITextEditorHost host)
+    {
+        if (!CanExecute(host))
+            return;
+
+        var document = host.TextDocument;
+        using (document.BeginChange())
+        {
+            document.MergeTableCells(GetSelectedCells(host));
+        }
+    }
+
     private static List<TableCell> GetSelectedCells(ITextEditorHost host)
     {
         var cells = new List<TableCell>();

@@ -39,6 +39,9 @@ public sealed class NumberedMarkerStyleAction : EditorAction,
 
     public override object? GetState(ITextEditorHost host) => GetValue(host);
 
+    public IEnumerable<TextMarkerStyle> GetAvailableValues()
+        => new[] { TextMarkerStyle.LowerRoman, TextMarkerStyle.UpperRoman, TextMarkerStyle.LowerLatin, TextMarkerStyle.UpperLatin, TextMarkerStyle.Decimal };
+
     public TextMarkerStyle GetValue(ITextEditorHost host)
     {
         var lists = ListMarkerStyles.GetSelectedLists(host);

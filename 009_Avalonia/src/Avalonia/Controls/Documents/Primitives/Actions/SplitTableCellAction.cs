@@ -20,4 +20,16 @@ public sealed class SplitTableCellAction : EditorAction
         var cell = EditorActions.GetSelectedCell(host)?.GetContainingCell() as TableCell;
         return cell != null && (cell.ColumnSpan > 1 || cell.RowSpan > 1);
     }
+
+    public override void Execute(ITextEditorHost host)
+    {
+        if (!CanExecute(host) || EditorActions.GetSelectedCell(host)?.GetContainingCell() is not { } cell)
+            return;
+
+        var document = host.TextDocument;
+        using (document.BeginChange())
+        {
+            document.SplitTableCell(cell);
+        }
+    }
 }

@@ -1,0 +1,24 @@
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Avalonia.Controls.Documents.Serialization.Snapshot;
+
+namespace Avalonia.Controls.Documents.Serialization;
+
+/// <summary>
+/// A file format that reads documents into snapshots and writes snapshots out.
+/// </summary>
+public interface IDocumentSerializer
+{
+    string FormatName { get; }
+
+    string FileExtension { get; }
+
+    string MimeType { get; }
+
+    bool CanDeserialize(Stream stream);
+
+    Task<DocumentSnapshot> DeserializeAsync(Stream stream, CancellationToken cancellationToken = default);
+
+    Task SerializeAsync(DocumentSnapshot snapshot, Stream stream, CancellationToken cancellationToken = default);
+}

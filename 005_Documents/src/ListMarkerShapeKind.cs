@@ -1,0 +1,10 @@
+/// <summary>
+/// The shape drawn for a bulleted list marker.
+/// </summary>
+internal enum ListMarkerShapeKind
+{
+    Disc,
+    Circle,
+    Square,
+    Box,
+}
