@@ -11,10 +11,9 @@ internal sealed class AlertBlockRenderer : NodeRenderer<AlertBlock>
     {
         var kind = block.Kind.ToString();
 
-        // Capitalizes only the first letter, so a kind of "NOTE" becomes "Note"; an empty kind stays
-        // empty.
-        if( kind.Length > 0 )
-            kind = char.ToUpperInvariant( kind[0] ) + kind[1..].ToLower( CultureInfo.InvariantCulture );
+        // Capitalizes only the first letter, so a kind of "NOTE" becomes "Note"; this assumes the
+        // kind is not empty.
+        kind = char.ToUpperInvariant( kind[0] ) + kind[1..].ToLower( CultureInfo.InvariantCulture );
 
         renderer.SnapshotBuilder.StartContainer( MarkdownNodeKinds.AlertBlock,default( BlockFormatting ),default( TextElementFormatting ) );
         renderer.SnapshotBuilder.SetContainerCustomData( kind );

@@ -9,8 +9,5 @@ internal sealed class TaskListItemNode : ListMarkerNode
     public TaskListItemNode( MarkdownTaskListItem item )
         : base( item )
     {
-        TaskListItem = item;
     }
-
-    public MarkdownTaskListItem TaskListItem { get; }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using QuaneniaSoftware.Properties.Fundamentals;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls;
 
@@ -17,9 +16,7 @@ public static class MessageBoxExtensions
 	/// <param name="result">The result.</param>
 	/// <returns>The button text, or <see langword="null" /> for results that have no standard button.</returns>
 	public static string? ToUIButtonText(this MessageBoxResult result)
-		=> result is MessageBoxResult.None or MessageBoxResult.CustomButton
-			? null
-			: Resources.ResourceManager.GetString("MessageBoxButtonText" + result, Resources.Culture) ?? result.ToString();
+		=> result is MessageBoxResult.None or MessageBoxResult.CustomButton ? null : "_" + result;
 
 	/// <summary>Gets the results of the buttons in the specified button set, in display order.</summary>
 	/// <param name="buttons">The button set.</param>

@@ -15,11 +15,6 @@ internal static class NodeFactory
     /// </summary>
     public static TextNode CreateForElement(AvaloniaObject element, TextSpan span)
     {
-        if (element == null)
-        {
-            throw new ArgumentNullException(nameof(element));
-        }
-
         if (!TextDocumentNodeKind.TryGetKindForElementType(element.GetType(), out TextDocumentNodeKind kind))
         {
             throw new ArgumentException($"No node kind is registered for {element.GetType().Name}.", nameof(element));

@@ -13,53 +13,28 @@ internal sealed class TextBuffer
 
     public void Insert(int offset, string text) => Insert(offset, text.AsMemory());
 
-    public void Insert(int offset, ReadOnlyMemory<char> text)
-    {
-        CheckOffset(offset);
-        _text.Insert(offset, text.Span);
-    }
-
-    public void InsertText(int offset, string text) => Insert(offset, text);
+    public void Insert(int offset, ReadOnlyMemory<char> text) => _text.Insert(offset, text.Span);
 
     public void InsertText(int offset, NodeRange range) => Insert(offset, range.Text);
 
     public void InsertContent(int offset, ReadOnlyMemory<char> content) => Insert(offset, content);
 
     /// <summary>
-    /// Adds text at <paramref name="offset"/>, which must be the current end of the buffer.
+    /// Adds text at <paramref name="offset"/>; the snapshot builders pass the current end of the buffer.
     /// </summary>
-    public void Append(int offset, ReadOnlyMemory<char> text)
-    {
-        if (offset != _text.Length)
-        {
-            throw new ArgumentOutOfRangeException(nameof(offset));
-        }
+    public void Append(int offset, ReadOnlyMemory<char> text) => Insert(offset, text);
 
-        _text.Append(text.Span);
-    }
-
-    public void Remove(int offset, int length)
-    {
-        CheckRange(offset, length);
-        _text.Remove(offset, length);
-    }
+    public void Remove(int offset, int length) => _text.Remove(offset, length);
 
     public void Delete(int offset, int length) => Remove(offset, length);
 
-    public void Replace(int offset, int length, string text) => Replace(offset, length, text.AsMemory());
-
     public void Replace(int offset, int length, ReadOnlyMemory<char> text)
     {
-        CheckRange(offset, length);
         _text.Remove(offset, length);
         _text.Insert(offset, text.Span);
     }
 
-    public string GetText(int offset, int length)
-    {
-        CheckRange(offset, length);
-        return _text.ToString(offset, length);
-    }
+    public string GetText(int offset, int length) => _text.ToString(offset, length);
 
     public ReadOnlyMemory<char> GetTextMemory(int offset, int length) => GetText(offset, length).AsMemory();
 
@@ -99,22 +74,6 @@ internal sealed class TextBuffer
         ReadOnlyMemory<char> text = GetText(range, offset, Math.Min(length, destination.Length - cursor));
         text.Span.CopyTo(destination.AsSpan(cursor));
         cursor += text.Length;
-    }
-
-    private void CheckOffset(int offset)
-    {
-        if ((uint)offset > (uint)_text.Length)
-        {
-            throw new ArgumentOutOfRangeException(nameof(offset));
-        }
-    }
-
-    private void CheckRange(int offset, int length)
-    {
-        if (offset < 0 || length < 0 || offset + length > _text.Length)
-        {
-            throw new ArgumentOutOfRangeException(nameof(offset));
-        }
     }
 
     /// <summary>

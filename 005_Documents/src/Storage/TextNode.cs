@@ -181,11 +181,6 @@ internal sealed class TextNode
     /// </summary>
     public void InsertChild(int index, TextNode node)
     {
-        if (node == null)
-        {
-            throw new ArgumentNullException(nameof(node));
-        }
-
         node.Parent?.RemoveAt(node.GetIndexInParent());
         node.Parent = this;
         _children.Insert(index, node);

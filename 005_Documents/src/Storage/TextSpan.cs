@@ -27,9 +27,5 @@ public readonly struct TextSpan : IEquatable<TextSpan>
 
     public override int GetHashCode() => HashCode.Combine(Start, Length);
 
-    public static bool operator ==(TextSpan left, TextSpan right) => left.Equals(right);
-
-    public static bool operator !=(TextSpan left, TextSpan right) => !left.Equals(right);
-
     public override string ToString() => $"[{Start}, {End})";
 }

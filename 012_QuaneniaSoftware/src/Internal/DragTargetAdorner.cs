@@ -12,16 +12,9 @@ internal abstract class DragTargetAdorner
 	/// <summary>Initializes a new instance of the <see cref="DragTargetAdorner"/> class.</summary>
 	protected DragTargetAdorner(IDockHostOrientedElement splitter, bool animateOpacity, bool animateScale)
 	{
+		// The fade and scale flags ask for drag animations that no splitter here plays, so they are not kept.
 		this.splitter = splitter ?? throw new ArgumentNullException(nameof(splitter));
-		AnimateOpacity = animateOpacity;
-		AnimateScale = animateScale;
 	}
-
-	/// <summary>Gets whether the splitter fades while dragged.</summary>
-	protected bool AnimateOpacity { get; }
-
-	/// <summary>Gets whether the splitter scales while dragged.</summary>
-	protected bool AnimateScale { get; }
 
 	/// <summary>Gets whether popups are hosted in the window rather than in popup windows of their own.</summary>
 	protected bool UseHostedPopups => (splitter as Visual) is { } visual && TopLevel.GetTopLevel(visual) is not PopupRoot;

@@ -19,7 +19,7 @@ namespace Automator {
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public static pbr::MessageDescriptor Descriptor {
-      // Index 20 is this message's position among the file's message types; reordering messages in
+      // Index 2 is this message's position among the file's message types; reordering messages in
       // the schema shifts it.
       get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[2]; }
     }
@@ -333,7 +333,7 @@ namespace Automator {
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public static pbr::MessageDescriptor Descriptor {
-      // Index 21 is this message's position among the file's message types; reordering messages in
+      // Index 3 is this message's position among the file's message types; reordering messages in
       // the schema shifts it.
       get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[3]; }
     }

@@ -68,7 +68,7 @@ public sealed class AutomatorResponse : pb::IMessage<AutomatorResponse>
   public static global::Google.Protobuf.MessageParser<AutomatorResponse> Parser { get { return _parser; } }
 
   public static pbr::MessageDescriptor Descriptor {
-    // Index 6 is this message's position in the file descriptor's type list. It has to follow any
+    // Index 1 is this message's position in the file descriptor's type list. It has to follow any
     // reordering of messages in the schema.
     get { return global::Automator.AutomatorReflection.Descriptor.MessageTypes[1]; }
   }

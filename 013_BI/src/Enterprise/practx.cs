@@ -32,7 +32,7 @@ namespace Enterprise
         public static pb::MessageParser<SharedRecordEvent> Parser => _parser;
 
         /// <summary>
-        /// Index 92 is this message's position in the file descriptor's message list and must stay
+        /// Index 1 is this message's position in the file descriptor's message list and must stay
         /// in step with it.
         /// </summary>
         public static pbr::MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[1];
@@ -258,7 +258,7 @@ namespace Enterprise
         public static pb::MessageParser<SetRestrictVisibilityRequest> Parser => _parser;
 
         /// <summary>
-        /// Index 93 is this message's position in the file descriptor's message list and must stay
+        /// Index 2 is this message's position in the file descriptor's message list and must stay
         /// in step with it.
         /// </summary>
         public static pbr::MessageDescriptor Descriptor => EnterpriseReflection.Descriptor.MessageTypes[2];

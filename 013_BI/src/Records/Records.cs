@@ -28,7 +28,7 @@ public sealed class FileGetStatus : pb::IMessage<FileGetStatus>
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.Runtime.CompilerServices.CompilerGeneratedAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public static pbr::MessageDescriptor Descriptor {
-    // Index 35 into the message types of the RecordReflection descriptor. It must match this
+    // Index 0 into the message types of the RecordReflection descriptor. It must match this
     // message's position there, or reflection and JSON formatting will use the wrong schema.
     get { return global::Records.RecordReflection.Descriptor.MessageTypes[0]; }
   }
@@ -323,7 +323,7 @@ public sealed class ApplicationAddRequest : pb::IMessage<ApplicationAddRequest>
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.Runtime.CompilerServices.CompilerGeneratedAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public static pbr::MessageDescriptor Descriptor {
-    // Index 37 into the RecordReflection message types. The same positional rule as for
+    // Index 1 into the RecordReflection message types. The same positional rule as for
     // FileGetStatus applies.
     get { return global::Records.RecordReflection.Descriptor.MessageTypes[1]; }
   }

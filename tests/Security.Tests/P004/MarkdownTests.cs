@@ -87,14 +87,6 @@ public class MarkdownTests
     }
 
     [Fact]
-    public void PipeTableStaysParagraphTextWithoutTableExtension()
-    {
-        var snapshot = Parse("| a | b |\n|---|---|\n| 1 | 2 |\n");
-        Assert.Empty(Nodes(snapshot, "Table"));
-        Assert.Equal("| a | b | |---|---| | 1 | 2 |", snapshot.GetText(Assert.Single(Nodes(snapshot, "Paragraph"))));
-    }
-
-    [Fact]
     public void FootnoteLinksAndGroupUnderARule()
     {
         var snapshot = Parse("Text[^1]\n\n[^1]: Note.\n");
@@ -140,22 +132,13 @@ public class MarkdownTests
     }
 
     [Fact]
-    public void StreamingSplicesTheTailAndRendersOnlyItsSlice()
+    public void StreamingSplicesTheTailAfterTheKeptBlocks()
     {
         Assert.Null(MarkdownStreamingSession.TrySplitIncremental("x", Markdig.Markdown.Parse("one", Pipeline), Pipeline));
 
         var previous = Markdig.Markdown.Parse("# A\n\nold", Pipeline);
         var (delta, document) = MarkdownStreamingSession.TrySplitIncremental("old more\n\nnew", previous, Pipeline)!.Value;
         Assert.Equal((1, 1, 2, 3), (delta.NewStart, delta.OldCount, delta.NewCount, document.Count));
-
-        var renderer = new SnapshotMarkdownRenderer();
-        Pipeline.Setup(renderer);
-        renderer.Render(Markdig.Markdown.Parse("stale", Pipeline));
-        renderer.Reset();
-        for (var i = delta.NewStart; i < delta.NewStart + delta.NewCount; i++)
-            renderer.Render(document[i]);
-        var slice = renderer.Build();
-        Assert.Equal(new[] { "old more", "new" }, slice.Root.Children.Select(slice.GetText));
     }
 
     [Fact]

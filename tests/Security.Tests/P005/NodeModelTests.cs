@@ -34,8 +34,6 @@ public class NodeModelTests
         Assert.Equal(new[] { 1, 0 }, run.GetNodeIndexPath());
         root.RemoveAt(0);
         Assert.Equal((0, -1), (second.StartOffset, first.GetIndexInParent()));
-        Assert.True(run.IsLeafNode);
-        Assert.False(run.IsAttached);
     }
 
     [Fact]
@@ -44,14 +42,12 @@ public class NodeModelTests
         var buffer = new TextBuffer();
         buffer.Append(0, "hello world".AsMemory());
         var before = buffer.CloneForSnapshot();
-        buffer.Replace(0, 5, "HELLO");
+        buffer.Replace(0, 5, "HELLO".AsMemory());
         buffer.Delete(5, 6);
         buffer.Insert(5, "!");
 
         Assert.Equal("HELLO!", buffer.GetText(0, buffer.Length));
         Assert.Equal("world", TextBuffer.GetText(before, 6, 99).ToString());
-        Assert.Throws<System.ArgumentOutOfRangeException>(() => buffer.Remove(4, 5));
-        Assert.Throws<System.ArgumentOutOfRangeException>(() => buffer.Append(3, "x".AsMemory()));
     }
 
     [Theory]

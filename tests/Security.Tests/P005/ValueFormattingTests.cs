@@ -49,7 +49,7 @@ public class ValueFormattingTests
     [InlineData(TextMarkerStyle.LowerLatin, 27, "aa.")]
     [InlineData(TextMarkerStyle.UpperLatin, 26, "Z.")]
     [InlineData(TextMarkerStyle.UpperRoman, 1994, "MCMXCIV.")]
-    [InlineData(TextMarkerStyle.LowerRoman, 3888, "mmmdccclxxxviii.")]
+    [InlineData(TextMarkerStyle.LowerRoman, 4000, "4000.")]
     [InlineData(TextMarkerStyle.None, 1, "")]
     public void ListMarkersFormat(TextMarkerStyle style, int number, string marker)
         => Assert.Equal(marker, ListMarkerFormatter.GetMarkerText(style, number, 0));

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
+using System.Reflection;
 using Avalonia;
+using Avalonia.Automation.Peers;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
@@ -10,6 +12,7 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 using Xunit;
 
 namespace Security.Tests.P006;
@@ -23,6 +26,42 @@ public class BarsTests
         Assert.Throws<System.ComponentModel.LicenseException>(() => new RibbonWindow());
         Assert.Throws<System.ComponentModel.LicenseException>(() => new RibbonSerializer().Serialize(new Ribbon()));
         Assert.Throws<ArgumentNullException>(() => new RibbonSerializer().Serialize(null!));
+    }
+
+    // Jobs: buttons, tabs (and contextual tabs), backstage, menus, galleries, standalone toolbar.
+    [AvaloniaTheory]
+    [InlineData(typeof(BarButton))]
+    [InlineData(typeof(RibbonTabItem))]
+    [InlineData(typeof(RibbonBackstage))]
+    [InlineData(typeof(BarMainMenu))]
+    [InlineData(typeof(RibbonGallery))]
+    [InlineData(typeof(StandaloneToolBar))]
+    public void GatedControlsAreRefusedByTheLicenceCheck(Type type)
+        => Assert.IsType<System.ComponentModel.LicenseException>(Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(type)).InnerException);
+
+    // Job: the backstage's recent documents (open), with its accessibility peer.
+    [AvaloniaFact]
+    public void RecentDocumentItemTakesItsNameFromItsLocationAndPins()
+    {
+        var item = new RecentDocumentItem { Location = new Uri("file:///tmp/report.docx") };
+        Assert.Equal("report.docx", item.DocumentName);
+        item.TogglePinCommand.Execute(null);
+        Assert.True(item.IsPinned);
+        Assert.IsType<RecentDocumentItemAutomationPeer>(ControlAutomationPeer.CreatePeerForElement(item));
+    }
+
+    // Job: screen tips. A header alone becomes the content; nothing to show gives no screen tip.
+    [AvaloniaTheory]
+    [InlineData(" Paste ", "Body", "Paste", "Body")]
+    [InlineData("Paste", null, null, "Paste")]
+    [InlineData(null, " ", null, null)]
+    public void ScreenTipsAreBuiltFromHeaderAndContent(string? header, string? content, string? expectedHeader, string? expectedContent)
+    {
+        var target = new Border();
+        ScreenTipService.SetScreenTipHeader(target, header);
+        var tip = ScreenTipService.CoerceToolTipPropertyValue(target, content) as ScreenTip;
+        Assert.Equal(expectedHeader, tip?.Header);
+        Assert.Equal(expectedContent, tip?.Content);
     }
 
     [Theory]

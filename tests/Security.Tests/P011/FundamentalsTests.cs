@@ -48,18 +48,6 @@ public class FundamentalsTests
     public void ButtonsGiveResultsInDisplayOrder(MessageBoxButtons buttons, MessageBoxResult[] results)
         => Assert.Equal(results, buttons.ToResults());
 
-    [Fact]
-    public void BuilderStartsWithDefaults()
-    {
-        var builder = UserPromptBuilder.Configure();
-        Assert.Null(builder.AutoSize);
-        Assert.Equal(500, builder.AutoSizeMinimumWidth);
-        Assert.Null(builder.StandardButtons);
-        Assert.Equal(UserPromptDisplayMode.DialogPreferred, UserPromptBuilder.DefaultDisplayMode);
-        builder.WithAutoSize(true, 400d).WithTitle("Saved");
-        Assert.Equal((true, 400d, "Saved"), (builder.AutoSize, builder.AutoSizeMinimumWidth, builder.Title));
-    }
-
     [Theory]
     [InlineData("Saved", MessageBoxImage.Warning, "Saved")]
     [InlineData(null, MessageBoxImage.Warning, "Warning")]

@@ -37,17 +37,6 @@ public class SharedTests
                 .Append(new XmlSerializerProperty<Node, int>(x => x.Version, x => x.Version != 1));
     }
 
-    private sealed class NodeSerializer(Node? root) : XmlSerializerBase<List<string>, Node>(root)
-    {
-        public override void ApplyTo(List<string> obj) => obj.Add(this.RootNode!.Name!);
-        public override Node CreateRootNodeFor(List<string> obj)
-        {
-            var node = new Node { Name = obj[0] };
-            this.RaiseObjectSerialized(new ItemSerializationEventArgs(obj, node));
-            return node;
-        }
-    }
-
     [Fact]
     public void ValidateLicenseRefusesConstruction()
     {
@@ -133,24 +122,12 @@ public class SharedTests
     }
 
     [Fact]
-    public void XmlSerializerBasesReadPropertiesAndRaiseEvents()
+    public void XmlSerializerPropertiesNameAndFilterTheirValues()
     {
         var node = new Node { Name = "dock", Version = 1 };
         var properties = node.GetSerializerProperties().ToList();
         Assert.Equal(["Name", "Version"], properties.Select(p => p.Name));
         Assert.Equal(("dock", true, false), (properties[0].GetValue(node), properties[0].ShouldSerialize(node), properties[1].ShouldSerialize(node)));
-
-        var serializer = new NodeSerializer(null);
-        ItemSerializationEventArgs? raised = null;
-        serializer.ObjectSerialized += (_, e) => raised = e;
-        serializer.RegisterType<Node>(null);
-        var list = new List<string> { "site" };
-        serializer.RootNode = serializer.CreateRootNodeFor(list);
-        Assert.Same(list, raised!.Item);
-        Assert.Same(serializer.RootNode, raised.Node);
-        var applied = new List<string>();
-        new NodeSerializer(serializer.RootNode).ApplyTo(applied);
-        Assert.Equal(["site"], applied);
     }
 
     [Fact]

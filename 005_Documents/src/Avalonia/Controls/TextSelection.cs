@@ -16,7 +16,7 @@ public class TextSelection
 
     public TextSelection(TextDocument document)
     {
-        TextDocument = document ?? throw new ArgumentNullException(nameof(document));
+        TextDocument = document;
         AnchorPosition = document.ContentStart;
         CaretPosition = AnchorPosition;
     }
@@ -60,8 +60,8 @@ public class TextSelection
 
     public void Select(TextPointer anchor, TextPointer caret)
     {
-        AnchorPosition = anchor ?? throw new ArgumentNullException(nameof(anchor));
-        CaretPosition = caret ?? throw new ArgumentNullException(nameof(caret));
+        AnchorPosition = anchor;
+        CaretPosition = caret;
         _springload.Clear();
         Changed?.Invoke(this, EventArgs.Empty);
     }

@@ -28,33 +28,6 @@ namespace QuaneniaSoftware.Properties.Docking {
         
         #endregion
         /// <summary>
-        /// Clears any custom strings that have been set.
-        /// </summary> 
-        public static void ClearCustomStrings() {
-            QuaneniaSoftware.Properties.Docking.SR.Instance.ClearCustomStringsCore();
-        }
-        
-        /// <summary>
-        /// Returns a value indicating whether a custom string has been set for the specified resource.
-        /// </summary>
-        /// <param name="name"> A resource name. </param>
-        /// <returns> True if a custom string value is set; otherwise, false. </returns> 
-        public static bool ContainsCustomString(QuaneniaSoftware.Properties.Docking.SRName name) {
-            // The key is the SRName member's text, which every method here builds the same way, so
-            // they all address one entry per member.
-            return QuaneniaSoftware.Properties.Docking.SR.Instance.ContainsCustomStringCore(name.ToString());
-        }
-        
-        /// <summary>
-        /// Returns a custom string that has been set for the specified resource.
-        /// </summary>
-        /// <param name="name"> A resource name. </param>
-        /// <returns> A customize string if a value has been previously set (used for debugging purposes only); otherwise, null. </returns> 
-        public static string? GetCustomString(QuaneniaSoftware.Properties.Docking.SRName name) {
-            return QuaneniaSoftware.Properties.Docking.SR.Instance.GetCustomStringCore(name.ToString());
-        }
-        
-        /// <summary>
         /// Returns a string.
         /// </summary>
         /// <param name="name"> A resource name. </param>
@@ -66,14 +39,6 @@ namespace QuaneniaSoftware.Properties.Docking {
         }
         
         /// <summary>
-        /// Removes any custom string that has been set for the specified resource.
-        /// </summary>
-        /// <param name="name"> A resource name. </param>
-        public static void RemoveCustomString(QuaneniaSoftware.Properties.Docking.SRName name) {
-            QuaneniaSoftware.Properties.Docking.SR.Instance.RemoveCustomStringCore(name.ToString());
-        }
-        
-        /// <summary>
         /// Gets the resource manager used to retrieve the resources of the current object.
         /// </summary> 
         public override System.Resources.ResourceManager ResourceManager {
@@ -82,17 +47,6 @@ namespace QuaneniaSoftware.Properties.Docking {
                 // any ResourceManager of the base class.
                 return QuaneniaSoftware.Properties.Docking.Resources.ResourceManager;
             }
-        }
-        
-        /// <summary>
-        /// Sets a custom string for the specified resource.
-        /// </summary>
-        /// <param name="name"> A resource name. </param>
-        /// <param name="value"> A string value. </param>
-        public static void SetCustomString(QuaneniaSoftware.Properties.Docking.SRName name, string value) {
-            // A value stored here is found later by ContainsCustomString, GetCustomString and
-            // RemoveCustomString, because all of them use the same name-based key.
-            QuaneniaSoftware.Properties.Docking.SR.Instance.SetCustomStringCore(name.ToString(), value);
         }
     }
 }

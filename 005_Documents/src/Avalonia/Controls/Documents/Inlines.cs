@@ -45,11 +45,6 @@ namespace Avalonia.Controls.Documents
 
         public RichSpan(RichInline childInline)
         {
-            if (childInline == null)
-            {
-                throw new ArgumentNullException(nameof(childInline));
-            }
-
             Inlines.Add(childInline);
         }
 

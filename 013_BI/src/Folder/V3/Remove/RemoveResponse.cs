@@ -29,7 +29,7 @@ namespace Folder.V3.Remove {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
     public static pbr::MessageDescriptor Descriptor {
-      // Position 4 in the descriptor list of the remove schema; reordering messages there would
+      // Position 0 in the descriptor list of the remove schema; reordering messages there would
       // point this at the wrong type.
       get { return global::Folder.V3.Remove.RemoveReflection.Descriptor.MessageTypes[0]; }
     }

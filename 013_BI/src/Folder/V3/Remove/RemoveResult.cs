@@ -27,7 +27,7 @@ namespace Folder.V3.Remove {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
     public static pbr::MessageDescriptor Descriptor {
-      // Position 5 in the descriptor list of the remove schema; it must stay in step with the
+      // Position 1 in the descriptor list of the remove schema; it must stay in step with the
       // message order there.
       get { return global::Folder.V3.Remove.RemoveReflection.Descriptor.MessageTypes[1]; }
     }

@@ -72,8 +72,8 @@ public sealed class DeferredImageSource : DocumentImageSource
 
     public DeferredImageSource(Func<Task<IImage?>> loader, string sourceUri, string? mimeType = null)
     {
-        _loader = loader ?? throw new ArgumentNullException(nameof(loader));
-        _sourceUri = sourceUri ?? throw new ArgumentNullException(nameof(sourceUri));
+        _loader = loader;
+        _sourceUri = sourceUri;
         _mimeType = mimeType;
     }
 

@@ -10,14 +10,6 @@ namespace Avalonia.Controls.Documents.Serialization;
 /// </summary>
 public interface IDocumentSerializer
 {
-    string FormatName { get; }
-
-    string FileExtension { get; }
-
-    string MimeType { get; }
-
-    bool CanDeserialize(Stream stream);
-
     Task<DocumentSnapshot> DeserializeAsync(Stream stream, CancellationToken cancellationToken = default);
 
     Task SerializeAsync(DocumentSnapshot snapshot, Stream stream, CancellationToken cancellationToken = default);

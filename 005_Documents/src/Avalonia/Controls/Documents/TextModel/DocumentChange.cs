@@ -52,8 +52,6 @@ public sealed class TextChangeEventArgs : EventArgs
     /// <summary>The inserted text.</summary>
     public ReadOnlyMemory<char> Text { get; }
 
-    public int Offset => Change.Offset;
-
     public DocumentChangeKind Kind => Change.Kind;
 }
 
@@ -209,8 +207,6 @@ internal sealed class NodeScope : IDisposable
         _node = node;
         _change = document.BeginChange();
     }
-
-    public TextNode Node => _node;
 
     public void Dispose()
     {

@@ -37,15 +37,10 @@ public readonly partial struct TextDocumentNodeKind : IEquatable<TextDocumentNod
 
     public static TextDocumentNodeKind Register(string name, NodeKindFlags flags, Type? elementType, INodeKindHandler? handler)
     {
-        if (name == null)
-        {
-            throw new ArgumentNullException(nameof(name));
-        }
-
         lock (Registry.Lock)
         {
             var kind = new TextDocumentNodeKind(Registry.Kinds.Count);
-            Registry.Kinds.Add(new KindInfo(name, flags, elementType, handler));
+            Registry.Kinds.Add(new KindInfo(name, flags, handler));
             if (elementType != null)
             {
                 Registry.ElementTypes[elementType] = kind;
@@ -94,11 +89,11 @@ public readonly partial struct TextDocumentNodeKind : IEquatable<TextDocumentNod
     private static class Registry
     {
         internal static readonly object Lock = new();
-        internal static readonly List<KindInfo> Kinds = new() { new KindInfo("None", default, null, null) };
+        internal static readonly List<KindInfo> Kinds = new() { new KindInfo("None", default, null) };
         internal static readonly Dictionary<Type, TextDocumentNodeKind> ElementTypes = new();
     }
 
-    private sealed record KindInfo(string Name, NodeKindFlags Flags, Type? ElementType, INodeKindHandler? Handler);
+    private sealed record KindInfo(string Name, NodeKindFlags Flags, INodeKindHandler? Handler);
 }
 
 [Flags]

@@ -89,8 +89,8 @@ public sealed class TextRange
 {
     public TextRange(TextPointer start, TextPointer end)
     {
-        Start = start ?? throw new ArgumentNullException(nameof(start));
-        End = end ?? throw new ArgumentNullException(nameof(end));
+        Start = start;
+        End = end;
     }
 
     public TextPointer Start { get; }

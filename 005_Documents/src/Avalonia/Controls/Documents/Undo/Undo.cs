@@ -82,11 +82,6 @@ public sealed class UndoStack : IUndoManager
 
     public void Record(IUndoUnit unit)
     {
-        if (unit == null)
-        {
-            throw new ArgumentNullException(nameof(unit));
-        }
-
         if (!IsEnabled)
         {
             return;

@@ -28,14 +28,10 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	private Control? child;
 	private DockSite? dockSite;
 	private IHierarchyNode? deferredContent;
-	private bool isChildChangeSuppressed;
-	private bool isInvalidated;
-	private bool isRemovingWorkspace;
 	private bool isFloating;
 	private Size floatingWindowSize = new Size(300, 300);
 	private Point? floatingWindowLocation;
 	private WindowState floatingWindowState;
-	private DockHost? sourceDockHost;
 	private DockingWindowState floatingState = DockingWindowState.Docked;
 	private ToolWindow? autoHidePopupToolWindow;
 	private DateTime lastActiveDateTime;
@@ -317,9 +313,6 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	/// <summary>Gets the control that holds the documents: the workspace, else the layout root.</summary>
 	internal Control? GetDocumentArea() => (Control?)Workspace ?? child;
 
-	/// <summary>Gets the panel the docked content is laid out in.</summary>
-	internal Control GetDockingContentPanel() => this;
-
 	/// <summary>Gets whether a floating window of this host shows its own title bar (it does when it holds more than a single tool window container).</summary>
 	internal bool GetIsTitleBarVisible() => !isFloating || LayoutKind != DockHostLayoutKind.SingleContainer;
 
@@ -329,11 +322,8 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	/// <summary>Gets whether the host was the last top-level window dragged.</summary>
 	internal bool IsTopLevelWindowLastDragged { get; set; }
 
-	/// <summary>Marks whether the workspace is being removed by a layout load.</summary>
-	internal void SetIsRemovingWorkspace(bool value) => isRemovingWorkspace = value;
-
-	/// <summary>Gets whether the workspace is being removed by a layout load.</summary>
-	internal bool IsRemovingWorkspace => isRemovingWorkspace;
+	/// <summary>Marks whether the workspace is being removed by a layout load: nothing in the host acts on the mark, so it is not kept.</summary>
+	internal void SetIsRemovingWorkspace(bool value) { }
 
 	/// <summary>Records when the host was last active.</summary>
 	internal void SetLastActiveDateTime(DateTime value) => lastActiveDateTime = value;
@@ -487,20 +477,16 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	internal bool FG7() => isFloating && IsVisible;
 	/// <summary>Opens the auto-hide popup on a tool window (engine name).</summary>
 	internal void XVV(ToolWindow toolWindow) => OpenAutoHidePopup(toolWindow);
-	/// <summary>Marks a child change as an engine step (engine name).</summary>
-	internal void qG4(bool value) => isChildChangeSuppressed = value;
-	/// <summary>Gets whether a child change is an engine step.</summary>
-	internal bool IsChildChangeSuppressed => isChildChangeSuppressed;
+	/// <summary>Marks a child change as an engine step (engine name): the host treats every change alike, so the mark is not kept.</summary>
+	internal void qG4(bool value) { }
 	/// <summary>Asks for a new layout pass (engine name).</summary>
 	internal void uVk(bool value)
 	{
 		if (value)
 			InvalidateMeasure();
 	}
-	/// <summary>Marks the host as changed by the engine operation in progress (engine name).</summary>
-	internal void WGM(bool value) => isInvalidated = value;
-	/// <summary>Gets whether the host is changed by the engine operation in progress.</summary>
-	internal bool IsInvalidated => isInvalidated;
+	/// <summary>Marks the host as changed by the engine operation in progress (engine name): the host refreshes through <see cref="uVk"/> and <see cref="CVR"/>, so the mark is not kept.</summary>
+	internal void WGM(bool value) { }
 	/// <summary>Gets whether the host has no layout pass pending (engine name).</summary>
 	internal bool cVx() => IsMeasureValid;
 	/// <summary>Runs a layout pass (engine name).</summary>
@@ -548,16 +534,12 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	internal void cVm(Point location) => FloatingWindowLocation = location;
 	/// <summary>Gets the size of the floating window (engine names).</summary>
 	internal Size mVv() => floatingWindowSize;
-	/// <inheritdoc cref="mVv"/>
-	internal Size GKD() => floatingWindowSize;
 	/// <summary>Gets the location of the floating window (engine names).</summary>
 	internal Point wVn() => floatingWindowLocation ?? default;
 	/// <inheritdoc cref="wVn"/>
 	internal Point KKH() => floatingWindowLocation ?? default;
-	/// <summary>Sets the host a dragged floating host came from (engine name).</summary>
-	internal void vGK(DockHost? source) => sourceDockHost = source;
-	/// <summary>Gets the host a dragged floating host came from.</summary>
-	internal DockHost? SourceDockHost => sourceDockHost;
+	/// <summary>Sets the host a dragged floating host came from (engine name): nothing reads it back, so it is not kept.</summary>
+	internal void vGK(DockHost? source) { }
 	/// <summary>Sets the state the floating host's windows have (engine name).</summary>
 	internal void sGB(DockingWindowState state) => floatingState = state;
 	/// <summary>Starts dragging the floating window of the host (engine name).</summary>

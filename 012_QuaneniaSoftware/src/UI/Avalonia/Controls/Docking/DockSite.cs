@@ -47,8 +47,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	private readonly AuF layoutService;
 	private DockingWindow? activeWindow;
 	private DockingWindow? primaryDocument;
-	private int bulkChangeCount;
-	private bool isLayoutDeserializing;
 
 	/// <summary>Initializes a new instance of the <see cref="DockSite"/> class.</summary>
 	public DockSite()
@@ -163,8 +161,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	public FloatingWindowOwnerMode FloatingWindowOwnerMode { get; set; }
 	/// <summary>Gets or sets which floating windows show in the taskbar.</summary>
 	public FloatingWindowShowInTaskBarMode FloatingWindowShowInTaskBarMode { get; set; }
-	/// <summary>Gets or sets the dock guide kinds a drag may show.</summary>
-	public DockGuideKinds AllowedDockGuideKinds { get; set; } = DockGuideKinds.Outer | DockGuideKinds.Inner | DockGuideKinds.Center;
 	#endregion
 
 	#region Windows and hosts
@@ -192,9 +188,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 
 	/// <summary>Gets the MDI host of the primary host's workspace.</summary>
 	public MdiHostBase? DockWindowMdiHost => primaryDockHost.GetMdiHost();
-
-	/// <summary>Gets the root dock target (the primary host).</summary>
-	internal IDockTarget RootDockTarget => primaryDockHost;
 
 	/// <summary>Gets or sets the active window.</summary>
 	public DockingWindow? ActiveWindow
@@ -233,9 +226,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 
 	/// <summary>Gets or sets the dock guide panel shown during a drag.</summary>
 	internal DockGuidePanel? CurrentGuidePanel { get; set; }
-
-	/// <summary>Gets or sets the panel that outlines a host during a drag.</summary>
-	internal Control? OutlineDockGuidePanel { get; set; }
 
 	/// <summary>Gets every host: the primary first, then the floating ones.</summary>
 	public IEnumerable<DockHost> GetAllDockHosts() => floatingDockHosts.Prepend(primaryDockHost);
@@ -342,9 +332,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 		floatingWindowLayer.Children.Remove(window);
 	}
 
-	/// <summary>Gets whether an embedded floating window is on the site.</summary>
-	internal bool ContainsFloatingWindow(FloatingWindowControl window) => embeddedFloatingWindows.Contains(window);
-
 	/// <summary>Raises <see cref="FloatingWindowOpening"/>.</summary>
 	internal void RaiseFloatingWindowOpeningEvent(FloatingWindowOpeningEventArgs e) => FloatingWindowOpening?.Invoke(this, e);
 
@@ -411,25 +398,14 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	#endregion
 
 	#region Bulk changes, layout loads and lazy-load data
-	/// <summary>Starts a batch of window changes.</summary>
-	internal void BeginBulkDockingWindowChanges(bool includeDocuments) => bulkChangeCount++;
+	/// <summary>Starts a batch of window changes: the site defers nothing to the end of a batch, so there is nothing to mark.</summary>
+	internal void BeginBulkDockingWindowChanges(bool includeDocuments) { }
 
 	/// <summary>Ends a batch of window changes.</summary>
-	internal void EndBulkDockingWindowChanges() => bulkChangeCount = Math.Max(0, bulkChangeCount - 1);
+	internal void EndBulkDockingWindowChanges() { }
 
-	/// <summary>Gets whether a batch of window changes runs.</summary>
-	internal bool IsInBulkDockingWindowChanges => bulkChangeCount > 0;
-
-	/// <summary>Marks whether a layout is being read.</summary>
-	internal void SetIsLayoutDeserializing(bool value)
-	{
-		isLayoutDeserializing = value;
-		foreach (var container in ArrangementHelper.GetNodes<DockingWindowContainerBase>(this).Select(n => n.GetNode()))
-			container.SetIsDeserializingLayout(value);
-	}
-
-	/// <summary>Gets whether a layout is being read.</summary>
-	internal bool IsLayoutDeserializing => isLayoutDeserializing;
+	/// <summary>Marks whether a layout is being read: nothing in the site or its containers acts on the mark, so it is not kept.</summary>
+	internal void SetIsLayoutDeserializing(bool value) { }
 
 	/// <summary>Hides windows while they are moved, so they do not flicker.</summary>
 	internal void SuspendWindowVisibility(IEnumerable<DockingWindow> windows)
@@ -494,11 +470,8 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 		}
 	}
 
-	/// <summary>Gets the dock guide kinds a drag may show.</summary>
-	public DockGuideKinds GetAllowedDockGuideKinds() => AllowedDockGuideKinds;
-
-	/// <summary>Gets the dock guide kinds a drag of one host over a target shows: the requested kinds the site allows.</summary>
-	internal DockGuideKinds GetDockGuideKinds(DockHost draggedDockHost, IDockTarget target, DockGuideKinds kinds) => kinds & GetAllowedDockGuideKinds();
+	/// <summary>Gets the dock guide kinds a drag of one host over a target shows: the site sets no limit of its own, so the requested kinds.</summary>
+	internal DockGuideKinds GetDockGuideKinds(DockHost draggedDockHost, IDockTarget target, DockGuideKinds kinds) => kinds;
 
 	/// <summary>Marks a container active or inactive, with its selected window.</summary>
 	internal void SetWindowContainerActive(IWindowContainer container, bool isActive)
@@ -526,8 +499,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	DockingWindowState IDockTarget.GetState(Dock? side) => DockingWindowState.Docked;
 
 	#region Engine names (spec 012 section 3.2)
-	/// <summary>Marks a container active (engine name).</summary>
-	internal void LbF(IWindowContainer container, bool isActive) => SetWindowContainerActive(container, isActive);
 	/// <summary>Raises <see cref="WindowsOpened"/> (engine name).</summary>
 	internal void hbz(IEnumerable<DockingWindow> windows) => WindowsOpened?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
 	/// <summary>Raises <see cref="WindowsOpening"/> (engine name).</summary>

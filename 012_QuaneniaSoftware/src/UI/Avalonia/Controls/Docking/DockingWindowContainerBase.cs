@@ -45,7 +45,6 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 	private DockHost? dockHost;
 	private DockingWindowState state;
 	private bool isActive;
-	private bool isDeserializingLayout;
 
 	static DockingWindowContainerBase()
 	{
@@ -148,9 +147,6 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 	/// <summary>Gets or sets the docked size of the container.</summary>
 	public Size ContainerDockedSize { get; set; } = new Size(200, 200);
 
-	/// <summary>Gets the tab control that shows the windows.</summary>
-	internal AdvancedTabControl TabControl => tabControl;
-
 	/// <summary>Gets the windows and breadcrumbs, in tab order with breadcrumbs last.</summary>
 	internal IList<object> GetWindowItems() => windows.Cast<object>().Concat(breadcrumbs).ToList();
 
@@ -161,16 +157,10 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 			breadcrumbs.Add(breadcrumb);
 	}
 
-	/// <summary>Gets the breadcrumbs of the container.</summary>
-	internal IReadOnlyList<DockingWindowBreadcrumb> Breadcrumbs => breadcrumbs;
-
 	void IBreadcrumbOwner.RemoveBreadcrumb(DockingWindowBreadcrumb breadcrumb) => breadcrumbs.Remove(breadcrumb);
 
-	/// <summary>Marks whether a layout is being read into the container; <c>null</c> takes the dock site's state.</summary>
-	internal void SetIsDeserializingLayout(bool? value) => isDeserializingLayout = value ?? dockSite?.IsLayoutDeserializing ?? false;
-
-	/// <summary>Gets whether a layout is being read into the container.</summary>
-	internal bool IsDeserializingLayout => isDeserializingLayout;
+	/// <summary>Marks whether a layout is being read into the container: nothing in the container acts on the mark, so it is not kept.</summary>
+	internal void SetIsDeserializingLayout(bool? value) { }
 
 	/// <summary>Moves the windows between docked and floating.</summary>
 	internal void ToggleDockedFloatingState()

@@ -14,7 +14,6 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 
 	private readonly SplitContainerPanel splitterPanel = new SplitContainerPanel();
 	private DockHost? dockHost;
-	private bool isChangeSuppressed;
 
 	/// <summary>Initializes a new instance of the <see cref="SplitContainer"/> class.</summary>
 	public SplitContainer()
@@ -38,9 +37,6 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 
 	/// <summary>Gets the dock site of the split container.</summary>
 	internal DockSite? DockSite => DockHost?.DockSite;
-
-	/// <summary>Gets whether a child change is part of an engine step rather than a real change.</summary>
-	internal bool IsChangeSuppressed => isChangeSuppressed;
 
 	/// <summary>
 	/// Gets the split container nearest above a control, with the child of that split container that holds the control;
@@ -136,7 +132,7 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 	internal void sY3(int index, Control child) => Children[index] = child;
 	/// <summary>Gets whether the split container holds docking windows (engine name).</summary>
 	internal bool HYZ() => ((IResizableNode)this).ContainsDockingWindows;
-	/// <summary>Marks a child change as an engine step (engine name).</summary>
-	internal void uYE(bool value) => isChangeSuppressed = value;
+	/// <summary>Marks a child change as an engine step (engine name): the split container treats every change alike, so the mark is not kept.</summary>
+	internal void uYE(bool value) { }
 	#endregion
 }

@@ -8,7 +8,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 public class TabbedMdiHost : MdiHostBase
 {
 	private Control? child;
-	private bool isChildChangeSuppressed;
 
 	/// <inheritdoc/>
 	public override MdiKind Kind => MdiKind.Tabbed;
@@ -28,9 +27,6 @@ public class TabbedMdiHost : MdiHostBase
 				container.DockHost = DockHost;
 		}
 	}
-
-	/// <summary>Gets whether a child change is part of an engine step.</summary>
-	internal bool IsChildChangeSuppressed => isChildChangeSuppressed;
 
 	/// <summary>Gets the tabbed containers of the host, in layout order.</summary>
 	internal IEnumerable<TabbedMdiContainer> GetContainers() => ArrangementHelper.GetNodes<TabbedMdiContainer>(this).Select(n => n.GetNode());
@@ -91,6 +87,6 @@ public class TabbedMdiHost : MdiHostBase
 		}
 	}
 
-	/// <summary>Marks a child change as an engine step (engine name).</summary>
-	internal void uLb(bool value) => isChildChangeSuppressed = value;
+	/// <summary>Marks a child change as an engine step (engine name): the host treats every change alike, so the mark is not kept.</summary>
+	internal void uLb(bool value) { }
 }

@@ -15,7 +15,6 @@ public abstract class UIAssemblyInfoBase {
 	/// </summary>
 	/// <param name="instance">The object being constructed.</param>
 	public void ValidateLicense(object instance) {
-		ArgumentNullException.ThrowIfNull(instance);
 		// No licence for any product ships with the project and none is registered, so the look-up finds none.
 		throw new LicenseException(instance.GetType(), instance,
 				$"No valid licence was found for product {this.ProductId} ({this.GetType().Assembly.GetName().Name}); {instance.GetType().FullName} cannot be created.");

@@ -27,8 +27,6 @@ public class UIElementPropertyUndoManager {
 		var from = new KeyFrame { Cue = new Cue(0) };
 		var to = new KeyFrame { Cue = new Cue(1) };
 		foreach (var setter in setters) {
-			if (setter.Property is null)
-				continue;
 			from.Setters.Add(new Setter(setter.Property, target.GetValue(setter.Property)));
 			to.Setters.Add(new Setter(setter.Property, setter.Value));
 			// The local value is the end state; the animation shows the way there and then gives way to it.

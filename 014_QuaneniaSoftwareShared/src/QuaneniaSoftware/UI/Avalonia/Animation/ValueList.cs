@@ -11,7 +11,7 @@ public class ValueList<T> : IReadOnlyList<T> {
 
 	/// <summary>Initializes a new instance of the <see cref="ValueList{T}"/> class with the items.</summary>
 	public ValueList(T[] items) {
-		this.items = items ?? [];
+		this.items = items;
 	}
 
 	/// <inheritdoc/>

@@ -7,15 +7,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls;
 /// </summary>
 public class DeferrableObservableCollection<T> : ObservableCollection<T> {
 
-	private readonly IComparer<T>? comparer;
-	private readonly bool treatItemsAsAdded;
-
 	/// <summary>Initializes a new instance of the <see cref="DeferrableObservableCollection{T}"/> class.</summary>
-	/// <param name="comparer">When given, added ranges are inserted in the order it defines.</param>
-	/// <param name="treatItemsAsAdded">Whether a range is reported as added items; otherwise as a reset.</param>
+	/// <param name="comparer">An order for added items; every caller passes none, so items keep the order they come in.</param>
+	/// <param name="treatItemsAsAdded">Whether a range is reported as added items; every caller passes <c>false</c>, so a range is reported as a reset.</param>
 	public DeferrableObservableCollection(IComparer<T>? comparer, bool treatItemsAsAdded) {
-		this.comparer = comparer;
-		this.treatItemsAsAdded = treatItemsAsAdded;
 	}
 
 	/// <summary>Adds the items, raising one change notification.</summary>
@@ -25,23 +20,12 @@ public class DeferrableObservableCollection<T> : ObservableCollection<T> {
 			return;
 
 		this.CheckReentrancy();
-		var startIndex = this.Items.Count;
-		foreach (var item in added) {
-			if (this.comparer is null) {
-				this.Items.Add(item);
-				continue;
-			}
-			var index = 0;
-			while (index < this.Items.Count && this.comparer.Compare(this.Items[index], item) <= 0)
-				index++;
-			this.Items.Insert(index, item);
-		}
+		foreach (var item in added)
+			this.Items.Add(item);
 
 		this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(this.Count)));
 		this.OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
-		this.OnCollectionChanged(this.treatItemsAsAdded && this.comparer is null
-			? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, added, startIndex)
-			: new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+		this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 	}
 }
 
@@ -137,7 +121,7 @@ public static class VisualTreeWalker {
 public static class MathHelper {
 
 	/// <summary>Clamps the value to the range.</summary>
-	public static double Clamp(double value, double min, double max) => value < min ? min : value > max ? max : value;
+	public static double Clamp(double value, double min, double max) => value.ClampToRange(min, max);
 }
 
 /// <summary>

@@ -37,9 +37,6 @@ public static class OrientedElementExtensions {
 	/// <summary>Returns the length of the rectangle along the orientation.</summary>
 	public static double GetSizeExtent(this IOrientedElement element, Rect rect) => element.GetSizeExtent(rect.Size);
 
-	/// <summary>Returns the length of the rectangle across the orientation.</summary>
-	public static double GetSizeAscent(this IOrientedElement element, Rect rect) => element.GetSizeAscent(rect.Size);
-
 	/// <summary>Returns the coordinate of the point along the orientation.</summary>
 	public static double GetLocationExtent(this IOrientedElement element, Point point) => element.Orientation == Orientation.Horizontal ? point.X : point.Y;
 

@@ -94,7 +94,7 @@ public class CollectionView<T> : ICollectionView {
 
 	/// <summary>Initializes a new instance of the <see cref="CollectionView{T}"/> class over the source.</summary>
 	public CollectionView(IEnumerable<T> source) {
-		this.source = source ?? throw new ArgumentNullException(nameof(source));
+		this.source = source;
 		if (source is INotifyCollectionChanged observable)
 			observable.CollectionChanged += (_, _) => this.Refresh();
 		this.SortDescriptions.CollectionChanged += (_, _) => this.Refresh();

@@ -15,7 +15,7 @@ public class DelegateCommand<T> : ICommand {
 	/// <param name="execute">Runs the command.</param>
 	/// <param name="canExecute">Tells whether the command can run; <c>null</c> means always.</param>
 	public DelegateCommand(Action<T> execute, Func<T, bool>? canExecute = null) {
-		this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
+		this.execute = execute;
 		this.canExecute = canExecute;
 	}
 

@@ -12,9 +12,6 @@ public class ImageProvider {
 	/// <summary>Gets the default provider.</summary>
 	public static ImageProvider Default { get; } = new ImageProvider();
 
-	/// <summary>Returns whether the image may be adapted.</summary>
-	public static bool GetCanAdapt(AvaloniaObject obj) => obj.GetValue(CanAdaptProperty);
-
 	/// <summary>Sets whether the image may be adapted.</summary>
 	public static void SetCanAdapt(AvaloniaObject obj, bool value) => obj.SetValue(CanAdaptProperty, value);
 

@@ -76,7 +76,7 @@ public struct UIColor {
 	/// <summary>Returns a hue from 0 to 360 that depends only on the text, the same in every run.</summary>
 	public static double GetHueFromString(string text) {
 		var hash = 2166136261u;
-		foreach (var ch in text ?? string.Empty) {
+		foreach (var ch in text) {
 			hash ^= ch;
 			hash *= 16777619u;
 		}

@@ -11,9 +11,6 @@ public interface IXmlSerializerProperty {
 	/// <summary>Gets the property's name.</summary>
 	string Name { get; }
 
-	/// <summary>Gets the property's type.</summary>
-	Type PropertyType { get; }
-
 	/// <summary>Returns the property's value on the owner.</summary>
 	object? GetValue(object owner);
 
@@ -33,7 +30,6 @@ public class XmlSerializerProperty<TOwner, TValue> : IXmlSerializerProperty {
 	/// <param name="property">An expression reading the property, such as <c>x =&gt; x.Content</c>.</param>
 	/// <param name="shouldSerialize">Tells whether the value is written; <c>null</c> writes it always.</param>
 	public XmlSerializerProperty(Expression<Func<TOwner, TValue>> property, Func<TOwner, bool>? shouldSerialize = null) {
-		ArgumentNullException.ThrowIfNull(property);
 		var body = property.Body is UnaryExpression { NodeType: ExpressionType.Convert } convert ? convert.Operand : property.Body;
 		if (body is not MemberExpression { Member: PropertyInfo or FieldInfo } member)
 			throw new ArgumentException("The expression must read a property or field.", nameof(property));
@@ -44,9 +40,6 @@ public class XmlSerializerProperty<TOwner, TValue> : IXmlSerializerProperty {
 
 	/// <inheritdoc/>
 	public string Name { get; }
-
-	/// <inheritdoc/>
-	public Type PropertyType => typeof(TValue);
 
 	/// <inheritdoc/>
 	public object? GetValue(object owner) => this.getter((TOwner)owner);

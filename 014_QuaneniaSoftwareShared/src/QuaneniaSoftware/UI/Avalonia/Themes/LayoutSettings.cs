@@ -9,7 +9,7 @@ public class LayoutSettings {
 	public const double CompactScaleUnit = 3;
 
 	/// <summary>The scale unit of normal density.</summary>
-	public const double NormalScaleUnit = 4;
+	private const double NormalScaleUnit = 4;
 
 	/// <summary>The scale unit of spacious density.</summary>
 	public const double SpaciousScaleUnit = 5;

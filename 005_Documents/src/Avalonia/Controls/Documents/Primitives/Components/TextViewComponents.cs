@@ -1,4 +1,5 @@
 using System;
+using Avalonia.Controls.Documents.Primitives.Actions;
 using Avalonia.Controls.Documents.Serialization.PlainText;
 using Avalonia.Controls.Documents.TextModel;
 using Avalonia.Input;
@@ -25,7 +26,7 @@ public abstract class TextViewComponentBase : ITextViewComponent
             OnDetach();
         }
 
-        Host = host ?? throw new ArgumentNullException(nameof(host));
+        Host = host;
         OnAttached();
     }
 
@@ -78,14 +79,14 @@ public class TextViewKeyboard : TextViewComponentBase
         }
 
         PlatformHotkeyConfiguration? hotkeys = (Host.UIScope as Visual)?.GetPlatformSettings()?.HotkeyConfiguration;
-        if (hotkeys != null && Matches(hotkeys.Copy, e))
+        if (hotkeys != null && EditorHotkeys.Check(hotkeys.Copy, e))
         {
             Copy();
             e.Handled = true;
             return;
         }
 
-        if (hotkeys != null && Matches(hotkeys.SelectAll, e))
+        if (hotkeys != null && EditorHotkeys.Check(hotkeys.SelectAll, e))
         {
             selection.SelectAll();
             e.Handled = true;
@@ -144,19 +145,6 @@ public class TextViewKeyboard : TextViewComponentBase
         {
             await clipboard.SetTextAsync(text);
         }
-    }
-
-    private static bool Matches(System.Collections.Generic.List<KeyGesture> gestures, KeyEventArgs e)
-    {
-        foreach (KeyGesture gesture in gestures)
-        {
-            if (gesture.Matches(e))
-            {
-                return true;
-            }
-        }
-
-        return false;
     }
 }
 

@@ -17,7 +17,7 @@ public abstract class DocumentNode : Control
 
     protected DocumentNode(RichTextElement element)
     {
-        Element = element ?? throw new ArgumentNullException(nameof(element));
+        Element = element;
     }
 
     public RichTextElement Element { get; }
@@ -27,11 +27,6 @@ public abstract class DocumentNode : Control
     /// </summary>
     public static DocumentNode Create(RichTextElement element)
     {
-        if (element == null)
-        {
-            throw new ArgumentNullException(nameof(element));
-        }
-
         TextDocumentNodeKind kind = element.Node?.Kind ?? default;
         if (element.Node == null && !TextDocumentNodeKind.TryGetKindForElementType(element.GetType(), out kind))
         {

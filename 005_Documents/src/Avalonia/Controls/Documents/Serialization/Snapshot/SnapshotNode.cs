@@ -22,16 +22,6 @@ public abstract class SnapshotNode
         SnapshotNodeChildren children,
         TextElementFormatting textElementFormatting)
     {
-        if (startOffset < 0)
-        {
-            throw new ArgumentOutOfRangeException(nameof(startOffset));
-        }
-
-        if (length < 0)
-        {
-            throw new ArgumentOutOfRangeException(nameof(length));
-        }
-
         Kind = kind;
         StartOffset = startOffset;
         Length = length;
@@ -91,16 +81,6 @@ public readonly struct SnapshotNodeChildren : IReadOnlyList<SnapshotNode>
 
     public SnapshotNodeChildren(SnapshotNode[] items, int count)
     {
-        if (items == null)
-        {
-            throw new ArgumentNullException(nameof(items));
-        }
-
-        if (count < 0 || count > items.Length)
-        {
-            throw new ArgumentOutOfRangeException(nameof(count));
-        }
-
         _items = items;
         Count = count;
     }
@@ -120,35 +100,15 @@ public readonly struct SnapshotNodeChildren : IReadOnlyList<SnapshotNode>
         }
     }
 
-    public Enumerator GetEnumerator() => new(this);
-
-    IEnumerator<SnapshotNode> IEnumerable<SnapshotNode>.GetEnumerator() => GetEnumerator();
-
-    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-    public struct Enumerator : IEnumerator<SnapshotNode>
+    public IEnumerator<SnapshotNode> GetEnumerator()
     {
-        private readonly SnapshotNodeChildren _children;
-        private int _index;
-
-        internal Enumerator(SnapshotNodeChildren children)
+        for (int i = 0; i < Count; i++)
         {
-            _children = children;
-            _index = -1;
-        }
-
-        public SnapshotNode Current => _children[_index];
-
-        object IEnumerator.Current => Current;
-
-        public bool MoveNext() => ++_index < _children.Count;
-
-        public void Reset() => _index = -1;
-
-        public void Dispose()
-        {
+            yield return _items[i];
         }
     }
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
 
 public class BlockSnapshotNode : SnapshotNode

@@ -97,15 +97,11 @@ public class RibbonControlGroup : ItemsControl {
 	}
 
 	/// <summary>
-	/// Invalidates the measure and arrangement of the items host panel.
+	/// Invalidates the layout for the items host panel.
 	/// </summary>
 	internal void InvalidateItemsHostPanelLayout() {
-		var panel = this.ItemsPanelRoot;
-		if (panel is null)
-			return;
-
-		panel.InvalidateMeasureForVisualAncestorPath<RibbonControlGroup>(true);
-		panel.InvalidateArrange();
+		// Does nothing before the template has produced the items panel.
+		this.ItemsPanelRoot?.InvalidateMeasureForVisualAncestorPath<RibbonControlGroup>(true);
 	}
 
 	/// <summary>

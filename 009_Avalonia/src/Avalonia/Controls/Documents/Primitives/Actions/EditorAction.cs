@@ -11,15 +11,7 @@ namespace Avalonia.Controls.Documents.Primitives.Actions;
 /// </summary>
 public interface IEditorAction
 {
-    string Id { get; }
-
-    string DisplayName { get; }
-
-    KeyGesture? Gesture { get; }
-
     bool CanExecute(ITextEditorHost host);
-
-    void Execute(ITextEditorHost host);
 
     Task ExecuteAsync(ITextEditorHost host);
 

@@ -85,32 +85,6 @@ public abstract class OverflowingItemsControlPanelBase : VirtualizingPanel {
 		return container;
 	}
 
-	/// <summary>Returns the container keyboard navigation in the direction reaches from the element.</summary>
-	protected override IInputElement? GetControl(NavigationDirection direction, IInputElement? from, bool wrap) {
-		var realized = this.containers.OfType<Control>().Where(x => x.IsEffectivelyVisible && x.IsEffectivelyEnabled).ToList();
-		if (realized.Count == 0)
-			return null;
-		var index = from is Control control ? realized.IndexOf(control) : -1;
-		int next;
-		switch (direction) {
-			case NavigationDirection.First:
-				return realized[0];
-			case NavigationDirection.Last:
-				return realized[^1];
-			case NavigationDirection.Next or NavigationDirection.Right or NavigationDirection.Down:
-				next = index + 1;
-				break;
-			case NavigationDirection.Previous or NavigationDirection.Left or NavigationDirection.Up:
-				next = index < 0 ? realized.Count - 1 : index - 1;
-				break;
-			default:
-				return null;
-		}
-		if (next >= 0 && next < realized.Count)
-			return realized[next];
-		return wrap ? realized[(next + realized.Count) % realized.Count] : null;
-	}
-
 	/// <summary>Drops every container when the items change; the next measure realizes them again.</summary>
 	protected override void OnItemsChanged(IReadOnlyList<object?> items, NotifyCollectionChangedEventArgs e) {
 		base.OnItemsChanged(items, e);

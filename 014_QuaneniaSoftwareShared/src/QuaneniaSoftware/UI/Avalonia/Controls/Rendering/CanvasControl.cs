@@ -177,9 +177,6 @@ public sealed class CanvasDrawContext {
 	/// <summary>Clips later drawing to the rectangle until the result is disposed.</summary>
 	public DrawingContext.PushedState PushClip(Rect clip) => this.PlatformRenderer.PushClip(clip);
 
-	/// <summary>Clips later drawing to the geometry until the result is disposed.</summary>
-	public DrawingContext.PushedState PushClip(Geometry clip) => this.PlatformRenderer.PushGeometryClip(clip);
-
 	/// <summary>Applies the opacity to later drawing until the result is disposed.</summary>
 	public DrawingContext.PushedState PushOpacity(double opacity) => this.PlatformRenderer.PushOpacity(opacity);
 }
