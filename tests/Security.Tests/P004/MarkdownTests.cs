@@ -141,6 +141,15 @@ public class MarkdownTests
         Assert.Equal((1, 1, 2, 3), (delta.NewStart, delta.OldCount, delta.NewCount, document.Count));
     }
 
+    [Theory]
+    [InlineData("# A\n\n---\n\nold")]
+    [InlineData("<div>\nx\n</div>\n\n# A\n\nold")]
+    public void StreamingTailStartsAfterTheDocumentBlocksTheKeptBlocksRendered(string previous)
+    {
+        var (delta, document) = MarkdownStreamingSession.TrySplitIncremental("old more", Markdig.Markdown.Parse(previous, Pipeline), Pipeline)!.Value;
+        Assert.Equal((2, 1), (delta.NewStart, MarkdownStreamingSession.RenderedBlockCount(document, delta.NewStart)));
+    }
+
     [Fact]
     public void CreatingTheMarkdownControlIsRefusedByTheLicenceCheck()
     {

@@ -79,4 +79,31 @@ public class NodeModelTests
         Assert.Equal(Color.FromUInt32(0xFF112233), ((ISolidColorBrush)properties.ForegroundBrush!).Color);
         Assert.Contains(properties.TextDecorations!, d => d.Location == TextDecorationLocation.Underline);
     }
+
+    // Units recorded under nested scopes undo as one step, in reverse, and redo in order.
+    [Fact]
+    public void NestedUndoUnitsUndoAsOneStep()
+    {
+        var log = new List<string>();
+        var stack = new Avalonia.Controls.Documents.Undo.UndoStack();
+        using (stack.BeginUndoUnit("outer"))
+        using (stack.BeginUndoUnit("inner"))
+        {
+            stack.Record(new LogUnit(log, "a"));
+            stack.Record(new LogUnit(log, "b"));
+        }
+
+        stack.Undo();
+        Assert.True(stack.CanRedo);
+        stack.Redo();
+        Assert.Equal(new[] { "-b", "-a", "+a", "+b" }, log);
+        Assert.False(stack.CanRedo);
+    }
+
+    private sealed class LogUnit(List<string> log, string name) : Avalonia.Controls.Documents.Undo.IUndoUnit
+    {
+        public void Undo() => log.Add("-" + name);
+
+        public void Redo() => log.Add("+" + name);
+    }
 }

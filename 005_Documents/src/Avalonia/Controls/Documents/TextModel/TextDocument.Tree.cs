@@ -533,6 +533,33 @@ public sealed partial class TextDocument
 
     internal void RestoreSelectionContext(TextSelection? selection) => activeSelection = selection;
 
+    /// <summary>
+    /// Puts a selection captured for undo back on the active selection.
+    /// </summary>
+    internal void RestoreSelection(SelectionSnapshot selection)
+    {
+        activeSelection?.Select(
+            RestorePosition(selection.Anchor, selection.AnchorNodePath, selection.AnchorOffsetInNode),
+            RestorePosition(selection.Caret, selection.CaretNodePath, selection.CaretOffsetInNode));
+    }
+
+    /// <summary>
+    /// A captured end goes back into its node while the node's index path still leads to a node
+    /// that holds the offset; else to the offset it was captured at.
+    /// </summary>
+    private TextPointer RestorePosition(TextPointer position, int[] nodePath, int offsetInNode)
+    {
+        TextNode? node = RootNode;
+        foreach (int index in nodePath)
+        {
+            node = node != null && index < node.ChildNodes.Count ? node.ChildNodes[index] : null;
+        }
+
+        return node != null && offsetInNode <= node.Length
+            ? CreatePointerInNode(node.StartOffset + offsetInNode, position.LogicalDirection, node)
+            : CreatePointer(position.Offset, position.LogicalDirection);
+    }
+
     /// <summary>Deletes text as one change.</summary>
     internal TextPointer DeleteText(int offset, int count) => DeleteRange(offset, count);
 

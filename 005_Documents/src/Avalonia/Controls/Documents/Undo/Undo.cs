@@ -76,6 +76,11 @@ public sealed class UndoStack : IUndoManager
         {
             _open = new UndoGroup(name, selectionBefore);
         }
+        else
+        {
+            // A unit opened without a selection takes the one its first inner change captured.
+            _open!.SelectionBefore ??= selectionBefore;
+        }
 
         return new Scope(this);
     }
@@ -195,9 +200,23 @@ public sealed class UndoStack : IUndoManager
 
         public string Name { get; }
 
-        public SelectionSnapshot? SelectionBefore { get; }
+        public SelectionSnapshot? SelectionBefore { get; set; }
 
         public SelectionSnapshot? SelectionAfter { get; set; }
+
+        public override void Undo()
+        {
+            base.Undo();
+            RestoreSelection(SelectionBefore);
+        }
+
+        public override void Redo()
+        {
+            base.Redo();
+            RestoreSelection(SelectionAfter);
+        }
+
+        private static void RestoreSelection(SelectionSnapshot? selection) => selection?.Anchor.TextDocument.RestoreSelection(selection);
     }
 }
 
@@ -213,7 +232,7 @@ public class CompositeUndoRecord : IUndoUnit
 
     public List<IUndoUnit> Units { get; }
 
-    public void Undo()
+    public virtual void Undo()
     {
         for (int i = Units.Count - 1; i >= 0; i--)
         {
@@ -221,7 +240,7 @@ public class CompositeUndoRecord : IUndoUnit
         }
     }
 
-    public void Redo()
+    public virtual void Redo()
     {
         foreach (IUndoUnit unit in Units)
         {
