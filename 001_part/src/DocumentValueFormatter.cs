@@ -367,11 +367,13 @@ internal static class DocumentValueFormatter
     }
 
     /// <summary>
-    /// An empty string splits into one empty part, so ParseDouble throws on it. An empty array
-    /// written by DoublesToString therefore does not read back.
+    /// An empty string reads back as an empty array, matching what DoublesToString writes for
+    /// an empty array.
     /// </summary>
     public static double[] ParseDoubles(string s)
     {
+        if (s.Length == 0)
+            return System.Array.Empty<double>();
         var parts = s.Split(',');
         var result = new double[parts.Length];
         for (var i = 0; i < parts.Length; i++)

@@ -39,6 +39,7 @@ public class ValueFormattingTests
         Assert.Equal(decorations, DocumentValueFormatter.ParseTextDecorations(DocumentValueFormatter.TextDecorationsToString(decorations)));
         Assert.Equal(TextMarkerStyle.LowerLatin, DocumentValueFormatter.ParseTextMarkerStyle(DocumentValueFormatter.TextMarkerStyleToString(TextMarkerStyle.LowerLatin)));
         Assert.Equal(new[] { 1.5, 20 }, DocumentValueFormatter.ParseDoubles(DocumentValueFormatter.DoublesToString(new[] { 1.5, 20 })));
+        Assert.Empty(DocumentValueFormatter.ParseDoubles(DocumentValueFormatter.DoublesToString([])));
     }
 
     [Fact]
