@@ -244,6 +244,7 @@ internal sealed class FlowDocumentReader
             "RichSpan" => ReadFormattedInlineAsDraft(TextDocumentNodeKind.Span, cancellationToken),
             "RichHyperlink" => ReadHyperlinkAsDraft(cancellationToken),
             "RichLineBreak" => ReadLineBreakAsDraft(),
+            "RichImage" => ReadRichImageAsDraft(),
             _ => ReadUnknownElementAsDraft(),
         };
     }
@@ -309,6 +310,15 @@ internal sealed class FlowDocumentReader
     /// </summary>
     private void ReadRichImage()
     {
+        var draft = ReadRichImageAsDraft();
+        if (draft is not null)
+        {
+            _builder.AddInline(draft);
+        }
+    }
+
+    private InlineDraft? ReadRichImageAsDraft()
+    {
         var elementFormatting    = ReadTextElementFormatting();
         var inlineFormatting     = ReadInlineFormatting();
         // A missing MimeType falls back to the generic binary type; a missing Width or Height
@@ -364,7 +374,7 @@ internal sealed class FlowDocumentReader
             catch (FormatException)
             {
                 // Malformed base64 — skip the image gracefully.
-                return;
+                return null;
             }
         }
 
@@ -375,7 +385,7 @@ internal sealed class FlowDocumentReader
             SourceUri         = string.IsNullOrEmpty(sourceUriText) ? null : sourceUriText,
         };
 
-        _builder.AddInline(draft);
+        return draft;
     }
 
     /// <summary>

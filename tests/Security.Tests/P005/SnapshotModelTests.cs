@@ -64,6 +64,19 @@ public class SnapshotModelTests
     }
 
     [Fact]
+    public void ReaderKeepsImagesInsideFormattedInlines()
+    {
+        const string xaml = """
+            <FlowDocument><Paragraph><RichBold><RichRun Text="a" /><RichImage MimeType="image/png" AltText="pic">AQ==</RichImage></RichBold></Paragraph></FlowDocument>
+            """;
+        var snapshot = new FlowDocumentReader(XmlReader.Create(new StringReader(xaml))).ReadDocument();
+
+        var bold = snapshot.EnumerateNodes(n => n.Kind == TextDocumentNodeKind.Bold).Single();
+        var image = Assert.IsType<ImageSnapshotNode>(bold.Children[1]);
+        Assert.Equal(("image/png", "pic"), (image.ImageMimeType, image.AltText));
+    }
+
+    [Fact]
     public void FormattingStructsCompareByValue()
     {
         var block = BlockFormatting.Default with { Margin = new Thickness(2) };
