@@ -320,9 +320,9 @@ internal sealed class DocumentSnapshotReader
                     return false;
                 }
 
-                // Breaks, carriage returns and tabs make a paragraph count as non-empty even when
-                // it has no text.
-                if (child is W.Break || child is W.CarriageReturn || child is W.TabChar)
+                // Breaks, carriage returns, tabs and drawings make a paragraph count as non-empty
+                // even when it has no text.
+                if (child is W.Break || child is W.CarriageReturn || child is W.TabChar || child is W.Drawing)
                 {
                     return false;
                 }
@@ -835,17 +835,17 @@ internal sealed class DocumentSnapshotReader
         {
             CloseList();
 
-            var (markerStyle, startIndex) = GetListMarker(numberId, level);
+            var (markerStyle, startIndex) = GetListMarker(numberId, 0);
             _builder.StartList(markerStyle, startIndex);
 
             SetListMetadata(numberId);
-            ApplyListLevelFormatting(numberId, level, properties);
+            ApplyListLevelFormatting(numberId, 0, level == 0 ? properties : null);
             _inList = true;
             _currentListNumberId = numberId;
-            _currentListLevel = level;
+            _currentListLevel = 0;
 
-            // Right after StartList the current level equals the target, so this loop never runs
-            // in this branch.
+            // Right after StartList the current level is 0, never above the target, so this loop
+            // never runs in this branch.
             while (_currentListLevel > level)
             {
                 _builder.EndList();

@@ -15,6 +15,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Validation;
 using Security.Tests.P007;
 using Xunit;
+using A = DocumentFormat.OpenXml.Drawing;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Security.Tests.P002;
@@ -90,6 +91,34 @@ public class DocxTests
         var margin = body.Descendants<W.PageMargin>().Single();
         var width = body.Descendants<W.TableWidth>().First();
         Assert.Equal((600u, 500u, "5000", "pct"), (margin.Header!.Value, margin.Footer!.Value, width.Width!.Value, width.Type!.InnerText));
+    }
+
+    [Fact]
+    public void ListOpenedAtLevelOneAndImageOnASectionBreakReadBack()
+    {
+        using var stream = new MemoryStream();
+        using (var package = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+        {
+            var main = package.AddMainDocumentPart();
+            main.AddNewPart<NumberingDefinitionsPart>().Numbering = new W.Numbering(
+                new W.AbstractNum(new W.Level(new W.NumberingFormat { Val = W.NumberFormatValues.LowerRoman }) { LevelIndex = 0 },
+                    new W.Level(new W.NumberingFormat { Val = W.NumberFormatValues.Decimal }) { LevelIndex = 1 }) { AbstractNumberId = 0 },
+                new W.NumberingInstance(new W.AbstractNumId { Val = 0 }) { NumberID = 1 });
+            W.Paragraph Item(int level, string text) => new(new W.ParagraphProperties(new W.NumberingProperties(new W.NumberingLevelReference { Val = level }, new W.NumberingId { Val = 1 })), new W.Run(new W.Text(text)));
+            var image = main.AddImagePart(ImagePartType.Png);
+            image.FeedData(new MemoryStream(RtfTests.Png));
+            main.Document = new W.Document(new W.Body(Item(1, "a"), Item(0, "b"),
+                new W.Paragraph(new W.ParagraphProperties(new W.SectionProperties()), new W.Run(new W.Drawing(new A.Wordprocessing.Inline(new A.Graphic(new A.GraphicData(
+                    new A.Pictures.Picture(new A.Pictures.BlipFill(new A.Blip { Embed = main.GetIdOfPart(image) })))))))),
+                new W.Paragraph(new W.Run(new W.Text("after")))));
+        }
+
+        stream.Position = 0;
+        var snapshot = new DocxSerializer().DeserializeAsync(stream).Result;
+
+        var list = Assert.IsType<ListSnapshotNode>(RtfTests.Find(snapshot, TextDocumentNodeKind.List));
+        Assert.Equal((TextMarkerStyle.LowerRoman, "ab"), (list.ListFormatting.MarkerStyle!.Value, string.Concat(list.EnumerateDescendants().Where(n => n.Kind == TextDocumentNodeKind.Run).Select(snapshot.GetText))));
+        Assert.Equal(RtfTests.Png, Assert.IsType<ImageSnapshotNode>(RtfTests.Find(snapshot, TextDocumentNodeKind.Image)).ImageData.ToArray());
     }
 
     [Fact]
