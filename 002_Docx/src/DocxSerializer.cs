@@ -1155,7 +1155,7 @@ public sealed partial class DocxSerializer
         else
         {
             level.NumberingFormat = new NumberingFormat { Val = DocxFormattingHelpers.ToNumberFormat(definition.MarkerStyle) };
-            level.LevelText = new LevelText { Val = "%1." };
+            level.LevelText = new LevelText { Val = $"%{definition.Level + 1}." };
             level.StartNumberingValue = new StartNumberingValue
             {
                 Val = definition.StartIndex > 0 ? definition.StartIndex : 1

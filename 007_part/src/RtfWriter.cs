@@ -1602,9 +1602,9 @@ internal sealed partial class RtfWriter
             _writer.Write(@"{\list\listtemplateid");
             WriteInt(list.TemplateId);
 
-            foreach (var level in list.Levels)
+            for (var levelIndex = 0; levelIndex < list.Levels.Count; levelIndex++)
             {
-                WriteListLevel(level);
+                WriteListLevel(list.Levels[levelIndex], levelIndex);
             }
 
             _writer.Write(@"\listid");
@@ -1632,7 +1632,7 @@ internal sealed partial class RtfWriter
     /// bullet levels get a literal \leveltext character and an explicit symbol font. All other
     /// levels get a number placeholder with "." after it.
     /// </summary>
-    private void WriteListLevel(ListLevel level)
+    private void WriteListLevel(ListLevel level, int levelIndex)
     {
         _writer.Write(@"{\listlevel");
 
@@ -1665,7 +1665,7 @@ internal sealed partial class RtfWriter
         }
         else
         {
-            WriteNumberedListLevelText(level.MarkerStyle);
+            WriteNumberedListLevelText(level.MarkerStyle, levelIndex);
         }
 
         _writer.Write('}');
@@ -1698,7 +1698,7 @@ internal sealed partial class RtfWriter
         _ => "Symbol"
     };
 
-    private void WriteNumberedListLevelText(TextMarkerStyle marker)
+    private void WriteNumberedListLevelText(TextMarkerStyle marker, int levelIndex)
     {
         var suffix = marker switch
         {
@@ -1706,9 +1706,11 @@ internal sealed partial class RtfWriter
             TextMarkerStyle.LowerLatin or TextMarkerStyle.UpperLatin => ".",
             _ => "."
         };
-        // The \'02 prefix is the level-text length of two: the number placeholder \'00 for level
-        // 0, then the suffix. \levelnumbers records that the placeholder is at offset 1.
-        _writer.Write(@"{\leveltext\'02\'00");
+        // The \'02 prefix is the level-text length of two: the number placeholder of this level
+        // (\'00 for level 0, \'01 for level 1), then the suffix. \levelnumbers records that the
+        // placeholder is at offset 1.
+        _writer.Write(@"{\leveltext\'02\'0");
+        _writer.Write(levelIndex);
         _writer.Write(suffix);
         _writer.Write(@";}");
         _writer.Write(@"{\levelnumbers\'01;}");

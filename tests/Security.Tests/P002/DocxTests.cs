@@ -119,6 +119,12 @@ public class DocxTests
         var list = Assert.IsType<ListSnapshotNode>(RtfTests.Find(snapshot, TextDocumentNodeKind.List));
         Assert.Equal((TextMarkerStyle.LowerRoman, "ab"), (list.ListFormatting.MarkerStyle!.Value, string.Concat(list.EnumerateDescendants().Where(n => n.Kind == TextDocumentNodeKind.Run).Select(snapshot.GetText))));
         Assert.Equal(RtfTests.Png, Assert.IsType<ImageSnapshotNode>(RtfTests.Find(snapshot, TextDocumentNodeKind.Image)).ImageData.ToArray());
+
+        using var written = new MemoryStream();
+        new DocxSerializer().Write(snapshot, written);
+        using var reopened = WordprocessingDocument.Open(written, false);
+        var levels = reopened.MainDocumentPart!.NumberingDefinitionsPart!.Numbering!.Descendants<W.Level>();
+        Assert.Equal(new[] { "%1.", "%2." }, levels.Select(l => l.LevelText!.Val!.Value));
     }
 
     [Fact]
