@@ -249,9 +249,8 @@ public class CodabarSymbology : LinearBarcodeSymbologyBase {
 			instructions.Add(LinearBarcodeSymbologyInstruction.Space1);
 			instructions.Add(LinearBarcodeSymbologyInstruction.DelimiterEnd);
 
-			// The checksum covers only the data characters; the start and stop characters are not
-			// part of the sum.
-			var checkCharacter = GetChecksumCharacter(value);
+			// The checksum covers the start character, the data characters and the stop character.
+			var checkCharacter = GetChecksumCharacter($"{upperStartCharacter}{value}{upperStopCharacter}");
 			instructions.Add(LinearBarcodeSymbologyInstruction.ControlCharacterStart);
 			encoding.Value.AppendInstructions(instructions, checkCharacter);
 			instructions.Add(LinearBarcodeSymbologyInstruction.ControlCharacterEnd);
@@ -354,9 +353,7 @@ public class CodabarSymbology : LinearBarcodeSymbologyBase {
 		// either case, so start or stop letters inside the data are refused. Only A to D can be
 		// case-folded into a match, so lowercase input fails on its own for any other reason.
 		var invalidChar = value.FirstOrDefault(s => !encoding.Value.IsCharacterValid(char.ToUpperInvariant(s)));
-		// A NUL character would equal default and slip past this check; it is then rejected by the
-		// dictionary lookup when instructions are built.
-		if (invalidChar != default)
+		if (!value.All(s => encoding.Value.IsCharacterValid(char.ToUpperInvariant(s))))
 			return BarcodeValidationResult.Error(value, $"The {this.Name} symbology does not support encoding the character '{invalidChar}' (U+{(int)invalidChar:X4}).");
 
 		return BarcodeValidationResult.Success(value);
