@@ -717,7 +717,7 @@ public class Code128Symbology : LinearBarcodeSymbologyBase
 			case Code128CodeSet.B:
 				// Code Set B supports ASCII 32-127 (printable characters including lowercase)
 				var invalidB = value.FirstOrDefault(ch => !Code128EncodingTable.IsCodeBSupported(ch));
-				if (invalidB != default)
+				if (!value.All(Code128EncodingTable.IsCodeBSupported))
 					return BarcodeValidationResult.Error(value, $"The {this.Name} Code Set B does not support encoding the character '{invalidB}' (U+{(int)invalidB:X4}). Code Set B supports ASCII characters 32-127 (printable characters including lowercase).");
 				break;
 			case Code128CodeSet.C:
@@ -725,10 +725,7 @@ public class Code128Symbology : LinearBarcodeSymbologyBase
 				if ((value.Length % 2) != 0)
 					return BarcodeValidationResult.Error(value, $"The {this.Name} Code Set C requires an even number of digit characters. The value has {value.Length} character(s).");
 				var invalidC = value.FirstOrDefault(ch => !char.IsAsciiDigit(ch));
-				// Comparing with default works here because '\0' is not a digit and would be
-				// caught. However, a NUL returned by FirstOrDefault can't be told apart from "none
-				// found".
-				if (invalidC != default)
+				if (!value.All(char.IsAsciiDigit))
 					return BarcodeValidationResult.Error(value, $"The {this.Name} Code Set C only supports digit characters (0-9). Character '{invalidC}' (U+{(int)invalidC:X4}) is not supported.");
 				break;
 		}

@@ -311,12 +311,10 @@ public class Code39Symbology : LinearBarcodeSymbologyBase
 		// Both scans are needed: a source character missing from the map gives only a warning if
 		// preprocessing makes it encodable.
 		var firstUnsupportedCharInProcessedOutput = preprocessedValue.FirstOrDefault(ch => !MapAndEncodingLoader.Value.ContainsCharacter(ch));
-		// '\0' is the no-match result of FirstOrDefault, so a literal NUL in the input is not
-		// caught by these tests.
-		if (firstUnsupportedCharInSource != default)
+		if (!value.All(MapAndEncodingLoader.Value.ContainsCharacter))
 		{
 			// Is it not encodable even after preprocessing?
-			return firstUnsupportedCharInProcessedOutput != default
+			return !preprocessedValue.All(MapAndEncodingLoader.Value.ContainsCharacter)
 				? BarcodeValidationResult.Error(value,
 					$"The {Name} symbology does not support encoding the character '{firstUnsupportedCharInSource}' (U+{(int)firstUnsupportedCharInSource:X4}).")
 				: BarcodeValidationResult.Warning(preprocessedValue,
@@ -325,7 +323,7 @@ public class Code39Symbology : LinearBarcodeSymbologyBase
 
 		// Check for characters in the processed output not supported by the symbology
 		// THIS SHOULD NEVER HAPPEN!
-		if (firstUnsupportedCharInProcessedOutput != default)
+		if (!preprocessedValue.All(MapAndEncodingLoader.Value.ContainsCharacter))
 			return BarcodeValidationResult.Error(preprocessedValue,
 				$"The {Name} symbology does not support encoding the character '{firstUnsupportedCharInProcessedOutput}' (U+{(int)firstUnsupportedCharInProcessedOutput:X4}) that is present after preprocessing.");
 

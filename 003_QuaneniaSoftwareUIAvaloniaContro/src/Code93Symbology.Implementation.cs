@@ -352,13 +352,13 @@ public class Code93Symbology : LinearBarcodeSymbologyBase {
 		
 		// Raw text that only becomes valid after preprocessing, such as lowercase letters, yields
 		// a warning carrying the preprocessed value rather than an error.
-		if (invalidChar != default) {
-			if (invalidCharPreprocessed != default)  // Not supported even after preprocessing
+		if (!value.All(cache.Value.IsCharacterSupported)) {
+			if (!valuePreprocessed.All(cache.Value.IsCharacterSupported))  // Not supported even after preprocessing
 				return BarcodeValidationResult.Error(value, $"The {Name} symbology does not support encoding the character '{invalidChar}' (U+{(int)invalidChar:X4}).");
 			
 			return BarcodeValidationResult.Warning(valuePreprocessed, $"The {Name} symbology does not support encoding the character '{invalidChar}' (U+{(int)invalidChar:X4}) in its raw form, but it is encodable after preprocessing.");
 		}
-		else if (invalidCharPreprocessed != default)
+		else if (!valuePreprocessed.All(cache.Value.IsCharacterSupported))
 			return BarcodeValidationResult.Error(valuePreprocessed, $"The {Name} symbology does not support encoding the character '{invalidCharPreprocessed}' (U+{(int)invalidCharPreprocessed:X4}) that is present after preprocessing.");
 			
 		return BarcodeValidationResult.Success(valuePreprocessed);

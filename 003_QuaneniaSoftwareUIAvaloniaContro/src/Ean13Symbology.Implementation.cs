@@ -127,7 +127,7 @@ public class Ean13Symbology : EanUpcSymbologyBase {
 			return BarcodeValidationResult.Error(value, "Value cannot be null or empty.");
 		
 		var invalidChar = value.FirstOrDefault(ch => !char.IsAsciiDigit(ch));
-		if (invalidChar != default)
+		if (!value.All(char.IsAsciiDigit))
 			return BarcodeValidationResult.Error(value, $"The {Name} symbology only supports digits (0-9). The character '{invalidChar}' (U+{(int)invalidChar:X4}) is not supported.");
 		
 		// Length is checked only after the digit check, so the reported count is always a count of

@@ -180,10 +180,8 @@ public abstract class EanUpcSymbologyBase : LinearBarcodeSymbologyBase
 		if (string.IsNullOrEmpty(supplementValue))
 			return null;
 
-		// '\0' means no invalid character was found. An embedded NUL would not be reported here
-		// but fails no later check either.
 		var invalidCharacter = supplementValue.FirstOrDefault(ch => !char.IsAsciiDigit(ch));
-		if (invalidCharacter != '\0')
+		if (!supplementValue.All(char.IsAsciiDigit))
 			return $"The supplement value must contain only digits (0-9). The character '{invalidCharacter}' (U+{(int)invalidCharacter:X4}) is not supported.";
 		// Length is checked only after digits, so a non-digit is reported before a bad length.
 		if (supplementValue.Length is not 2 and not 5)

@@ -169,7 +169,7 @@ public class Interleaved2of5Symbology : LinearBarcodeSymbologyBase
 			return BarcodeValidationResult.Error(value, "Value cannot be null or empty.");
 
 		var invalidCharacter = value.FirstOrDefault(ch => !char.IsAsciiDigit(ch));
-		if (invalidCharacter != '\0')
+		if (!value.All(char.IsAsciiDigit))
 			return BarcodeValidationResult.Error(value, $"The {this.Name} symbology only supports digits (0-9). The character '{invalidCharacter}' (U+{(int)invalidCharacter:X4}) is not supported.");
 
 		// The checksum, if enabled, adds one digit, so parity is judged on the final count. For

@@ -67,10 +67,8 @@ public class Itf14Symbology : Interleaved2of5Symbology {
 			return BarcodeValidationResult.Error(value, $"The {this.Name} symbology requires checksum validation enabled.");
 		}
 
-		// FirstOrDefault returns the null character when every character is a digit, which the
-		// next check treats as no invalid character.
 		var invalidChar = value.FirstOrDefault(ch => !char.IsAsciiDigit(ch));
-		if (invalidChar != 0) {
+		if (!value.All(char.IsAsciiDigit)) {
 			return BarcodeValidationResult.Error(value, $"The {this.Name} symbology only supports digits (0-9). The character '{invalidChar}' (U+{(int)invalidChar:X4}) is not supported.");
 		}
 

@@ -151,7 +151,7 @@ public class UpcESymbology : EanUpcSymbologyBase {
 
 		// Only digits are accepted
 		var invalidChar = value.FirstOrDefault(ch => !char.IsAsciiDigit(ch));
-		if (invalidChar != '\0')
+		if (!value.All(char.IsAsciiDigit))
 			return BarcodeValidationResult.Error(value, $"The {this.Name} symbology only supports digits (0-9). The character '{invalidChar}' (U+{(int)invalidChar:X4}) is not supported.");
 
 		// Must be 6, 7, or 8 digits
