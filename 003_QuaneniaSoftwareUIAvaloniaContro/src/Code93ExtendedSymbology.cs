@@ -28,8 +28,9 @@ public class Code93ExtendedSymbology : Code93Symbology
 		var asciiToValueMap = new Dictionary<char, string>();
 
 		// Control characters - use the ($) shift character then a letter
-		for (var index = 0; index < 27; index++)
-			asciiToValueMap[(char)index] = $"{ShiftDollarCharacter}{(char)('A' + index)}";
+		for (var index = 1; index < 27; index++)
+			asciiToValueMap[(char)index] = $"{ShiftDollarCharacter}{(char)('A' + index - 1)}";
+		asciiToValueMap['\0'] = $"{ShiftPercentCharacter}U"; // NUL uses the (%) shift character
 
 		// Characters that map to standard Code 93 characters - encode directly
 		// Space, hyphen, period, solidus, and digits 0-9

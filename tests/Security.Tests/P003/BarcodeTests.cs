@@ -49,6 +49,12 @@ public class BarcodeTests
     public void Gs1ParserSplitsIdentifiers()
         => Assert.Equal(new GS1ApplicationIdentifierParser.AIData[] { new("01", "09521234543213"), new("17", "260315") }, GS1ApplicationIdentifierParser.ParseApplicationIdentifiers("(01)09521234543213(17)260315"));
 
+    [Theory]
+    [InlineData('\0', "\u0081U")]
+    [InlineData('\u001A', "\u0080Z")]
+    public void Code93ExtendedMapsControlCharacters(char ch, string expected)
+        => Assert.Equal(expected, ((Lazy<System.Collections.Generic.Dictionary<char, string>>)typeof(Code93ExtendedSymbology).GetField("AsciiToValueMapLoader", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!).Value[ch]);
+
     [Fact]
     public void MicroQrNumericSegment()
     {
