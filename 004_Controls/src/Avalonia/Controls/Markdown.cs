@@ -279,8 +279,10 @@ namespace Avalonia.Controls
             PrepareDocumentState();
 
             // Done after the session's document is installed; the Text change runs while
-            // _streamingSession is still null and only schedules a parse in the next measure.
+            // _streamingSession is still null, so the parse it schedules (and any already
+            // pending) is dropped here.
             ClearValue(TextProperty);
+            _bPendingParse = false;
 
             _streamingSession = new MarkdownStreamingSession(this, pipeline, document);
             AttachStreamingSession();
