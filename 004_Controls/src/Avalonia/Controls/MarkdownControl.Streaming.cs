@@ -43,6 +43,7 @@ public sealed partial class MarkdownStreamingSession : IDisposable, IAsyncDispos
     private int _generation;
     private TaskCompletionSource? _completionTcs;
     private CancellationTokenSource? _flushCancellation;
+    private (Task<FlushResult> Flush, int Generation, int TailOffset)? _inFlightFlush;
     /// <summary>
     /// Absolute offset in _pendingText where the text that produced _previousAst began. Its block
     /// spans are relative to this origin.
@@ -176,8 +177,8 @@ public sealed partial class MarkdownStreamingSession : IDisposable, IAsyncDispos
     }
 
     /// <summary>
-    /// Cancels any background flush before the final synchronous flush. The owner is notified only
-    /// after that flush.
+    /// Cancels a background flush that has not started; the final synchronous flush waits for one
+    /// that has and applies it first. The owner is notified only after that flush.
     /// </summary>
     public void Dispose()
     {
@@ -337,17 +338,18 @@ public sealed partial class MarkdownStreamingSession : IDisposable, IAsyncDispos
         _isFlushing = true;
 
         // Heavy lifting: parse + diff → off UI thread.
-        _ = Task.Run(
+        var flushTask = Task.Run(
             () =>
             {
                 ct.ThrowIfCancellationRequested();
-                var result = FlushStringOnBackground(
+                // Once parsing starts the previous AST may be spliced, so the result is always returned.
+                return FlushStringOnBackground(
                     currentText, previousAst, incremental,
                     pipeline, renderer);
-                ct.ThrowIfCancellationRequested();
-                return result;
             },
-            ct).ContinueWith(
+            ct);
+        _inFlightFlush = (flushTask, generation, tailOffset);
+        _ = flushTask.ContinueWith(
                 task =>
                 {
                     // Apply results on the UI thread.
@@ -363,8 +365,8 @@ public sealed partial class MarkdownStreamingSession : IDisposable, IAsyncDispos
         // Cleared before the generation check, so a superseded result still unblocks the timer.
         _isFlushing = false;
 
-        // FlushPendingSynchronously also bumps the generation, so ticks started before it are
-        // discarded.
+        // FlushPendingSynchronously also bumps the generation after applying an in-flight result
+        // itself, so the copy posted for it is discarded.
         if (generation != _generation)
             return; // superseded by a newer flush
 
@@ -397,6 +399,18 @@ public sealed partial class MarkdownStreamingSession : IDisposable, IAsyncDispos
 
     private void FlushPendingSynchronously()
     {
+        // A background flush shares the previous AST and renderer, so it is finished and applied first.
+        if (_isFlushing && _inFlightFlush is { } inFlight)
+        {
+            try { inFlight.Flush.Wait(); } catch (AggregateException) { }
+            if (inFlight.Flush.Status == TaskStatus.RanToCompletion)
+                ApplyResult(inFlight.Flush, inFlight.Generation, inFlight.TailOffset);
+            else
+                lock (_lock) { _hasPendingText = true; }
+            _isFlushing = false;
+            _generation++;
+        }
+
         string textToParse;
         bool isIncremental;
         int tailOffset;
@@ -418,11 +432,11 @@ public sealed partial class MarkdownStreamingSession : IDisposable, IAsyncDispos
         _flushCancellation?.Cancel();
         _flushCancellation?.Dispose();
         _flushCancellation = null;
-        // Any tick still running is discarded by the generation bump that follows.
+        // No tick is still running here; one in flight was waited for above.
         _isFlushing = false;
 
-        // Synchronous flush: bump the generation so that any timer tick which
-        // was in flight when Complete/Dispose ran cannot apply its result.
+        // Synchronous flush: bump the generation so that a result a timer tick
+        // has already posted is not applied again.
         _generation++;
 
         var result = FlushStringOnBackground(
