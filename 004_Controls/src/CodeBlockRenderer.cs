@@ -35,7 +35,11 @@ internal sealed class CodeBlockRenderer : NodeRenderer<CodeBlock>
             return;
 
         var slices = lines.Lines;
-        ref var first = ref slices![0].Slice;
+        // Skips leading empty lines, whose Start is greater than End.
+        var startIndex = 0;
+        while( startIndex < lines.Count - 1 && slices![startIndex].Slice.Start > slices[startIndex].Slice.End )
+            startIndex++;
+        ref var first = ref slices![startIndex].Slice;
 
         // Bail early if there's nothing to render
         if( first.Text is null || first.Start > first.End )
@@ -43,21 +47,28 @@ internal sealed class CodeBlockRenderer : NodeRenderer<CodeBlock>
 
         // Markdig preserves whitespace, but trims the end, so we know the last
         // non-empty line is the end of the text.
-        var end = first.End;
+        var endIndex = startIndex;
         // Walks back from the last line to skip trailing empty lines, whose Start is greater than
         // End.
-        for( var i = lines.Count - 1; i >= 1; i-- )
+        for( var i = lines.Count - 1; i > startIndex; i-- )
         {
             ref var line = ref slices[i].Slice;
             if( line.Start <= line.End )
             {
-                end = line.End;
+                endIndex = i;
                 break;
             }
         }
 
-        // Append the whole block in one go
-        builder.AddText( first.Text.AsMemory( first.Start,end - first.Start + 1 ) );
+        // Append the block line by line
+        for( var i = startIndex; i <= endIndex; i++ )
+        {
+            if( i > startIndex )
+                builder.AddText( "\n".AsMemory() );
+            ref var line = ref slices[i].Slice;
+            if( line.Start <= line.End )
+                builder.AddText( line.Text.AsMemory( line.Start,line.End - line.Start + 1 ) );
+        }
     }
 
     private static string? GetCustomFenceLanguage( IFencedBlock fenced,FencedCodeBlockParser parser )

@@ -77,6 +77,16 @@ public class MarkdownTests
         Assert.Equal("var x = 1;", snapshot.GetText(code));
     }
 
+    [Theory]
+    [InlineData("```\n\nvar x = 1;\n```\n", "var x = 1;")]
+    [InlineData("> ```\n> a\n> b\n> ```\n", "a\nb")]
+    [InlineData("- x\n\n\t\ta\n\t\tb\n", "  a\n  b")]
+    public void CodeBlockTextSkipsLeadingBlankLinesAndLineMarkers(string markdown, string text)
+    {
+        var snapshot = Parse(markdown);
+        Assert.Equal(text, snapshot.GetText(Assert.Single(Nodes(snapshot, "MarkdownCodeBlock"))));
+    }
+
     [Fact]
     public void AlertBlockGetsItsKindAsTitle()
     {
