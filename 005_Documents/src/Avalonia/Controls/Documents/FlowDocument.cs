@@ -436,10 +436,10 @@ namespace Avalonia.Controls.Documents
                 throw new ArgumentNullException(nameof(serializer));
             }
 
-            // With ConfigureAwait(false), FromSnapshot may run off the caller's synchronization
+            // With ConfigureAwait(true), FromSnapshot runs on the caller's synchronization
             // context.
             var snapshot = await serializer.DeserializeAsync(stream, cancellationToken)
-                .ConfigureAwait(false);
+                .ConfigureAwait(true);
 
             return FromSnapshot(snapshot);
         }
