@@ -272,6 +272,8 @@ public sealed class FlowDocumentBuilder
         _document.Blocks.Add(_currentTable);
         _currentRowGroup = new TableRowGroup();
         _currentTable.RowGroups.Add(_currentRowGroup);
+        _currentRow = null;
+        _currentCell = null;
         _currentParagraph = null;
         return this;
     }
