@@ -958,7 +958,11 @@ public class ParagraphNode : DocumentNode
             return null;
         }
 
-        var hit = _textLayout.HitTestPoint(p);
+        var localPoint = new Point(
+            p.X - BorderThickness.Left - Padding.Left,
+            p.Y - BorderThickness.Top - Padding.Top);
+
+        var hit = _textLayout.HitTestPoint(localPoint);
         var index = hit.TextPosition;
 
         // A hit at or past the end of the content has no character under it, so no inline is
