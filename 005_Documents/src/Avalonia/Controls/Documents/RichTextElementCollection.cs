@@ -177,11 +177,12 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
 
         ValidateChild(item);
 
-        // An element already in this same document skips node creation and removal, and is only
-        // reparented logically. Any other attached element is first cut out of its old document.
+        // An element already under this host's node in this same document skips node creation and
+        // removal, and is only reparented logically. Any other attached element is first cut out of its old position.
         var isAlreadyInCurrentDocument = item is RichTextElement { IsAttachedToDocument: true, TextDocument: { } itemDoc }
             && _elementHost?.IsAttachedToDocument == true
-            && itemDoc == _elementHost.TextDocument;
+            && itemDoc == _elementHost.TextDocument
+            && item.Node?.Parent == _elementHost.TextElementNode;
 
         // Migration must run before the logical add: it removes the old node and detaches the
         // element from a previous orphan collection, so the element never ends up with two owners.
@@ -304,7 +305,8 @@ public class RichTextElementCollection<T> : IList<T>, IReadOnlyList<T>, ElementO
 
         var isAlreadyInCurrentDocument = item is RichTextElement { IsAttachedToDocument: true, TextDocument: { } itemDoc }
             && _elementHost?.IsAttachedToDocument == true
-            && itemDoc == _elementHost.TextDocument;
+            && itemDoc == _elementHost.TextDocument
+            && item.Node?.Parent == _elementHost.TextElementNode;
 
         MigrateTreeParent(item, isAlreadyInCurrentDocument);
         RemoveFromPreviousLogicalParent(item);
