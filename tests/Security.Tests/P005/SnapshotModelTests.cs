@@ -38,6 +38,32 @@ public class SnapshotModelTests
     }
 
     [Fact]
+    public void TableInListItemKeepsItsCellText()
+    {
+        var snapshot = DocumentSnapshotBuilder.Create()
+            .StartList().AddListItem("item")
+            .StartTable().StartTableRow().StartTableCell().AddText("cell").EndTable()
+            .EndList().Build();
+
+        var item = snapshot.EnumerateNodes(n => n.Kind == TextDocumentNodeKind.ListItem).Single();
+        Assert.Equal(new[] { TextDocumentNodeKind.Paragraph, TextDocumentNodeKind.Table }, item.Children.Select(c => c.Kind));
+        Assert.Equal("cell", snapshot.GetText(snapshot.EnumerateNodes(n => n.Kind == TextDocumentNodeKind.TableCell).Single()));
+    }
+
+    // Build closes what is still open from the inside out: the list in the cell, the table, the section.
+    [Fact]
+    public void BuildClosesOpenBlocksInTheirContainers()
+    {
+        var snapshot = DocumentSnapshotBuilder.Create()
+            .StartSection().StartTable().StartTableRow().StartTableCell().StartList().AddListItem("x").Build();
+
+        var section = Assert.Single(snapshot.Root.Children);
+        Assert.Equal(TextDocumentNodeKind.Table, Assert.Single(section.Children).Kind);
+        var cell = snapshot.EnumerateNodes(n => n.Kind == TextDocumentNodeKind.TableCell).Single();
+        Assert.Equal(TextDocumentNodeKind.List, Assert.Single(cell.Children).Kind);
+    }
+
+    [Fact]
     public void ReaderReadsElementsAndAttributes()
     {
         const string xaml = """

@@ -62,6 +62,10 @@ public sealed class DocumentSnapshotBuilder
     private NodeBuilder _tableRowGroup;
     private NodeBuilder _currentRow;
     private NodeBuilder _currentCell;
+    // List item that was open when the current table started; restored when the table ends.
+    private NodeBuilder _tableOuterListItem;
+    // Number of lists open when the current table started; lists above it are inside the table.
+    private int _tableListDepth;
 
     private DocumentSnapshotBuilder()
     {
@@ -726,6 +730,9 @@ public sealed class DocumentSnapshotBuilder
         }
 
         _tableNode = new NodeBuilder(TextDocumentNodeKind.Table, _charLength);
+        _tableOuterListItem = _currentListItem;
+        _tableListDepth = _listStack.Count;
+        _currentListItem = null;
         return this;
     }
 
@@ -1125,6 +1132,11 @@ public sealed class DocumentSnapshotBuilder
     public DocumentSnapshotBuilder EndTable()
     {
         EndParagraphInternal();
+        if (_tableNode is not null)
+        {
+            _currentListItem = _tableOuterListItem;
+            _tableOuterListItem = null;
+        }
 
         if (_deferTableRowGroup)
         {
@@ -1200,6 +1212,15 @@ public sealed class DocumentSnapshotBuilder
     public DocumentSnapshot Build()
     {
         EndParagraphInternal();
+
+        // Close the lists inside an open table, the table, then any other open lists.
+        if (_tableNode is not null)
+        {
+            while (_listStack.Count > _tableListDepth) EndList();
+            EndTable();
+        }
+        while (_listStack.Count > 0) EndList();
+
         PopContainer();
 
         // Close any remaining container nodes (unclosed sections, etc.)
@@ -1208,10 +1229,6 @@ public sealed class DocumentSnapshotBuilder
             _sectionNode = _containerStack.Pop();
             PopContainer();
         }
-
-        // Close any open table, then any open lists.
-        if (_tableNode is not null) EndTable();
-        while (_listStack.Count > 0) EndList();
 
         var rootSnapshot = _root.CreateNode();
         if (_pendingDocumentMetadata is not null)
