@@ -750,14 +750,14 @@ namespace Avalonia.Controls.Documents.TextModel
             int itemIndex = listItemNode.GetIndexInParent();
             int childCount = listNode.ChildNodes.Count;
 
-            // The marker style is looked up only when the item is in the middle of the list. Only
+            // The marker style is looked up only when the item is not the last in the list. Only
             // then does a tail list have to be rebuilt, and this keeps its style. It falls back to
             // the snapshot, and then to Disc.
             bool isFirst = itemIndex == 0;
             bool isLast = itemIndex == childCount - 1;
             global::Avalonia.Controls.Documents.Primitives.DocumentNodes.TextMarkerStyle? markerStyle = null;
 
-            if (!isFirst && !isLast)
+            if (!isLast)
             {
                 markerStyle = (listNode.Element as List)?.MarkerStyle;
                 if (!markerStyle.HasValue)
