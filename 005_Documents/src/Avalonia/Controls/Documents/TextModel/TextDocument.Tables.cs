@@ -228,11 +228,11 @@ namespace Avalonia.Controls.Documents.TextModel
 
                         // The new cell copies the cell to its left; in column 0 it copies the
                         // current first cell, and an empty row gets default formatting.
-                        var templateIndex = columnIndex > 0
-                            ? columnIndex - 1
+                        var templateIndex = insertIndex > 0
+                            ? insertIndex - 1
                             : (rowNode.ChildNodes.Count > 0 ? 0 : -1);
-                        // templateIndex can be columnIndex - 1 past the end of a shorter row, so
-                        // the index is not bounded here.
+                        // templateIndex follows insertIndex, so in a shorter row it is the row's
+                        // last cell.
                         var formatting = templateIndex >= 0
                             ? GetCellFormatting(rowNode.ChildNodes[templateIndex])
                             : BlockFormatting.Default;
@@ -417,7 +417,7 @@ namespace Avalonia.Controls.Documents.TextModel
             ValidateOffset(offset);
             // Typing into a block container with no children first creates a paragraph, and then a
             // run via GetEditableNode, so the text always lands in an editable leaf.
-            atNode = EnsureParagraph(atNode, offset);
+            atNode = EnsureParagraph(atNode ?? GetLeafAtOffset(offset), offset);
             var insertedLength = text.Length;
             var changeType = DocumentChangeKind.Insert;
             // Changing is raised before the text store changes, so handlers still see the old
