@@ -26,6 +26,9 @@ internal class ListMarkerNode : StackLayoutNode
     private int _lastItemRank = -1;
     private double _lastMarkerFontSize = double.NaN;
     private FontFamily? _lastMarkerFontFamily;
+    private IBrush? _lastMarkerForeground;
+    private FontWeight _lastMarkerFontWeight;
+    private FontStyle _lastMarkerFontStyle;
     private double _measuredContentWidth;
     /// <summary>
     /// Initializes a new instance of the <see cref="ListMarkerNode"/> class.
@@ -339,7 +342,10 @@ internal class ListMarkerNode : StackLayoutNode
             _lastGlobalItemIndex != globalItemIndex ||
             _lastItemRank != nestingLevel ||
             _lastMarkerFontSize != markerFontSize ||
-            !Equals(_lastMarkerFontFamily, markerFontFamily))
+            !Equals(_lastMarkerFontFamily, markerFontFamily) ||
+            !Equals(_lastMarkerForeground, markerSource.Foreground) ||
+            _lastMarkerFontWeight != markerSource.FontWeight ||
+            _lastMarkerFontStyle != markerSource.FontStyle)
         {
             if (MarkerStyleHelper.IsShapeMarker(markerStyle))
             {
@@ -384,6 +390,9 @@ internal class ListMarkerNode : StackLayoutNode
             _lastItemRank = nestingLevel;
             _lastMarkerFontSize = markerFontSize;
             _lastMarkerFontFamily = markerFontFamily;
+            _lastMarkerForeground = markerSource.Foreground;
+            _lastMarkerFontWeight = markerSource.FontWeight;
+            _lastMarkerFontStyle = markerSource.FontStyle;
         }
 
         // The marker is measured unconstrained so it never wraps. Its DesiredSize then drives
@@ -404,6 +413,7 @@ internal class ListMarkerNode : StackLayoutNode
         _lastItemRank = -1;
         _lastMarkerFontSize = double.NaN;
         _lastMarkerFontFamily = null;
+        _lastMarkerForeground = null;
     }
 }
 
