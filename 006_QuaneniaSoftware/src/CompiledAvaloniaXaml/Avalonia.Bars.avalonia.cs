@@ -438,7 +438,7 @@ namespace CompiledAvaloniaXaml
                 context.PushParent(parent__46);
                 // Pressed sits inside the accented-border style and is added after hover. A
                 // pressed item that is also hovered therefore shows the pressed brush.
-                parent__46.Selector = global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting(global::Avalonia.Styling.Selectors.Nesting(default(global::Avalonia.Styling.Selector))), ":pressed");
+                parent__46.Selector = global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting(default(global::Avalonia.Styling.Selector)), ":pressed");
                 var parent__255 = parent__46;
                 global::Avalonia.Styling.Style obj954 = new global::Avalonia.Styling.Style();
                 parent__46 = obj954;
