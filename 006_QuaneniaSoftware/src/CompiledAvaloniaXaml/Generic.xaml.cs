@@ -163,7 +163,7 @@ namespace CompiledAvaloniaXaml
                     // Contextual headers keep a foreground set elsewhere, and disabled headers
                     // fall through to the :disabled style below, so these two foreground styles
                     // never compete.
-                    objectStyle.Selector = (global::Avalonia.Styling.Selectors.Not(global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting((global::Avalonia.Styling.Selector)null), ":contextual"), global::Avalonia.Styling.Selectors.Class((global::Avalonia.Styling.Selector)null, ":disabled"))) as global::Avalonia.Styling.Selector;
+                    objectStyle.Selector = (global::Avalonia.Styling.Selectors.Not(global::Avalonia.Styling.Selectors.Not(global::Avalonia.Styling.Selectors.Nesting((global::Avalonia.Styling.Selector)null), global::Avalonia.Styling.Selectors.Class((global::Avalonia.Styling.Selector)null, ":contextual")), global::Avalonia.Styling.Selectors.Class((global::Avalonia.Styling.Selector)null, ":disabled"))) as global::Avalonia.Styling.Selector;
                     global::Avalonia.Styling.Style style5 = objectStyle;
                     global::Avalonia.Styling.Setter setter7;
                     global::Avalonia.Styling.Setter objectSetter3;
