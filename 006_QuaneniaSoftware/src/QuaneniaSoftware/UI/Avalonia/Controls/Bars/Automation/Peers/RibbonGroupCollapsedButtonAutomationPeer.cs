@@ -65,8 +65,8 @@ public class RibbonGroupCollapsedButtonAutomationPeer : BarButtonAutomationPeer
 					}
 				}
 
-				// Children are pushed in order, so they are popped in reverse visual order.
-				foreach (var child in visual.GetVisualChildren()) {
+				// Children are pushed in reverse, so they are popped in visual order.
+				foreach (var child in visual.GetVisualChildren().Reverse()) {
 					if (child is not null) {
 						stackVisual.Push(child);
 					}
