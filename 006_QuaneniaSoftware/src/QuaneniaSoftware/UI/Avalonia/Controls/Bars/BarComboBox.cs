@@ -786,7 +786,7 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 		this.HighlightItem(null);
 
 		// Notify automation of the expand/collapse state once loaded
-		Dispatcher.UIThread.Invoke(() =>
+		Dispatcher.UIThread.Post(() =>
 		{
 			((ControlAutomationPeer.FromElement(this) as BarComboBoxAutomationPeer))?.RaiseExpandCollapseStatePropertyChangedAutomationEvent(this.IsPopupOpen);
 		}, DispatcherPriority.Loaded);
