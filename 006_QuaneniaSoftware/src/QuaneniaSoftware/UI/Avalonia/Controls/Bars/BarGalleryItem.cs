@@ -533,7 +533,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 		protected override void OnPointerPressed(PointerPressedEventArgs e) {
 			// A press only counts inside a gallery, since invocation needs the parent gallery to
 			// raise the item click.
-			if (!e.Handled && ParentItemsControl is not null) {
+			if (!e.Handled && ParentItemsControl is not null && e.GetCurrentPoint(this).Properties.IsLeftButtonPressed) {
 				IsPressed = true;
 				e.Handled = true;
 			}
