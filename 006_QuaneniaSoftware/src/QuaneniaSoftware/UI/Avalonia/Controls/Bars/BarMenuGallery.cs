@@ -255,6 +255,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 					value = new GroupItemUnionEnumerable(cv);
 				}
 			}
+			else if (value is ICollectionView plainView &&
+			         Equals(plainView.Filter, new Predicate<object?>(this.GroupFilter)))
+			{
+				// A category filter installed here earlier is removed once categorizing stops
+				plainView.Filter = null;
+			}
 
 			// This runs after the filter is assigned, because IsFiltering reads HasFilter from the
 			// view.
