@@ -141,8 +141,7 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 
 		// Override metadata
 		InputElement.IsEnabledProperty.OverrideMetadata<BarTextBox>(new StyledPropertyMetadata<bool>(true, coerce: OnIsEnabledCoerced));
-		// VariantSize is not a coercion trigger here, so a VariantSize change alone does not
-		// re-run this coercion.
+		// A VariantSize change re-runs this coercion through BarControlService's VariantSize handler.
 		Visual.IsVisibleProperty.OverrideMetadata<BarTextBox>(new StyledPropertyMetadata<bool>(true, coerce: OnIsVisibleCoerced));
 
 		// Register property change handlers
