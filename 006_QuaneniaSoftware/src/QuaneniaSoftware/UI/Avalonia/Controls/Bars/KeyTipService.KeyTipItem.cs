@@ -163,7 +163,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
                     this.keyTipVisual.Measure(new(double.PositiveInfinity, double.PositiveInfinity));
 
                     // Calculate alignment point in relation to element
-                    var elementSize = this.invokingElement.Bounds.Size;
+                    var elementSize = (keyTipOpeningEventArgs.PlacementTarget ?? this.invokingElement).Bounds.Size;
                     var keyTipSize = this.keyTipVisual.DesiredSize;
 
                     double relativeLeft;
