@@ -129,7 +129,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 							// Content hosted by a ContentPresenter resolves through the
 							// presenter's logical parent, not its visual one.
 							obj = contentPresenter.Parent as Visual;
-							break;
+							continue;
 						}
 						default:
 						{
@@ -141,8 +141,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 					}
 				}
 				
-				// After the ContentPresenter jump this moves one level further up, so the
-				// presenter's parent itself is never tested.
+				// The ContentPresenter jump skips this step, so the presenter's parent itself
+				// is tested on the next pass.
 				obj = obj?.GetVisualParent();
 			}
 			return null;
