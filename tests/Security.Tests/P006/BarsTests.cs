@@ -6,6 +6,7 @@ using System.Reflection;
 using Avalonia;
 using Avalonia.Automation.Peers;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Layout;
@@ -13,6 +14,7 @@ using Avalonia.Media;
 using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
+using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using Xunit;
 
 namespace Security.Tests.P006;
@@ -145,6 +147,16 @@ public class BarsTests
         Assert.True(size.Width <= width);
     }
 
+    // A spacer in a tool bar measured where the width is unlimited, as in a horizontal StackPanel, leaves the size finite.
+    [AvaloniaFact]
+    public void ToolBarSpacerInUnlimitedWidth()
+    {
+        var toolBar = new ToolBarItems { ItemsPanel = new FuncTemplate<Panel?>(() => new StandaloneToolBarPanel()) };
+        toolBar.Items.Add(new BarSeparator { StandaloneToolBarSeparatorMode = StandaloneToolBarSeparatorMode.Spacer });
+        new Window { Content = new StackPanel { Orientation = Orientation.Horizontal, Children = { toolBar } } }.Show();
+        Assert.True(double.IsFinite(toolBar.DesiredSize.Width));
+    }
+
     private sealed class Item(string key) : IVariantSizeItem
     {
         public string Key => key;
@@ -164,5 +176,17 @@ public class BarsTests
         public IEnumerable<IVariantSizeItem> Items => items;
         public IEnumerable<IVariant>? Variants { get; set; }
         public Size ApplyVariantSizing(Size availableSize) => default;
+    }
+
+    // Hosts the standalone tool bar's panel; the tool bar itself stops at the licence check.
+    private sealed class ToolBarItems : ItemsControl, IOverflowingBarItemsControl
+    {
+        protected override Type StyleKeyOverride => typeof(ItemsControl);
+        public bool CanOverflow => true;
+        public bool IsOverflowed => false;
+        public double ItemSpacing => 2;
+        public Orientation Orientation => Orientation.Horizontal;
+        public Panel? ItemsHostPanel => ItemsPanelRoot;
+        public Panel? OverflowPanel { get; } = new StackPanel();
     }
 }

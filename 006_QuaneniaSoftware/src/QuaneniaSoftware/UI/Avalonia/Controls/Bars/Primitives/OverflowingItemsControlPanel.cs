@@ -321,7 +321,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
                     else
                     {
                         // If overflow is not required and we fully fit, divide the extra space and add it to the desired separator size
-                        var availableSpace = Math.Floor((maximumExtent - currentExtent).ClampToNonnegative() / spacerSeparators.Count); // Floor prevents overflow caused by rounding
+                        var availableSpace = double.IsInfinity(maximumExtent) ? 0d : Math.Floor((maximumExtent - currentExtent).ClampToNonnegative() / spacerSeparators.Count); // Floor prevents overflow caused by rounding
                         this.spacerSeparatorMaximumWidth = spacerSeparatorSize + availableSpace;
                     }
 
@@ -330,7 +330,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
                         barSeparator.SetIsSpacer(!includeOverflowSpacing);
 
                     // Only return the fitted size when spacers aren't being trimmed
-                    if (includeOverflowSpacing == false)
+                    if (includeOverflowSpacing == false && !double.IsInfinity(maximumExtent))
                     {
                         // When spacers expand, the panel claims the whole available extent. This
                         // relies on that extent being finite.
