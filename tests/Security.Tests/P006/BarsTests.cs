@@ -6,6 +6,7 @@ using System.Reflection;
 using Avalonia;
 using Avalonia.Automation.Peers;
 using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Templates;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
@@ -15,6 +16,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
+using QuaneniaSoftware.UI.Avalonia.Data;
 using Xunit;
 
 namespace Security.Tests.P006;
@@ -50,6 +52,17 @@ public class BarsTests
         item.TogglePinCommand.Execute(null);
         Assert.True(item.IsPinned);
         Assert.IsType<RecentDocumentItemAutomationPeer>(ControlAutomationPeer.CreatePeerForElement(item));
+    }
+
+    // Items written inline go into the control's grouped view once its template applies.
+    [AvaloniaFact]
+    public void RecentDocumentControlTakesInlineItems()
+    {
+        var control = new RecentDocumentControl { Template = new FuncControlTemplate((_, _) => new ItemsPresenter()) };
+        var item = new RecentDocumentItem { Location = new Uri("file:///tmp/report.docx") };
+        control.Items.Add(item);
+        control.ApplyTemplate();
+        Assert.Same(item, Assert.Single(Assert.Single(control.ItemsSource!.Cast<CollectionViewGroup>()).Items));
     }
 
     // Job: screen tips. A header alone becomes the content; nothing to show gives no screen tip.

@@ -112,9 +112,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 		/// </summary>
 		public RecentDocumentControl() {
 			// This runs in the constructor so that a view exists before the template is applied.
-			// OnApplyTemplate calls InitializeItems again, and that call takes the refresh branch
-			// when ItemsSource is still the view.
-			this.InitializeItems();
+			// ItemsSource is left unset here so inline items can still be added; OnApplyTemplate
+			// calls InitializeItems, which builds the view and assigns ItemsSource.
+			this._collectionView = this.CreateCollectionView(this.Items);
 		}
 
 		/// <summary>
@@ -253,8 +253,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 				_collectionView.Refresh();
 			} else {
 				// ItemsSource takes precedence; the inline Items collection is the source only
-				// when no ItemsSource is set.
-				this._collectionView = this.CreateCollectionView(this.ItemsSource ?? this.Items);
+				// when no ItemsSource is set, and its items are then moved into the view.
+				IEnumerable source = this.ItemsSource;
+				if (source == null) {
+					source = this.Items.Cast<object>().ToList();
+					this.Items.Clear();
+				}
+				this._collectionView = this.CreateCollectionView(source);
 			}
 			// Grouping swaps ItemsSource between the view's Groups and the flat view. Both come
 			// from the same view, so toggling AllowGrouping keeps the sorting and the MaxItemCount
