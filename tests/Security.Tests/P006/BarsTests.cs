@@ -52,6 +52,8 @@ public class BarsTests
         item.TogglePinCommand.Execute(null);
         Assert.True(item.IsPinned);
         Assert.IsType<RecentDocumentItemAutomationPeer>(ControlAutomationPeer.CreatePeerForElement(item));
+        item.Location = new Uri("file:///tmp/plan.txt");
+        Assert.Equal("plan.txt", item.DocumentName);
     }
 
     // Items written inline go into the control's grouped view once its template applies.

@@ -31,9 +31,9 @@ public class RecentDocumentItem : Button
 	/// <value>The identifier for the <see cref="DocumentName"/> property.</value>
 	public static readonly StyledProperty<string?> DocumentNameProperty = AvaloniaProperty.Register<RecentDocumentItem, string?>(nameof(DocumentName), coerce: (obj, b) => {
 		// The fallback name is only computed while no explicit DocumentName is set; an explicit
-		// value always wins. Because this reads the current value inside its own coercion,
+		// value always wins. Because this checks the proposed value rather than the coerced one,
 		// clearing DocumentName back to null is what lets the Location-derived name reappear.
-		if (obj is RecentDocumentItem instance && (instance.DocumentName is null)) {
+		if (obj is RecentDocumentItem instance && (b is null)) {
 			var uri = instance.Location;
 			if (uri is not null) {
 				try {
