@@ -988,6 +988,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 				case NotifyCollectionChangedAction.Replace:
 				case NotifyCollectionChangedAction.Reset:
 					EnsureTabSelected();
+					UpdateTabItems();
 					break;
 			}
 		}
