@@ -162,6 +162,8 @@ public class RibbonBackstage : TabControl, ICustomKeyboardNavigation
 
 	internal void CloseInternal(bool removeFromVisualTree = false)
 	{
+		_isPendingOpen = false;
+
 		if (_overlayHost != null)
 		{
 			// Only a value this class set is cleared, so an IsAnimationEnabled value set by anyone
