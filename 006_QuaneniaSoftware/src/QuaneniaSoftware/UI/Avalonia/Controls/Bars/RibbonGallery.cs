@@ -704,18 +704,18 @@ public class RibbonGallery : BarMenuGalleryHostBase, IOrientedElement, IVariantS
 	internal Boolean IsPopupOpen {
 		get => (this.CollapsedButton?.IsOpen ?? false) || (this.MoreButton?.IsOpen ?? false);
 		set {
-			// The popup toggled is the one whose button is visible. The collapsed button is
+			// The popup opened or closed is the one whose button is visible. The collapsed button is
 			// checked first. When neither button is visible, the setter does nothing.
 			if (this.CollapsedButton?.IsVisible == true) {
-				if (this.CollapsedButton.IsOpen)
+				if (this.CollapsedButton.IsOpen && !value)
 					this.CollapsedButton.Close();
-				else
+				else if (!this.CollapsedButton.IsOpen && value)
 					this.CollapsedButton.Open();
 			}
 			else if (this.MoreButton?.IsVisible == true) {
-				if (this.MoreButton.IsOpen)
+				if (this.MoreButton.IsOpen && !value)
 					this.MoreButton.Close();
-				else
+				else if (!this.MoreButton.IsOpen && value)
 					this.MoreButton.Open();
 			}
 		}
