@@ -585,6 +585,7 @@ public class RibbonGroup : ItemsControl, ISubContainerVariantSizeItem, IVariantS
     private static void OnLayoutModeChanged(RibbonGroup sender, AvaloniaPropertyChangedEventArgs e) {
         sender.UpdateLayoutOrientation();
         sender.UpdateVariantSizePseudoClasses();
+        sender.CoerceValue(IsVisibleProperty);
     }
 
     private void OnVariantSizeChanged(AvaloniaPropertyChangedEventArgs e) {
