@@ -248,7 +248,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 		}
 
 		/// <summary>
-		/// Coerces the value of the <see cref="Visual.IsVisible"/> property to the visibility of the contextual tab group, if any.
+		/// Coerces the value of the <see cref="Visual.IsVisible"/> property to <c>false</c> when the contextual tab group, if any, is hidden.
 		/// </summary>
 		/// <param name="obj">The object whose value is coerced.</param>
 		/// <param name="value">The value to coerce.</param>
@@ -256,7 +256,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 		private static bool CoerceIsVisible(AvaloniaObject obj, bool value) {
 			// A contextual group that is not a Visual leaves the requested value unchanged.
 			if (obj is RibbonTabItem tabItem && tabItem.ContextualTabGroup is Visual contextualTabGroup)
-				return contextualTabGroup.IsVisible;
+				return value && contextualTabGroup.IsVisible;
 
 			return value;
 		}
