@@ -267,7 +267,8 @@ internal sealed class RtfParser
       this.CommitListOverride();
     else if (destination == "fldinst" && this.groupDepth == this.fieldInstructionDepth - 1)
     {
-      this.hyperlinkTarget = RtfParser.ExtractHyperlinkTarget(this.fieldInstructionBuffer.ToString());
+      if (!this.inHyperlinkResult)
+        this.hyperlinkTarget = RtfParser.ExtractHyperlinkTarget(this.fieldInstructionBuffer.ToString());
       this.fieldInstructionBuffer.Clear();
       this.fieldInstructionDepth = -1;
     }
@@ -283,13 +284,8 @@ internal sealed class RtfParser
       this.ApplySectionDescriptor();
     else if (destination == "pict" && this.groupDepth < this.pictureDepth)
       this.EndPicture();
-    // A field result may also end at an enclosing group when its own group was never closed with
-    // the destination name; the depth check below finishes the hyperlink in that case.
-    if (destination == "fldrslt")
-    {
-      this.CompleteHyperlink();
-      this.fieldResultDepth = -1;
-    }
+    // A link result ends when the group that entered it closes, or at an enclosing group when its
+    // own group was never closed; nested groups and fields inside it do not end it.
     if (!this.inHyperlinkResult || this.fieldResultDepth < 0 || this.groupDepth >= this.fieldResultDepth)
       return;
     this.CompleteHyperlink();
@@ -302,6 +298,8 @@ internal sealed class RtfParser
   /// </summary>
   private void HandleControlWord(string word, int? parameter)
   {
+    if (this.groupStack.Count > 0 && this.groupStack.Peek().SkipDestination)
+      return;
     if (this.TryEnterDestination(word) || this.state.SkipDestination)
       return;
     if (!string.IsNullOrEmpty(this.state.Destination) && this.state.Destination != "fldrslt")
@@ -891,9 +889,13 @@ internal sealed class RtfParser
         return true;
       case "fldrslt":
         this.state.Destination = "fldrslt";
-        this.inHyperlinkResult = true;
-        this.hyperlinkInlines = new List<InlineDraft>(4);
-        this.fieldResultDepth = this.groupDepth;
+        // Only a hyperlink's result is collected; other field results are read as body text.
+        if (!this.inHyperlinkResult && !string.IsNullOrEmpty(this.hyperlinkTarget))
+        {
+          this.inHyperlinkResult = true;
+          this.hyperlinkInlines = new List<InlineDraft>(4);
+          this.fieldResultDepth = this.groupDepth;
+        }
         this.state.SkipDestination = false;
         return true;
       case "pn":
@@ -2521,7 +2523,6 @@ internal sealed class RtfParser
     Color? color = this.colorTable.GetColor(colorIndex);
     uint argb = color.HasValue ? color.Value.ToUInt32() : 0U;
     this.state.Shading = this.state.Shading with { BackgroundArgb = argb };
-    this.state.BackgroundColorIndex = colorIndex;
   }
 
   private void SetShadingForeground(int colorIndex)
@@ -2529,7 +2530,6 @@ internal sealed class RtfParser
     Color? color = this.colorTable.GetColor(colorIndex);
     uint argb = color.HasValue ? color.Value.ToUInt32() : 0U;
     this.state.Shading = this.state.Shading with { ForegroundArgb = argb };
-    this.state.ForegroundColorIndex = colorIndex;
   }
 
   private void HandleFontTableWord(string word, int? parameter)
@@ -2574,10 +2574,43 @@ internal sealed class RtfParser
       HyperlinkInlineDraft inline = new HyperlinkInlineDraft(this.hyperlinkTarget, new InlineFormatting(), new TextElementFormatting());
       foreach (InlineDraft child in this.hyperlinkInlines)
         inline.Inlines.Add(child);
-      this.builder.AddInline((InlineDraft) inline);
+      this.AddBodyInline((InlineDraft) inline);
       this.hyperlinkInlines = (List<InlineDraft>) null;
       this.hyperlinkTarget = (string) null;
     }
+  }
+
+  /// <summary>
+  /// Adds a finished inline to the body, first starting any pending paragraph, table cell and list
+  /// item in the same order as images.
+  /// </summary>
+  private void AddBodyInline(InlineDraft inline)
+  {
+    if (this.paragraphPending && !this.state.InTable && !this.state.InList)
+    {
+      this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
+      this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
+      this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+      this.builder.AddParagraph();
+      this.paragraphPending = false;
+    }
+    if (this.state.InTable)
+      this.EnsureTableCellStarted();
+    if (this.state.InList)
+    {
+      int parentLeftIndent = 0;
+      if (this.listStack.Count >= 2)
+      {
+        (int Level, TextMarkerStyle Style, int ParentLeftIndentTwips, int ParentListKind)[] array = this.listStack.ToArray();
+        parentLeftIndent = array[array.Length - 2].ParentLeftIndentTwips;
+      }
+      this.state.ParentListLeftIndentTwips = parentLeftIndent;
+      this.EnsureListItemStarted();
+    }
+    this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
+    this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
+    this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+    this.builder.AddInline(inline);
   }
 
   /// <summary>

@@ -21,6 +21,10 @@ public class RtfTests
     internal static string Text(DocumentSnapshot snapshot) =>
         string.Concat(snapshot.Root.EnumerateDescendants().Where(n => n.Kind == TextDocumentNodeKind.Run).Select(snapshot.GetText));
 
+    internal static string Paragraphs(DocumentSnapshot snapshot) =>
+        string.Join("|", snapshot.Root.EnumerateDescendants().Where(n => n.Kind == TextDocumentNodeKind.Paragraph)
+            .Select(p => string.Concat(p.EnumerateDescendants().Where(n => n.Kind == TextDocumentNodeKind.Run).Select(snapshot.GetText))));
+
     internal static SnapshotNode Find(DocumentSnapshot snapshot, TextDocumentNodeKind kind) =>
         snapshot.Root.EnumerateDescendants().First(n => n.Kind == kind);
 
@@ -90,6 +94,30 @@ public class RtfTests
     [InlineData(@"{\rtf1 x\foo12 y\bar z}", "xyz")]
     [InlineData(@"{\rtf1 {\b x", "x")]
     public void UnbalancedGroupsAndUnknownWordsKeepTheText(string rtf, string expected) => Assert.Equal(expected, Text(Parse(rtf)));
+
+    [Theory]
+    [InlineData(@"{\rtf1 Page {\field{\*\fldinst PAGE}{\fldrslt 3}} of 9\par}", "Page 3 of 9")]
+    [InlineData(@"{\rtf1 {\field{\*\fldinst TOC}{\fldrslt one\par two\par}}after\par}", "one|two|after")]
+    [InlineData(@"{\rtf1{\header {\field{\*\fldinst HYPERLINK ""http://a.b/""}{\fldrslt logo}}}body\par}", "body")]
+    public void FieldResultsShowInTheirParagraphsAndHeaderContentStaysOut(string rtf, string expected) => Assert.Equal(expected, Paragraphs(Parse(rtf)));
+
+    [Fact]
+    public void LinkResultWithGroupsAndAFieldStaysOneLinkInItsOwnParagraph()
+    {
+        var snapshot = Parse(@"{\rtf1 first\par {\field{\*\fldinst HYPERLINK ""http://a.b/""}{\fldrslt {\b page} {\field{\*\fldinst PAGE}{\fldrslt 4}} here}}\par}");
+
+        Assert.Equal("first|page 4 here", Paragraphs(snapshot));
+        Assert.Equal("page 4 here", snapshot.GetText(Find(snapshot, TextDocumentNodeKind.Hyperlink)));
+    }
+
+    [Fact]
+    public void ParagraphShadingColoursTheParagraphAndNotItsText()
+    {
+        var paragraph = Find(Parse(@"{\rtf1{\colortbl;\red255\green0\blue0;}\pard\shading10000\cfpat1\cbpat1 x\par}"), TextDocumentNodeKind.Paragraph);
+
+        Assert.Equal(0xFFFF0000u, paragraph.TextElementFormatting.BackgroundArgb);
+        Assert.All(paragraph.Children, n => Assert.Null(n.TextElementFormatting.ForegroundArgb ?? n.TextElementFormatting.BackgroundArgb));
+    }
 
     // A 2 x 3 px PNG header: enough for the image extent and for the RTF picture bytes.
     internal static readonly byte[] Png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 2, 0, 0, 0, 3, 8, 6, 0, 0, 0 };
