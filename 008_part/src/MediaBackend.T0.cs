@@ -209,7 +209,7 @@ internal abstract partial class MediaBackend<TRenderer>
         // responsible for it.
         if (Renderer is null && HasExplicitRenderer)
         {
-            Renderer = CreateRendererCore(RaiseRendererInvalidated, RaiseReset);
+            Renderer = CreateExplicitRenderer();
         }
     }
 
