@@ -118,9 +118,9 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
         set
         {
             _volume = value;
-            // While looping, the volume is only stored and not pushed to the engine; it is applied
-            // to the next engine in OnSetSource.
-            if (_isLooping)
+            // While looping without an engine, the volume is only stored; it is applied to the
+            // next engine in OnSetSource.
+            if (_isLooping && player == null)
             {
                 return;
             }
@@ -394,13 +394,13 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
                 while (true)
                 {
                     var engine = player;
-                    // Loop exit: no engine, no device, not playing, a state other than Playing or
+                    // Loop exit: no engine, no device, not playing while not Paused, a state other than Playing or
                     // Paused, or no new frame. While Paused, a forced frame still passes once
                     // through _hasNewFrameAvailable, which is cleared right after so only one
                     // frame is pushed.
                     if (engine == null
                         || !engine.HasNewFrame && (PlaybackState != PlaybackState.Paused || !_hasNewFrameAvailable)
-                        || (_device == null || !IsPlaying)
+                        || (_device == null || !IsPlaying && PlaybackState != PlaybackState.Paused)
                         || PlaybackState != PlaybackState.Playing && PlaybackState != PlaybackState.Paused)
                     {
                         break;
@@ -451,6 +451,9 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
                                         // afterwards, so the consuming side, which waits on key 1,
                                         // never reads a half-transferred frame.
                                         sharedSurface.KeyedMutex?.AcquireSync(0ul, int.MaxValue);
+                                        var released = false;
+                                        try
+                                        {
                                         if (sharedSurface != null)
                                         {
                                             var dxgiSurface = sharedSurface.DxgiSurface;
@@ -458,6 +461,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
                                             {
                                                 engine.TransferFrame(dxgiSurface, _size);
                                                 sharedSurface.KeyedMutex?.ReleaseSync(1ul);
+                                                released = true;
                                                 // Signal the fence before ending the frame and wait
                                                 // on it after, so the GPU copy has completed before
                                                 // the writer is handed back and reused for the next
@@ -465,6 +469,15 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
                                                 textureWriter.Pipeline.Fence?.Signal(1);
                                                 textureWriter.EndFrame();
                                                 textureWriter.Pipeline.Fence?.Wait(0);
+                                            }
+                                        }
+                                        }
+                                        finally
+                                        {
+                                            if (!released)
+                                            {
+                                                sharedSurface?.KeyedMutex?.ReleaseSync(1ul);
+                                                textureWriter.EndFrame();
                                             }
                                         }
                                     }
@@ -778,10 +791,11 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
 
         try
         {
-            // Volume and mute are applied before SetSource so the stored values take effect from
+            // Volume, mute and looping are applied before SetSource so the stored values take effect from
             // the first sample of the new source.
             player.Volume = _volume;
             player.Muted = _isMuted;
+            player.Loop = _isLooping;
             player.SetSource(source);
             await InvokeOnUiAsync(() =>
             {
@@ -789,7 +803,10 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
                 SetMediaSource(source);
             });
         }
-        catch (Exception) { }
+        catch (Exception ex)
+        {
+            RaiseError(ex.Message, ex, null);
+        }
     }
 
     private async Task AttachAsync()
