@@ -69,7 +69,7 @@ internal class VideoBackend : MediaBackend<CompositionPlatform>
 
     private TimeSpan? duration;
 
-    public override bool HasVideo => canSeek;
+    public override bool HasVideo => hasVideo;
 
     private bool canSeek = true;
 
@@ -79,7 +79,7 @@ internal class VideoBackend : MediaBackend<CompositionPlatform>
 
     private readonly double? frameRate;
 
-    public override bool IsPlaying => hasVideo;
+    public override bool IsPlaying => PlaybackState == PlaybackState.h;
 
     private bool hasVideo;
 
@@ -345,7 +345,7 @@ internal class VideoBackend : MediaBackend<CompositionPlatform>
         {
             SetField(ref hasVideo, false, CachedEventArgs.HasVideoArgs);
             SetField(ref duration, null, CachedEventArgs.DurationArgs);
-            // Clearing also resets canSeek, which HasVideo reports.
+            // Clearing also resets canSeek.
             SetField(ref canSeek, false, CachedEventArgs.SeekableArgs);
             SetField(ref position, TimeSpan.Zero, CachedEventArgs.PositionArgs);
 

@@ -301,7 +301,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
 
     public override bool IsPlaying
     {
-        get => _hasVideo;
+        get => PlaybackState == PlaybackState.Playing;
     }
 
     //volume: 0.0←→1.0
