@@ -209,6 +209,10 @@ namespace Avalonia.Controls.Documents.Primitives.Toolbar
                     flyout.Hide();
                 }
             }
+            catch (Exception)
+            {
+                // A failed action is not rethrown from the click handlers; the flyout stays open.
+            }
             finally
             {
                 // UpdateState runs in finally so the checks reflect the editor even when the
