@@ -19,8 +19,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Themes.Bars.Mvvm
                 var button = new global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarToggleButton();
                 ((global::System.ComponentModel.ISupportInitialize)button).BeginInit();
                 button.Bind(global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarButton.CanCloneToRibbonQuickAccessToolBarProperty, new global::Avalonia.Data.Binding("IsCloneToRibbonQuickAccessToolBarButtonEnabled"));
-                button.Bind(global::Avalonia.Controls.Button.CommandProperty, new global::Avalonia.Data.Binding("IsClick"));
-                button.Bind(global::Avalonia.Controls.Button.CommandParameterProperty, new global::Avalonia.Data.Binding("IsClickCommandParameter"));
+                button.Bind(global::Avalonia.Controls.Button.CommandProperty, new global::Avalonia.Data.Binding("Command"));
+                button.Bind(global::Avalonia.Controls.Button.CommandParameterProperty, new global::Avalonia.Data.Binding("CommandParameter"));
                 button.Bind(global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarButton.InputGestureProperty, new global::Avalonia.Data.Binding("InputGesture"));
                 button.Bind(global::QuaneniaSoftware.UI.Avalonia.Controls.Bars.BarButton.InvocationFocusBehaviorProperty, new global::Avalonia.Data.Binding("InvocationFocusBehavior"));
                 // TwoWay so that a user toggle writes the new checked state back to the view
