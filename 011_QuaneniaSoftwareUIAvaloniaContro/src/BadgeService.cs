@@ -4,6 +4,7 @@ using Avalonia.Controls;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls;
@@ -14,10 +15,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls;
 public class BadgeService
 {
 	/// <summary>
-	/// Keys are weak, so the map does not keep adorned elements alive. Lookups compare the targets
-	/// linearly because each WeakReference is a distinct key object.
+	/// Keys are weak, so the map does not keep adorned elements alive, although each adorner refers
+	/// to its element; an entry goes away with its element.
 	/// </summary>
-	private static readonly Dictionary<WeakReference<Visual>, BadgeAdorner> Adorners = new();
+	private static readonly ConditionalWeakTable<Visual, BadgeAdorner> Adorners = new();
 	/// <summary>
 	/// A single lock guards every read and write of Adorners.
 	/// </summary>
@@ -115,31 +116,22 @@ public class BadgeService
 			{
 				using var scope = @lock.EnterScope();
 
-				if (oldValue is not null)
+				if ((oldValue is not null) &&
+					Adorners.TryGetValue(visual, out var oldAdorner))
 				{
-					// Break right after Remove; continuing to enumerate the dictionary after a
-					// change would throw.
-					foreach (var kvp in Adorners)
-					{
-						if (kvp.Key.TryGetTarget(out var adornerWeakTarget) &&
-							adornerWeakTarget.Equals(visual))
-						{
-							Adorners.Remove(kvp.Key);
-							// The old adorner is disposed after it leaves the map, so a later
-							// lookup can never return a disposed adorner.
-							kvp.Value.Dispose();
-							break;
-						}
-					}
+					Adorners.Remove(visual);
+					// The old adorner is disposed after it leaves the map, so a later
+					// lookup can never return a disposed adorner.
+					oldAdorner.Dispose();
 				}
 
 				if (newValue is not null)
 				{
-					// Each new badge gets a fresh adorner keyed by a new weak reference. This runs
+					// Each new badge gets a fresh adorner keyed by the element. This runs
 					// after any old entry for the element was removed, so each element has at most
 					// one live entry.
 					var adorner = new BadgeAdorner(visual, newValue);
-					Adorners[new WeakReference<Visual>(visual)] = adorner;
+					Adorners.AddOrUpdate(visual, adorner);
 				}
 			}
 		}
@@ -150,22 +142,9 @@ public class BadgeService
 	/// </summary>
 	private static bool TryGetAdorner(Visual visual, [NotNullWhen(true)] out BadgeAdorner? adorner)
 	{
-		// Each entry is checked by dereferencing its weak key. Entries whose target was collected
-		// fail TryGetTarget and are skipped, not removed.
 		using var scope = @lock.EnterScope();
 
-		foreach (var kvp in Adorners)
-		{
-			if (kvp.Key.TryGetTarget(out var adornerWeakTarget) &&
-				adornerWeakTarget.Equals(visual))
-			{
-				adorner = kvp.Value;
-				return true;
-			}
-		}
-
-		adorner = null;
-		return false;
+		return Adorners.TryGetValue(visual, out adorner);
 	}
 
 	/// <summary>
