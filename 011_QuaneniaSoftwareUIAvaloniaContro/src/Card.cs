@@ -274,7 +274,8 @@ public class Card : Button {
 		FocusableProperty.OverrideDefaultValue<Card>(false);
 		// The class handlers below keep the derived state current. Command drives IsClickEnabled.
 		// Content and each header, footer, title or description setting recompute visibility and
-		// separation. Cover and Thumbnail each re-coerce only their own visibility.
+		// separation. Cover re-coerces only its own visibility. Thumbnail re-coerces its own
+		// visibility and then recomputes header visibility and separation.
 		CommandProperty.Changed.AddClassHandler<Card>(OnCommandChanged);
 		ContentProperty.Changed.AddClassHandler<Card>(OnContentChanged);
 		CoverProperty.Changed.AddClassHandler<Card>(OnCoverChanged);
@@ -440,8 +441,10 @@ public class Card : Button {
 	}
 
 	/// <summary>Updates the IsThumbnailVisible value.</summary>
-	private void UpdateIsThumbnailVisible()
-		=> this.CoerceValue(IsThumbnailVisibleProperty);
+	private void UpdateIsThumbnailVisible() {
+		this.CoerceValue(IsThumbnailVisibleProperty);
+		this.UpdateIsHeaderFooterVisible();
+	}
 	#endregion // Private Methods
 	#region Private Static Methods
 
