@@ -111,7 +111,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Primitives
 			var panelBounds = new Rect(x, y, this.badge.Bounds.Width, this.badge.Bounds.Height);
 			// Clipping is turned on only while the badge lies wholly inside the host's bounds; a
 			// badge reaching outside stays unclipped so it is not cut off.
-			var shouldClip = this.adorned.Bounds.Contains(panelBounds);
+			var shouldClip = new Rect(adornedSize).Contains(panelBounds);
 
 			if (AdornerLayer.GetIsClipEnabled(this) != shouldClip)
 			{
