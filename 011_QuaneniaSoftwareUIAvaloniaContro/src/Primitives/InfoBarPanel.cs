@@ -415,9 +415,10 @@ public class InfoBarPanel : Panel
 
 		// Requested Size
 		var totalHeight = maxHeight + titleHeight;
-		// The requested width always includes the full text width, so the stacked layout fills the
-		// available width.
-		return new(leftMargin + titleWidth + rightMargin, totalHeight);
+		// With a bounded width, the requested width includes the full text width, so the stacked
+		// layout fills the available width. Otherwise the widest line is used.
+		var requestedWidth = double.IsInfinity(titleWidth) ? lines.Max(x => x?.DesiredSize.Width ?? 0) : titleWidth;
+		return new(leftMargin + requestedWidth + rightMargin, totalHeight);
 	}
 
 	/// <summary>

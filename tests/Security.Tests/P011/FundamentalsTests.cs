@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Converters;
@@ -59,6 +61,14 @@ public class FundamentalsTests
     [InlineData(2.5, "0.00", "2.50")]
     public void RangeSliderFormatsValueContent(double value, string? format, string expected)
         => Assert.Equal(expected, RangeSlider.GetValueContent(value, null, format, new object()));
+
+    [AvaloniaFact]
+    public void StackedInfoBarPanelTakesItsWidestLineWhenWidthIsUnbounded()
+    {
+        var panel = new InfoBarPanel { IsSingleLineAllowed = false, Children = { new Border { Name = "PART_TitleElement", Width = 50, Height = 20 }, new Border { Name = "PART_MessageElement", Width = 80, Height = 20 } } };
+        panel.Measure(Size.Infinity);
+        Assert.Equal(80, panel.DesiredSize.Width);
+    }
 }
 
 public class AnimatedTextPresenterTests
