@@ -49,9 +49,10 @@ public class RangeSliderMark : global::Avalonia.Controls.ContentControl, IOrient
 		// Property changed handlers
 		ContentPlacementProperty.Changed.AddClassHandler<RangeSliderMark>((x, _) => x.UpdatePseudoClasses());
 		OrientationProperty.Changed.AddClassHandler<RangeSliderMark>((x, _) => x.UpdatePseudoClasses());
-		// Value and ValueFormat both feed the generated content, so a change to either must re-run
+		// Value, ValueContentConverter and ValueFormat all feed the generated content, so a change to any must re-run
 		// the Content coercion, or the displayed text would stay stale.
 		ValueProperty.Changed.AddClassHandler<RangeSliderMark>((x, _) => x.CoerceValue(ContentProperty));
+		ValueContentConverterProperty.Changed.AddClassHandler<RangeSliderMark>((x, _) => x.CoerceValue(ContentProperty));
 		ValueFormatProperty.Changed.AddClassHandler<RangeSliderMark>((x, _) => x.CoerceValue(ContentProperty));
 
 		// Indicates that a change to ContentPlacementProperty affects the arrangement

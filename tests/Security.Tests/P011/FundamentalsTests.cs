@@ -6,9 +6,11 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Data.Converters;
 using Avalonia.Headless.XUnit;
 using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Converters;
+using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 using Xunit;
 
 namespace Security.Tests.P011;
@@ -61,6 +63,14 @@ public class FundamentalsTests
     [InlineData(2.5, "0.00", "2.50")]
     public void RangeSliderFormatsValueContent(double value, string? format, string expected)
         => Assert.Equal(expected, RangeSlider.GetValueContent(value, null, format, new object()));
+
+    [AvaloniaFact]
+    public void RangeSliderMarkContentFollowsItsConverter()
+    {
+        var mark = new RangeSliderMark { Value = 2 };
+        mark.ValueContentConverter = new FuncValueConverter<double, string>(v => $"{v} km");
+        Assert.Equal("2 km", mark.Content);
+    }
 
     [AvaloniaFact]
     public void StackedInfoBarPanelTakesItsWidestLineWhenWidthIsUnbounded()
