@@ -1007,8 +1007,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 								item2.Owner = this;
 							}
 						}
-						break;
 					}
+					RefreshMarkInstances();
 					break;
 				case NotifyCollectionChangedAction.Reset:
 					// A Reset carries no old items, so ownership could not be released, and it is
@@ -1221,7 +1221,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 						e.Handled = ProcessRangeEditRemoveThumb(source);
 						break;
 					case Key.Insert:
-						e.Handled = AddRangeEditThumb(source.Value);
+						if ((Values?.Count ?? 0) < RangeEditMaximumValueCount) {
+							e.Handled = AddRangeEditThumb(source.Value);
+						}
 						break;
 				}
 				// Only a real change is reported, so keys that leave the value alone, such as Home
