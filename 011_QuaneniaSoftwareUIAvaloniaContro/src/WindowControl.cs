@@ -498,6 +498,7 @@ public class WindowControl : ContentControl
 		if (this.OnClosing())
 			return;  // Closing canceled by caller or style
 
+		IsVisible = false;
 		this.OnClosed();
 	}
 
@@ -960,6 +961,7 @@ public class WindowControl : ContentControl
 		if (IsVisible)
 			return;
 
+		IsVisible = true;
 		this.OnOpened();
 	}
 
