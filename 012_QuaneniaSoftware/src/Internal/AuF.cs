@@ -1701,7 +1701,7 @@ namespace QuaneniaSoftware.Internal {
                     foreach (var node in ((OpJ)toolWindowContainer).ChildNodes.ToArray()) {
                         var window = node as DockingWindow;
                         if (window != null) {
-                            TrackWindow(window);
+                            processor.TrackWindow(window);
                             processor.Detach(window);
                             // A deferred removal sets each window's docked size from the floating
                             // host's size.
@@ -1709,7 +1709,7 @@ namespace QuaneniaSoftware.Internal {
                                 window.ContainerDockedSize = floatingDockHost.mVv();
                             container.Windows.Add(window);
                             if (!onlyRemove)
-                                RemoveBreadcrumbs(window.UniqueId, window.Bji(), targetDockHost);
+                                processor.RemoveBreadcrumbs(window.UniqueId, window.Bji(), targetDockHost);
                             window.tjf();
                         }
                         else {
