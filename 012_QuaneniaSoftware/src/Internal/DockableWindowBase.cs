@@ -72,9 +72,8 @@ namespace QuaneniaSoftware.Internal
 			var dockSite = this.DockSite;
 			dockSite.PointerCaptureLost += this.DockSite_PointerCaptureLost;
 			dockSite.PointerMoved += this.DockSite_PointerMoved;
-			// Release is routed to the same handler as capture loss, so either one ends the drag
-			// as canceled.
-			dockSite.PointerReleased += this.DockSite_PointerCaptureLost;
+			// Release ends the drag normally, while capture loss ends it as canceled.
+			dockSite.PointerReleased += this.DockSite_PointerReleased;
 
 			var point = e.GetPosition(dockSite);
 			// The offset keeps the grab point fixed under the pointer: with Left 100 and a press
@@ -382,7 +381,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				dockSite.PointerCaptureLost -= this.DockSite_PointerCaptureLost;
 				dockSite.PointerMoved -= this.DockSite_PointerMoved;
-				dockSite.PointerReleased -= this.DockSite_PointerCaptureLost;
+				dockSite.PointerReleased -= this.DockSite_PointerReleased;
 
 				// The uncloak callback is handed to the dock site rather than called here, so the
 				// dock site decides when the subclass is told the drag ended.
@@ -488,11 +487,18 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Occurs when the pointer is released or loses capture while dragging a floating window.
+		/// Occurs when the pointer loses capture while dragging a floating window.
 		/// </summary>
 		/// <param name="sender">The event source.</param>
 		/// <param name="e">The event data.</param>
 		private void DockSite_PointerCaptureLost(object? sender, EventArgs e) => this.EndWindowDragMove(true);
+
+		/// <summary>
+		/// Occurs when the pointer is released while dragging a floating window.
+		/// </summary>
+		/// <param name="sender">The event source.</param>
+		/// <param name="e">The event data.</param>
+		private void DockSite_PointerReleased(object? sender, PointerReleasedEventArgs e) => this.EndWindowDragMove(false);
 
 		/// <summary>
 		/// Occurs when the pointer is moved over an element that has this event handler attached.
