@@ -308,8 +308,12 @@ namespace QuaneniaSoftware.Internal {
 							Marshal.StructureToPtr(NativeRect.FromPixelRect(PixelRect.FromRect(snappedResizeRectBounds, 1)), lParam, false);
 					}
 				}
-				else
+				else {
+					// The resize or move loop has ended, so the next resize captures fresh source bounds.
+					if (msg == 562 /* 0x0232 WM_EXITSIZEMOVE */)
+						this.ClearMagnetSettings();
 					result = base.WndProc(hWnd, msg, wParam, lParam, ref handled);
+				}
 
 				return result;
 			}
