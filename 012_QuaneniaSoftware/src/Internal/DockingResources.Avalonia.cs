@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets or sets the tab strip placement.
 		/// </summary>
-		public Dock TabStripPlacement { get; set; }
+		public Dock TabStripPlacement { get; set; } = Dock.Top;
 
 		/// <summary>Converts a value.</summary>
 		/// <param name="value">

@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Internal;
 /// Setting TabStripPlacement to Top, or leaving it at its default, returns the value unchanged.
 /// </summary>
 internal sealed class TabStripPlacementThicknessConverter : IValueConverter {
-  private Dock tabStripPlacement;
+  private Dock tabStripPlacement = Dock.Top;
 
   public object Convert(
     object value,
