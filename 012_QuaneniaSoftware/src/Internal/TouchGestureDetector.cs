@@ -36,7 +36,7 @@ internal class TouchGestureDetector : GestureDetectorBase
         : base(window, e)
     {
         // Unmaximize the window
-        if (window.WindowState == Avalonia.Controls.WindowState.Maximized)
+        if (window is not null && window.WindowState == Avalonia.Controls.WindowState.Maximized)
             window.WindowState = Avalonia.Controls.WindowState.Normal;
 
         // This must be set before StartTouchGesture, which fills it from the pressed event only
