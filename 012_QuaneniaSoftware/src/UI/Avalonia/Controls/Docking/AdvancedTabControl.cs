@@ -804,7 +804,8 @@ public class AdvancedTabControl : TabControl {
 	/// <param name="index">The index of the item to display.</param>
 	protected override void PrepareContainerForItemOverride(Control container, object? item, int index) {
 		base.PrepareContainerForItemOverride(container, item, index);
-		container.DataContext = item;
+		if (container != item)
+			container.DataContext = item;
 		if (container is AdvancedTabItem tabItem) {
 			// The drag flag is checked only when the tab is its own item, because in that case it
 			// comes back as the same container during a move.
@@ -1605,6 +1606,7 @@ public class AdvancedTabControl : TabControl {
 		private readonly AdvancedTabControl tabControl;
 		private readonly AdvancedTabPanel tabPanel;
 		private IPointer? pointer;
+		private InputElement? captureElement;
 		private PointerPressedEventArgs? pointerPressedEventArgs;
 		private PixelPoint? pointerPressScreenPoint;
 
@@ -1640,8 +1642,9 @@ public class AdvancedTabControl : TabControl {
 			}
 			this.pointer = e.Pointer;
 			this.pointer.Capture(captureElement);
-			// These handlers are removed again in ReleasePointer through pointer.Captured. That
-			// removal only reaches this element while it still holds the capture.
+			this.captureElement = captureElement;
+			// These handlers are removed again in ReleasePointer through the stored capture
+			// element, whether or not it still holds the capture.
 			captureElement.PointerCaptureLost += this.OnPointerCaptureLost;
 			captureElement.PointerMoved += this.OnPointerMoved;
 			captureElement.PointerReleased += this.OnPointerReleased;
@@ -1852,12 +1855,12 @@ public class AdvancedTabControl : TabControl {
 			this.pointerPressedEventArgs = null;
 			this.pointerPressScreenPoint = null;
 			if (this.pointer is not null) {
-				var captured = this.pointer.Captured;
+				var captured = this.captureElement;
 				if (captured is not null) {
-					if (captured is InputElement inputElement)
-						inputElement.PointerCaptureLost -= this.OnPointerCaptureLost;
+					captured.PointerCaptureLost -= this.OnPointerCaptureLost;
 					captured.PointerMoved -= this.OnPointerMoved;
 					captured.PointerReleased -= this.OnPointerReleased;
+					this.captureElement = null;
 				}
 				if (releaseCapture)
 					this.pointer.Capture(null);

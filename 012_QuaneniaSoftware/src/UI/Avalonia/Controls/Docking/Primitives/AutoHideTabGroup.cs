@@ -97,7 +97,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 			base.PrepareContainerForItemOverride(container, item, index);
 			// DataContext is set after base preparation so the item is available when
 			// UpdatePresentation runs.
-			container.DataContext = item;
+			if (container != item)
+				container.DataContext = item;
 
 			if (container is AutoHideTabItem tabItem)
 			{
