@@ -83,6 +83,15 @@ public class DockingTests
 		Assert.Equal(DockHostLayoutKind.Mixed, new DockHost { Child = root }.LayoutKind);
 	}
 
+	// A range of children comes as one reset: the splitters already there go back into the panel, one between each two children.
+	[AvaloniaFact]
+	public void SplittersStayWhenChildrenAreAddedAsRange()
+	{
+		var split = Split(Orientation.Horizontal, new Workspace(), new Workspace());
+		split.Children.AddRange(new Control[] { new Workspace() });
+		Assert.Equal(2, split.SplitterPanel!.Children.OfType<SplitContainerSplitter>().Count());
+	}
+
 	[AvaloniaFact]
 	public void BreadcrumbsKeepWindowPlaceAndSortNewestFirst()
 	{

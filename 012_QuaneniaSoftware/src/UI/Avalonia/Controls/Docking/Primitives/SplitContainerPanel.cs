@@ -192,6 +192,9 @@ public class SplitContainerPanel : Panel, IOrientedElement
 				if (slotElement != null)
 					Children.Add(slotElement);
 			}
+
+			foreach (SplitContainerSplitter splitter in splitterCollection)
+				Children.Add(splitter);
 		}
 		else
 		{
