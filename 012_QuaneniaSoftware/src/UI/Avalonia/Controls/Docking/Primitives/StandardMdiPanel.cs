@@ -25,8 +25,15 @@ public class StandardMdiPanel : Panel
 
 		foreach (var window in this.Children.OfType<StandardMdiWindowControl>())
 		{
-			// Each window is placed at its own Left and Top with its measured size; the panel does
-			// no positioning of its own.
+			// A maximized window fills the whole area and does not add to the extent.
+			if (window.WindowState == WindowState.Maximized)
+			{
+				window.Arrange(new Rect(finalSize));
+				continue;
+			}
+
+			// Every other window is placed at its own Left and Top with its measured size; the panel
+			// does no positioning of its own.
 			window.Arrange(new Rect(new Point(window.Left, window.Top), window.DesiredSize));
 
 			// The result grows past finalSize when a window extends beyond it, e.g. Left 300 plus
