@@ -75,9 +75,9 @@ public class ToolWindowContainerTitleBarGripper : Decorator {
     if (brush != null) {
       const int Size = 4;
 
-      // One tile is 4 units wide and 5 tall. The dots repeat every 4 units across and every 5
+      // One tile is 4 units wide and 4 tall. The dots repeat every 4 units across and every 4
       // units down.
-      var tileRect = new Rect(0, 0, Size, Size + 1);
+      var tileRect = new Rect(0, 0, Size, Size);
       var drawing = new GeometryDrawing {
         Brush = brush,
         Geometry = GripperVectorGeometry,
