@@ -17,7 +17,7 @@ namespace Security.Tests.P011;
 
 public class FundamentalsTests
 {
-    // Each control checks its licence first in its constructor; the project ships none (D2).
+    // Each control checks its licence first in its constructor; the project ships none.
     [AvaloniaTheory]
     [InlineData(typeof(Badge))]
     [InlineData(typeof(InfoBar))]
