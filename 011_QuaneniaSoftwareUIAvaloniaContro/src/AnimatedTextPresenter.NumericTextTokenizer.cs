@@ -213,7 +213,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 						AddPattern(patterns, keys, numberFormat, true, NumericTextTokenStyle.Percent, GetPercentNegativePattern(i));
 					}
 				}
-				// Patterns are ordered by yJA() descending before matching.
+				// Patterns are ordered by prefix plus suffix length, longest first, before matching.
 				return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderByDescending(patterns, x => x.PrefixText.Length + x.SuffixText.Length));
 			}
 
