@@ -396,11 +396,11 @@ public class BarcodePresenter : TemplatedControl, INotifyDataErrorInfo
 		// resources and data context; the old one is removed so only the current header stays
 		// attached.
 		if (e.OldValue is ILogical oldLogicalHeader) {
-			((ICollection<ILogical>)this.LogicalChildren).Remove(oldLogicalHeader);
+			this.LogicalChildren.Remove(oldLogicalHeader);
 		}
 
 		if (e.NewValue is ILogical newLogicalHeader) {
-			((ICollection<ILogical>)this.LogicalChildren).Add(newLogicalHeader);
+			this.LogicalChildren.Add(newLogicalHeader);
 		}
 	}
 

@@ -303,7 +303,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		/// Initializes static members of the <see cref="RangeSlider"/> class.
 		/// </summary>
 		static RangeSlider() {
-			((StyledProperty<KeyboardNavigationMode>)KeyboardNavigation.TabNavigationProperty).OverrideDefaultValue<RangeSlider>(KeyboardNavigationMode.Local);
+			KeyboardNavigation.TabNavigationProperty.OverrideDefaultValue<RangeSlider>(KeyboardNavigationMode.Local);
 			// These class handlers run for every instance. The handlers that check the initialized
 			// flag ignore changes made before the template is applied.
 			global::Avalonia.AvaloniaObjectExtensions.AddClassHandler<RangeSlider>(IsInclusiveProperty.Changed, delegate (RangeSlider x, AvaloniaPropertyChangedEventArgs _) {
@@ -471,18 +471,18 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			set {
 				if (containerPart != null) {
 					containerPart.SizeChanged -= OnContainerSizeChanged;
-					((InputElement)containerPart).PointerCaptureLost -= OnContainerPartPointerCaptureLost;
-					((InputElement)containerPart).PointerMoved -= OnContainerPartPointerMoved;
-					((InputElement)containerPart).PointerPressed -= OnContainerPartPointerPressed;
-					((InputElement)containerPart).PointerReleased -= OnContainerPartPointerReleased;
+					containerPart.PointerCaptureLost -= OnContainerPartPointerCaptureLost;
+					containerPart.PointerMoved -= OnContainerPartPointerMoved;
+					containerPart.PointerPressed -= OnContainerPartPointerPressed;
+					containerPart.PointerReleased -= OnContainerPartPointerReleased;
 				}
 				containerPart = value;
 				if (containerPart != null) {
 					containerPart.SizeChanged += OnContainerSizeChanged;
-					((InputElement)containerPart).PointerCaptureLost += OnContainerPartPointerCaptureLost;
-					((InputElement)containerPart).PointerMoved += OnContainerPartPointerMoved;
-					((InputElement)containerPart).PointerPressed += OnContainerPartPointerPressed;
-					((InputElement)containerPart).PointerReleased += OnContainerPartPointerReleased;
+					containerPart.PointerCaptureLost += OnContainerPartPointerCaptureLost;
+					containerPart.PointerMoved += OnContainerPartPointerMoved;
+					containerPart.PointerPressed += OnContainerPartPointerPressed;
+					containerPart.PointerReleased += OnContainerPartPointerReleased;
 				}
 			}
 		}
@@ -780,7 +780,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			if (e.Source is ILogical logical) {
 				if (logical.FindLogicalAncestorOfType<RangeSliderMark>(true) is RangeSliderMark rangeSliderMark) {
 					var trackDecoration = rangeSliderMark.TrackDecoration;
-					if (trackDecoration == null || !e.IsPointerOver((Visual)trackDecoration)) {
+					if (trackDecoration == null || !e.IsPointerOver(trackDecoration)) {
 						mark = rangeSliderMark;
 						return true;
 					}
