@@ -411,9 +411,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		private bool CanGetTicksFromFrequency(double referenceValue, bool includeMarkSnapTicks, [NotNullWhen(true)] out IEnumerable<double>? intervals) {
 			// Explicit snapping to a positive TickFrequency takes precedence. Otherwise
 			// StepFrequency drives the intervals, and a zero step means there are no intervals.
-			var num = (IsSnapToTickEnabled && TickFrequency.IsGreaterThan(0d)) ? TickFrequency : StepFrequency;
-			if (!num.IsZero()) {
-				intervals = MakeIntervalsFromFrequency(num);
+			var frequency = (IsSnapToTickEnabled && TickFrequency.IsGreaterThan(0d)) ? TickFrequency : StepFrequency;
+			if (!frequency.IsZero()) {
+				intervals = MakeIntervalsFromFrequency(frequency);
 				return true;
 			}
 			intervals = null;
@@ -429,11 +429,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 				// stepping can stop just outside a zone rather than skip over it.
 				if (includeMarkSnapTicks && CanGetTicksFromMarkSnapDistance(out var marks)) {
 					foreach (var mark in marks) {
-						foreach (var item2 in GetSnapIntervals(RoundToDecimalPlace(mark.Value - mark.SnapDistance), intervalFrequency)) {
-							yield return item2;
+						foreach (var item in GetSnapIntervals(RoundToDecimalPlace(mark.Value - mark.SnapDistance), intervalFrequency)) {
+							yield return item;
 						}
-						foreach (var item3 in GetSnapIntervals(RoundToDecimalPlace(mark.Value + mark.SnapDistance), intervalFrequency)) {
-							yield return item3;
+						foreach (var item in GetSnapIntervals(RoundToDecimalPlace(mark.Value + mark.SnapDistance), intervalFrequency)) {
+							yield return item;
 						}
 					}
 				}
@@ -495,21 +495,21 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		private double ConvertOffsetToValue(double offset) {
 			// Without usable travel, the offset cannot be mapped, and 0 is returned instead of
 			// dividing by zero.
-			var num = CalculateTrackOvershootEnd();
-			if (num.IsLessThanOrCloseTo(0d)) {
+			var travel = CalculateTrackOvershootEnd();
+			if (travel.IsLessThanOrCloseTo(0d)) {
 				return 0d;
 			}
-			offset = offset.ClampToRange(0d, num);
+			offset = offset.ClampToRange(0d, travel);
 			if (this.IsOrientationReversed()) {
-				offset = num - offset;
+				offset = travel - offset;
 			}
 			// The offset is mapped linearly onto the value range. With 200 px of travel, Minimum 0
 			// and Maximum 100, an offset of 50 gives 25. A reversed orientation measures the
 			// offset from the far end.
-			var num2 = offset / num;
-			var num3 = (Maximum - Minimum) * num2;
-			var a = Minimum + num3;
-			return RoundToDecimalPlace(a);
+			var fraction = offset / travel;
+			var valueOffset = (Maximum - Minimum) * fraction;
+			var value = Minimum + valueOffset;
+			return RoundToDecimalPlace(value);
 		}
 
 		/// <summary>
@@ -535,21 +535,21 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		/// <param name="value">The value to convert.</param>
 		/// <returns>The converted offset.</returns>
 		private double ConvertValueToOffset(double value) {
-			var num = CalculateTrackOvershootEnd();
-			if (num.IsLessThanOrCloseTo(0d)) {
+			var travel = CalculateTrackOvershootEnd();
+			if (travel.IsLessThanOrCloseTo(0d)) {
 				return 0d;
 			}
 			// This is the inverse of ConvertOffsetToValue, with the value clamped first. Maximum
 			// equal to Minimum gives 0/0, which is NaN.
 			value = value.ClampToRange(Minimum, Maximum);
-			var num2 = value - Minimum;
-			var num3 = Maximum - Minimum;
-			var num4 = num2 / num3;
-			var num5 = num * num4;
+			var distance = value - Minimum;
+			var range = Maximum - Minimum;
+			var fraction = distance / range;
+			var offset = travel * fraction;
 			if (this.IsOrientationReversed()) {
-				num5 = num - num5;
+				offset = travel - offset;
 			}
-			return num5;
+			return offset;
 		}
 
 		private double ConvertValueToTranslation(AvaloniaObject layoutable) {
@@ -579,9 +579,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 				hasIntervals = true;
 				enumerable = enumerable.Concat(ticks);
 			}
-			else if (CanGetTicksFromFrequency(referenceValue, includeMarkSnapTicks, out var intervals2)) {
+			else if (CanGetTicksFromFrequency(referenceValue, includeMarkSnapTicks, out var frequencyIntervals)) {
 				hasIntervals = true;
-				enumerable = enumerable.Concat(intervals2);
+				enumerable = enumerable.Concat(frequencyIntervals);
 			}
 			return enumerable;
 		}
@@ -597,20 +597,20 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 				return originalValue;
 			}
 			var result = SnapRangeValue(originalValue + rangeDelta);
-			var flag = rangeDelta.IsGreaterThan(0d);
+			var isIncreasing = rangeDelta.IsGreaterThan(0d);
 			// If snapping kept the value moving in the direction of the delta, the snapped value
 			// is used as is. The code below runs only when snapping pulled the value back to or
 			// behind the original, which happens when the delta is smaller than half the snap
 			// spacing. For example, a SmallChange of 1 with ticks every 5 snaps 10 + 1 back to 10.
-			if ((!flag || !result.IsLessThanOrCloseTo(originalValue)) && (flag || !result.IsGreaterThanOrCloseTo(originalValue))) {
+			if ((!isIncreasing || !result.IsLessThanOrCloseTo(originalValue)) && (isIncreasing || !result.IsGreaterThanOrCloseTo(originalValue))) {
 				return result;
 			}
 			// A result at the end of the track in the direction of travel cannot go further, so it
 			// is returned unchanged.
-			if (flag && result.IsCloseTo(Maximum)) {
+			if (isIncreasing && result.IsCloseTo(Maximum)) {
 				return Maximum;
 			}
-			if (!flag && result.IsCloseTo(Minimum)) {
+			if (!isIncreasing && result.IsCloseTo(Minimum)) {
 				return Minimum;
 			}
 			// Without this, the value would stay stuck on the same snap point. The code walks the
@@ -618,21 +618,21 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			// snapped, is strictly beyond the original value.
 			var intervals = GenerateSnapIntervals(originalValue, includeMarkSnapTicks: true, out var hasIntervals);
 			if (hasIntervals) {
-				foreach (var item in flag ? intervals.Where((double x) => x.IsGreaterThan(originalValue)).OrderBy((double x) => x) : intervals.Where((double x) => x.IsLessThan(originalValue)).OrderByDescending((double x) => x)) {
+				foreach (var item in isIncreasing ? intervals.Where((double x) => x.IsGreaterThan(originalValue)).OrderBy((double x) => x) : intervals.Where((double x) => x.IsLessThan(originalValue)).OrderByDescending((double x) => x)) {
 					result = SnapRangeValue(item);
-					if (flag ? result.IsGreaterThan(originalValue) : result.IsLessThan(originalValue)) {
+					if (isIncreasing ? result.IsGreaterThan(originalValue) : result.IsLessThan(originalValue)) {
 						break;
 					}
 				}
 				// If no candidate gets past the original value, the value jumps to the end of the
 				// track in the direction of travel so the key press still moves the thumb.
-				if (flag ? result.IsLessThanOrCloseTo(originalValue) : result.IsGreaterThanOrCloseTo(originalValue)) {
-					result = (flag ? Maximum : Minimum);
+				if (isIncreasing ? result.IsLessThanOrCloseTo(originalValue) : result.IsGreaterThanOrCloseTo(originalValue)) {
+					result = (isIncreasing ? Maximum : Minimum);
 				}
 			}
 			else if (CanGetTicksFromMarkSnapDistance(out var marks)) {
 				var source = marks.Where((RangeSliderMark x) => originalValue.IsBetween(RoundToDecimalPlace(x.Value - x.SnapDistance), RoundToDecimalPlace(x.Value + x.SnapDistance), false));
-				result = (flag ? (from z in source
+				result = (isIncreasing ? (from z in source
 					where z.Value.IsLessThanOrCloseTo(originalValue)
 					select RoundToDecimalPlace(z.Value + z.SnapDistance)).OrderByDescending((double x) => x).FirstOrDefault(Maximum) : (from y in source
 					where y.Value.IsGreaterThanOrCloseTo(originalValue)
@@ -663,10 +663,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			// steps above. With base 10 and frequency 5, they are 5, 10, 15 and 20. Candidates
 			// outside [Minimum, Maximum], and NaN or infinite ones, are dropped. The caller may
 			// therefore get fewer than four, or none.
-			for (var num = -1; num <= 2; num++) {
-				var num2 = baseValue + num * frequency;
-				if (!double.IsNaN(num2) && !double.IsInfinity(num2) && num2 >= Minimum && num2 <= Maximum) {
-					yield return num2;
+			for (var step = -1; step <= 2; step++) {
+				var candidate = baseValue + step * frequency;
+				if (!double.IsNaN(candidate) && !double.IsInfinity(candidate) && candidate >= Minimum && candidate <= Maximum) {
+					yield return candidate;
 				}
 			}
 		}
@@ -756,11 +756,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		/// not reversed therefore compare the same way in every offset calculation.
 		/// </summary>
 		private bool IsOrientationReversed() {
-			var flag = Orientation == Orientation.Vertical;
+			var isReversed = Orientation == Orientation.Vertical;
 			if (IsDirectionReversed) {
-				flag = !flag;
+				isReversed = !isReversed;
 			}
-			return flag;
+			return isReversed;
 		}
 
 		private Layoutable? InactivePart {
@@ -869,22 +869,22 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		}
 
 		private void PositionMarks() {
-			var num = 0;
+			var index = 0;
 			if (MarkElements is ObservableCollection<RangeSliderMark> marks) {
 				foreach (var item in from x in marks
 						orderby ConvertValueToTranslation(x)
 						select x) {
-					item.Index = num++;
+					item.Index = index++;
 				}
 			}
 		}
 
 		private void PositionThumbs() {
-			var num = 0;
+			var index = 0;
 			foreach (var item in from x in UnsortedThumbValues
 					orderby x.value
 					select x.thumb) {
-				item.Index = num++;
+				item.Index = index++;
 			}
 		}
 
@@ -1002,9 +1002,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 						}
 					}
 					if (e.NewItems != null) {
-						foreach (var item2 in e.NewItems.OfType<RangeSliderMark>()) {
-							if (item2.Owner != this) {
-								item2.Owner = this;
+						foreach (var item in e.NewItems.OfType<RangeSliderMark>()) {
+							if (item.Owner != this) {
+								item.Owner = this;
 							}
 						}
 					}
@@ -1086,12 +1086,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 				// RangeEnd always maps to the largest entry in Values. When several entries tie,
 				// IndexOf picks the first of them. Every other entry above the new end is pulled
 				// down to it, so RangeEnd stays the maximum.
-				var num = source.IndexOf(source.Max<double>());
-				if (num >= 0 && source[num] != value) {
-					source[num] = value;
+				var maximumIndex = source.IndexOf(source.Max<double>());
+				if (maximumIndex >= 0 && source[maximumIndex] != value) {
+					source[maximumIndex] = value;
 				}
 				for (var i = 0; i < source.Count; i++) {
-					if (i != num && source[i] > value) {
+					if (i != maximumIndex && source[i] > value) {
 						source[i] = value;
 					}
 				}
@@ -1122,12 +1122,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 				if (Values is ObservableCollection<double> { Count: > 0 } source) {
 					// This mirrors the RangeEnd handler: the smallest entry is replaced, and every
 					// other entry is raised to at least the new start.
-					var num = source.IndexOf(source.Min<double>());
-					if (num >= 0 && source[num] != value) {
-						source[num] = value;
+					var minimumIndex = source.IndexOf(source.Min<double>());
+					if (minimumIndex >= 0 && source[minimumIndex] != value) {
+						source[minimumIndex] = value;
 					}
 					for (var i = 0; i < source.Count; i++) {
-						if (i != num && source[i] < value) {
+						if (i != minimumIndex && source[i] < value) {
 							source[i] = value;
 						}
 					}
@@ -1260,8 +1260,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 						}
 					}
 					if (e.NewItems != null) {
-						foreach (var item2 in e.NewItems.OfType<RangeSliderThumb>()) {
-							ConfigureThumb(item2, shouldSubscribe: true);
+						foreach (var item in e.NewItems.OfType<RangeSliderThumb>()) {
+							ConfigureThumb(item, shouldSubscribe: true);
 						}
 						break;
 					}
@@ -1306,29 +1306,29 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			global::Avalonia.Threading.Dispatcher.UIThread.Post(() => {
 				try {
 					if (Values is ObservableCollection<double> source) {
-						int num;
-						int num2;
+						int addedCount;
+						int removedCount;
 						RangeSliderThumb? rangeSliderThumb;
 						switch (e.Action) {
 						case NotifyCollectionChangedAction.Add:
-							num = e.NewItems?.Count ?? 0;
+							addedCount = e.NewItems?.Count ?? 0;
 							// Each thumb keeps the index of its value in Values. An insert before
 							// the end shifts the indexes of later thumbs up by the number of
 							// inserted items, for example from 2 to 3 after one insert at index 1.
 							// Appends leave existing indexes unchanged.
-							if (num > 0 && num + e.NewStartingIndex < source.Count) {
-								foreach (var item2 in thumbs.Where((RangeSliderThumb x) => x.ValueIndex >= e.NewStartingIndex)) {
-									item2.ValueIndex += num;
+							if (addedCount > 0 && addedCount + e.NewStartingIndex < source.Count) {
+								foreach (var laterThumb in thumbs.Where((RangeSliderThumb x) => x.ValueIndex >= e.NewStartingIndex)) {
+									laterThumb.ValueIndex += addedCount;
 								}
 							}
 							break;
 						case NotifyCollectionChangedAction.Remove:
-							num2 = e.OldItems?.Count ?? 0;
+							removedCount = e.OldItems?.Count ?? 0;
 							// A removal shifts the indexes of later thumbs down. The thumb of the
 							// removed item is removed later by LayoutReferenceValues.
-							if (num2 > 0) {
-								foreach (var item3 in thumbs.Where((RangeSliderThumb x) => x.ValueIndex >= e.OldStartingIndex)) {
-									item3.ValueIndex -= num2;
+							if (removedCount > 0) {
+								foreach (var laterThumb in thumbs.Where((RangeSliderThumb x) => x.ValueIndex >= e.OldStartingIndex)) {
+									laterThumb.ValueIndex -= removedCount;
 								}
 							}
 							break;
@@ -1351,10 +1351,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 							// another change, which runs this handler again, but the IsCloseTo
 							// guard stops that from repeating.
 							for (var i = e.NewStartingIndex; i < endIndex; i++) {
-								var d = source[i];
-								var d2 = RoundToDecimalPlace(d.ClampToRange(Minimum, Maximum));
-								if (!d.IsCloseTo(d2)) {
-									source[i] = d2;
+								var value = source[i];
+								var roundedValue = RoundToDecimalPlace(value.ClampToRange(Minimum, Maximum));
+								if (!value.IsCloseTo(roundedValue)) {
+									source[i] = roundedValue;
 								}
 							}
 						}
@@ -1424,37 +1424,37 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			// placed one separation beyond the previous one, and the walk stops at the first thumb
 			// that is already far enough away.
 			if (IsRanged && OverlapKind == RangeSliderOverlapKind.Push) {
-				var array = (from x in GetThumbs()
+				var otherThumbs = (from x in GetThumbs()
 					where x != thumb
 					select x).ToArray();
-				var num = GetMinimumSeparationDelta();
-				var lowerThumbs = array.Where((RangeSliderThumb x) => x.Index < thumb.Index).OrderByDescending((RangeSliderThumb x) => x.Index);
+				var separation = GetMinimumSeparationDelta();
+				var lowerThumbs = otherThumbs.Where((RangeSliderThumb x) => x.Index < thumb.Index).OrderByDescending((RangeSliderThumb x) => x.Index);
 				// The direction of the separation follows the screen order. Index order rises with
 				// screen offset, so on a reversed track lower-index thumbs hold higher values.
-				double num2 = IsOrientationReversed() ? num : (0.0 - num);
-				var value = RoundToDecimalPlace(incrementedValue + num2);
-				foreach (var item in lowerThumbs) {
-					if (!IsOrientationReversed() && item.Value.IsLessThanOrCloseTo(value)) {
+				double lowerStep = IsOrientationReversed() ? separation : (0.0 - separation);
+				var lowerValue = RoundToDecimalPlace(incrementedValue + lowerStep);
+				foreach (var lowerThumb in lowerThumbs) {
+					if (!IsOrientationReversed() && lowerThumb.Value.IsLessThanOrCloseTo(lowerValue)) {
 						break;
 					}
-					if (IsOrientationReversed() && item.Value.IsGreaterThanOrCloseTo(value)) {
+					if (IsOrientationReversed() && lowerThumb.Value.IsGreaterThanOrCloseTo(lowerValue)) {
 						break;
 					}
-					item.Value = value;
-					value = RoundToDecimalPlace(value + num2);
+					lowerThumb.Value = lowerValue;
+					lowerValue = RoundToDecimalPlace(lowerValue + lowerStep);
 				}
-				var higherThumbs = array.Where((RangeSliderThumb x) => x.Index > thumb.Index).OrderBy((RangeSliderThumb x) => x.Index);
-				var num3 = IsOrientationReversed() ? (0.0 - num) : num;
-				var value2 = RoundToDecimalPlace(incrementedValue + num3);
-				foreach (var item2 in higherThumbs) {
-					if (!IsOrientationReversed() && item2.Value.IsGreaterThanOrCloseTo(value2)) {
+				var higherThumbs = otherThumbs.Where((RangeSliderThumb x) => x.Index > thumb.Index).OrderBy((RangeSliderThumb x) => x.Index);
+				var higherStep = IsOrientationReversed() ? (0.0 - separation) : separation;
+				var higherValue = RoundToDecimalPlace(incrementedValue + higherStep);
+				foreach (var higherThumb in higherThumbs) {
+					if (!IsOrientationReversed() && higherThumb.Value.IsGreaterThanOrCloseTo(higherValue)) {
 						break;
 					}
-					if (IsOrientationReversed() && item2.Value.IsLessThanOrCloseTo(value2)) {
+					if (IsOrientationReversed() && higherThumb.Value.IsLessThanOrCloseTo(higherValue)) {
 						break;
 					}
-					item2.Value = value2;
-					value2 = RoundToDecimalPlace(value2 + num3);
+					higherThumb.Value = higherValue;
+					higherValue = RoundToDecimalPlace(higherValue + higherStep);
 				}
 			}
 		}
@@ -1474,30 +1474,30 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 		private void StartMovementSession(RangeSliderThumb sourceThumb) {
 			dragSourceThumb = sourceThumb;
 			if (dragSourceThumb != null) {
-				double num;
+				double separation;
 
 				// The zero member of the overlap enum limits the drag to the space between the
 				// neighbouring thumbs, keeping the minimum separation away from each of them.
 				// Neighbours are chosen by Index, which is their sorted position on screen.
 				if (OverlapKind == default(RangeSliderOverlapKind)) {
-					var array = thumbs.Where((RangeSliderThumb thumb) => thumb != sourceThumb).ToArray();
-					num = GetMinimumSeparationDelta();
-					var previousThumb = array.Where((RangeSliderThumb thumb) => thumb.Index < sourceThumb.Index).OrderByDescending((RangeSliderThumb thumb) => thumb.Index).FirstOrDefault();
+					var otherThumbs = thumbs.Where((RangeSliderThumb thumb) => thumb != sourceThumb).ToArray();
+					separation = GetMinimumSeparationDelta();
+					var previousThumb = otherThumbs.Where((RangeSliderThumb thumb) => thumb.Index < sourceThumb.Index).OrderByDescending((RangeSliderThumb thumb) => thumb.Index).FirstOrDefault();
 					dragExtentMinimum = 0d;
 					if (previousThumb != null) {
-						if (num.IsGreaterThan(0.0)) {
-							var offsetMaximum = IsOrientationReversed() ? previousThumb.Value - num : previousThumb.Value + num;
+						if (separation.IsGreaterThan(0.0)) {
+							var offsetMaximum = IsOrientationReversed() ? previousThumb.Value - separation : previousThumb.Value + separation;
 							dragExtentMinimum = ConvertValueToOffset(offsetMaximum);
 						}
 						else {
 							dragExtentMinimum = GetThumbTranslation(previousThumb);
 						}
 					}
-					var nextThumb = array.Where((RangeSliderThumb thumb) => thumb.Index > sourceThumb.Index).OrderBy((RangeSliderThumb thumb) => thumb.Index).FirstOrDefault();
+					var nextThumb = otherThumbs.Where((RangeSliderThumb thumb) => thumb.Index > sourceThumb.Index).OrderBy((RangeSliderThumb thumb) => thumb.Index).FirstOrDefault();
 					dragExtentMaximum = CalculateTrackOvershootEnd();
 					if (nextThumb != null) {
-						if (num.IsGreaterThan(0.0)) {
-							var offsetMinimum = IsOrientationReversed() ? nextThumb.Value + num : nextThumb.Value - num;
+						if (separation.IsGreaterThan(0.0)) {
+							var offsetMinimum = IsOrientationReversed() ? nextThumb.Value + separation : nextThumb.Value - separation;
 							dragExtentMaximum = ConvertValueToOffset(offsetMinimum);
 						}
 						else {
@@ -1512,16 +1512,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 				else {
 					dragExtentMinimum = 0d;
 					dragExtentMaximum = CalculateTrackOvershootEnd();
-					var num2 = GetMinimumSeparationDelta();
-					if (OverlapKind == RangeSliderOverlapKind.Push && num2.IsGreaterThan(0.0)) {
+					var pushSeparation = GetMinimumSeparationDelta();
+					if (OverlapKind == RangeSliderOverlapKind.Push && pushSeparation.IsGreaterThan(0.0)) {
 						// In push mode, the thumb's travel shrinks by one separation width for
 						// each thumb it would push ahead of it. For example, a 2 px separation
 						// with three thumbs below keeps the thumb at least 6 px from the start.
-						var num3 = ConvertValueToOffset(Minimum + num2) - ConvertValueToOffset(Minimum);
-						var d = thumbs.Count((RangeSliderThumb thumb) => thumb.Index < sourceThumb.Index) * num3;
-						var d2 = thumbs.Count((RangeSliderThumb thumb) => thumb.Index > sourceThumb.Index) * num3;
-						dragExtentMinimum += d;
-						dragExtentMaximum -= d2;
+						var separationOffset = ConvertValueToOffset(Minimum + pushSeparation) - ConvertValueToOffset(Minimum);
+						var lowerThumbsOffset = thumbs.Count((RangeSliderThumb thumb) => thumb.Index < sourceThumb.Index) * separationOffset;
+						var higherThumbsOffset = thumbs.Count((RangeSliderThumb thumb) => thumb.Index > sourceThumb.Index) * separationOffset;
+						dragExtentMinimum += lowerThumbsOffset;
+						dragExtentMaximum -= higherThumbsOffset;
 					}
 				}
 			}
