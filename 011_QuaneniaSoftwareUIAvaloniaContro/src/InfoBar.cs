@@ -201,8 +201,8 @@ public class InfoBar : ContentControl {
 		// The coercion callback gives the severity icon in place of a null Icon. Any non-null
 		// value set by the caller, including an empty string, passes through unchanged. An unknown
 		// severity gives default, so Icon stays null.
-		IconProperty = AvaloniaProperty.Register<InfoBar, object?>(nameof(Icon), null, false, BindingMode.OneWay, null, (obj, b) => {
-			if (obj is InfoBar infoBar && (b is null)) {
+		IconProperty = AvaloniaProperty.Register<InfoBar, object?>(nameof(Icon), null, false, BindingMode.OneWay, null, (obj, value) => {
+			if (obj is InfoBar infoBar && (value is null)) {
 				var imageProvider = ImageProvider.Default;
 				return infoBar.Severity switch {
 					InfoBarSeverity.Information => imageProvider.GetImageSource("QuaneniaSharedImageSourceInfoBarInformation"),
@@ -212,22 +212,22 @@ public class InfoBar : ContentControl {
 					_ => default
 				};
 			}
-			return b;
+			return value;
 		}, false);
 		IconTemplateProperty = AvaloniaProperty.Register<InfoBar, IDataTemplate?>(nameof(IconTemplate), null, false, BindingMode.OneWay, null, null, false);
 		IsAnimationEnabledProperty = ThemeProperties.IsAnimationEnabledProperty.AddOwner<InfoBar>();
 		// A null IsIconVisible is coerced from Icon: true when the coerced Icon is non-null and,
 		// for a string, not empty. An explicit true or false always wins.
-		IsIconVisibleProperty = AvaloniaProperty.Register<InfoBar, bool?>(nameof(IsIconVisible), default(bool?), false, BindingMode.OneWay, null, (obj, b) => {
-			if ((obj is InfoBar infoBar) && (!b.HasValue))
+		IsIconVisibleProperty = AvaloniaProperty.Register<InfoBar, bool?>(nameof(IsIconVisible), default(bool?), false, BindingMode.OneWay, null, (obj, value) => {
+			if ((obj is InfoBar infoBar) && (!value.HasValue))
 				return InfoBar.IsValidValue(infoBar.Icon);
-			return b;
+			return value;
 		}, false);
 		// Closing is raised from the coercion callback, so a cancelled close never commits:
 		// returning true keeps IsOpen at true and no change notification fires, so Closed is not
 		// raised. Opening (coercing to true) never raises Closing.
-		IsOpenProperty = AvaloniaProperty.Register<InfoBar, bool>(nameof(IsOpen), true, false, BindingMode.TwoWay, null, (b, c) => {
-			if ((b is InfoBar infoBar) && (!c)) {
+		IsOpenProperty = AvaloniaProperty.Register<InfoBar, bool>(nameof(IsOpen), true, false, BindingMode.TwoWay, null, (obj, isOpen) => {
+			if ((obj is InfoBar infoBar) && (!isOpen)) {
 				infoBar.RaiseClosingEvent(out var isCancelled);
 				if (isCancelled) {
 					// A cancelled close resets the reason, so a later close from code is not
@@ -236,7 +236,7 @@ public class InfoBar : ContentControl {
 					return true;
 				}
 			}
-			return c;
+			return isOpen;
 		}, false);
 		IsSingleLineAllowedProperty = AvaloniaProperty.Register<InfoBar, bool>(nameof(IsSingleLineAllowed), true, false, BindingMode.OneWay, null, null, false);
 		IsWrappedProperty = AvaloniaProperty.RegisterDirect<InfoBar, bool>(nameof(IsWrapped), x => x.IsWrapped, null, false, BindingMode.OneWay, false);

@@ -61,13 +61,13 @@ public class RangeSliderMark : global::Avalonia.Controls.ContentControl, IOrient
 		// Override metadata
 		ContentProperty.OverrideMetadata<RangeSliderMark>(
 			new StyledPropertyMetadata<object?>(
-				coerce: (obj, b) =>
+				coerce: (obj, value) =>
 				{
 					// Content is filled only when nothing else supplied it, so explicit or bound
 					// content always wins over the value text. A null result from the coerce
 					// becomes value-derived content built from Value, ValueContentConverter and
 					// ValueFormat.
-					if ((b is null) &&
+					if ((value is null) &&
 						(obj is RangeSliderMark slider))
 					{
 						return RangeSlider.GetValueContent(
@@ -76,7 +76,7 @@ public class RangeSliderMark : global::Avalonia.Controls.ContentControl, IOrient
 							slider.ValueFormat,
 							slider);
 					}
-					return b;
+					return value;
 				}));
 	}
 	#endregion
