@@ -99,23 +99,22 @@ public partial class AnimatedTextPresenter
 				if (string.IsNullOrEmpty(text))
 					return [];
 
-				var measureText = text;
 				var tokens = new List<TextTransitionToken>();
 				var index = 0;
 				var normalTextStartIndex = 0;
-				while (index < measureText.Length)
+				while (index < text.Length)
 				{
 					// When no numeric token can start here, the loop moves ahead by a whole text
 					// element so surrogate pairs and combining marks stay intact.
-					if (!this.TryScanNumber(measureText, index, out var end))
+					if (!this.TryScanNumber(text, index, out var end))
 					{
-						index += StringInfo.GetNextTextElement(measureText, index).Length;
+						index += StringInfo.GetNextTextElement(text, index).Length;
 						continue;
 					}
 
 					// If the candidate does not parse, the loop skips to its end; the skipped text
 					// is still part of the pending plain run.
-					if (!this.TryParseNumericToken(measureText, index, end, out var numericToken))
+					if (!this.TryParseNumericToken(text, index, end, out var numericToken))
 					{
 						index = end;
 						continue;
@@ -124,20 +123,19 @@ public partial class AnimatedTextPresenter
 					// Plain text before the number is emitted first, so tokens stay in source
 					// order and do not overlap.
 					if (normalTextStartIndex < index)
-						tokens.Add(new TextTransitionToken(measureText[normalTextStartIndex..index], normalTextStartIndex));
+						tokens.Add(new TextTransitionToken(text[normalTextStartIndex..index], normalTextStartIndex));
 
-					var numericTokenValue = numericToken;
-					tokens.Add(new TextTransitionToken(numericTokenValue));
+					tokens.Add(new TextTransitionToken(numericToken));
 					// Scanning resumes after the parsed token, which may be shorter than the
 					// candidate end when trailing text was trimmed.
-					index = numericTokenValue.StartIndex + numericTokenValue.Length;
+					index = numericToken.StartIndex + numericToken.Length;
 					normalTextStartIndex = index;
 				}
 
 				// Any plain text left after the last number becomes the final token; "12 apples"
 				// gives "12" followed by " apples".
-				if (normalTextStartIndex < measureText.Length)
-					tokens.Add(new TextTransitionToken(measureText[normalTextStartIndex..], normalTextStartIndex));
+				if (normalTextStartIndex < text.Length)
+					tokens.Add(new TextTransitionToken(text[normalTextStartIndex..], normalTextStartIndex));
 
 				return tokens;
 			}

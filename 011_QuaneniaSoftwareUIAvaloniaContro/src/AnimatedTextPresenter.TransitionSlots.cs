@@ -431,8 +431,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 		GenericTextRunProperties runProperties = new GenericTextRunProperties(typeface, FontSize, null, foreground, null, BaselineAlignment.Baseline, culture, null);
 		// A positive minimum width becomes the maximum line width. Zero or less means the width is
 		// unbounded. Wrapping is NoWrap either way.
-		TextLayout textLayout = new TextLayout(segment, typeface, FontSize, foreground, TextAlignment.Left, TextWrapping.NoWrap, null, null, FlowDirection, wrappingMinimumWidth > 0 ? wrappingMinimumWidth : Double.PositiveInfinity, Double.PositiveInfinity, Double.NaN, 0, 0, null, new ValueSpan<TextRunProperties>[1] { new ValueSpan<TextRunProperties>(0, segment.Length, runProperties) }, null);
-		return textLayout;
+		return new TextLayout(segment, typeface, FontSize, foreground, TextAlignment.Left, TextWrapping.NoWrap, null, null, FlowDirection, wrappingMinimumWidth > 0 ? wrappingMinimumWidth : Double.PositiveInfinity, Double.PositiveInfinity, Double.NaN, 0, 0, null, new ValueSpan<TextRunProperties>[1] { new ValueSpan<TextRunProperties>(0, segment.Length, runProperties) }, null);
 	}
 
 	/// <summary>Creates the text layout resources for the old, new and transition foregrounds.</summary>

@@ -574,16 +574,15 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls {
 			else {
 				intervals = Array.Empty<double>();
 			}
-			var enumerable = intervals;
 			if (CanGetTicksFromFrequency(out var ticks)) {
 				hasIntervals = true;
-				enumerable = enumerable.Concat(ticks);
+				intervals = intervals.Concat(ticks);
 			}
 			else if (CanGetTicksFromFrequency(referenceValue, includeMarkSnapTicks, out var frequencyIntervals)) {
 				hasIntervals = true;
-				enumerable = enumerable.Concat(frequencyIntervals);
+				intervals = intervals.Concat(frequencyIntervals);
 			}
-			return enumerable;
+			return intervals;
 		}
 
 		/// <summary>
