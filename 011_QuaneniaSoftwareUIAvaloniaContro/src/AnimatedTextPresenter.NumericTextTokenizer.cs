@@ -477,7 +477,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 
 			private bool TryMatchDigit(string text, int index, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out NumericTextPartFamily digitSet, out int digitValue, out int length) {
 				foreach (NumericTextPartFamily candidate in this.digitSets) {
-					if (candidate.TryCreateText(text, index, out digitValue, out length)) {
+					if (candidate.TryMatch(text, index, out digitValue, out length)) {
 						digitSet = candidate;
 						return true;
 					}
@@ -532,7 +532,7 @@ public partial class AnimatedTextPresenter : Rendering.CanvasControl {
 					int digitValue, length;
 					// The first digit fixes the digit set, and later digits must come from that
 					// same set, so ASCII and native digits are never mixed in one number.
-					if (!(matchedSet == null ? this.TryMatchDigit(text, index, out matchedSet, out digitValue, out length) : matchedSet.TryCreateText(text, index, out digitValue, out length))) {
+					if (!(matchedSet == null ? this.TryMatchDigit(text, index, out matchedSet, out digitValue, out length) : matchedSet.TryMatch(text, index, out digitValue, out length))) {
 						// Only the first decimal separator is accepted; a second one ends the loop
 						// and fails the index != end check below.
 						if (!hasDecimal && decimalSeparator.Length > 0 && MatchesAt(text, index, decimalSeparator)) {

@@ -136,7 +136,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 				NumericTextDigitFamily DigitFamily,
 				string[] Digits)
 			{
-				public bool TryCreateText(string text, int index, out int digitValue, out int length)
+				public bool TryMatch(string text, int index, out int digitValue, out int length)
 				{
 					for (int i = 0; i < this.Digits.Length; i++)
 					{

@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls;
 /// </summary>
 public partial class AnimatedTextPresenter : Rendering.CanvasControl
 {
-	private static AnimatedTextPresenterTransitionDirection? AreNumericValuesConvertible(string oldText, string newText)
+	private static AnimatedTextPresenterTransitionDirection? GetNumericDigitTransitionDirection(string oldText, string newText)
 	{
 		// Only single ASCII digit elements take part. Equal digits give null, because there is no
 		// movement to show.

@@ -83,7 +83,7 @@ public partial class AnimatedTextPresenter : CanvasControl {
 				this.NumericGroupId = default;
 				this.NumericPartKind = default;
 				// For plain text, the direction is derived from the whole old and new strings.
-				this.NumericTransitionDirection = AreNumericValuesConvertible(oldText ?? string.Empty, newText ?? string.Empty);
+				this.NumericTransitionDirection = GetNumericDigitTransitionDirection(oldText ?? string.Empty, newText ?? string.Empty);
 				this.NumericValueTrend = default;
 				this.OldText = oldText!;
 				this.OldTextStartIndex = oldTextStartIndex;

@@ -294,9 +294,9 @@ public partial class AnimatedTextPresenter : CanvasControl {
   private void ClearTextTransition() {
     // textTransition is set to null before Dispose runs, so re-entrant code never sees a disposed
     // transition.
-    var wasDisposed = this.textTransition;
+    var transition = this.textTransition;
     this.textTransition = null;
-    wasDisposed?.Dispose();
+    transition?.Dispose();
   }
 
   private void ResetTextTransition() {
