@@ -273,12 +273,12 @@ public class CodabarSymbology : LinearBarcodeSymbologyBase {
 
 		// The readable text shows the uppercase start and stop letters only when they are visible;
 		// the check character is never included.
-		var value2 = this.AreStartStopCharactersVisible
+		var displayValue = this.AreStartStopCharactersVisible
 			? $"{upperStartCharacter}{value}{upperStopCharacter}"
 			: value;
 
 		// Create the render data
-		return this.CreateRenderDataCore(request, validationResult, instructions, value2, null);
+		return this.CreateRenderDataCore(request, validationResult, instructions, displayValue, null);
 	}
 
 	/// <summary>

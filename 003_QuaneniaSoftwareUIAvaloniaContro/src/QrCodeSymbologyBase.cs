@@ -474,9 +474,9 @@ public abstract partial class QrCodeSymbologyBase : BarcodeSymbologyBase
 			// up to U+00FF in that case.
 			bytes=System.Text.Encoding.Latin1.GetBytes(segmentText);
 		}
-		foreach (var value2 in bytes)
+		foreach (var byteValue in bytes)
 		{
-			buffer.WriteBits(value2, BitsPerCodeword);
+			buffer.WriteBits(byteValue, BitsPerCodeword);
 		}
 	}
 

@@ -306,25 +306,25 @@ public partial class AnimatedTextPresenter : CanvasControl {
 	/// <summary>Creates the layout slot for a transition part, using numeric digit resources when available.</summary>
 	private Boolean TryCreateTextTransitionLayoutSlot(TextTransitionEndpointLayout firstEndpoint, TextTransitionEndpointLayout secondEndpoint, in TextTransitionPart part, CultureInfo culture, IBrush? oldForeground, IBrush? newForeground, IBrush? transitionForeground, FormattedText[]? oldNumericGlyphs, FormattedText[]? newNumericGlyphs, FormattedText[]? transitionNumericGlyphs, out TextTransitionLayoutSlot layoutSlot) {
 		NumericTextDigitPath? digitPath = part.NumericDigitPath;
-		Int32? value = digitPath?.OldDigitValue;
-		Int32? value2 = digitPath?.NewDigitValue;
+		Int32? oldDigitValue = digitPath?.OldDigitValue;
+		Int32? newDigitValue = digitPath?.NewDigitValue;
 		// When digit glyphs and an old digit value exist, the old resources come from the cached
 		// glyph for that digit. Otherwise the old text is formatted directly.
 		TextTransitionForegroundResources<FormattedText> textTransitionForegroundResources = ((oldNumericGlyphs != null
 		&& newNumericGlyphs != null
-		&& value.HasValue) ? new TextTransitionForegroundResources<FormattedText>(oldNumericGlyphs[value.Value],
-			newNumericGlyphs[value.Value],
-			(transitionNumericGlyphs != null) ? transitionNumericGlyphs[value.Value] : null) : CreateTextTransitionForegroundResources(part.OldText, culture,
+		&& oldDigitValue.HasValue) ? new TextTransitionForegroundResources<FormattedText>(oldNumericGlyphs[oldDigitValue.Value],
+			newNumericGlyphs[oldDigitValue.Value],
+			(transitionNumericGlyphs != null) ? transitionNumericGlyphs[oldDigitValue.Value] : null) : CreateTextTransitionForegroundResources(part.OldText, culture,
 				oldForeground,
 				newForeground,
 				transitionForeground));
 		// An unchanged part reuses the old resources for its new side, because its text is
 		// identical.
 		TextTransitionForegroundResources<FormattedText> resources = (part.IsChanged
-			? ((newNumericGlyphs != null && value2.HasValue)
-			? new TextTransitionForegroundResources<FormattedText>(oldNumericGlyphs![value2.Value],
-				newNumericGlyphs[value2.Value],
-				(transitionNumericGlyphs != null) ? transitionNumericGlyphs[value2.Value] : null)
+			? ((newNumericGlyphs != null && newDigitValue.HasValue)
+			? new TextTransitionForegroundResources<FormattedText>(oldNumericGlyphs![newDigitValue.Value],
+				newNumericGlyphs[newDigitValue.Value],
+				(transitionNumericGlyphs != null) ? transitionNumericGlyphs[newDigitValue.Value] : null)
 			: CreateTextTransitionForegroundResources(part.NewText, culture, oldForeground, newForeground, transitionForeground)) : textTransitionForegroundResources);
 		// These sizes must match the measured range widths in the endpoint layouts. A mismatch
 		// fails the slot, because drawing the piece at that range would misalign it.
