@@ -174,7 +174,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
             var versionInfo = GetVersionInfo(requestedVersion);
             // Capacity is the data codeword count times 8, less 4 in M1 and M3, whose last data
             // codeword holds 4 bits. For example, M2 Low has 5 data codewords, which gives 40 bits.
-            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * 8 - (requestedVersion is 1 or 3 ? 4 : 0);
+            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * BitsPerCodeword - (requestedVersion is 1 or 3 ? 4 : 0);
             var segmentModeIndicatorBitCount = GetModeIndicatorBitCount(requestedVersion);
             var segments = OptimizeEncodingSegmentsForVersionGroup(
                 EciMode.Auto,
@@ -207,7 +207,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
             if (!versionInfo.ErrorCorrectionLevels.ContainsKey(requestedErrorCorrectionLevel))
                 continue;
 
-            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * 8 - (candidateVersion is 1 or 3 ? 4 : 0);
+            var availableDataBitCount = GetErrorCorrectionLevelInfo(versionInfo, requestedErrorCorrectionLevel).TotalDataCodewordCount * BitsPerCodeword - (candidateVersion is 1 or 3 ? 4 : 0);
             var segmentModeIndicatorBitCount = GetModeIndicatorBitCount(candidateVersion);
 
             var areAllCharactersSupportedInVersion = true;
@@ -620,7 +620,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
         if (finalMessageResult.BitCount < 0)
             throw new ArgumentOutOfRangeException(nameof(finalMessageResult), "Bit count must be non-negative.");
 
-        var totalBitCapacity = finalMessageResult.Codewords.Length * 8;
+        var totalBitCapacity = finalMessageResult.Codewords.Length * BitsPerCodeword;
         if (finalMessageResult.BitCount > totalBitCapacity)
             throw new ArgumentException("Bit count exceeds codeword length.", nameof(finalMessageResult));
 
@@ -695,14 +695,14 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
         if (versionNumber == 1 || versionNumber == 3)
         {
             // M1 and M3 keep only the upper 4 bits of the final data codeword.
-            var messageBitCount = ((dataCodewords.Length - 1) * 8) + 4 + (ecCodewords.Length * 8);
+            var messageBitCount = ((dataCodewords.Length - 1) * BitsPerCodeword) + 4 + (ecCodewords.Length * BitsPerCodeword);
             var messageBytes = new byte[(messageBitCount + 7) / 8];
             var bitOffset = 0;
 
             for (var index = 0; index < dataCodewords.Length - 1; index++)
             {
-                AppendBits(messageBytes, bitOffset, dataCodewords[index], 8);
-                bitOffset += 8;
+                AppendBits(messageBytes, bitOffset, dataCodewords[index], BitsPerCodeword);
+                bitOffset += BitsPerCodeword;
             }
 
             // The upper nibble of the last data codeword is kept, and the error correction
@@ -712,8 +712,8 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
 
             for (var index = 0; index < ecCodewords.Length; index++)
             {
-                AppendBits(messageBytes, bitOffset, ecCodewords[index], 8);
-                bitOffset += 8;
+                AppendBits(messageBytes, bitOffset, ecCodewords[index], BitsPerCodeword);
+                bitOffset += BitsPerCodeword;
             }
 
             return new MicroQrFinalMessageResult(errorCorrectionCodingResult.VersionNumber, messageBitCount, messageBytes);
@@ -728,7 +728,7 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
             Array.Copy(dataCodewords, 0, codewords, 0, dataCodewords.Length);
             Array.Copy(ecCodewords, 0, codewords, dataCodewords.Length, ecCodewords.Length);
 
-            return new MicroQrFinalMessageResult(errorCorrectionCodingResult.VersionNumber, totalCodewords * 8, codewords);
+            return new MicroQrFinalMessageResult(errorCorrectionCodingResult.VersionNumber, totalCodewords * BitsPerCodeword, codewords);
         }
     }
 

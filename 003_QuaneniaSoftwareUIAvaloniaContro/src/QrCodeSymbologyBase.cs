@@ -84,8 +84,8 @@ public abstract partial class QrCodeSymbologyBase : BarcodeSymbologyBase
 			{
 				var test = (value >> i) & 1;
 
-				var byteIndex = BitCount/8;
-				var bitIndex = 7-(BitCount%8);
+				var byteIndex = BitCount/BitsPerCodeword;
+				var bitIndex = 7-(BitCount%BitsPerCodeword);
 
 				if (byteIndex==bytes.Count)
 				{
@@ -681,7 +681,7 @@ public abstract partial class QrCodeSymbologyBase : BarcodeSymbologyBase
 		paddedBitCount+=terminatorLength;
 		// Rounds up to the next byte boundary. The bits are already zero because dataCodewords is
 		// freshly allocated.
-		int byteAlignmentPadding = (8-(paddedBitCount%BitsPerCodeword))%BitsPerCodeword;
+		int byteAlignmentPadding = (BitsPerCodeword-(paddedBitCount%BitsPerCodeword))%BitsPerCodeword;
 		paddedBitCount+=byteAlignmentPadding;
 		var fillerStartByteIndex = paddedBitCount/BitsPerCodeword;
 		// Filler codewords alternate starting with the even-position value at the first free byte.
