@@ -42,7 +42,7 @@ public class RangeSliderThumb : Thumb, IOrientedElement
 	/// Z-index used when the thumb is idle; an active thumb always uses 199, so values at or above
 	/// 199 stop an active thumb from rising above idle ones.
 	/// </summary>
-	private int defaultZIndex = 100;
+	private int defaultZIndex = RangeSlider.ThumbZIndexMinimum;
 	private Point lastDragAbsolutePosition;
 	/// <summary>
 	/// MinValue means the thumb has never been dragged; only drag start updates it.
@@ -465,9 +465,9 @@ public class RangeSliderThumb : Thumb, IOrientedElement
 	/// </summary>
 	private void UpdatePrimaryZIndex()
 	{
-		// 199 keeps the thumb being used above its neighbours, so the thumb under the pointer gets
-		// hit-test priority when thumbs overlap.
-		this.ZIndex = this.IsDragging || this.IsPointerOver || this.IsFocused ? 199 : this.DefaultZIndex;
+		// The highest thumb z-index keeps the thumb being used above its neighbours, so the thumb
+		// under the pointer gets hit-test priority when thumbs overlap.
+		this.ZIndex = this.IsDragging || this.IsPointerOver || this.IsFocused ? RangeSlider.ThumbZIndexMaximum : this.DefaultZIndex;
 	}
 
 	/// <summary>
