@@ -12,7 +12,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Barcodes.Implementation;
 using Xunit;
 using MaskPattern = QuaneniaSoftware.UI.Avalonia.Controls.Barcodes.MicroQrCodeSymbology.MicroQrMaskPattern;
 
-namespace Security.Tests.P003;
+namespace Security.Tests.Barcodes;
 
 public class BarcodeTests
 {

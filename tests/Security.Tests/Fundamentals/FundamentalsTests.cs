@@ -13,7 +13,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Converters;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 using Xunit;
 
-namespace Security.Tests.P011;
+namespace Security.Tests.Fundamentals;
 
 public class FundamentalsTests
 {
