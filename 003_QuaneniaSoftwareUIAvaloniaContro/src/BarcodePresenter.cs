@@ -104,7 +104,7 @@ public class BarcodePresenter : TemplatedControl, INotifyDataErrorInfo
 	/// Identifies the <see cref="ValueFontSize"/> property.
 	/// </summary>
 	public static readonly StyledProperty<double> ValueFontSizeProperty =
-		AvaloniaProperty.Register<BarcodePresenter, double>(nameof(ValueFontSize), 12.0);
+		AvaloniaProperty.Register<BarcodePresenter, double>(nameof(ValueFontSize), BarcodeEncodingRequest.DefaultValueFontSize);
 
 	/// <summary>
 	/// Identifies the <see cref="ValueForeground"/> property.
