@@ -14,7 +14,7 @@ public class BarcodePresenterAutomationPeer : ControlAutomationPeer, IValueProvi
     {
     }
 
-    private BarcodePresenter BarcodePresenter_Owner
+    private BarcodePresenter Presenter
         => (BarcodePresenter)Owner;
 
     protected override AutomationControlType GetAutomationControlTypeCore()
@@ -37,7 +37,7 @@ public class BarcodePresenterAutomationPeer : ControlAutomationPeer, IValueProvi
 
     void IValueProvider.SetValue(string value)
     {
-        var owner = this.BarcodePresenter_Owner;
+        var owner = this.Presenter;
 
         // Assigns straight to the control's Value with no validation here, so any check happens in
         // BarcodePresenter.
@@ -45,5 +45,5 @@ public class BarcodePresenterAutomationPeer : ControlAutomationPeer, IValueProvi
     }
 
     public string Value
-        => this.BarcodePresenter_Owner.Value;
+        => this.Presenter.Value;
 }
