@@ -222,7 +222,7 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
     /// </summary>
     /// <remarks>The event handler is invoked with a <see cref="MediaPlayerErrorEventArgs"/> instance
     /// containing details about the error.</remarks>
-    public event EventHandler<MediaPlayerErrorEventArgs>? SetField;
+    public event EventHandler<MediaPlayerErrorEventArgs>? ErrorOccurred;
 
     /// <summary>
     /// The renderer of the backend.
@@ -263,13 +263,13 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
         // runs later, after this method has returned.
         if (Dispatcher.UIThread.CheckAccess())
         {
-            SetField?.Invoke(this, new MediaPlayerErrorEventArgs(errorMessage));
+            ErrorOccurred?.Invoke(this, new MediaPlayerErrorEventArgs(errorMessage));
         }
         else
         {
             Dispatcher.UIThread.Post(() =>
             {
-                SetField?.Invoke(this, new MediaPlayerErrorEventArgs(errorMessage));
+                ErrorOccurred?.Invoke(this, new MediaPlayerErrorEventArgs(errorMessage));
             });
         }
     }
@@ -299,7 +299,7 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
     /// <summary>
     /// Sets the field and raises PropertyChanged when the value differs from the current one.
     /// </summary>
-    protected void SetProperty<T>(ref T field, T value, PropertyChangedEventArgs args)
+    protected void SetField<T>(ref T field, T value, PropertyChangedEventArgs args)
     {
         // Uses the default comparer, so value types compare by value and reference types use their
         // own Equals.
