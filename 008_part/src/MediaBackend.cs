@@ -339,7 +339,7 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
     /// <summary>
     /// Enqueues a fire-and-forget work item.
     /// </summary>
-    protected void Enqueue2(Func<Task> work)
+    protected void Enqueue(Func<Task> work)
     {
         var item = new PendingCommand(work, null);
         // After the queue is closed this item is silently dropped.

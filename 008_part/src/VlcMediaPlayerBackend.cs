@@ -471,7 +471,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
         // The generation is captured when the event fires; queued work is dropped if the source
         // changed in the meantime.
         var generation = Volatile.Read(ref _generationMarker);
-        Enqueue2(() =>
+        Enqueue(() =>
         {
             if (generation != Volatile.Read(ref _generationMarker))
             {
@@ -662,7 +662,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     {
         var progress = args.Progress;
         var generation = Volatile.Read(ref _generationMarker);
-        Enqueue2(() =>
+        Enqueue(() =>
         {
             if (generation != Volatile.Read(ref _generationMarker))
             {
@@ -1113,7 +1113,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     {
         TimeSpan? value = args.Value;
         var generation = Volatile.Read(ref _generationMarker);
-        Enqueue2(() =>
+        Enqueue(() =>
         {
             if (generation != Volatile.Read(ref _generationMarker))
             {
@@ -1132,7 +1132,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     {
         var value = args.Value;
         var generation = Volatile.Read(ref _generationMarker);
-        Enqueue2(() =>
+        Enqueue(() =>
         {
             if (generation != Volatile.Read(ref _generationMarker))
             {
@@ -1146,7 +1146,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     private void OnTimeChanged(object? sender, ValueChangedEventArgs<TimeSpan> args)
     {
         var generation = Volatile.Read(ref _generationMarker);
-        Enqueue2(() =>
+        Enqueue(() =>
         {
             if (generation != Volatile.Read(ref _generationMarker))
             {
@@ -1167,7 +1167,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     private void OnPositionChanged(object? sender, ValueChangedEventArgs<float> args)
     {
         var generation = Volatile.Read(ref _generationMarker);
-        Enqueue2(() =>
+        Enqueue(() =>
         {
             if (generation != Volatile.Read(ref _generationMarker))
             {
@@ -1187,7 +1187,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
             return;
         }
         var capturedGeneration = Volatile.Read(ref _generationMarker);
-        Enqueue2(() => HandleStateAsync(state.Value, capturedGeneration));
+        Enqueue(() => HandleStateAsync(state.Value, capturedGeneration));
     }
 
     public void Dispose()
