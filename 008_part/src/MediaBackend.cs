@@ -118,7 +118,7 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
     /// <summary>
     /// Occurs when the media's natural resolution changes.
     /// </summary>
-    public abstract event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged2;
+    public abstract event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged;
 
     /// <summary>
     /// Gets whether the media is currently playing.

@@ -32,7 +32,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
     private IDisposable? _timer;
     private bool _rebuildPending;
     private bool _hasNewFrameAvailable;
-    private event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged;
+    private event EventHandler<NaturalSizeChangedEventArgs>? _naturalSizeChanged;
     private TimeSpan? _duration = TimeSpan.Zero;
     private double _volume = 1d;
 
@@ -181,7 +181,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
 
     public override bool IsPlaying => player?.IsPlaying ?? false;
     public override MediaStatistics? Statistics => player?.Statistics;
-    public override event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged2 { add => NaturalSizeChanged += value; remove => NaturalSizeChanged -= value; }
+    public override event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged { add => _naturalSizeChanged += value; remove => _naturalSizeChanged -= value; }
 
     protected override async Task OnInitialize()
     {
@@ -522,7 +522,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
         {
             RaisePropertyChanged(CachedEventArgs.HasVideoArgs);
             SendMessage(new CommandMessage(HandlerCommand.Clear, null));
-            NaturalSizeChanged?.Invoke(this, new NaturalSizeChangedEventArgs(_size.ToSize(1d)));
+            _naturalSizeChanged?.Invoke(this, new NaturalSizeChangedEventArgs(_size.ToSize(1d)));
             if (IsPlaying)
             {
                 SendMessage(new CommandMessage(HandlerCommand.Start, null));

@@ -26,7 +26,7 @@ internal class VideoBackend : MediaBackend<CompositionPlatform>
     protected override CompositionPlatform CreateHostWithCallbacks(Action onStart, Action onStop) => new(onStart, onStop, PollFrame);
     protected override CompositionPlatform CreateHost() => new(PollFrame);
 
-    public override event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged2;
+    public override event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged;
     public override MediaSource? Source => source;
 
     private MediaSource? source;
@@ -501,7 +501,7 @@ internal class VideoBackend : MediaBackend<CompositionPlatform>
 
         await InvokeOnUiAsync(() =>
         {
-            this.NaturalSizeChanged2?.Invoke(this, new NaturalSizeChangedEventArgs(naturalSize.Value));
+            this.NaturalSizeChanged?.Invoke(this, new NaturalSizeChangedEventArgs(naturalSize.Value));
 
             // While in state h, playback resumes on the active path. In any other state, the
             // message renderer is paused and, if in state i, stepped once to show a frame.

@@ -29,7 +29,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     /// </summary>
     static readonly ConcurrentBag<VlcPlayer> _staleVlcInstances = new();
 
-    private EventHandler<Avalonia.Media.NaturalSizeChangedEventArgs>? NaturalSizeChanged;
+    private EventHandler<Avalonia.Media.NaturalSizeChangedEventArgs>? _naturalSizeChanged;
     private MediaSource? _source;
     private int _framesDecoded;
     private TimeSpan _position;
@@ -214,32 +214,32 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
         _ => LogEventLevel.Debug
     };
 
-    public override event EventHandler<Avalonia.Media.NaturalSizeChangedEventArgs>? NaturalSizeChanged2
+    public override event EventHandler<Avalonia.Media.NaturalSizeChangedEventArgs>? NaturalSizeChanged
     {
         add
         {
             // Lock-free add: if another thread swaps the delegate between the read and the
             // exchange, the loop retries with the newer value.
-            var previous = NaturalSizeChanged;
+            var previous = _naturalSizeChanged;
             EventHandler<NaturalSizeChangedEventArgs>? comparand;
             do
             {
                 comparand = previous;
                 var updated = (EventHandler<NaturalSizeChangedEventArgs>?)Delegate.Combine(comparand, value);
-                previous = Interlocked.CompareExchange(ref NaturalSizeChanged, updated, comparand);
+                previous = Interlocked.CompareExchange(ref _naturalSizeChanged, updated, comparand);
             } while (previous != comparand);
         }
         remove
         {
             // Same compare-and-swap retry as add, so concurrent subscribe and unsubscribe calls
             // never lose a handler.
-            var previous = NaturalSizeChanged;
+            var previous = _naturalSizeChanged;
             EventHandler<NaturalSizeChangedEventArgs>? comparand;
             do
             {
                 comparand = previous;
                 var updated = (EventHandler<NaturalSizeChangedEventArgs>?)Delegate.Remove(comparand, value);
-                previous = Interlocked.CompareExchange(ref NaturalSizeChanged, updated, comparand);
+                previous = Interlocked.CompareExchange(ref _naturalSizeChanged, updated, comparand);
             } while (previous != comparand);
         }
     }
@@ -833,7 +833,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
         }
         SendMessage(new VideoHandlerMessage(HandlerCommand.Clear, null, default));
         // Raised on every tick, even when the size hasn't changed.
-        NaturalSizeChanged?.Invoke(this, new NaturalSizeChangedEventArgs(_naturalSize));
+        _naturalSizeChanged?.Invoke(this, new NaturalSizeChangedEventArgs(_naturalSize));
         if (IsPlaying)
         {
             _host?.SendHandlerMessage(new VideoHandlerMessage(HandlerCommand.Start, null, default));
