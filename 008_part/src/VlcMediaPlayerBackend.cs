@@ -334,7 +334,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
         }
     }
 
-    public override bool IsPrepared
+    public override bool IsLooping
     {
         get => _isLooping;
         set
