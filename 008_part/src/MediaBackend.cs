@@ -84,8 +84,8 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
     // Atomic playback position. Stored as Ticks (long).
     private long _positionTicks;
 
-    // Atomic seekable flag (0 or 1).
-    private int _isSeekable;
+    // Atomic buffering flag (0 or 1).
+    private int _isBuffering;
 
     // Atomic buffer progress. Stored as BitConverter.DoubleToInt64Bits(value). PositionUnset = not yet set.
     private long _bufferProgress = PositionUnset;
@@ -150,16 +150,16 @@ internal abstract partial class MediaBackend<TRenderer> : IMediaPlaybackBackend,
     => new(Volatile.Read(ref _positionTicks));
 
     /// <summary>
-    /// Stores whether the current media is seekable for lock-free access from the UI thread.
+    /// Stores whether the current media is buffering for lock-free access from the UI thread.
     /// </summary>
-    protected void SetSeekable(bool value) =>
-        Volatile.Write(ref _isSeekable, value ? 1 : 0);
+    protected void SetBuffering(bool value) =>
+        Volatile.Write(ref _isBuffering, value ? 1 : 0);
 
     /// <summary>
-    /// Gets whether the current media is seekable from the atomic store.
+    /// Gets whether the current media is buffering from the atomic store.
     /// </summary>
-    protected bool GetSeekable() =>
-        Volatile.Read(ref _isSeekable) != 0;
+    protected bool GetBuffering() =>
+        Volatile.Read(ref _isBuffering) != 0;
 
     /// <summary>
     /// Stores the current buffer progress for lock-free access from the UI thread.

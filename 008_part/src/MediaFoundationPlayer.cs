@@ -722,7 +722,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
 
     private void UpdateBuffering()
     {
-        SetSeekable(player?.CanPause ?? false);
+        SetBuffering(player?.CanPause ?? false);
         SetBufferProgress(player?.BufferProgress);
         RequestUpdate(UpdateFlags.Visual);
     }

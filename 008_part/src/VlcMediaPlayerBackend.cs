@@ -691,13 +691,13 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
         // Native progress is a percentage; for example, 45 becomes 0.45, and the result is clamped
         // to 0–1.
         SetBufferProgress(Math.Clamp(progress / 100d, 0d, 1d));
-        SetSeekable(progress < 100d);
+        SetBuffering(progress < 100d);
         RequestUpdate(UpdateFlags.Visual);
     }
 
     private void OnBufferingCompleted()
     {
-        SetSeekable(false);
+        SetBuffering(false);
         SetBufferProgress(null);
         RequestUpdate(UpdateFlags.Visual);
     }
@@ -713,7 +713,7 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
         if (flags.HasFlag(UpdateFlags.Visual))
         {
             SetField(ref _bufferingProgress, GetBufferProgress(), CachedEventArgs.BufferProgressArgs);
-            SetField(ref _isBuffering, GetSeekable(), CachedEventArgs.BufferingArgs);
+            SetField(ref _isBuffering, GetBuffering(), CachedEventArgs.BufferingArgs);
         }
     }
 
