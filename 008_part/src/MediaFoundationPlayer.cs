@@ -36,7 +36,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
     private TimeSpan? _duration = TimeSpan.Zero;
     private double _volume = 1d;
 
-    protected override CommandQueue CreateTaskRunner(Action action, Action condition)
+    protected override CommandQueue CreateRendererCore(Action action, Action condition)
     {
         return new CommandQueue(action, condition)
         {
@@ -44,7 +44,7 @@ internal class MediaFoundationPlayer : MediaBackend<CommandQueue>
         };
     }
 
-    protected override CommandQueue CreateDefaultTaskRunner()
+    protected override CommandQueue CreateExplicitRenderer()
     {
         return new CommandQueue()
         {

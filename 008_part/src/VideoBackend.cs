@@ -23,8 +23,8 @@ internal class VideoBackend : MediaBackend<CompositionPlatform>
     private CmTime? cmDuration;
     private Size? naturalSize;
 
-    protected override CompositionPlatform CreateHostWithCallbacks(Action onStart, Action onStop) => new(onStart, onStop, PollFrame);
-    protected override CompositionPlatform CreateHost() => new(PollFrame);
+    protected override CompositionPlatform CreateRendererCore(Action onStart, Action onStop) => new(onStart, onStop, PollFrame);
+    protected override CompositionPlatform CreateExplicitRenderer() => new(PollFrame);
 
     public override event EventHandler<NaturalSizeChangedEventArgs>? NaturalSizeChanged;
     public override MediaSource? Source => source;

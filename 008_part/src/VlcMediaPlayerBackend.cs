@@ -73,12 +73,12 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
     {
     }
 
-    protected override StateActions CreateWrapper(Action enterAction, Action exitAction)
+    protected override StateActions CreateRendererCore(Action enterAction, Action exitAction)
     {
         return new StateActions(enterAction, exitAction);
     }
 
-    protected override StateActions CreateEmptyWrapper()
+    protected override StateActions CreateExplicitRenderer()
     {
         return new StateActions();
     }
