@@ -133,7 +133,7 @@ public abstract class ContainerNode : DocumentNode
         }
     }
 
-    internal override TextPointer? HitTestPoint2(Point point)
+    internal override TextPointer? HitTestChildren(Point point)
     {
         DocumentNode? nearest = null;
         double distance = double.PositiveInfinity;

@@ -123,14 +123,14 @@ public abstract class DocumentNode : Control
     public TextPointer? HitTestPoint(Point point)
     {
         var local = new Point(point.X - Bounds.X, point.Y - Bounds.Y);
-        return HitTestTextPointer(local) ?? HitTestPoint2(local);
+        return HitTestTextPointer(local) ?? HitTestChildren(local);
     }
 
     /// <summary>The position at a point in this node's coordinates, found in its text.</summary>
     internal virtual TextPointer? HitTestTextPointer(Point pt) => null;
 
     /// <summary>The position at a point in this node's coordinates, found among its children.</summary>
-    internal virtual TextPointer? HitTestPoint2(Point point) => null;
+    internal virtual TextPointer? HitTestChildren(Point point) => null;
 
     internal virtual double GetStartX() => GetLeftMargin();
 

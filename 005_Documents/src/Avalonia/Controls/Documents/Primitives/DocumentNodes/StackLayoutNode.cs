@@ -22,7 +22,7 @@ public abstract class StackLayoutNode : ContainerNode
     /// Resolves a point to a text position; returns the body start when there are no children and
     /// otherwise always picks one child, so a non-empty body yields a position or the body start.
     /// </summary>
-    internal override TextPointer? HitTestPoint2(Point point)
+    internal override TextPointer? HitTestChildren(Point point)
     {
         var children = ChildNodes;
         var count = children.Count;
