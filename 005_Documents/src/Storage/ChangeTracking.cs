@@ -33,9 +33,9 @@ internal sealed class ChangeTracker
 /// <summary>
 /// Raised before the text of a document changes.
 /// </summary>
-internal sealed class DocumentChangedEventArgs2 : EventArgs
+internal sealed class DocumentChangingEventArgs : EventArgs
 {
-    public DocumentChangedEventArgs2(int offset, int removedLength, int insertedLength, DocumentChangeKind kind)
+    public DocumentChangingEventArgs(int offset, int removedLength, int insertedLength, DocumentChangeKind kind)
     {
         Offset = offset;
         RemovedLength = removedLength;

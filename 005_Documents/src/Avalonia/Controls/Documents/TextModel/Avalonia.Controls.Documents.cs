@@ -1125,7 +1125,7 @@ namespace Avalonia.Controls.Documents.TextModel
 
         public global::Avalonia.Controls.Documents.Undo.IUndoManager UndoManager { get; set; }
 
-        internal event EventHandler<global::DocumentChangedEventArgs2> DocumentChanging;
+        internal event EventHandler<global::DocumentChangingEventArgs> DocumentChanging;
 
         internal TextPointer CreatePointer(int offset, LogicalDirection direction = LogicalDirection.Forward)
         {

@@ -422,7 +422,7 @@ namespace Avalonia.Controls.Documents.TextModel
             var changeType = DocumentChangeKind.Insert;
             // Changing is raised before the text store changes, so handlers still see the old
             // text.
-            DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
+            DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(offset, 0, insertedLength, changeType));
 
             ReadOnlyMemory<char> undoText = default;
             if (UndoManager != null)
@@ -474,7 +474,7 @@ namespace Avalonia.Controls.Documents.TextModel
             using (BeginChange())
             {
                 var insertedLength = snapshot.Length;
-                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(startOffset, 0, insertedLength, DocumentChangeKind.Insert));
+                DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(startOffset, 0, insertedLength, DocumentChangeKind.Insert));
                 TextStore.Insert(startOffset, snapshot.Text());
                 UpdateTextBufferLength(node, startOffset, insertedLength);
 
@@ -512,7 +512,7 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 var insertedLength = text.Length;
                 var changeType = DocumentChangeKind.Insert;
-                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
+                DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(offset, 0, insertedLength, changeType));
 
                 ReadOnlyMemory<char> undoText = default;
                 if (UndoManager != null)
@@ -551,7 +551,7 @@ namespace Avalonia.Controls.Documents.TextModel
             {
                 var insertedLength = snapshot.Length;
                 var changeType = DocumentChangeKind.Insert;
-                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, 0, insertedLength, changeType));
+                DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(offset, 0, insertedLength, changeType));
 
                 TextNode newNode;
                 // A detached atNode is ignored, and the leaf is then found by offset alone.
@@ -696,7 +696,7 @@ namespace Avalonia.Controls.Documents.TextModel
         {
             using (CreateNodeScope(scopeNode))
             {
-                DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, count, 0, DocumentChangeKind.Delete));
+                DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(offset, count, 0, DocumentChangeKind.Delete));
                 TextStore.Delete(offset, count);
 
                 TextNode affectedNode = DeleteInPieceCore(offset, count, out var precedingLeaf, ancestor);
@@ -716,7 +716,7 @@ namespace Avalonia.Controls.Documents.TextModel
         /// </summary>
         private TextPointer DeleteRangeFromNodes(int offset, int count, TextNode? ancestor, TextNode? atNode = null, FormattingSnapshot? formatting = null)
         {
-            DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, count, 0, DocumentChangeKind.Delete));
+            DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(offset, count, 0, DocumentChangeKind.Delete));
 
             SnapshotData undoText = default;
             if (UndoManager != null)
@@ -790,7 +790,7 @@ namespace Avalonia.Controls.Documents.TextModel
             // Zero count means an insert, empty text means a delete, and both together mean a
             // replace; the case with neither returned earlier.
             var changeType = count <= 0 ? DocumentChangeKind.Insert : insertedLength > 0 ? DocumentChangeKind.Replace : DocumentChangeKind.Delete;
-            DocumentChanging?.Invoke(this, new DocumentChangedEventArgs2(offset, count, insertedLength, changeType));
+            DocumentChanging?.Invoke(this, new DocumentChangingEventArgs(offset, count, insertedLength, changeType));
 
             SnapshotData undoDeletedText = default;
             ReadOnlyMemory<char> undoInsertedText = default;
