@@ -147,11 +147,11 @@ internal ref struct ChangeScope
 /// <summary>
 /// Ends a change begun by <see cref="TextDocument.BeginChange"/> when disposed.
 /// </summary>
-internal sealed class ChangeScope2 : IDisposable
+internal sealed class DocumentChangeScope : IDisposable
 {
     private TextDocument? _document;
 
-    public ChangeScope2(TextDocument document)
+    public DocumentChangeScope(TextDocument document)
     {
         _document = document;
     }

@@ -481,7 +481,7 @@ public sealed partial class TextDocument
         editDepth++;
         // Disposing the returned scope is what calls EndChange; each BeginChange needs exactly one
         // dispose.
-        return new ChangeScope2(this);
+        return new DocumentChangeScope(this);
     }
 
     /// <summary>
