@@ -17,7 +17,7 @@ using Avalonia.Media.TextFormatting;
 /// Per-paragraph <see cref="ITextSource"/> that resolves run properties by merging the
 /// formatting of the nodes between each leaf and the paragraph node.
 /// </summary>
-internal sealed class ParagraphTextSource2 : ITextSource
+internal sealed class MergedParagraphTextSource : ITextSource
 {
     /// <summary>
     /// GetTextRun receives paragraph-relative indices. Each one becomes an absolute document offset
@@ -37,7 +37,7 @@ internal sealed class ParagraphTextSource2 : ITextSource
     private Dictionary<uint, ImmutableSolidColorBrush>? _solidBrushCache;
 
     /// <summary>Creates a per-paragraph text source over <paramref name="document"/>.</summary>
-    public ParagraphTextSource2(
+    public MergedParagraphTextSource(
         TextDocument document,
         TextNode paragraphNode,
         TextRunProperties defaultProperties,
@@ -229,7 +229,7 @@ internal sealed class ParagraphTextSource2 : ITextSource
 internal sealed class ParagraphTextSource : ITextSource
 {
     /// <summary>
-    /// Unlike ParagraphTextSource2, properties come whole from the nearest RichTextElement and are
+    /// Unlike MergedParagraphTextSource, properties come whole from the nearest RichTextElement and are
     /// not merged across nodes. Image nodes are also embedded here.
     /// </summary>
     private readonly TextDocument _document;

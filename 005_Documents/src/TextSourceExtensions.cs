@@ -21,6 +21,6 @@ internal static class TextSourceExtensions
     /// </summary>
     internal static ITextSource CreateParagraphSource(this TextDocument document, TextNode paragraphNode, TextRunProperties defaultProperties, Size? measuringSize = null, Action<Control>? onMeasureChild = null)
     {
-        return new ParagraphTextSource2(document, paragraphNode, defaultProperties, measuringSize, onMeasureChild);
+        return new MergedParagraphTextSource(document, paragraphNode, defaultProperties, measuringSize, onMeasureChild);
     }
 }
