@@ -100,7 +100,7 @@ public sealed partial class TextEditorKeyboard : TextViewKeyboard
 
             if (EditorHotkeys.Check(hotkeys.Undo, e))
             {
-                Undo2();
+                Undo();
                 e.Handled = true;
 
                 return;
@@ -108,7 +108,7 @@ public sealed partial class TextEditorKeyboard : TextViewKeyboard
 
             if (EditorHotkeys.Check(hotkeys.Redo, e))
             {
-                Redo2();
+                Redo();
                 e.Handled = true;
 
                 return;
@@ -428,12 +428,12 @@ public sealed partial class TextEditorKeyboard : TextViewKeyboard
         await EditorActions.PasteUnformatted.ExecuteAsync(editorHost);
     }
 
-    internal void Undo2()
+    internal void Undo()
     {
         editorHost?.Undo();
     }
 
-    internal void Redo2()
+    internal void Redo()
     {
         editorHost?.Redo();
     }
