@@ -20,14 +20,14 @@ namespace Avalonia.Controls
         /// </summary>
         internal abstract TextDocument Highlight(ReadOnlySpan<char> code, string? language);
 
-        internal event EventHandler Invalidated2;
+        internal event EventHandler Invalidated;
 
         /// <summary>
-        /// Raises Invalidated2 so holders of earlier Highlight results know to request them again.
+        /// Raises Invalidated so holders of earlier Highlight results know to request them again.
         /// </summary>
         protected internal void OnInvalidated()
         {
-            Invalidated2?.Invoke(this, EventArgs.Empty);
+            Invalidated?.Invoke(this, EventArgs.Empty);
         }
 
         internal static TextDocument FromSnapshot(DocumentSnapshotBuilder builder)
