@@ -656,7 +656,7 @@ namespace Avalonia.Controls
             ((ITextViewComponent?)_caretElement)?.OnAttach(this);
         }
 
-        private void OnTextSelectionChanged(object? _1, EventArgs _2)
+        private void OnTextSelectionChanged(object? sender, EventArgs e)
         {
             UpdateSelectionHighlight();
             UpdateCanCopy();
@@ -743,7 +743,7 @@ namespace Avalonia.Controls
             ScrollToEndCore();
         }
 
-        private void OnCompleteTimerTick(object? _1, EventArgs _2)
+        private void OnCompleteTimerTick(object? sender, EventArgs e)
         {
             // Stopped first so the timer fires once per idle period; a session that already
             // completed is left alone.
@@ -752,7 +752,7 @@ namespace Avalonia.Controls
                 session.Complete();
         }
 
-        private void OnStreamingSessionUpdated(object? _1, EventArgs _2)
+        private void OnStreamingSessionUpdated(object? sender, EventArgs e)
         {
             if (_streamingSession is null || !AutoScrollToEnd)
                 return;
