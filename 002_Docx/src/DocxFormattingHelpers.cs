@@ -34,24 +34,24 @@ internal static partial class DocxFormattingHelpers {
     /// <summary>
     /// 9525 EMUs per pixel corresponds to 914400 EMUs per inch at 96 pixels per inch.
     /// </summary>
-    internal static long PixelsToEmus(double pixels) => (long)Math.Round(pixels * 9525);
+    internal static long PixelsToEmus(double pixels) => (long)Math.Round(pixels * EmusPerPixel);
 
-    internal static double EmusToPixels(long emus) => emus / 9525.0;
+    internal static double EmusToPixels(long emus) => emus / EmusPerPixel;
 
     /// <summary>
     /// At 96 px per inch, 1 px is 0.75 pt, which is 15 twips. Example: 20 px gives 300 twips.
     /// </summary>
-    internal static int PixelsToTwips(double pixels) => (int)Math.Round(pixels * 15.0);
+    internal static int PixelsToTwips(double pixels) => (int)Math.Round(pixels * TwipsPerPixel);
 
-    internal static double TwipsToPixels(int twips) => twips * (1.0 / 15.0);
+    internal static double TwipsToPixels(int twips) => twips * PixelsPerTwip;
 
     /// <summary>
     /// 1 px is 0.75 pt, which is 1.5 half-points. Results are rounded to even, for example 11 px
     /// gives 16 (16.5; Math.Round uses banker's rounding).
     /// </summary>
-    internal static int PixelsToHalfPoints(double pixels) => (int)Math.Round(pixels * 1.5);
+    internal static int PixelsToHalfPoints(double pixels) => (int)Math.Round(pixels * HalfPointsPerPixel);
 
-    internal static double HalfPointsToPixels(int halfPoints) => halfPoints * (2.0 / 3.0);
+    internal static double HalfPointsToPixels(int halfPoints) => halfPoints * PixelsPerHalfPoint;
 
     /// <summary>
     /// The alpha byte is dropped because Word colours are RGB only. Example: 0x80FF8000 gives
