@@ -204,7 +204,7 @@ internal static class TextRunFactory
         // Superscript and subscript text is drawn at two thirds of the size. For example, 12
         // becomes 8 and 15 becomes 10.
         if (isSubOrSuper)
-            effectiveFontSize *= 0.6666666666666666;
+            effectiveFontSize *= ParagraphNode.ScriptScaleFactor;
 
         var effectiveForegroundBrush = hasForeground
             ? GetCachedBrush(foreground!.Value, ref cache)
