@@ -1114,7 +1114,7 @@ internal sealed class RtfParser
   {
     string spec = this.tableColumnSpecBuffer.ToString().Trim();
     this.tableColumnSpecBuffer.Clear();
-    this.tableColumnSpec = string.IsNullOrWhiteSpace(spec) ? (string) null : spec;
+    this.tableColumnSpec = string.IsNullOrWhiteSpace(spec) ? null : spec;
   }
 
   /// <summary>
@@ -1439,8 +1439,8 @@ internal sealed class RtfParser
         this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
         this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
         ParagraphFormatMetadata metadata = this.CreateParagraphMetadata(this.state);
-        this.trace?.Trace("AttachMetadata.ForceParagraphStart", this.state, (string) null, (object) metadata);
-        this.builder.SetParagraphFormatMetadata((object) metadata);
+        this.trace?.Trace("AttachMetadata.ForceParagraphStart", this.state, null, metadata);
+        this.builder.SetParagraphFormatMetadata(metadata);
         this.builder.AddParagraph();
         this.paragraphPending = false;
       }
@@ -1470,8 +1470,8 @@ internal sealed class RtfParser
           ListLeftIndentTwips = new int?(this.state.LeftIndentTwips),
           ListFirstLineIndentTwips = new int?(this.state.FirstLineIndentTwips)
         };
-        this.builder.SetListItemFormatMetadata((object) metadata);
-        this.trace?.Trace("AttachMetadata.ListItem", this.state, (string) null, (object) metadata);
+        this.builder.SetListItemFormatMetadata(metadata);
+        this.trace?.Trace("AttachMetadata.ListItem", this.state, null, metadata);
         BlockFormatting listItemFormatting = new BlockFormatting()
         {
           Padding = format.Padding,
@@ -1491,8 +1491,8 @@ internal sealed class RtfParser
       this.builder.SetParagraphFormatting(format);
       this.builder.SetParagraphTextElementFormatting(textElementFormat);
       ParagraphFormatMetadata metadata1 = this.CreateParagraphMetadata(this.state);
-      this.trace?.Trace("AttachMetadata.AddInline", this.state, (string) null, (object) metadata1);
-      this.builder.SetParagraphFormatMetadata((object) metadata1);
+      this.trace?.Trace("AttachMetadata.AddInline", this.state, null, metadata1);
+      this.builder.SetParagraphFormatMetadata(metadata1);
       this.builder.AddInline(inline);
       if (text.Length <= 0)
         return;
@@ -1509,7 +1509,7 @@ internal sealed class RtfParser
     LineBreakInlineDraft lineBreakInlineDraft = new LineBreakInlineDraft(false);
     if (this.inHyperlinkResult && this.hyperlinkInlines != null)
     {
-      this.hyperlinkInlines.Add((InlineDraft) lineBreakInlineDraft);
+      this.hyperlinkInlines.Add(lineBreakInlineDraft);
       this.paragraphHasContent = true;
     }
     else
@@ -1518,7 +1518,7 @@ internal sealed class RtfParser
       {
         this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
         this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-        this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+        this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
         this.builder.AddParagraph();
         this.paragraphPending = false;
       }
@@ -1537,8 +1537,8 @@ internal sealed class RtfParser
       }
       this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
       this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-      this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
-      this.builder.AddInline((InlineDraft) lineBreakInlineDraft);
+      this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
+      this.builder.AddInline(lineBreakInlineDraft);
       this.paragraphHasContent = true;
     }
   }
@@ -1566,13 +1566,13 @@ internal sealed class RtfParser
     InlineFormatting inlineFormat,
     TextElementFormatting textFormat)
   {
-    InlineDraft run = (InlineDraft) new RunInlineDraft(text, new InlineFormatting(), new TextElementFormatting());
+    InlineDraft run = new RunInlineDraft(text, new InlineFormatting(), new TextElementFormatting());
     // Subscript wins when both subscript and superscript are set.
     if (inlineFormat.IsSubscript || inlineFormat.BaselineAlignment.GetValueOrDefault() == BaselineAlignment.Subscript)
     {
       SubscriptInlineDraft subscriptInlineDraft = new SubscriptInlineDraft();
       subscriptInlineDraft.Inlines.Add(run);
-      run = (InlineDraft) subscriptInlineDraft;
+      run = subscriptInlineDraft;
       inlineFormat.BaselineAlignment = new BaselineAlignment?();
       inlineFormat.IsSubscript = false;
     }
@@ -1580,7 +1580,7 @@ internal sealed class RtfParser
     {
       SuperscriptInlineDraft superscriptInlineDraft = new SuperscriptInlineDraft();
       superscriptInlineDraft.Inlines.Add(run);
-      run = (InlineDraft) superscriptInlineDraft;
+      run = superscriptInlineDraft;
       inlineFormat.BaselineAlignment = new BaselineAlignment?();
       inlineFormat.IsSuperscript = false;
     }
@@ -1588,7 +1588,7 @@ internal sealed class RtfParser
     {
       UnderlineInlineDraft underlineInlineDraft = new UnderlineInlineDraft();
       underlineInlineDraft.Inlines.Add(run);
-      run = (InlineDraft) underlineInlineDraft;
+      run = underlineInlineDraft;
       TextDecorationFlags remaining = inlineFormat.TextDecorations.Value & ~TextDecorationFlags.Underline;
       inlineFormat.TextDecorations = remaining != TextDecorationFlags.None ? new TextDecorationFlags?(remaining) : new TextDecorationFlags?();
     }
@@ -1596,14 +1596,14 @@ internal sealed class RtfParser
     {
       ItalicInlineDraft italicInlineDraft = new ItalicInlineDraft();
       italicInlineDraft.Inlines.Add(run);
-      run = (InlineDraft) italicInlineDraft;
+      run = italicInlineDraft;
       textFormat.FontStyle = new FontStyle?();
     }
     if (textFormat.FontWeight.GetValueOrDefault() == FontWeight.Bold)
     {
       BoldInlineDraft boldInlineDraft = new BoldInlineDraft();
       boldInlineDraft.Inlines.Add(run);
-      run = (InlineDraft) boldInlineDraft;
+      run = boldInlineDraft;
       textFormat.FontWeight = new FontWeight?();
     }
     bool hasInlineFormatting = inlineFormat.TextDecorations.HasValue || inlineFormat.BaselineAlignment.HasValue || inlineFormat.IsSuperscript || inlineFormat.IsSubscript;
@@ -1612,7 +1612,7 @@ internal sealed class RtfParser
     {
       SpanInlineDraft spanInlineDraft = new SpanInlineDraft(inlineFormat, textFormat);
       spanInlineDraft.Inlines.Add(run);
-      run = (InlineDraft) spanInlineDraft;
+      run = spanInlineDraft;
     }
     return run;
   }
@@ -1625,7 +1625,7 @@ internal sealed class RtfParser
   {
     string fontFamily = this.fontTable.GetFontName(this.state.FontIndex);
     if (!this.state.HasFontIndex)
-      fontFamily = (string) null;
+      fontFamily = null;
     uint? fgArgb = new uint?();
     uint? bgArgb = new uint?();
     Color? foreground = this.colorTable.GetColor(this.state.ForegroundColorIndex);
@@ -1641,7 +1641,7 @@ internal sealed class RtfParser
       FontStyle = this.state.Italic ? new FontStyle?(FontStyle.Italic) : new FontStyle?(),
       FontStretch = new FontStretch?(),
       FontSize = this.state.FontSizeHalfPoints == 24 ? new double?() : new double?(this.state.FontSizePixels),
-      FontFamily = string.IsNullOrEmpty(fontFamily) ? (string) null : fontFamily,
+      FontFamily = string.IsNullOrEmpty(fontFamily) ? null : fontFamily,
       ForegroundArgb = fgArgb,
       BackgroundArgb = bgArgb
     };
@@ -1677,9 +1677,9 @@ internal sealed class RtfParser
     if (!hasMetadata)
     {
       this.trace?.Trace("CreateMetadata.Exit.NoMetadata", a, null, null);
-      return (ParagraphFormatMetadata) null;
+      return null;
     }
-    RtfTabStopMetadata[] tabStops = (RtfTabStopMetadata[]) null;
+    RtfTabStopMetadata[] tabStops = null;
     if (a.TabStops?.Count > 0)
     {
       tabStops = new RtfTabStopMetadata[a.TabStops.Count];
@@ -1714,7 +1714,7 @@ internal sealed class RtfParser
         switch (tabStop.Leader)
         {
           case TabStopLeader.None:
-            leader = (string) null;
+            leader = null;
             break;
           case TabStopLeader.Dotted:
             leader = "tldot";
@@ -1732,7 +1732,7 @@ internal sealed class RtfParser
             leader = "tleq";
             break;
           default:
-            leader = (string) null;
+            leader = null;
             break;
         }
         rtfTabStopMetadata.Leader = leader;
@@ -1763,7 +1763,7 @@ internal sealed class RtfParser
     // Widow control is on by default, so only its absence is recorded.
     metadata.WidowOrphanControl = a.WidowControl ? new bool?() : new bool?(false);
     metadata.StyleIndex = a.StyleIndex == 0 ? new int?() : new int?(a.StyleIndex);
-    this.trace?.Trace("CreateMetadata.Exit", a, (string) null, (object) metadata);
+    this.trace?.Trace("CreateMetadata.Exit", a, null, metadata);
     return metadata;
   }
 
@@ -1848,7 +1848,7 @@ internal sealed class RtfParser
       spacing = new Thickness(leftSpace.GetValueOrDefault(), topSpace.GetValueOrDefault(), rightSpace.GetValueOrDefault(), bottomSpace.GetValueOrDefault());
       indents = new Thickness(a.LeftIndentTwips != 0 ? RtfGroupState.TwipsToPixels(a.LeftIndentTwips) : 0.0, a.SpaceBeforeTwips != 0 ? RtfGroupState.TwipsToPixels(a.SpaceBeforeTwips) : 0.0, a.RightIndentTwips != 0 ? RtfGroupState.TwipsToPixels(a.RightIndentTwips) : 0.0, a.SpaceAfterTwips != 0 ? RtfGroupState.TwipsToPixels(a.SpaceAfterTwips) : 0.0);
     }
-    double[] tabStopPositions = (double[]) null;
+    double[] tabStopPositions = null;
     if (a.TabStops?.Count > 0)
     {
       // Inside nested lists, tab positions are shifted left by the parent's indent, and any tab at
@@ -1862,7 +1862,7 @@ internal sealed class RtfParser
           return position <= 0 ? 0.0 : RtfGroupState.TwipsToPixels(position);
         }).Where<double>(p => p > 0.0).ToArray<double>();
         if (tabStopPositions.Length == 0)
-          tabStopPositions = (double[]) null;
+          tabStopPositions = null;
       }
       else
         tabStopPositions = a.TabStops.Select<TabStop, double>(t => t.Position).ToArray<double>();
@@ -1962,8 +1962,8 @@ internal sealed class RtfParser
         this.builder.SetParagraphFormatting(format);
         this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
         ParagraphFormatMetadata metadata = this.CreateParagraphMetadata(this.state);
-        this.trace?.Trace("AttachMetadata.ListContinuationParagraph", this.state, (string) null, (object) metadata);
-        this.builder.SetParagraphFormatMetadata((object) metadata);
+        this.trace?.Trace("AttachMetadata.ListContinuationParagraph", this.state, null, metadata);
+        this.builder.SetParagraphFormatMetadata(metadata);
         this.builder.AddParagraph();
       }
     }
@@ -1988,8 +1988,8 @@ internal sealed class RtfParser
           this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
           this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
           ParagraphFormatMetadata metadata = this.CreateParagraphMetadata(this.state);
-          this.trace?.Trace("AttachMetadata.EndParagraphWithContentPending", this.state, (string) null, (object) metadata);
-          this.builder.SetParagraphFormatMetadata((object) metadata);
+          this.trace?.Trace("AttachMetadata.EndParagraphWithContentPending", this.state, null, metadata);
+          this.builder.SetParagraphFormatMetadata(metadata);
           this.paragraphPending = true;
           this.trace?.Trace("StateTransition.EndParagraphDeferred", this.state, null, null);
         }
@@ -2000,8 +2000,8 @@ internal sealed class RtfParser
           this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
           this.builder.SetParagraphTextElementFormatting(this.BuildEmptyParagraphTextFormatting());
           ParagraphFormatMetadata metadata = this.CreateParagraphMetadata(this.state);
-          this.trace?.Trace("AttachMetadata.EmptyParagraphCommitted", this.state, (string) null, (object) metadata);
-          this.builder.SetParagraphFormatMetadata((object) metadata);
+          this.trace?.Trace("AttachMetadata.EmptyParagraphCommitted", this.state, null, metadata);
+          this.builder.SetParagraphFormatMetadata(metadata);
           this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
           this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
           this.paragraphPending = true;
@@ -2011,8 +2011,8 @@ internal sealed class RtfParser
           this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
           this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
           ParagraphFormatMetadata metadata = this.CreateParagraphMetadata(this.state);
-          this.trace?.Trace("AttachMetadata.EndParagraphPending", this.state, (string) null, (object) metadata);
-          this.builder.SetParagraphFormatMetadata((object) metadata);
+          this.trace?.Trace("AttachMetadata.EndParagraphPending", this.state, null, metadata);
+          this.builder.SetParagraphFormatMetadata(metadata);
           this.paragraphPending = true;
         }
       }
@@ -2076,11 +2076,11 @@ internal sealed class RtfParser
       return;
     this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
     this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-    this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+    this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
     this.builder.AddParagraph();
     this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
     this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-    this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+    this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
     this.paragraphPending = true;
   }
 
@@ -2241,7 +2241,7 @@ internal sealed class RtfParser
     this.state.LineSpacingTwips = 0;
     this.state.LineSpacingRule = LineSpacingRule.Auto;
     this.state.FlowDirection = FlowDirection.LeftToRight;
-    this.state.TabStops = (List<TabStop>) null;
+    this.state.TabStops = null;
     this.state.PendingTabAlignment = TabStopAlignment.Left;
     this.state.PendingTabLeader = TabStopLeader.None;
     this.state.TopBorder = new BorderSpec();
@@ -2566,17 +2566,17 @@ internal sealed class RtfParser
     this.inHyperlinkResult = false;
     if (string.IsNullOrEmpty(this.hyperlinkTarget) || this.hyperlinkInlines == null || this.hyperlinkInlines.Count == 0)
     {
-      this.hyperlinkInlines = (List<InlineDraft>) null;
-      this.hyperlinkTarget = (string) null;
+      this.hyperlinkInlines = null;
+      this.hyperlinkTarget = null;
     }
     else
     {
       HyperlinkInlineDraft inline = new HyperlinkInlineDraft(this.hyperlinkTarget, new InlineFormatting(), new TextElementFormatting());
       foreach (InlineDraft child in this.hyperlinkInlines)
         inline.Inlines.Add(child);
-      this.AddBodyInline((InlineDraft) inline);
-      this.hyperlinkInlines = (List<InlineDraft>) null;
-      this.hyperlinkTarget = (string) null;
+      this.AddBodyInline(inline);
+      this.hyperlinkInlines = null;
+      this.hyperlinkTarget = null;
     }
   }
 
@@ -2590,7 +2590,7 @@ internal sealed class RtfParser
     {
       this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
       this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-      this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+      this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
       this.builder.AddParagraph();
       this.paragraphPending = false;
     }
@@ -2609,7 +2609,7 @@ internal sealed class RtfParser
     }
     this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
     this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-    this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+    this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
     this.builder.AddInline(inline);
   }
 
@@ -2620,10 +2620,10 @@ internal sealed class RtfParser
   private static string ExtractHyperlinkTarget(string instruction)
   {
     if (string.IsNullOrWhiteSpace(instruction))
-      return (string) null;
+      return null;
     int keywordIndex = instruction.IndexOf("HYPERLINK", StringComparison.OrdinalIgnoreCase);
     if (keywordIndex < 0)
-      return (string) null;
+      return null;
     int openQuote = instruction.IndexOf('"', keywordIndex);
     if (openQuote >= 0)
     {
@@ -2635,7 +2635,7 @@ internal sealed class RtfParser
     if (escapedOpen < 0)
       return RtfParser.ExtractUnquotedTarget(instruction, keywordIndex);
     int escapedClose = instruction.IndexOf("\\\"", escapedOpen + 2, StringComparison.Ordinal);
-    return escapedClose < 0 ? (string) null : instruction.Substring(escapedOpen + 2, escapedClose - escapedOpen - 2);
+    return escapedClose < 0 ? null : instruction.Substring(escapedOpen + 2, escapedClose - escapedOpen - 2);
   }
 
   private static string ExtractUnquotedTarget(string instruction, int keywordIndex)
@@ -2644,11 +2644,11 @@ internal sealed class RtfParser
     while (start < instruction.Length && char.IsWhiteSpace(instruction[start]))
       ++start;
     if (start >= instruction.Length)
-      return (string) null;
+      return null;
     int end = start;
     while (end < instruction.Length && !char.IsWhiteSpace(instruction[end]))
       ++end;
-    return end <= start ? (string) null : instruction.Substring(start, end - start);
+    return end <= start ? null : instruction.Substring(start, end - start);
   }
 
   /// <summary>
@@ -2665,7 +2665,7 @@ internal sealed class RtfParser
     this.pictureDepth = this.groupDepth;
     this.pictureTooLarge = false;
     this.pictureIsBinary = false;
-    this.pictureType = (string) null;
+    this.pictureType = null;
     this.pictureWidth = 0;
     this.pictureHeight = 0;
     this.pictureGoalWidth = 0;
@@ -2738,7 +2738,7 @@ internal sealed class RtfParser
         {
           this.pictureTooLarge = true;
           this.pictureData.Dispose();
-          this.pictureData = (MemoryStream) null;
+          this.pictureData = null;
           return;
         }
         this.pictureData.WriteByte(value);
@@ -2757,7 +2757,7 @@ internal sealed class RtfParser
     this.inPicture = false;
     this.pictureDepth = -1;
     MemoryStream data = this.pictureData;
-    this.pictureData = (MemoryStream) null;
+    this.pictureData = null;
     string mimeType;
     switch (this.pictureType)
     {
@@ -2768,7 +2768,7 @@ internal sealed class RtfParser
         mimeType = "image/jpeg";
         break;
       default:
-        mimeType = (string) null;
+        mimeType = null;
         break;
     }
     if (mimeType == null || this.pictureIsBinary || this.pictureTooLarge || data == null || data.Length == 0L)
@@ -2793,7 +2793,7 @@ internal sealed class RtfParser
         ScaleXPercent = this.pictureScaleX == 100 ? new int?() : new int?(this.pictureScaleX),
         ScaleYPercent = this.pictureScaleY == 100 ? new int?() : new int?(this.pictureScaleY)
       };
-      ImageInlineDraft inline = new ImageInlineDraft((ReadOnlyMemory<byte>) array, mimeType, width, height, (string) null);
+      ImageInlineDraft inline = new ImageInlineDraft(array, mimeType, width, height, null);
       inline.SetFormatMetadata<ImageMetadata>(imageMetadata);
       this.EmitImage(inline);
     }
@@ -2807,7 +2807,7 @@ internal sealed class RtfParser
   {
     if (this.inHyperlinkResult && this.hyperlinkInlines != null)
     {
-      this.hyperlinkInlines.Add((InlineDraft) image);
+      this.hyperlinkInlines.Add(image);
       this.paragraphHasContent = true;
     }
     else
@@ -2816,7 +2816,7 @@ internal sealed class RtfParser
       {
         this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
         this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-        this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
+        this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
         this.builder.AddParagraph();
         this.paragraphPending = false;
       }
@@ -2835,8 +2835,8 @@ internal sealed class RtfParser
       }
       this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
       this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-      this.builder.SetParagraphFormatMetadata((object) this.CreateParagraphMetadata(this.state));
-      this.builder.AddInline((InlineDraft) image);
+      this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
+      this.builder.AddInline(image);
       this.paragraphHasContent = true;
     }
   }
@@ -2847,10 +2847,10 @@ internal sealed class RtfParser
   private static int HexValue(char ch)
   {
     if (ch >= '0' && ch <= '9')
-      return (int) ch - 48;
+      return ch - 48;
     if (ch >= 'a' && ch <= 'f')
-      return (int) ch - 97 + 10;
-    return ch >= 'A' && ch <= 'F' ? (int) ch - 65 + 10 : -1;
+      return ch - 97 + 10;
+    return ch >= 'A' && ch <= 'F' ? ch - 65 + 10 : -1;
   }
 
   /// <summary>
@@ -2989,7 +2989,7 @@ internal sealed class RtfParser
       return;
     this.listDefinitions[this.pendingListId] = new RtfParser.ListDefinition(this.pendingListId, (IReadOnlyList<ListLevel>) this.pendingListLevels);
     this.pendingListId = 0;
-    this.pendingListLevels = (List<ListLevel>) null;
+    this.pendingListLevels = null;
     this.inListLevel = false;
   }
 
@@ -3037,7 +3037,7 @@ internal sealed class RtfParser
   /// </summary>
   internal void SetBulletChar(byte value)
   {
-    if ((int) value <= 9)
+    if (value <= 9)
       return;
     this.levelBulletChar = value;
   }
@@ -3306,7 +3306,7 @@ internal sealed class RtfParser
       int twips = columnEdges[index] - previous;
       widthsTwips[index] = twips;
       // Widths are converted at 15 twips per pixel, so a 1440-twip column becomes 96.
-      widths.Add((double) twips / 15.0);
+      widths.Add(twips / 15.0);
       previous = columnEdges[index];
     }
     // An authored column spec wins over the measured widths, but only when it lists exactly one
@@ -3317,7 +3317,7 @@ internal sealed class RtfParser
       this.builder.SetTableColumnWidths((IReadOnlyList<TableColumnWidth>) columnWidths);
     else
       this.builder.SetTableColumns((IReadOnlyList<double>) widths);
-    this.builder.SetTableFormatMetadata((object) new TableFormatMetadata()
+    this.builder.SetTableFormatMetadata(new TableFormatMetadata()
     {
       ColumnSpec = this.tableColumnSpec,
       ColumnWidthsTwips = widthsTwips,
@@ -3556,7 +3556,7 @@ internal sealed class RtfParser
       // Row metadata is attached only when there is something to say, so plain rows carry none.
       if (hasRowBorders || this.state.RowHeightTwips != 0 || this.state.RowIsHeader || this.state.RowKeepTogether)
       {
-        this.builder.SetRowFormatMetadata((object) new TableFormatMetadata()
+        this.builder.SetRowFormatMetadata(new TableFormatMetadata()
         {
           TopBorder = !hasRowBorders ? new RtfBorderMetadata?() : RtfParser.CreateRowBorderMetadata(this.state.RowTopBorder),
           LeftBorder = !hasRowBorders ? new RtfBorderMetadata?() : RtfParser.CreateRowBorderMetadata(this.state.RowLeftBorder),
@@ -3619,13 +3619,13 @@ internal sealed class RtfParser
     this.EndTable();
     this.state.InTable = false;
     this.state.RowDefinitionActive = false;
-    this.state.CellRightBoundaries = (List<int>) null;
-    this.state.CellBackgroundIndices = (List<int>) null;
+    this.state.CellRightBoundaries = null;
+    this.state.CellBackgroundIndices = null;
     this.state.PendingCellBackgroundIndex = 0;
-    this.state.CellVerticalAlignments = (List<VerticalAlignment?>) null;
+    this.state.CellVerticalAlignments = null;
     this.state.PendingCellVerticalAlignment = new VerticalAlignment?();
     this.cellIndex = 0;
-    this.tableColumnSpec = (string) null;
+    this.tableColumnSpec = null;
     this.tableMarginTop = new int?();
     this.tableMarginRight = new int?();
     this.tableMarginBottom = new int?();
@@ -3640,21 +3640,21 @@ internal sealed class RtfParser
   private static TableColumnWidth[] ParseColumnWidths(string encoded, int expectedCount)
   {
     if (string.IsNullOrWhiteSpace(encoded))
-      return (TableColumnWidth[]) null;
+      return null;
     string[] strArray = encoded.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     if (strArray.Length == 0 || expectedCount > 0 && strArray.Length != expectedCount)
-      return (TableColumnWidth[]) null;
+      return null;
     TableColumnWidth[] columnWidthArray = new TableColumnWidth[strArray.Length];
     for (int index = 0; index < strArray.Length; ++index)
     {
       string entry = strArray[index];
       int separator = entry.IndexOf(':');
       if (separator <= 0 || separator >= entry.Length - 1)
-        return (TableColumnWidth[]) null;
+        return null;
       string unit = entry.Substring(0, separator).Trim();
       double result;
-      if (!double.TryParse(entry.Substring(separator + 1).Trim(), NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-        return (TableColumnWidth[]) null;
+      if (!double.TryParse(entry.Substring(separator + 1).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+        return null;
       GridUnitType kind;
       if (string.Equals(unit, "star", StringComparison.OrdinalIgnoreCase) || unit == "*")
       {
@@ -3669,7 +3669,7 @@ internal sealed class RtfParser
       else
       {
         if (!string.Equals(unit, "px", StringComparison.OrdinalIgnoreCase) && !string.Equals(unit, "pixel", StringComparison.OrdinalIgnoreCase))
-          return (TableColumnWidth[]) null;
+          return null;
         kind = GridUnitType.Pixel;
         result = Math.Max(1.0, result);
       }
