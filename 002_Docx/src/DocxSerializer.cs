@@ -892,9 +892,9 @@ public sealed partial class DocxSerializer
 
         // List padding is not applied per paragraph. It is handed to the first list paragraph
         // written through _pendingListTabStopFormatting.
-        if (((BlockSnapshotNode)listSnapshotNode).BlockFormatting.Padding != null)
+        if (listSnapshotNode.BlockFormatting.Padding != null)
         {
-            _pendingListTabStopFormatting = ((BlockSnapshotNode)listSnapshotNode).BlockFormatting;
+            _pendingListTabStopFormatting = listSnapshotNode.BlockFormatting;
         }
 
         SerializeListItems(snapshot, node, numId, 0, targetContainer);
