@@ -1752,7 +1752,7 @@ internal sealed partial class RtfWriter
 
         if (list != null)
         {
-            WriteListPaddingControl(((BlockSnapshotNode)list).BlockFormatting);
+            WriteListPaddingControl(list.BlockFormatting);
         }
 
         var nextOrdinal = startIndex;
@@ -2316,7 +2316,7 @@ internal sealed partial class RtfWriter
                 rows[r],
                 r,
                 rows.Count,
-                ((BlockSnapshotNode?)table)?.BlockFormatting,
+                table?.BlockFormatting,
                 rowCellX,
                 rowCellMap,
                 ref previousRunStyle,
@@ -3371,7 +3371,7 @@ internal sealed partial class RtfWriter
             return;
         }
 
-        if (table is null || ((BlockSnapshotNode)table).BlockFormatting.Margin is not { } margin)
+        if (table is null || table.BlockFormatting.Margin is not { } margin)
         {
             return;
         }
