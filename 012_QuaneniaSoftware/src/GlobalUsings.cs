@@ -5,10 +5,6 @@ global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 // Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
-global using OpJ = QuaneniaSoftware.Internal.IHierarchyNode;
-global using yZ4 = QuaneniaSoftware.Internal.IHierarchyNode;
-global using xZD = QuaneniaSoftware.Internal.IHierarchyNode;
-global using IDockingElement = QuaneniaSoftware.Internal.IHierarchyNode;
 global using tpx = QuaneniaSoftware.Internal.IResizableNode;
 global using ISplitContainerElement = QuaneniaSoftware.Internal.IResizableNode;
 global using ISplitLayoutItem = QuaneniaSoftware.Internal.IResizableNode;

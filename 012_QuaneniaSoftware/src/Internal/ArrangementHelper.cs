@@ -21,7 +21,7 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="condition">A <see cref="Predicate{T}" /> delegate that acts as the condition.</param>
 		/// <param name="depth">The current depth in the tree.</param>
 		/// <param name="node">The node to query.</param>
-		private static void FindNodes<TNode>(List<NodeWrapper<TNode>> results, Predicate<TNode> condition, Int32 depth, yZ4 node) where TNode : class, yZ4
+		private static void FindNodes<TNode>(List<NodeWrapper<TNode>> results, Predicate<TNode> condition, Int32 depth, IHierarchyNode node) where TNode : class, IHierarchyNode
 		{
 			// Ensure the result list is valid
 			if (results == null)
@@ -31,7 +31,7 @@ namespace QuaneniaSoftware.Internal
 			if (node != null)
 			{
 				// Loop over children
-				foreach (yZ4 znode2 in node.ChildNodes)
+				foreach (IHierarchyNode znode2 in node.ChildNodes)
 				{
 					// Determine if node qualifies
 					TNode zMask = znode2 as TNode;
@@ -77,7 +77,7 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="dockHost">The <see cref="DockHost"/> in which the point is located.</param>
 		/// <param name="point">The <see cref="Point" /> to test.</param>
 		/// <param name="node">The node to query.</param>
-		private static xZm FindLayoutSubregion(DockHost dockHost, Point point, xZD node)
+		private static xZm FindLayoutSubregion(DockHost dockHost, Point point, IHierarchyNode node)
 		{
 			// Check if valid node
 			if (node != null)
@@ -117,10 +117,10 @@ namespace QuaneniaSoftware.Internal
 				}
 
 				// Loop over children
-				foreach (yZ4 znode2 in node.ChildNodes)
+				foreach (IHierarchyNode znode2 in node.ChildNodes)
 				{
 					// Check for valid result
-					xZm zReturn = ArrangementHelper.FindLayoutSubregion(dockHost, point, znode2 as xZD);
+					xZm zReturn = ArrangementHelper.FindLayoutSubregion(dockHost, point, znode2 as IHierarchyNode);
 					// The first hit in child order wins, and an outer subregion is tested before
 					// its children, so nested subregions are only reached when the outer one
 					// misses the point.
@@ -134,12 +134,12 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Returns an <see cref="IList{T}" /> that contains wrapped objects of type <see cref="yZ4" /> that match the optional condition and
+		/// Returns an <see cref="IList{T}" /> that contains wrapped objects of type <see cref="IHierarchyNode" /> that match the optional condition and
 		/// whose <see cref="NodeWrapper{T}.GetNode" /> results are the nodes in a tree anchored by the specified root node.
 		/// </summary>
 		/// <param name="rootNode">The root node in the object tree to search.</param>
 		/// <param name="condition">A <see cref="Predicate{T}" /> delegate that acts as the condition.</param>
-		public static IList<NodeWrapper<TNode>> GetNodes<TNode>(yZ4 rootNode, Predicate<TNode> condition = null) where TNode : class, yZ4
+		public static IList<NodeWrapper<TNode>> GetNodes<TNode>(IHierarchyNode rootNode, Predicate<TNode> condition = null) where TNode : class, IHierarchyNode
 		{
 			// Ensure the root node is valid
 			if (rootNode == null)
@@ -156,12 +156,12 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Returns an <see cref="IList{T}" /> that contains wrapped objects of type <see cref="yZ4" /> that are the nodes in a tree
+		/// Returns an <see cref="IList{T}" /> that contains wrapped objects of type <see cref="IHierarchyNode" /> that are the nodes in a tree
 		/// anchored by the specified root node collection.
 		/// </summary>
 		/// <param name="rootNodes">An <see cref="IEnumerable{T}" /> of root nodes in the object tree to search.</param>
 		/// <param name="condition">A <see cref="Predicate{T}" /> delegate that acts as the condition.</param>
-		public static IList<NodeWrapper<TNode>> GetNodesFromRoots<TNode>(IEnumerable<yZ4> rootNodes, Predicate<TNode> condition = null) where TNode : class, yZ4
+		public static IList<NodeWrapper<TNode>> GetNodesFromRoots<TNode>(IEnumerable<IHierarchyNode> rootNodes, Predicate<TNode> condition = null) where TNode : class, IHierarchyNode
 		{
 			// Ensure the root node is valid
 			if (rootNodes == null)
@@ -171,7 +171,7 @@ namespace QuaneniaSoftware.Internal
 			List<NodeWrapper<TNode>> zresults = new List<NodeWrapper<TNode>>();
 			
 			// Call recursive logic
-			foreach (yZ4 znode in rootNodes)
+			foreach (IHierarchyNode znode in rootNodes)
 				FindNodes<TNode>(zresults, condition, 1, znode);
 
 			// Return
@@ -186,7 +186,7 @@ namespace QuaneniaSoftware.Internal
 		public static xZm GetLayoutSubregionAt(DockHost dockHost, Point point)
 		{
 			// Call recursive
-			return FindLayoutSubregion(dockHost, point, dockHost.Child as xZD);
+			return FindLayoutSubregion(dockHost, point, dockHost.Child as IHierarchyNode);
 		}
 		
 		/// <summary>
@@ -207,10 +207,10 @@ namespace QuaneniaSoftware.Internal
 			zresult.AppendLine("DockSite");
 
 			// Loop over all windows
-			foreach (NodeWrapper<yZ4> w in ArrangementHelper.GetNodes<yZ4>(dockSite))
+			foreach (NodeWrapper<IHierarchyNode> w in ArrangementHelper.GetNodes<IHierarchyNode>(dockSite))
 			{
 				// Check node type
-				yZ4 zvisual = w.GetNode();
+				IHierarchyNode zvisual = w.GetNode();
 				if (zvisual is DockHost)
 				{
 					// Append dock host descriptor
@@ -295,7 +295,7 @@ namespace QuaneniaSoftware.Internal
 	/// Represents a wrapped object that pairs one of the nodes in a tree with the depth to that node from the root,
 	/// as well as the node's parent node.
 	/// </summary>
-	class NodeWrapper<TNode> where TNode : class, yZ4
+	class NodeWrapper<TNode> where TNode : class, IHierarchyNode
 	{
 		/// <summary>
 		/// Depth is the number of tab characters used for the outline indent, for example 2 for a
@@ -303,12 +303,12 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		private readonly Int32 depth;
 		private readonly TNode node;
-		private readonly yZ4 parentNode;
+		private readonly IHierarchyNode parentNode;
 
 		/// <summary>
 		/// Initializes a new <see cref="NodeWrapper{T}" /> instance.
 		/// </summary>
-		public NodeWrapper(Int32 depth, yZ4 parentNode, TNode node)
+		public NodeWrapper(Int32 depth, IHierarchyNode parentNode, TNode node)
 		{
 			// Check for valid parameters
 			if (node == null)
@@ -341,7 +341,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets the parent node.
 		/// </summary>
-		public yZ4 GetParentNode()
+		public IHierarchyNode GetParentNode()
 		{
 			return this.parentNode;
 		}

@@ -278,7 +278,7 @@ namespace QuaneniaSoftware.Internal {
             return false;
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        private void InsertContainer(OpJ container, IDockTarget target, Dock side) {
+        private void InsertContainer(IHierarchyNode container, IDockTarget target, Dock side) {
             var control = container as Control;
             if (control != null) {
                 var inserted = false;
@@ -612,14 +612,14 @@ namespace QuaneniaSoftware.Internal {
             if (dockHost != null) {
                 // When KG8() is true, the host's Pf4() content is used, and that may be a single
                 // window rather than a container tree.
-                OpJ root = dockHost.KG8() ? dockHost.Pf4() ?? dockHost : dockHost;
+                IHierarchyNode root = dockHost.KG8() ? dockHost.Pf4() ?? dockHost : dockHost;
                 var rootWindow = root as DockingWindow;
                 if (rootWindow != null) {
                     yield return rootWindow.UniqueId;
                     yield break;
                 }
                 foreach (var entry in ArrangementHelper.GetNodes<DockingWindowContainerBase>(dockHost, null)) {
-                    OpJ container = entry?.GetNode();
+                    IHierarchyNode container = entry?.GetNode();
                     var nodes = container?.ChildNodes;
                     if (nodes != null) {
                         foreach (var node in nodes) {
@@ -1410,7 +1410,7 @@ namespace QuaneniaSoftware.Internal {
         public Boolean iMo(DockHost dockHost, IDockTarget target, Dock? side) {
             if (dockHost != null && target != null) {
                 // The host's Pf4() content is preferred, else its child when that is a container.
-                OpJ content = dockHost.Pf4() ?? dockHost.Child as tpx;
+                IHierarchyNode content = dockHost.Pf4() ?? dockHost.Child as tpx;
                 if (content != null) {
                     // With no side, every window in the host is moved into the target as a batch.
                     // Any deferred move content is dropped first.
@@ -1449,7 +1449,7 @@ namespace QuaneniaSoftware.Internal {
                             // copied as new instances.
                             if (content is ToolWindowContainer toolContainer && !dockHost.KG8()) {
                                 var newContainer = dockSite.sk1(targetDockHost);
-                                foreach (var node in ((OpJ)toolContainer).ChildNodes.ToArray()) {
+                                foreach (var node in ((IHierarchyNode)toolContainer).ChildNodes.ToArray()) {
                                     var window = node as DockingWindow;
                                     if (window != null) {
                                         TrackWindow(window);
@@ -1694,11 +1694,11 @@ namespace QuaneniaSoftware.Internal {
                 dockSite.VkV(floatingDockHost, toolWindowContainer, offset, isDeferred);
                 if (selectedWindow != null && !isDeferred)
                     MoveFocusAway(selectedWindow, toolWindowContainer.Windows);
-                Func<AuF, DockHost, Boolean, OpJ> moveWindows = (processor, targetDockHost, onlyRemove) => {
+                Func<AuF, DockHost, Boolean, IHierarchyNode> moveWindows = (processor, targetDockHost, onlyRemove) => {
                     var container = dockSite.sk1(targetDockHost);
                     if (!onlyRemove)
                         targetDockHost.Child = container;
-                    foreach (var node in ((OpJ)toolWindowContainer).ChildNodes.ToArray()) {
+                    foreach (var node in ((IHierarchyNode)toolWindowContainer).ChildNodes.ToArray()) {
                         var window = node as DockingWindow;
                         if (window != null) {
                             processor.TrackWindow(window);
@@ -1766,7 +1766,7 @@ namespace QuaneniaSoftware.Internal {
                 floatingDockHost.sGB(dockingWindow.Bji());
                 InvalidateDockHost(floatingDockHost);
                 dockSite.VkV(floatingDockHost, sourceContainer, offset, isDeferred);
-                Func<AuF, DockHost, Boolean, OpJ> moveWindow;
+                Func<AuF, DockHost, Boolean, IHierarchyNode> moveWindow;
                 if (dockingWindow is ToolWindow toolWindow) {
                     moveWindow = (processor, targetDockHost, onlyRemove) => {
                         processor.TrackWindow(dockingWindow);

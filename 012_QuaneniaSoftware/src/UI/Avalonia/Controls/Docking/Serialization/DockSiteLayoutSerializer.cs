@@ -51,7 +51,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		dockSite.ApplyTemplate();
 		// Templates are applied to every docking element as well as the site, so their template
 		// parts exist before the tree is read or rebuilt.
-		foreach (var result in ArrangementHelper.GetNodes<IDockingElement>(dockSite, null)) {
+		foreach (var result in ArrangementHelper.GetNodes<IHierarchyNode>(dockSite, null)) {
 			if (result.GetNode() is Control control)
 				control.ApplyTemplate();
 		}
