@@ -284,7 +284,7 @@ namespace QuaneniaSoftware.Internal {
                 var inserted = false;
                 var dockHost = target as DockHost;
                 if (dockHost == null) {
-                    var targetContainer = target as tpx ?? (target as DockingWindow)?.iOl as tpx;
+                    var targetContainer = target as IResizableNode ?? (target as DockingWindow)?.iOl as IResizableNode;
                     if (targetContainer != null) {
                         dockHost = targetContainer.DockHost;
                         if (dockHost != null) {
@@ -295,7 +295,7 @@ namespace QuaneniaSoftware.Internal {
                             if (isTabbed) {
                                 var tabbedContainer = dockSite.SkO(dockHost);
                                 Avalonia.Size dockedSize;
-                                var sourceContainer = container as tpx;
+                                var sourceContainer = container as IResizableNode;
                                 // Moved windows keep the size of the container they came from,
                                 // when it has one.
                                 if (sourceContainer != null)
@@ -346,7 +346,7 @@ namespace QuaneniaSoftware.Internal {
                                 }
                             }
                             else if (isTabbed) {
-                                var mdiHostEntry = ArrangementHelper.GetNodes<tpx>(dockHost, c => c == targetContainer).FirstOrDefault();
+                                var mdiHostEntry = ArrangementHelper.GetNodes<IResizableNode>(dockHost, c => c == targetContainer).FirstOrDefault();
                                 if (mdiHostEntry != null) {
                                     var mdiHost = mdiHostEntry.GetParentNode() as TabbedMdiHost;
                                     if (mdiHost != null) {
@@ -737,7 +737,7 @@ namespace QuaneniaSoftware.Internal {
                             // A collapsing split passes its measured length along its axis to the
                             // surviving container. For example, a horizontal split 600 wide gives
                             // the child a docked width of 600 while its height stays.
-                            if (child is tpx childContainer) {
+                            if (child is IResizableNode childContainer) {
                                 if (splitContainer.Orientation == Orientation.Horizontal)
                                     childContainer.DockedSize = new Avalonia.Size(splitContainer.Bounds.Width, childContainer.DockedSize.Height);
                                 else
@@ -785,7 +785,7 @@ namespace QuaneniaSoftware.Internal {
                                 continue;
                             case 1:
                                 var onlyChild = nested.Children[0];
-                                if (onlyChild is tpx childContainer) {
+                                if (onlyChild is IResizableNode childContainer) {
                                     if (nested.Orientation == Orientation.Horizontal)
                                         childContainer.DockedSize = new Avalonia.Size(nested.Bounds.Width, childContainer.DockedSize.Height);
                                     else
@@ -870,7 +870,7 @@ namespace QuaneniaSoftware.Internal {
                             break;
                         case 1:
                             var child = splitContainer.Children[0];
-                            if (child is tpx childContainer) {
+                            if (child is IResizableNode childContainer) {
                                 if (splitContainer.Orientation == Orientation.Horizontal)
                                     childContainer.DockedSize = new Avalonia.Size(splitContainer.Bounds.Width, childContainer.DockedSize.Height);
                                 else
@@ -1136,7 +1136,7 @@ namespace QuaneniaSoftware.Internal {
                 // dropped. Non-container owners are kept.
                 if (dockHost != null && entries.Any()) {
                     for (int i = entries.Count - 1; i >= 0; i--) {
-                        var container = entries[i].GetParentNode() as tpx;
+                        var container = entries[i].GetParentNode() as IResizableNode;
                         if (container != null && container.DockHost != dockHost)
                             entries.RemoveAt(i);
                     }
@@ -1410,7 +1410,7 @@ namespace QuaneniaSoftware.Internal {
         public Boolean iMo(DockHost dockHost, IDockTarget target, Dock? side) {
             if (dockHost != null && target != null) {
                 // The host's Pf4() content is preferred, else its child when that is a container.
-                IHierarchyNode content = dockHost.Pf4() ?? dockHost.Child as tpx;
+                IHierarchyNode content = dockHost.Pf4() ?? dockHost.Child as IResizableNode;
                 if (content != null) {
                     // With no side, every window in the host is moved into the target as a batch.
                     // Any deferred move content is dropped first.

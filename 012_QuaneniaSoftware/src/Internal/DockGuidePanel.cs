@@ -594,7 +594,7 @@ internal partial class DockGuidePanel : Grid {
 			var isInSplitContainer = (splitContainer is not null) && (splitContainer.Orientation == orientation);
 
 			// Determine the index and whether it has a workspace on its left/top or right/bottom
-			var childLocation = isInSplitContainer ? splitContainer!.GetChildLocation(control) : Tuple.Create<int, int, ISplitLayoutItem?, ISplitLayoutItem?>(-1, 0, null, null);
+			var childLocation = isInSplitContainer ? splitContainer!.GetChildLocation(control) : Tuple.Create<int, int, IResizableNode?, IResizableNode?>(-1, 0, null, null);
 			var index = childLocation.Item1;
 			var workspaceIndex = childLocation.Item2;
 			var leftTopHasWorkspaceAny = childLocation.Item3?.ContainsWorkspace == true;

@@ -61,7 +61,7 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 	/// Gets the index of the child holding a control, the index of the child holding the workspace (or -1), and the children before
 	/// and after it.
 	/// </summary>
-	internal Tuple<int, int, ISplitLayoutItem?, ISplitLayoutItem?> GetChildLocation(Control control)
+	internal Tuple<int, int, IResizableNode?, IResizableNode?> GetChildLocation(Control control)
 	{
 		var index = -1;
 		for (var i = 0; i < Children.Count; i++)
@@ -81,8 +81,8 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 				break;
 			}
 		}
-		var before = index > 0 ? Children[index - 1] as ISplitLayoutItem : null;
-		var after = index >= 0 && index < Children.Count - 1 ? Children[index + 1] as ISplitLayoutItem : null;
+		var before = index > 0 ? Children[index - 1] as IResizableNode : null;
+		var after = index >= 0 && index < Children.Count - 1 ? Children[index + 1] as IResizableNode : null;
 		return Tuple.Create(index, workspaceIndex, before, after);
 	}
 

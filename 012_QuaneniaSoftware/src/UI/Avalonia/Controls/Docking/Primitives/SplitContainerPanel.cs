@@ -95,7 +95,7 @@ public class SplitContainerPanel : Panel, IOrientedElement
 		var splitterSize = GetAverageSplitterSize();
 		var extentSum = GetSplitterCount() * splitterSize;
 		var ascentMax = 50.0;
-		foreach (ISplitContainerElement element in elements.OfType<ISplitContainerElement>())
+		foreach (IResizableNode element in elements.OfType<IResizableNode>())
 		{
 			var size = element.DockedSize;
 
@@ -119,7 +119,7 @@ public class SplitContainerPanel : Panel, IOrientedElement
 		var splitterSize = GetAverageSplitterSize();
 		var extentSum = GetSplitterCount() * splitterSize;
 		var ascentMin = double.PositiveInfinity;
-		foreach (ISplitContainerElement element in elements.OfType<ISplitContainerElement>())
+		foreach (IResizableNode element in elements.OfType<IResizableNode>())
 		{
 			var size = element.MaxSize;
 
@@ -142,7 +142,7 @@ public class SplitContainerPanel : Panel, IOrientedElement
 		var splitterSize = GetAverageSplitterSize();
 		var extentSum = GetSplitterCount() * splitterSize;
 		var ascentMax = 0.0;
-		foreach (ISplitContainerElement element in elements.OfType<ISplitContainerElement>())
+		foreach (IResizableNode element in elements.OfType<IResizableNode>())
 		{
 			var size = element.MinSize;
 
@@ -167,7 +167,7 @@ public class SplitContainerPanel : Panel, IOrientedElement
 	{
 		// Elements that hold neither docking windows nor the workspace take no space, get no
 		// splitter and are not arranged.
-		return element is ISplitContainerElement splitElement && (splitElement.ContainsDockingWindows || splitElement.ContainsWorkspace);
+		return element is IResizableNode splitElement && (splitElement.ContainsDockingWindows || splitElement.ContainsWorkspace);
 	}
 
 	private void OnOrientationChanged()
@@ -240,7 +240,7 @@ public class SplitContainerPanel : Panel, IOrientedElement
 
 	internal void PrepareDockWindow()
 	{
-		foreach (ISplitContainerElement orientedElement in GetVisibleElements().ToArray().OfType<ISplitContainerElement>())
+		foreach (IResizableNode orientedElement in GetVisibleElements().ToArray().OfType<IResizableNode>())
 		{
 			// The computed slot length becomes the docked size along this axis, and the cross-axis
 			// size is kept.
@@ -255,7 +255,7 @@ public class SplitContainerPanel : Panel, IOrientedElement
 					// A nested container with a different orientation lays its children out across
 					// this axis. Their size on this axis follows the outer slot's length.
 					var extent2 = this.GetSizeExtent(orientedElement.DockedSize);
-					foreach (ISplitContainerElement orientedElement2 in nestedSplitterPanel.GetVisibleElements().ToArray().OfType<ISplitContainerElement>())
+					foreach (IResizableNode orientedElement2 in nestedSplitterPanel.GetVisibleElements().ToArray().OfType<IResizableNode>())
 						orientedElement2.DockedSize = this.CreateSize(extent2, this.GetSizeAscent(orientedElement2.DockedSize));
 				}
 			}
@@ -289,13 +289,13 @@ public class SplitContainerPanel : Panel, IOrientedElement
 		var dockWindowMinLengthTotal = 0.0;
 		var dockWindowMaxLengthTotal = 0.0;
 
-		ISplitContainerElement? workspaceContainer = null;
+		IResizableNode? workspaceContainer = null;
 		Control? workspaceSlot = null;
 
 		// Determine metrics for each slot
 		foreach (Control slot in visibleElements)
 		{
-			if (slot is ISplitContainerElement splitContainerItem)
+			if (slot is IResizableNode splitContainerItem)
 			{
 				if (splitContainerItem.ContainsWorkspace)
 				{
