@@ -5,10 +5,6 @@ global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 // Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
-global using apR = QuaneniaSoftware.Internal.IDockHostControl;
-global using xZm = QuaneniaSoftware.Internal.IDockHostControl;
-global using IDockTargetCore = QuaneniaSoftware.Internal.IDockHostControl;
-global using IDockTargetInternal = QuaneniaSoftware.Internal.IDockHostControl;
 global using IOrientedElementCore = QuaneniaSoftware.Internal.IDockableContainer;
 global using TabbedDockContainer = QuaneniaSoftware.Internal.IDockableContainer;
 global using OZ7 = QuaneniaSoftware.Internal.IDockHostOrientedElement;

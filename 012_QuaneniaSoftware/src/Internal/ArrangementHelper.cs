@@ -72,18 +72,18 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Returns a <see cref="xZm" /> that contains the specified point.
+		/// Returns a <see cref="IDockHostControl" /> that contains the specified point.
 		/// </summary>
 		/// <param name="dockHost">The <see cref="DockHost"/> in which the point is located.</param>
 		/// <param name="point">The <see cref="Point" /> to test.</param>
 		/// <param name="node">The node to query.</param>
-		private static xZm FindLayoutSubregion(DockHost dockHost, Point point, IHierarchyNode node)
+		private static IDockHostControl FindLayoutSubregion(DockHost dockHost, Point point, IHierarchyNode node)
 		{
 			// Check if valid node
 			if (node != null)
 			{
 				// Determine if child dock host
-				xZm zsubregion = node as xZm;
+				IDockHostControl zsubregion = node as IDockHostControl;
 
 				// Only subregions with dock guides can be hit; a subregion without guides is
 				// passed over but its children are still searched.
@@ -120,7 +120,7 @@ namespace QuaneniaSoftware.Internal
 				foreach (IHierarchyNode znode2 in node.ChildNodes)
 				{
 					// Check for valid result
-					xZm zReturn = ArrangementHelper.FindLayoutSubregion(dockHost, point, znode2 as IHierarchyNode);
+					IDockHostControl zReturn = ArrangementHelper.FindLayoutSubregion(dockHost, point, znode2 as IHierarchyNode);
 					// The first hit in child order wins, and an outer subregion is tested before
 					// its children, so nested subregions are only reached when the outer one
 					// misses the point.
@@ -179,11 +179,11 @@ namespace QuaneniaSoftware.Internal
 		}
 		
 		/// <summary>
-		/// Returns a <see cref="xZm" /> that contains the specified point.
+		/// Returns a <see cref="IDockHostControl" /> that contains the specified point.
 		/// </summary>
 		/// <param name="dockHost">The <see cref="DockHost"/> in which the point is located.</param>
 		/// <param name="point">The <see cref="Point" /> to test.</param>
-		public static xZm GetLayoutSubregionAt(DockHost dockHost, Point point)
+		public static IDockHostControl GetLayoutSubregionAt(DockHost dockHost, Point point)
 		{
 			// Call recursive
 			return FindLayoutSubregion(dockHost, point, dockHost.Child as IHierarchyNode);

@@ -1512,7 +1512,7 @@ namespace QuaneniaSoftware.Internal {
                     TrackWindows(windowArray);
                     // Some targets require insertion in reverse, so that the windows end up in
                     // list order.
-                    if (target is apR insertionTarget && insertionTarget.RequiresReverseOrderInsertion)
+                    if (target is IDockHostControl insertionTarget && insertionTarget.RequiresReverseOrderInsertion)
                         Array.Reverse(windowArray);
                     var closedWindows = windowArray.Where(w => !w.IsCurrentlyOpen).ToArray();
                     if (closedWindows.Length != 0)

@@ -32,9 +32,9 @@ internal partial class DockGuidePanel : Grid {
 	private readonly bool useSideDockSupport;
 	private readonly Size draggedDockHostRenderSize;
 	private readonly DockHost draggedDockHost;
-	private readonly IDockTargetInternal? exceptDockTarget;
+	private readonly IDockHostControl? exceptDockTarget;
 	private readonly Canvas guideCanvas;
-	private IDockTargetInternal? hoverTarget;
+	private IDockHostControl? hoverTarget;
 	private DockDestination? destination;
 
 	private readonly DockGuideCross cross;
@@ -62,7 +62,7 @@ internal partial class DockGuidePanel : Grid {
 		this.useSideDockSupport = useSideDockSupport;
 		this.useTabbedDocumentPlacementSupport = useTabbedDocumentPlacementSupport;
 		this.useWindowTabSupport = useWindowTabSupport;
-		this.exceptDockTarget = draggedDockHost.GetDockTarget() as IDockTargetInternal;
+		this.exceptDockTarget = draggedDockHost.GetDockTarget() as IDockHostControl;
 
 		// Create canvas
 		this.guideCanvas = new Canvas();
@@ -140,7 +140,7 @@ internal partial class DockGuidePanel : Grid {
 					// Loaded can fire again on re-attach; the flag makes the outer guides fade in
 					// only once.
 					if (!this.isLoadedHandled) {
-						IDockTargetInternal dockHost = targetDockHost;
+						IDockHostControl dockHost = targetDockHost;
 						if (this.useSideDockSupport && dockHost.HasDockGuides && dockHost.SupportsOuterSideDock(draggedDockHost)) {
 							var dockGuideKinds = DockGuideKinds.Outer;
 							var dockSite = dockHost.DockSite;
@@ -429,7 +429,7 @@ internal partial class DockGuidePanel : Grid {
 	[System.Diagnostics.CodeAnalysis.SuppressMessage(
 		"Microsoft.Performance",
 		"CA1811:AvoidUncalledPrivateCode")]
-	private IDockTargetInternal? HoverTarget {
+	private IDockHostControl? HoverTarget {
 		get => this.hoverTarget;
 		set {
 			if (this.hoverTarget == value)
@@ -500,7 +500,7 @@ internal partial class DockGuidePanel : Grid {
 		// Outer guides on an MDI container dock against its MDI host rather than the container
 		// itself.
 		if (outerTarget is MdiDockContainer outerDockContainer)
-			outerTarget = outerDockContainer.MdiHost as IDockTargetInternal;
+			outerTarget = outerDockContainer.MdiHost as IDockHostControl;
 
 		this.cross.UpdateTargets(outerTarget, innerTarget, centerTarget, dockGuideKinds);
 
@@ -752,7 +752,7 @@ internal partial class DockGuidePanel : Grid {
 
 			// Check if there is an overlapping tabstrip as last resort if center tabbed document placement is allowed
 			if (this.useTabbedDocumentPlacementSupport && destination is null) {
-				if (hoverTarget is TabbedDockContainer tabStrip && ((IDockTargetInternal)tabStrip).HasDockGuides && ((IDockTargetInternal)tabStrip).SupportsAttach(this.draggedDockHost)) {
+				if (hoverTarget is TabbedDockContainer tabStrip && ((IDockHostControl)tabStrip).HasDockGuides && ((IDockHostControl)tabStrip).SupportsAttach(this.draggedDockHost)) {
 					var dockGuideKinds = DockGuideKinds.Center;
 					if (this.draggedDockHost is not null) {
 						var dockSite = ((IDockTarget)tabStrip).DockSite;

@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 [TemplatePart("PART_TitleBar", typeof(Control))]
 [ToolboxItem(false)]
 [PseudoClasses(":titlebar")]
-public class ToolWindowContainer : DockingWindowContainerBase, IDockTargetCore, IDockTarget, IOrientedElementCore, IOrientedElement {
+public class ToolWindowContainer : DockingWindowContainerBase, IDockHostControl, IDockTarget, IOrientedElementCore, IOrientedElement {
     #region Predefined Property Metadata
 
     /// <summary>Identifies the <see cref="CloseButtonContentTemplate"/> property.</summary>
@@ -1011,17 +1011,17 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockTargetCore, 
         }
     }
 
-    #region IDockTargetCore, IOrientedElementCore Implementation
+    #region IDockHostControl, IOrientedElementCore Implementation
 
-    bool IDockTargetCore.HasDockGuides => true;
+    bool IDockHostControl.HasDockGuides => true;
 
-    bool IDockTargetCore.RequiresReverseOrderInsertion => false;
+    bool IDockHostControl.RequiresReverseOrderInsertion => false;
 
     /// <summary>
     /// Attaching as tabs needs every window here to allow attach, and only single- or
     /// multiple-container hosts qualify.
     /// </summary>
-    bool IDockTargetCore.SupportsAttach(DockHost? draggedDockHost) =>
+    bool IDockHostControl.SupportsAttach(DockHost? draggedDockHost) =>
         draggedDockHost switch {
             DockHost { LayoutKind: DockHostLayoutKind.SingleContainer or DockHostLayoutKind.MultipleContainers }
             => Windows.All(static w => w.CanAttachResolved),
@@ -1032,7 +1032,7 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockTargetCore, 
     /// Inner-side docking is only offered for a dragged single- or multiple-container host holding
     /// one window.
     /// </summary>
-    bool IDockTargetCore.SupportsInnerSideDock(DockHost? draggedDockHost) =>
+    bool IDockHostControl.SupportsInnerSideDock(DockHost? draggedDockHost) =>
         draggedDockHost switch {
             DockHost { LayoutKind: DockHostLayoutKind.SingleContainer or DockHostLayoutKind.MultipleContainers } d
             when !d.HasMultipleWindows
@@ -1041,7 +1041,7 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockTargetCore, 
             _ => false,
         };
 
-    bool IDockTargetCore.SupportsOuterSideDock(DockHost? draggedDockHost) => false;
+    bool IDockHostControl.SupportsOuterSideDock(DockHost? draggedDockHost) => false;
 
     bool IOrientedElementCore.IsOverTabStrip(Point location) => IsOverTabStripCore(location);
 
@@ -1059,7 +1059,7 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockTargetCore, 
 
     Size IOrientedElementCore.TabPanelSize => GetTabPanelSizeCore();
 
-    #endregion // IDockTargetCore, IOrientedElementCore Implementation
+    #endregion // IDockHostControl, IOrientedElementCore Implementation
     #region ToolWindowContainerTemplateSettings
 
     /// <summary>Represents template settings for a <see cref="ToolWindowContainer"/> instance.</summary>

@@ -2,6 +2,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 
 using Automation.Peers;
 using Internal;
+using QuaneniaSoftware.Internal;
 
 /// <summary>
 /// Represents the base class for <see cref="DockGuide"/> elements.
@@ -54,7 +55,7 @@ public abstract class DockGuideBase : ContentControl {
 
 		// A null target, or one lacking the internal interface, never produces a hit, whatever the
 		// point.
-		if (Target is IDockTargetInternal t) {
+		if (Target is IDockHostControl t) {
 			// The rectangle starts at the origin, so p must be relative to this guide, not its
 			// parent; a 30x30 guide accepts (10,20) but not (40,5).
 			if (new Rect(new Point(), size).Contains(p)) {
