@@ -354,7 +354,7 @@ internal partial class DockGuidePanel : Grid {
 				// split-aware bounds.
 				if (hoverTarget == this.GetTargetDockHost())
 					return this.ShowDockHostPreview(dock);  // It's a dock guide for a dock host
-				else if ((hoverTarget is DockContainer) || (hoverTarget is TabbedDockContainer) || (hoverTarget is Workspace))
+				else if ((hoverTarget is DockContainer) || (hoverTarget is IDockableContainer) || (hoverTarget is Workspace))
 					return this.ShowContainerPreview(hoverTarget as Control, dock);  // It's a dock guide for a container
 			}
 			else {
@@ -408,7 +408,7 @@ internal partial class DockGuidePanel : Grid {
 			Geometry? geometry = null;
 
 			// Obtain geometry based on the tabstrip
-			if (control is TabbedDockContainer dockContainer) {
+			if (control is IDockableContainer dockContainer) {
 				var size = dockContainer.GetSizeAscent(dockContainer.TabPanelSize);
 				// A tab strip that measures as zero still gets a 20-unit notch, so the tabbed
 				// preview remains distinguishable from a plain rectangle.
@@ -752,7 +752,7 @@ internal partial class DockGuidePanel : Grid {
 
 			// Check if there is an overlapping tabstrip as last resort if center tabbed document placement is allowed
 			if (this.useTabbedDocumentPlacementSupport && destination is null) {
-				if (hoverTarget is TabbedDockContainer tabStrip && ((IDockHostControl)tabStrip).HasDockGuides && ((IDockHostControl)tabStrip).SupportsAttach(this.draggedDockHost)) {
+				if (hoverTarget is IDockableContainer tabStrip && ((IDockHostControl)tabStrip).HasDockGuides && ((IDockHostControl)tabStrip).SupportsAttach(this.draggedDockHost)) {
 					var dockGuideKinds = DockGuideKinds.Center;
 					if (this.draggedDockHost is not null) {
 						var dockSite = ((IDockTarget)tabStrip).DockSite;

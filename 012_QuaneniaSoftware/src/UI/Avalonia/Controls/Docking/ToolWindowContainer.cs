@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 [TemplatePart("PART_TitleBar", typeof(Control))]
 [ToolboxItem(false)]
 [PseudoClasses(":titlebar")]
-public class ToolWindowContainer : DockingWindowContainerBase, IDockHostControl, IDockTarget, IOrientedElementCore, IOrientedElement {
+public class ToolWindowContainer : DockingWindowContainerBase, IDockHostControl, IDockTarget, IDockableContainer, IOrientedElement {
     #region Predefined Property Metadata
 
     /// <summary>Identifies the <see cref="CloseButtonContentTemplate"/> property.</summary>
@@ -1011,7 +1011,7 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockHostControl,
         }
     }
 
-    #region IDockHostControl, IOrientedElementCore Implementation
+    #region IDockHostControl, IDockableContainer Implementation
 
     bool IDockHostControl.HasDockGuides => true;
 
@@ -1043,9 +1043,9 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockHostControl,
 
     bool IDockHostControl.SupportsOuterSideDock(DockHost? draggedDockHost) => false;
 
-    bool IOrientedElementCore.IsOverTabStrip(Point location) => IsOverTabStripCore(location);
+    bool IDockableContainer.IsOverTabStrip(Point location) => IsOverTabStripCore(location);
 
-    bool IOrientedElementCore.IsOverTitleBar(Point location) {
+    bool IDockableContainer.IsOverTitleBar(Point location) {
         // Bounds are mapped into this container's coordinates; if the transform fails the title
         // bar is taken as starting at the origin.
         if (titleBar is not null) {
@@ -1057,9 +1057,9 @@ public class ToolWindowContainer : DockingWindowContainerBase, IDockHostControl,
         return false;
     }
 
-    Size IOrientedElementCore.TabPanelSize => GetTabPanelSizeCore();
+    Size IDockableContainer.TabPanelSize => GetTabPanelSizeCore();
 
-    #endregion // IDockHostControl, IOrientedElementCore Implementation
+    #endregion // IDockHostControl, IDockableContainer Implementation
     #region ToolWindowContainerTemplateSettings
 
     /// <summary>Represents template settings for a <see cref="ToolWindowContainer"/> instance.</summary>
