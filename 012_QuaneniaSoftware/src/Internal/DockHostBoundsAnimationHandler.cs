@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="dock">The dock.</param>
 		/// <param name="animateOpacity">Indicates whether to animate opacity.</param>
 		/// <param name="animateScale">Indicates whether to animate scale.</param>
-		public DockHostBoundsAnimationHandler(DockHost dockHost, OZ7 splitter, Dock dock, Boolean animateOpacity, Boolean animateScale) : base(splitter, animateOpacity, animateScale)
+		public DockHostBoundsAnimationHandler(DockHost dockHost, IDockHostOrientedElement splitter, Dock dock, Boolean animateOpacity, Boolean animateScale) : base(splitter, animateOpacity, animateScale)
 		{
 			// Ensure the dock host is valid
 			if (dockHost == null)
