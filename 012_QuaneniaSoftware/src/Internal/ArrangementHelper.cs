@@ -50,19 +50,19 @@ namespace QuaneniaSoftware.Internal
 				}
 
 				// Check if sorting needed
-				if ((results.Count > 1) && (typeof(To2).IsAssignableFrom(typeof(TNode))))
+				if ((results.Count > 1) && (typeof(DockingWindowBreadcrumb).IsAssignableFrom(typeof(TNode))))
 					results.Sort(delegate(NodeWrapper<TNode> x, NodeWrapper<TNode> y)
 					{
 						// Local references
-						To2 w1;
+						DockingWindowBreadcrumb w1;
 						// Sorting happens at every level of recursion, so the final order is set
-						// by the outermost call; only matches that are To2 are compared and all
+						// by the outermost call; only matches that are DockingWindowBreadcrumb are compared and all
 						// others compare equal, which leaves their relative order unspecified
 						// because List.Sort is not stable.
-						To2 w2;
+						DockingWindowBreadcrumb w2;
 
 						// Check for cast
-						if (((w1 = (x.GetNode() as To2)) != null) && ((w2 = (y.GetNode() as To2)) != null))
+						if (((w1 = (x.GetNode() as DockingWindowBreadcrumb)) != null) && ((w2 = (y.GetNode() as DockingWindowBreadcrumb)) != null))
 							return w2.GetCreatedTime().CompareTo(w1.GetCreatedTime());
 							
 						// Return zero
@@ -248,10 +248,10 @@ namespace QuaneniaSoftware.Internal
 					DockingWindow zdockingWindow = (DockingWindow)zvisual;
 					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1} ({2})", new String('\t', w.GetDepth()), zdockingWindow.GetType().Name, zdockingWindow.Title));
 				}
-				else if (zvisual is To2)
+				else if (zvisual is DockingWindowBreadcrumb)
 				{
 					// Append breadcrumb container descriptor
-					To2 zmodel = (To2)zvisual;
+					DockingWindowBreadcrumb zmodel = (DockingWindowBreadcrumb)zvisual;
 					// A breadcrumb whose UniqueId no longer resolves to a window still gets a bare
 					// line, so the tree shape stays visible.
 					DockingWindow zdockingWindow = dockSite.m6g(zmodel.UniqueId);

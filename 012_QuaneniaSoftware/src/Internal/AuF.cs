@@ -468,7 +468,7 @@ namespace QuaneniaSoftware.Internal {
                     if (!location.HasValue && !size.HasValue) {
                         var rootId = firstWindow.UniqueId;
                         var floatState = isToolWindow ? DockingWindowState.Docked : DockingWindowState.Document;
-                        foreach (var entry in ArrangementHelper.GetNodesFromRoots<R1D>(dockSite.FloatingDockHosts, b => b.UniqueId == rootId)) {
+                        foreach (var entry in ArrangementHelper.GetNodesFromRoots<DockingWindowBreadcrumb>(dockSite.FloatingDockHosts, b => b.UniqueId == rootId)) {
                             if (entry.GetParentNode() is DpL owner && owner.State == floatState) {
                                 var ownerDockHost = owner.DockHost;
                                 if (ownerDockHost != null) {
@@ -629,7 +629,7 @@ namespace QuaneniaSoftware.Internal {
                             else {
                                 // Breadcrumb nodes also count, so positions remembered in the host
                                 // are carried along with it.
-                                var breadcrumb = node as R1D;
+                                var breadcrumb = node as DockingWindowBreadcrumb;
                                 if (breadcrumb != null)
                                     yield return breadcrumb.UniqueId;
                             }
@@ -929,7 +929,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         private void ClearBreadcrumbs(Boolean includeDocuments) {
-            foreach (var entry in ArrangementHelper.GetNodes<R1D>(dockSite, null)) {
+            foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, null)) {
                 var breadcrumb = entry.GetNode();
                 if (breadcrumb != null) {
                     var window = dockSite.Ck8(breadcrumb.UniqueId);
@@ -953,17 +953,17 @@ namespace QuaneniaSoftware.Internal {
         /// that state lose the breadcrumb.
         /// </summary>
         private void RemoveBreadcrumbs(Guid id, DockingWindowState? state, DockHost dockHost) {
-            IList<NodeWrapper<R1D>> entries;
+            IList<NodeWrapper<DockingWindowBreadcrumb>> entries;
             if (dockHost != null) {
                 if (dockHost.sGh()) {
-                    entries = ArrangementHelper.GetNodes<R1D>(dockHost, b => b.UniqueId == id);
+                    entries = ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockHost, b => b.UniqueId == id);
                 }
                 else {
-                    entries = ArrangementHelper.GetNodesFromRoots<R1D>(dockSite.FloatingDockHosts, b => b.UniqueId == id);
+                    entries = ArrangementHelper.GetNodesFromRoots<DockingWindowBreadcrumb>(dockSite.FloatingDockHosts, b => b.UniqueId == id);
                 }
             }
             else {
-                entries = ArrangementHelper.GetNodes<R1D>(dockSite, b => b.UniqueId == id);
+                entries = ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == id);
             }
             foreach (var entry in entries) {
                 if (entry.GetParentNode() is DpL owner) {
@@ -1131,7 +1131,7 @@ namespace QuaneniaSoftware.Internal {
             var restored = false;
             if (window != null) {
                 var id = window.UniqueId;
-                var entries = ArrangementHelper.GetNodes<R1D>(dockSite, b => b.UniqueId == id);
+                var entries = ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == id);
                 // When a host is given, breadcrumbs in container owners of other hosts are
                 // dropped. Non-container owners are kept.
                 if (dockHost != null && entries.Any()) {
@@ -1458,10 +1458,10 @@ namespace QuaneniaSoftware.Internal {
                                         window.tjf();
                                     }
                                     else {
-                                        var breadcrumb = node as R1D;
+                                        var breadcrumb = node as DockingWindowBreadcrumb;
                                         if (breadcrumb != null) {
                                             toolContainer.xTD(breadcrumb);
-                                            newContainer.tTl(new R1D(breadcrumb));
+                                            newContainer.tTl(new DockingWindowBreadcrumb(breadcrumb));
                                         }
                                     }
                                 }
@@ -1656,7 +1656,7 @@ namespace QuaneniaSoftware.Internal {
                     // which UGA() is true, is reopened there instead of in a new floating window.
                     if (!location.HasValue && !size.HasValue && !selectedWindow.IsCurrentlyOpen && selectedWindow.Bji() == DockingWindowState.Docked && windows.Count() == 1) {
                         var rootId = selectedWindow.UniqueId;
-                        foreach (var entry in ArrangementHelper.GetNodes<R1D>(dockSite, b => b.UniqueId == rootId)) {
+                        foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == rootId)) {
                             if (entry.GetParentNode() is DpL owner && owner.State == DockingWindowState.Docked) {
                                 if (owner.DockHost?.UGA() ?? false) {
                                     DM5(selectedWindow);
@@ -1713,10 +1713,10 @@ namespace QuaneniaSoftware.Internal {
                             window.tjf();
                         }
                         else {
-                            var breadcrumb = node as R1D;
+                            var breadcrumb = node as DockingWindowBreadcrumb;
                             if (breadcrumb != null) {
                                 toolWindowContainer.xTD(breadcrumb);
-                                container.tTl(new R1D(breadcrumb));
+                                container.tTl(new DockingWindowBreadcrumb(breadcrumb));
                             }
                         }
                     }

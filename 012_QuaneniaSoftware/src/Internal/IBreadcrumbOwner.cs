@@ -15,7 +15,7 @@ internal interface IBreadcrumbOwner
 	/// <summary>
 	/// Removes a breadcrumb entry.
 	/// </summary>
-	void RemoveBreadcrumb(To2 breadcrumb);
+	void RemoveBreadcrumb(DockingWindowBreadcrumb breadcrumb);
 
 	/// <summary>
 	/// Gets the <see cref="DockingWindowState"/>.
