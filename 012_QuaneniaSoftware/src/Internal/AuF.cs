@@ -469,7 +469,7 @@ namespace QuaneniaSoftware.Internal {
                         var rootId = firstWindow.UniqueId;
                         var floatState = isToolWindow ? DockingWindowState.Docked : DockingWindowState.Document;
                         foreach (var entry in ArrangementHelper.GetNodesFromRoots<DockingWindowBreadcrumb>(dockSite.FloatingDockHosts, b => b.UniqueId == rootId)) {
-                            if (entry.GetParentNode() is DpL owner && owner.State == floatState) {
+                            if (entry.GetParentNode() is IBreadcrumbOwner owner && owner.State == floatState) {
                                 var ownerDockHost = owner.DockHost;
                                 if (ownerDockHost != null) {
                                     Detach(firstWindow);
@@ -936,7 +936,7 @@ namespace QuaneniaSoftware.Internal {
                     // Tool breadcrumbs are always cleared. Document breadcrumbs are cleared only
                     // when requested. For a window no longer on the site, pkm decides by id.
                     if (includeDocuments || ((window != null) ? window is ToolWindow : dockSite.pkm(breadcrumb.UniqueId, DockingWindowItemKind.Tool))) {
-                        var owner = entry.GetParentNode() as DpL;
+                        var owner = entry.GetParentNode() as IBreadcrumbOwner;
                         if (owner != null) {
                             var ownerDockHost = owner.DockHost;
                             if (ownerDockHost != null)
@@ -966,7 +966,7 @@ namespace QuaneniaSoftware.Internal {
                 entries = ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == id);
             }
             foreach (var entry in entries) {
-                if (entry.GetParentNode() is DpL owner) {
+                if (entry.GetParentNode() is IBreadcrumbOwner owner) {
                     if (state.HasValue) {
                         if (owner.State != state.Value)
                             continue;
@@ -1657,7 +1657,7 @@ namespace QuaneniaSoftware.Internal {
                     if (!location.HasValue && !size.HasValue && !selectedWindow.IsCurrentlyOpen && selectedWindow.Bji() == DockingWindowState.Docked && windows.Count() == 1) {
                         var rootId = selectedWindow.UniqueId;
                         foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == rootId)) {
-                            if (entry.GetParentNode() is DpL owner && owner.State == DockingWindowState.Docked) {
+                            if (entry.GetParentNode() is IBreadcrumbOwner owner && owner.State == DockingWindowState.Docked) {
                                 if (owner.DockHost?.UGA() ?? false) {
                                     DM5(selectedWindow);
                                     return;
