@@ -5,8 +5,6 @@ global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 // Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
-global using kpD = QuaneniaSoftware.Internal.IMdiHostContainer;
-global using MdiDockContainer = QuaneniaSoftware.Internal.IMdiHostContainer;
 global using jpZ = QuaneniaSoftware.UI.Avalonia.Controls.Docking.MdiHostBase;
 global using fZR = QuaneniaSoftware.UI.Avalonia.Controls.Docking.MdiHostBase;
 global using CoreMdiChild = QuaneniaSoftware.UI.Avalonia.Controls.Docking.MdiHostBase;

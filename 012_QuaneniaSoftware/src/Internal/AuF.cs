@@ -104,7 +104,7 @@ namespace QuaneniaSoftware.Internal {
         }
         private static void ShowWindow(DockingWindow window, Boolean activate) {
             if (window != null) {
-                var mdiChild = window.iOl as kpD;
+                var mdiChild = window.iOl as IMdiHostContainer;
                 if (mdiChild != null)
                     mdiChild.MdiHost?.BringToFront(window);
                 else {
@@ -1007,7 +1007,7 @@ namespace QuaneniaSoftware.Internal {
                         }
                         break;
                     case DockingWindowState.Document:
-                        var mdiChild = window.iOl as kpD;
+                        var mdiChild = window.iOl as IMdiHostContainer;
                         if (mdiChild != null) {
                             var mdiHost = mdiChild.MdiHost;
                             if (mdiHost != null) {

@@ -470,7 +470,7 @@ internal partial class DockGuidePanel : Grid {
 		// Get dock guide kinds from deeper in dock model
 		var dockGuideKinds = DockGuideKinds.None;
 		if ((this.hoverTarget?.HasDockGuides == true)) {
-			var isContainer = (this.hoverTarget is MdiDockContainer) || (this.hoverTarget is DockContainer);
+			var isContainer = (this.hoverTarget is IMdiHostContainer) || (this.hoverTarget is DockContainer);
 
 			if (this.useSideDockSupport && this.hoverTarget.SupportsOuterSideDock(this.draggedDockHost))
 				dockGuideKinds |= DockGuideKinds.Outer;
@@ -499,7 +499,7 @@ internal partial class DockGuidePanel : Grid {
 
 		// Outer guides on an MDI container dock against its MDI host rather than the container
 		// itself.
-		if (outerTarget is MdiDockContainer outerDockContainer)
+		if (outerTarget is IMdiHostContainer outerDockContainer)
 			outerTarget = outerDockContainer.MdiHost as IDockHostControl;
 
 		this.cross.UpdateTargets(outerTarget, innerTarget, centerTarget, dockGuideKinds);
