@@ -266,10 +266,10 @@ namespace QuaneniaSoftware.Internal
 					Workspace zworkspace = (Workspace)zvisual;
 					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Workspace - {1}x{2}", new String('\t', w.GetDepth()), zworkspace.Bounds.Width, zworkspace.Bounds.Height));
 				}
-				else if (zvisual is fZR)
+				else if (zvisual is MdiHostBase)
 				{
 					// Append linked window container descriptor
-					fZR zlinkedWindowCollectionViewContainer = (fZR)zvisual;
+					MdiHostBase zlinkedWindowCollectionViewContainer = (MdiHostBase)zvisual;
 					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1}", new String('\t', w.GetDepth()), zlinkedWindowCollectionViewContainer.GetType().Name));
 				}
 				else if (zvisual is TabbedMdiContainer)

@@ -51,7 +51,7 @@ namespace QuaneniaSoftware.Internal {
             // The non-short-circuit '|' evaluates both tests. Either argument being null means
             // nothing is attached.
             if (window == null | target == null) return false;
-            jpZ mdiHost = target as jpZ;
+            MdiHostBase mdiHost = target as MdiHostBase;
             // An MDI host target ignores the index and places the window at the host's own default
             // location.
             if (mdiHost != null) return mdiHost.RestoreToDefaultLocation(window);
@@ -1327,7 +1327,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        public void WM4(DockHost dockHost, jpZ oldMdiHost, jpZ newMdiHost) {
+        public void WM4(DockHost dockHost, MdiHostBase oldMdiHost, MdiHostBase newMdiHost) {
             // The new MDI host takes over the given host, or the old host's host.
             if (newMdiHost != null)
                 newMdiHost.DockHost = dockHost ?? oldMdiHost?.DockHost;

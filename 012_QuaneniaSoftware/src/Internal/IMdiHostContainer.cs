@@ -16,5 +16,5 @@ internal interface IMdiHostContainer : IMdiContainer
 	/// <summary>
 	/// Returns the MDI host.
 	/// </summary>
-	fZR MdiHost { get; }
+	MdiHostBase MdiHost { get; }
 }

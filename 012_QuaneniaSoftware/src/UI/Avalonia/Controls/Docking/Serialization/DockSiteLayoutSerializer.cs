@@ -779,7 +779,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 	/// <param name="mdiHost">The MDI host.</param>
 	/// <param name="xmlObject">The <see cref="XmlObjectBase"/>>.</param>
 	/// <returns>A <see cref="object"/>.</returns>
-	private object? DeserializeContent(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? workspace, CoreMdiChild? mdiHost, XmlObjectBase? xmlObject) {
+	private object? DeserializeContent(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? workspace, MdiHostBase? mdiHost, XmlObjectBase? xmlObject) {
 		object? result;
 		switch (xmlObject) {
 			case XmlSplitContainer xmlSplitContainer:
@@ -818,7 +818,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 	/// <param name="mdiHost">The MDI host.</param>
 	/// <param name="xmlSplitContainer">The source <see cref="XmlSplitContainer"/>.</param>
 	/// <returns>The new <see cref="SplitContainer"/>.</returns>
-	private SplitContainer DeserializeSplitContainer(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? workspace, CoreMdiChild? mdiHost, XmlSplitContainer xmlSplitContainer) {
+	private SplitContainer DeserializeSplitContainer(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? workspace, MdiHostBase? mdiHost, XmlSplitContainer xmlSplitContainer) {
 		var result = new SplitContainer();
 		xmlSplitContainer.Deserialize(result);
 		
@@ -841,7 +841,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 	/// <param name="mdiHost">The MDI host.</param>
 	/// <param name="xmlStandardMdiHost">The source <see cref="XmlStandardMdiHost"/>.</param>
 	/// <returns>The new <see cref="StandardMdiHost"/>.</returns>
-	private StandardMdiHost DeserializeStandardMdiHost(DockSite dockSite, XmlDockSiteLayout xmlLayout, Workspace? workspace, CoreMdiChild? mdiHost, XmlStandardMdiHost xmlStandardMdiHost) {
+	private StandardMdiHost DeserializeStandardMdiHost(DockSite dockSite, XmlDockSiteLayout xmlLayout, Workspace? workspace, MdiHostBase? mdiHost, XmlStandardMdiHost xmlStandardMdiHost) {
 		StandardMdiHost? standardMdiHost = mdiHost as StandardMdiHost;
 		if (standardMdiHost == null) {
 			// When no MDI host is supplied, the site's own MDI host is cloned for a floating host
@@ -998,7 +998,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 	/// <param name="mdiHost">The MDI host.</param>
 	/// <param name="xmlTabbedMdiHost">The source <see cref="XmlTabbedMdiHost"/>.</param>
 	/// <returns>The new or updated <see cref="TabbedMdiHost"/>.</returns>
-	private TabbedMdiHost DeserializeTabbedMdiHost(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? workspace, CoreMdiChild? mdiHost, XmlTabbedMdiHost xmlTabbedMdiHost) {
+	private TabbedMdiHost DeserializeTabbedMdiHost(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? workspace, MdiHostBase? mdiHost, XmlTabbedMdiHost xmlTabbedMdiHost) {
 		TabbedMdiHost? tabbedMdiHost = mdiHost as TabbedMdiHost;
 		if (tabbedMdiHost == null) {
 			if (dockSite.DockWindowMdiHost is TabbedMdiHost)
@@ -1103,7 +1103,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 	/// <param name="mdiHost">The MDI host.</param>
 	/// <param name="xmlWorkspace">The source <see cref="XmlWorkspace"/>.</param>
 	/// <returns>The new or updated <see cref="Workspace"/>.</returns>
-	private Workspace? DeserializeWorkspace(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? existingWorkspace, CoreMdiChild? mdiHost, XmlWorkspace xmlWorkspace) {
+	private Workspace? DeserializeWorkspace(DockSite dockSite, XmlDockSiteLayout xmlLayout, DockHost dockHost, Workspace? existingWorkspace, MdiHostBase? mdiHost, XmlWorkspace xmlWorkspace) {
 		var workspace = existingWorkspace;
 
 		// In All mode the workspace is rebuilt. Non-MDI content already in it is kept as a
@@ -1111,7 +1111,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		if (this.SerializationBehavior == DockSiteSerializationBehavior.All) {
 			object? oldContent = null;
 			if (workspace != null) {
-				if (!(workspace.Content is CoreMdiChild))
+				if (!(workspace.Content is MdiHostBase))
 					oldContent = workspace.Content;
 				RemoveWorkspace(dockHost, workspace, true);
 			}
