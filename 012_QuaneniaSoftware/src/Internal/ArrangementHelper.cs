@@ -278,10 +278,10 @@ namespace QuaneniaSoftware.Internal
 					TabbedMdiContainer zmdiContainer = (TabbedMdiContainer)zvisual;
 					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}TabbedMdiContainer - {1}x{2}", new String('\t', w.GetDepth()), zmdiContainer.Bounds.Width, zmdiContainer.Bounds.Height));
 				}
-				else if (zvisual is aZc)
+				else if (zvisual is StandardMdiWindowControl)
 				{
 					// Append mdi container descriptor
-					aZc ztilingMdiContainer = (aZc)zvisual;
+					StandardMdiWindowControl ztilingMdiContainer = (StandardMdiWindowControl)zvisual;
 					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1}", new String('\t', w.GetDepth()), ztilingMdiContainer.GetType().Name));
 				}
 			}
