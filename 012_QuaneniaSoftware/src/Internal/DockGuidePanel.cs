@@ -354,7 +354,7 @@ internal partial class DockGuidePanel : Grid {
 				// split-aware bounds.
 				if (hoverTarget == this.GetTargetDockHost())
 					return this.ShowDockHostPreview(dock);  // It's a dock guide for a dock host
-				else if ((hoverTarget is DockContainer) || (hoverTarget is IDockableContainer) || (hoverTarget is Workspace))
+				else if ((hoverTarget is DockingWindowContainerBase) || (hoverTarget is IDockableContainer) || (hoverTarget is Workspace))
 					return this.ShowContainerPreview(hoverTarget as Control, dock);  // It's a dock guide for a container
 			}
 			else {
@@ -470,7 +470,7 @@ internal partial class DockGuidePanel : Grid {
 		// Get dock guide kinds from deeper in dock model
 		var dockGuideKinds = DockGuideKinds.None;
 		if ((this.hoverTarget?.HasDockGuides == true)) {
-			var isContainer = (this.hoverTarget is IMdiHostContainer) || (this.hoverTarget is DockContainer);
+			var isContainer = (this.hoverTarget is IMdiHostContainer) || (this.hoverTarget is DockingWindowContainerBase);
 
 			if (this.useSideDockSupport && this.hoverTarget.SupportsOuterSideDock(this.draggedDockHost))
 				dockGuideKinds |= DockGuideKinds.Outer;
