@@ -5,8 +5,6 @@ global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 // Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
-global using DockDestination = QuaneniaSoftware.Internal.DockGuideTarget;
-global using DockGuideItem = QuaneniaSoftware.Internal.DockGuideTarget;
 global using CoreDockSite = QuaneniaSoftware.Internal.AuF;
 global using kl8 = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHostLayoutKind;
 global using DockLayoutKind = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHostLayoutKind;

@@ -35,7 +35,7 @@ internal partial class DockGuidePanel : Grid {
 	private readonly IDockHostControl? exceptDockTarget;
 	private readonly Canvas guideCanvas;
 	private IDockHostControl? hoverTarget;
-	private DockDestination? destination;
+	private DockGuideTarget? destination;
 
 	private readonly DockGuideCross cross;
 	private readonly DockGuideOuterBottom outerBottom;
@@ -726,7 +726,7 @@ internal partial class DockGuidePanel : Grid {
 				}
 			}
 
-		var destination = null as DockDestination;
+		var destination = null as DockGuideTarget;
 
 		// Use contract control if present
 		if (contractControl is not null) {
@@ -767,7 +767,7 @@ internal partial class DockGuidePanel : Grid {
 							var localPoint = (transform is not null) ? transform.Value.Transform(screenPoint) : screenPoint;
 
 							if (tabStrip.IsOverTitleBar(localPoint) || tabStrip.IsOverTabStrip(localPoint))
-								destination = new DockDestination(null, tabStrip, null);
+								destination = new DockGuideTarget(null, tabStrip, null);
 						}
 					}
 				}
@@ -784,7 +784,7 @@ internal partial class DockGuidePanel : Grid {
 		return this.targetDockHost;
 	}
 
-	public DockDestination? Destination {
+	public DockGuideTarget? Destination {
 		get => this.destination;
 		private set {
 			// The selection and preview are only touched when the destination actually changes, so

@@ -48,9 +48,9 @@ public abstract class DockGuideBase : ContentControl {
 	/// </summary>
 	/// <param name="p">The point to evaluate.</param>
 	/// <returns>
-	/// A <see cref="DockGuideItem"/> that contains the specified point.
+	/// A <see cref="DockGuideTarget"/> that contains the specified point.
 	/// </returns>
-	internal DockGuideItem? HitTest(Point p) {
+	internal DockGuideTarget? HitTest(Point p) {
 		var size = Bounds.Size;
 
 		// A null target, or one lacking the internal interface, never produces a hit, whatever the
@@ -60,7 +60,7 @@ public abstract class DockGuideBase : ContentControl {
 			// parent; a 30x30 guide accepts (10,20) but not (40,5).
 			if (new Rect(new Point(), size).Contains(p)) {
 				// Side is null for the center guide, so its item carries no side.
-				return new DockGuideItem(this, t, Side);
+				return new DockGuideTarget(this, t, Side);
 			}
 		}
 
