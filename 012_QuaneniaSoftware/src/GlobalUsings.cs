@@ -6,8 +6,6 @@ global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 // Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
 global using CoreDockSite = QuaneniaSoftware.Internal.AuF;
-global using kl8 = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHostLayoutKind;
-global using DockLayoutKind = QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHostLayoutKind;
 global using RotatedThicknessConverter = QuaneniaSoftware.Internal.TabbedContainerThicknessConverter;
 global using ControlAnimator = QuaneniaSoftware.Internal.DockingAnimationHelper;
 global using PropertyAnimator = QuaneniaSoftware.Internal.DockingAnimationHelper;

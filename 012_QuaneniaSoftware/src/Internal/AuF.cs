@@ -140,7 +140,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        private bool CloseCore(IEnumerable<DockingWindow> windows, kl8 closeReason, Boolean force, Boolean allowDocumentDestroy) {
+        private bool CloseCore(IEnumerable<DockingWindow> windows, DockHostLayoutKind closeReason, Boolean force, Boolean allowDocumentDestroy) {
             var result = true;
             if (windows != null) {
                 // Only open windows whose host belongs to this dock site, or to no site, are
@@ -1348,7 +1348,7 @@ namespace QuaneniaSoftware.Internal {
                             ShowWindow(primaryWindow, hadFocus);
                     }
                     else
-                        Close(windows, kl8.DocumentWindowClosed, true, true);
+                        Close(windows, DockHostLayoutKind.DocumentWindowClosed, true, true);
                 }
                 oldMdiHost.DockHost = null;
                 Commit();
@@ -1358,13 +1358,13 @@ namespace QuaneniaSoftware.Internal {
             var windows = new List<DockingWindow>(dockSite.ToolWindows);
             if (includeDocuments) windows.AddRange(dockSite.DocumentWindows);
             TrackWindows(windows);
-            Close(windows, kl8.DocumentWindowClosed, true, allowDocumentDestroy);
+            Close(windows, DockHostLayoutKind.DocumentWindowClosed, true, allowDocumentDestroy);
             // Breadcrumbs are cleared after closing, so positions recorded during the close are
             // removed as well.
             ClearBreadcrumbs(includeDocuments);
             Commit();
         }
-        public Boolean Close(IEnumerable<DockingWindow> windows, kl8 closeReason, Boolean force, Boolean allowDocumentDestroy) {
+        public Boolean Close(IEnumerable<DockingWindow> windows, DockHostLayoutKind closeReason, Boolean force, Boolean allowDocumentDestroy) {
             var result = true;
             if (windows != null) {
                 TrackWindows(windows);
@@ -1381,7 +1381,7 @@ namespace QuaneniaSoftware.Internal {
             }
             return result;
         }
-        public Boolean Close(DockingWindow window, kl8 closeReason, Boolean force, Boolean allowDocumentDestroy) {
+        public Boolean Close(DockingWindow window, DockHostLayoutKind closeReason, Boolean force, Boolean allowDocumentDestroy) {
             var result = false;
             if (window != null) {
                 TrackWindow(window);
@@ -1401,7 +1401,7 @@ namespace QuaneniaSoftware.Internal {
         public void hM0(DockingWindow window) {
             if (window != null) {
                 TrackWindow(window);
-                CloseCore(new[] { window }, kl8.ToolWindowClosed, true, false);
+                CloseCore(new[] { window }, DockHostLayoutKind.ToolWindowClosed, true, false);
                 Destroy(window);
                 Commit();
             }
@@ -1603,8 +1603,8 @@ namespace QuaneniaSoftware.Internal {
                     if (dockHost == null || dockHost.sGh())
                         return;
                     switch (dockHost.LayoutKind) {
-                        case kl8.DocumentWindow:
-                        case kl8.ToolWindowDocumentWindow:
+                        case DockHostLayoutKind.DocumentWindow:
+                        case DockHostLayoutKind.ToolWindowDocumentWindow:
                             break;
                         default:
                             return;

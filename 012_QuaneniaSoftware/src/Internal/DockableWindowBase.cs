@@ -320,7 +320,7 @@ namespace QuaneniaSoftware.Internal
 			var borderThickness = floatingWindowControl.BorderThickness;
 			// Floating layouts have no tab strip, so only other layouts reserve 28 units of height
 			// for it.
-			var tabStripThickness = (dockHost.LayoutKind == DockLayoutKind.Floating) ? 0 : 28;
+			var tabStripThickness = (dockHost.LayoutKind == DockHostLayoutKind.Floating) ? 0 : 28;
 			var tabStripButtonsSize = dockHost.TabStripsButtonsSize;
 			var maximumTabStripSize = dockHost.TabStripsMaximumSize;
 			Thickness hostPadding = dockHost.Padding;

@@ -451,7 +451,7 @@ namespace QuaneniaSoftware.Internal {
 					var dockSite = this.DockSite;
 					if (dockSite != null) {
 						window.IsTitleBarVisible = dock.GetIsTitleBarVisible();
-						if (dock.LayoutKind is DockLayoutKind.FloatingToolWindowContainer or DockLayoutKind.FloatingDocumentContainer) {
+						if (dock.LayoutKind is DockHostLayoutKind.FloatingToolWindowContainer or DockHostLayoutKind.FloatingDocumentContainer) {
 							// These buttons apply only to floating containers; other layouts keep
 							// their current settings.
 							var hasMinimizeButton = dockSite.FloatingToolWindowContainersHaveMinimizeButtons;

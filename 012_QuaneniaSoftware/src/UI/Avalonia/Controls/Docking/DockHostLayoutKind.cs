@@ -1,8 +1,7 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 
 /// <summary>
-/// Specifies the layout of a <see cref="DockHost"/>, and the reason passed to a close. The engine (<c>kl8</c>) and the floating
-/// hosts (<c>DockLayoutKind</c>) name this one type under other names (see GlobalUsings.cs); the members they use are all here.
+/// Specifies the layout of a <see cref="DockHost"/>, and the reason passed to a close.
 /// </summary>
 /// <remarks>
 /// The order matters: callers test <c>&lt;= MultipleContainers</c> for a floating tool window host and
