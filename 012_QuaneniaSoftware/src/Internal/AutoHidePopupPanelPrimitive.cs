@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Internal
 		private bool isClosing;
 		private readonly AutoHideContainerSplitter autoHideContainerSplitter;
 		private readonly DockHost dockHost;
-		private readonly PropertyAnimator animator = new PropertyAnimator();
+		private readonly DockingAnimationHelper animator = new DockingAnimationHelper();
 
 		/// <summary>
 		/// Class handlers are registered once per type, so every instance reacts to focus,

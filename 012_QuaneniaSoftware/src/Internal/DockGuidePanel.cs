@@ -46,7 +46,7 @@ internal partial class DockGuidePanel : Grid {
 	private DockPreview alternatePreview;
 
 	private readonly DockHost targetDockHost;
-	private readonly Timeline timeline = new();
+	private readonly DockingAnimationHelper timeline = new();
 
 	/// <summary>Initializes a new instance of the <see cref="DockGuidePanel"/> class.</summary>
 	public DockGuidePanel(
@@ -176,7 +176,7 @@ internal partial class DockGuidePanel : Grid {
 	}
 
 	internal void AnimateOpacity(bool isEnter) {
-		this.timeline.AnimateAsync(this, // Timeline.Apply: the animator under its kept name (DockingAnimationHelper)
+		this.timeline.AnimateAsync(this,
 			new Maybe<Setter>(new Setter(OpacityProperty, this.Opacity)),
 			new Maybe<Setter>(new Setter(OpacityProperty, isEnter ? 1d : 0d)),
 			isEnter ? AnimationSettings.Instance.StandardEnterDuration : AnimationSettings.Instance.StandardExitDuration,

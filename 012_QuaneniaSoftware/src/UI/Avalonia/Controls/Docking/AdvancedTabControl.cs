@@ -409,7 +409,7 @@ public class AdvancedTabControl : TabControl {
 	private bool areScrollButtonsVisible;
 	private ScrollableOverflowPresenter? headerPresenter;
 	private AdvancedTabControlTemplateSettings? templateSettings;
-	private readonly ControlAnimator newTabButtonAnimator = new();
+	private readonly DockingAnimationHelper newTabButtonAnimator = new();
 
 	static AdvancedTabControl() {
 		HasNewTabButtonProperty.Changed.AddClassHandler<AdvancedTabControl>((x, _) => x.OnTabStripSizePropertiesChanged());
@@ -1324,7 +1324,7 @@ public class AdvancedTabControl : TabControl {
 
 	private void AnimateNewTabButtonOpacity(double opacity) {
 		if (this.NewTabButton is { } newTabButton)
-			this.newTabButtonAnimator.AnimateAsync( // ControlAnimator.Animate: the animator under its kept name (DockingAnimationHelper)
+			this.newTabButtonAnimator.AnimateAsync(
 				newTabButton,
 				new SingleItemList<Setter>(new Setter(OpacityProperty, newTabButton.Opacity)),
 				new SingleItemList<Setter>(new Setter(OpacityProperty, opacity.ClampToRange(0d, 1d))),
