@@ -1313,7 +1313,7 @@ public class AdvancedTabControl : TabControl {
 	/// coerce callback handles placement.
 	/// </summary>
 	private void BindTemplateSettings() {
-		var converter = new RotatedThicknessConverter {
+		var converter = new TabbedContainerThicknessConverter {
 			TabStripPlacement = this.TabStripPlacement,
 		};
 		this.TemplateSettings.BindToProperty(AdvancedTabControlTemplateSettings.RotatedBorderThicknessProperty, this, BorderThicknessProperty, BindingMode.OneWay, converter);
