@@ -418,7 +418,7 @@ namespace QuaneniaSoftware.Internal {
 						{
 							var dock = this.DockHost;
 							if (dock != null)
-								FocusHelper.FocusDockHost(dock);
+								FocusExtensions.FocusDockHost(dock);
 						}
 					}
 				}, DispatcherPriority.Input);

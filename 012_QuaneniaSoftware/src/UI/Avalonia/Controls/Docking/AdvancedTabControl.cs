@@ -1042,7 +1042,7 @@ public class AdvancedTabControl : TabControl {
 				inputElement.Focus())
 				return;
 
-			FocusHelper.Focus(presenter);
+			FocusExtensions.Focus(presenter);
 		}
 	}
 
