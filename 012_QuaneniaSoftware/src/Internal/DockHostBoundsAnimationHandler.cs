@@ -13,7 +13,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 
 namespace QuaneniaSoftware.Internal
 {
-	class DockHostBoundsAnimationHandler : fjv
+	class DockHostBoundsAnimationHandler : DragTargetAdorner
 	{
 		private readonly ToolWindowContainer toolWindowContainer;
 		private readonly DockHost dockHost;

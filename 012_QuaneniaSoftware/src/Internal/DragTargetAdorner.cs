@@ -2,7 +2,7 @@ namespace QuaneniaSoftware.Internal;
 
 /// <summary>
 /// The drag processor of a splitter: it follows the pointer from the press, limits the move to what the elements on either side
-/// allow, and applies the move as it goes. The engine names it <c>fjv</c>.
+/// allow, and applies the move as it goes.
 /// </summary>
 internal abstract class DragTargetAdorner
 {
