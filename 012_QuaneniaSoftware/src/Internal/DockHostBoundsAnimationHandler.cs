@@ -114,7 +114,7 @@ namespace QuaneniaSoftware.Internal
 			Visual visual = this.toolWindowContainer.Parent as Visual;
 			if (visual != null)
 			{
-				visual.FindAncestorOfType<C16>(false)?.a1w();
+				visual.FindAncestorOfType<DockHost>(false)?.a1w();
 			}
 		}
 
