@@ -3,7 +3,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 namespace QuaneniaSoftware.Internal;
 
 /// <summary>
-/// The base of an operation that moves a native window with the pointer (ChromedWindow names it <c>DragEventState</c>): it reports
+/// The base of an operation that moves a native window with the pointer: it reports
 /// each move (<see cref="GestureChanged"/>) and the end (<see cref="Completed"/>).
 /// </summary>
 internal abstract class GestureDetectorBase : IDockingOperation
@@ -80,5 +80,5 @@ internal abstract class GestureDetectorBase : IDockingOperation
 internal static class DragEventStateFactory
 {
 	/// <summary>Starts moving a window with the pointer that was pressed.</summary>
-	public static DragEventState Create(ChromedWindow window, PointerPressedEventArgs e, PixelPoint? startPosition) => new TouchGestureDetector(window, e, startPosition);
+	public static GestureDetectorBase Create(ChromedWindow window, PointerPressedEventArgs e, PixelPoint? startPosition) => new TouchGestureDetector(window, e, startPosition);
 }

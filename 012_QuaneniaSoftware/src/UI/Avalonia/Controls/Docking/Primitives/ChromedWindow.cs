@@ -148,7 +148,7 @@ public class ChromedWindow : Window {
 	private static       ChromedWindow? s_current;
 	private              bool           _isDragging;
 	private              bool           _isInternalMoving;
-	private              DragEventState? _dragEventState;
+	private              GestureDetectorBase? _dragEventState;
 	private              WindowTitleBar? _titleBar;
 	private              Border?         _partTopLeft;
 	private              Border?         _partTopRight;
@@ -435,7 +435,7 @@ public class ChromedWindow : Window {
 		}
 	}
 
-	private void DragWindow_DragMove(DragEventState state) {
+	private void DragWindow_DragMove(GestureDetectorBase state) {
 		var eventArgs = new WindowDragEventArgs {
 			IsCtrlKeyDown = state.IsCtrlKeyDown,
 			IsShiftKeyDown = state.IsShiftKeyDown,
@@ -450,7 +450,7 @@ public class ChromedWindow : Window {
 		state.CurrentWindowScreenPosition = eventArgs.WindowScreenPosition;
 	}
 
-	private void DragWindow_DragComplete(DragEventState state) {
+	private void DragWindow_DragComplete(GestureDetectorBase state) {
 		OnDragComplete();
 	}
 
