@@ -5,5 +5,4 @@ global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 global using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 // Names of dropped twins and of types that stand under several names (spec 012 section 3.1): each points at the kept definition.
-global using CoreDockSite = QuaneniaSoftware.Internal.AuF;
 global using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;

@@ -523,7 +523,7 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	/// <summary>Sets the content that waits to be moved in (engine name).</summary>
 	internal void Tfc(IHierarchyNode? content) => deferredContent = content;
 	/// <summary>The move that runs when a deferred drag ends (engine name).</summary>
-	internal Func<AuF, DockHost, bool, IHierarchyNode>? CfV { get; set; }
+	internal Func<DockLayoutEngine, DockHost, bool, IHierarchyNode>? CfV { get; set; }
 	/// <summary>Gets the auto-hide containers of a side (engine name).</summary>
 	internal ToolWindowContainerCollection Kom(Dock side) => GetAutoHideContainers(side);
 	/// <summary>Gets the auto-hide side of a container (engine name).</summary>

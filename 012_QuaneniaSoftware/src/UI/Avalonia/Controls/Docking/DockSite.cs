@@ -44,14 +44,14 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	private WindowDragMoveState? windowDragMoveState;
 	private ExpandingDock? expandingDock;
 	private readonly DockHost primaryDockHost;
-	private readonly AuF layoutService;
+	private readonly DockLayoutEngine layoutService;
 	private DockingWindow? activeWindow;
 	private DockingWindow? primaryDocument;
 
 	/// <summary>Initializes a new instance of the <see cref="DockSite"/> class.</summary>
 	public DockSite()
 	{
-		layoutService = new AuF(this);
+		layoutService = new DockLayoutEngine(this);
 		primaryDockHost = new DockHost { DockSite = this };
 		LogicalChildren.Add(primaryDockHost);
 		VisualChildren.Add(primaryDockHost);
@@ -181,10 +181,10 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	public IReadOnlyList<DockHost> FloatingDockHosts => floatingDockHosts;
 
 	/// <summary>Gets the layout engine.</summary>
-	internal AuF LayoutService => layoutService;
+	internal DockLayoutEngine LayoutService => layoutService;
 
 	/// <summary>Gets the layout engine.</summary>
-	internal AuF GetCoreDockSite() => layoutService;
+	internal DockLayoutEngine GetCoreDockSite() => layoutService;
 
 	/// <summary>Gets the MDI host of the primary host's workspace.</summary>
 	public MdiHostBase? DockWindowMdiHost => primaryDockHost.GetMdiHost();

@@ -624,7 +624,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		// Ensure content controls are all loaded to prevent a whole bunch of unnecessary notifications and events (e.g. DockingWindow.DockStateChanged is raised once per floating dock host, and then again during final deserialization)
 		EnsureChildrenCompleted(dockSite);
 
-		CoreDockSite? coreDockSite = null;
+		DockLayoutEngine? coreDockSite = null;
 		try {
 			// The deserializing flag and the core bulk-change scope are reset in the finally
 			// block, so an exception part way through cannot leave the site stuck in either state.

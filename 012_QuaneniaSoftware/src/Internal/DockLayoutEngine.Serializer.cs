@@ -2,9 +2,9 @@ namespace QuaneniaSoftware.Internal {
     using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 
     /// <summary>
-    /// The members the layout serializer calls on the engine (its <c>CoreDockSite</c>).
+    /// The members the layout serializer calls on the engine.
     /// </summary>
-    internal partial class AuF {
+    internal partial class DockLayoutEngine {
         /// <summary>Starts a batch of window changes on the site.</summary>
         internal void BeginBulkDockingWindowChanges(bool includeDocuments, bool isRestoring) => dockSite.BeginBulkDockingWindowChanges(includeDocuments);
 

@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Internal {
     using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-    internal partial class AuF {
+    internal partial class DockLayoutEngine {
         private readonly DockSite dockSite;
         /// <summary>
         /// Hosts needing a refresh at the next Commit. A set, so that each host is flagged and
@@ -44,7 +44,7 @@ namespace QuaneniaSoftware.Internal {
             }
 
         }
-        public AuF(DockSite dockSite) {
+        public DockLayoutEngine(DockSite dockSite) {
             this.dockSite = dockSite ?? throw new ArgumentNullException("dockSite");
         }
         private bool TryAttachToTarget(DockingWindow window, IDockTarget target, Int32 index) {
@@ -1694,7 +1694,7 @@ namespace QuaneniaSoftware.Internal {
                 dockSite.VkV(floatingDockHost, toolWindowContainer, offset, isDeferred);
                 if (selectedWindow != null && !isDeferred)
                     MoveFocusAway(selectedWindow, toolWindowContainer.Windows);
-                Func<AuF, DockHost, Boolean, IHierarchyNode> moveWindows = (processor, targetDockHost, onlyRemove) => {
+                Func<DockLayoutEngine, DockHost, Boolean, IHierarchyNode> moveWindows = (processor, targetDockHost, onlyRemove) => {
                     var container = dockSite.sk1(targetDockHost);
                     if (!onlyRemove)
                         targetDockHost.Child = container;
@@ -1721,7 +1721,7 @@ namespace QuaneniaSoftware.Internal {
                         }
                     }
                     if (selectedWindow != null)
-                        AuF.ShowWindow(selectedWindow, !isDeferred);
+                        DockLayoutEngine.ShowWindow(selectedWindow, !isDeferred);
                     return container;
                 };
                 if (isDeferred) {
@@ -1766,7 +1766,7 @@ namespace QuaneniaSoftware.Internal {
                 floatingDockHost.sGB(dockingWindow.Bji());
                 InvalidateDockHost(floatingDockHost);
                 dockSite.VkV(floatingDockHost, sourceContainer, offset, isDeferred);
-                Func<AuF, DockHost, Boolean, IHierarchyNode> moveWindow;
+                Func<DockLayoutEngine, DockHost, Boolean, IHierarchyNode> moveWindow;
                 if (dockingWindow is ToolWindow toolWindow) {
                     moveWindow = (processor, targetDockHost, onlyRemove) => {
                         processor.TrackWindow(dockingWindow);
