@@ -147,9 +147,9 @@ namespace QuaneniaSoftware.Internal {
                 // closed. Others in the list are silently skipped.
                 var closing = windows.Where(IsClosable).ToArray();
                 if (closing.Length != 0) {
-                    // Nbv returning true means the close was objected to. force overrides the
+                    // RaiseWindowsClosingEvent returning true means the close was objected to. force overrides the
                     // objection. Without force, nothing is closed and false is returned.
-                    if (!dockSite.Nbv(closing) || force) {
+                    if (!dockSite.RaiseWindowsClosingEvent(closing) || force) {
                         // Documents are destroyed only when both the caller and the dock site
                         // allow it.
                         allowDocumentDestroy &= dockSite.AreDocumentWindowsDestroyedOnClose;
@@ -164,7 +164,7 @@ namespace QuaneniaSoftware.Internal {
                                 // The next primary document is the most recently active document
                                 // not in this close batch. It is null when every document is
                                 // closing.
-                                var nextDocument = dockSite.D3d().Where(d => !closing.Contains(d)).OrderByDescending(d => d.LastActiveDateTime).FirstOrDefault();
+                                var nextDocument = dockSite.GetOpenDocumentWindows().Where(d => !closing.Contains(d)).OrderByDescending(d => d.LastActiveDateTime).FirstOrDefault();
                                 dockSite.PrimaryDocument = nextDocument;
                                 nextDocument?.SetCurrentValue(DockingWindow.IsSelectedProperty, true);
                             }
@@ -172,7 +172,7 @@ namespace QuaneniaSoftware.Internal {
                                 dockSite.ActiveWindow = null;
                         }
                         // Reports the whole batch only after every window has been detached.
-                        dockSite.Nbd(closing);
+                        dockSite.RaiseWindowsClosedEvent(closing);
                         if (allowDocumentDestroy) {
                             foreach (var document in closing.OfType<DocumentWindow>())
                                 Destroy(document);
@@ -437,15 +437,15 @@ namespace QuaneniaSoftware.Internal {
             var activeWindow = dockSite.ActiveWindow;
             // The active window left the site during this operation. A replacement is chosen: the
             // newest document if it was the primary document, otherwise the newest window from
-            // u3m().
+            // GetOpenDockingWindows().
             if (activeWindow != null && activeWindow.DockSite != dockSite) {
                 DockingWindow nextWindow = null;
                 if (activeWindow == dockSite.PrimaryDocument) {
-                    nextWindow = dockSite.D3d().OrderByDescending(w => w.LastActiveDateTime).FirstOrDefault();
+                    nextWindow = dockSite.GetOpenDocumentWindows().OrderByDescending(w => w.LastActiveDateTime).FirstOrDefault();
                     dockSite.PrimaryDocument = nextWindow;
                 }
                 if (nextWindow == null)
-                    nextWindow = dockSite.u3m().OrderByDescending(v => v.LastActiveDateTime).FirstOrDefault();
+                    nextWindow = dockSite.GetOpenDockingWindows().OrderByDescending(v => v.LastActiveDateTime).FirstOrDefault();
                 dockSite.ActiveWindow = nextWindow;
                 // The replacement is shown without being activated.
                 if (nextWindow != null) ShowWindow(nextWindow, false);
@@ -507,7 +507,7 @@ namespace QuaneniaSoftware.Internal {
                         // side and a 24 title bar gives 408×332.
                         if (!isToolWindow) {
                             var titleBar = new QuaneniaSoftware.UI.Avalonia.Controls.Primitives.ChromedTitleBar();
-                            var titleBarHeight = dockSite.RbU(titleBar).Height;
+                            var titleBarHeight = dockSite.MeasureDesiredSize(titleBar).Height;
                             var padding = dockSite.PrimaryDockHost?.Padding ?? new Thickness();
                             floatingSize = new Avalonia.Size(floatingSize.Value.Width + padding.Left + padding.Right, floatingSize.Value.Height + padding.Top + titleBarHeight + padding.Bottom);
                         }
@@ -899,17 +899,17 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         /// <summary>
-        /// Pka runs for each non-null window, then Vk4 runs once for the whole batch, even when
+        /// RegisterWindow runs for each non-null window, then RaiseWindowsOpeningEvent runs once for the whole batch, even when
         /// windows is null.
         /// </summary>
         private void PrepareToOpen(IEnumerable<DockingWindow> windows) {
             if (windows != null) {
                 foreach (var window in windows) {
                     if (window != null)
-                        dockSite.Pka(window);
+                        dockSite.RegisterWindow(window);
                 }
             }
-            dockSite.Vk4(windows);
+            dockSite.RaiseWindowsOpeningEvent(windows);
         }
         private void NotifyDockHostChanges() {
             // Each snapshot is taken the first time a window is tracked, so this compares against
@@ -917,7 +917,7 @@ namespace QuaneniaSoftware.Internal {
             // host.
             var changed = snapshots.Where(v => v.Key.DockHost != v.Value.GetDockHost()).Select(v => v.Key).ToArray();
             if (changed.Length != 0)
-                dockSite.ebI(changed);
+                dockSite.RaiseWindowsDockHostChangedEvent(changed);
         }
         private void NotifyStateChanges() {
             // As with host changes, the comparison is against the state recorded on first
@@ -925,7 +925,7 @@ namespace QuaneniaSoftware.Internal {
             // reported.
             var changed = snapshots.Where(v => v.Key.Bji() != v.Value.GetState()).Select(v => v.Key).ToArray();
             if (changed.Length != 0) {
-                dockSite.fkc(changed);
+                dockSite.RaiseWindowsStateChangedEvent(changed);
             }
         }
         private void ClearBreadcrumbs(Boolean includeDocuments) {
@@ -998,7 +998,7 @@ namespace QuaneniaSoftware.Internal {
                             // while it still reports its current state and host.
                             RemoveBreadcrumbs(window.UniqueId, window.Bji(), dockHost);
                             if (window.Bji() == DockingWindowState.AutoHide && dockSite.AutoHidePopupToolWindow == window)
-                                dockSite.nb7(true);
+                                dockSite.CloseAutoHidePopups(true);
                             var container = toolWindow.LLm;
                             if (container != null) {
                                 container.JTQ(toolWindow);
@@ -1056,9 +1056,9 @@ namespace QuaneniaSoftware.Internal {
             args.ShouldFloat = !hasTargetDockHost && window.IsFloating;
             window.ijb(args);
             // Rebuilt so the result of the window's own handling, ijb, is what the site-level
-            // handler, obP, sees. A handler may replace the window or state.
+            // handler, RaiseWindowDefaultLocationRequestedEvent, sees. A handler may replace the window or state.
             args = new DockingWindowDefaultLocationEventArgs(args.Window ?? window, args.State) { ShouldFloat = args.ShouldFloat, Side = args.Side, Target = args.Target };
-            dockSite.obP(args);
+            dockSite.RaiseWindowDefaultLocationRequestedEvent(args);
             // Tool windows float only from the Docked or AutoHide state. When a float fails,
             // placement continues with the docking steps below.
             if (args.ShouldFloat) {
@@ -1224,7 +1224,7 @@ namespace QuaneniaSoftware.Internal {
                 else {
                     PrepareToOpen(new[] { window });
                     Place(window, null);
-                    dockSite.hbz(new[] { window });
+                    dockSite.RaiseWindowsOpenedEvent(new[] { window });
                 }
                 if (activate) dockSite.ActiveWindow = window;
                 ShowWindow(window, activate);
@@ -1240,7 +1240,7 @@ namespace QuaneniaSoftware.Internal {
                     // The side comes from the caller, else from the first window. The event
                     // handler may change it or cancel.
                     var args = new DockingWindowsAutoHidingEventArgs(toolWindows) { Side = side ?? GetAutoHideSide(firstWindow) };
-                    dockSite.obH(args);
+                    dockSite.RaiseWindowsAutoHidingEvent(args);
                     var autoHideSide = args.Side;
                     if (args.Cancel) return;
                     TrackWindows(toolWindows);
@@ -1268,7 +1268,7 @@ namespace QuaneniaSoftware.Internal {
                             Place(toolWindow, previous, DockingWindowState.AutoHide, autoHideSide, index++);
                     }
                     if (closedWindows.Length != 0)
-                        dockSite.hbz(closedWindows);
+                        dockSite.RaiseWindowsOpenedEvent(closedWindows);
                     Commit();
                 }
             }
@@ -1276,7 +1276,7 @@ namespace QuaneniaSoftware.Internal {
         public void yuX(ToolWindow toolWindow, Dock? side) {
             if (toolWindow != null) {
                 var args = new DockingWindowsAutoHidingEventArgs(new DockingWindow[] { toolWindow }) { Side = side ?? GetAutoHideSide(toolWindow) };
-                dockSite.obH(args);
+                dockSite.RaiseWindowsAutoHidingEvent(args);
                 var autoHideSide = args.Side;
                 if (args.Cancel) return;
                 var container = toolWindow.LLm;
@@ -1291,7 +1291,7 @@ namespace QuaneniaSoftware.Internal {
                     fM6(toolWindow);
                 Place(toolWindow, null, DockingWindowState.AutoHide, autoHideSide);
                 if (!wasOpen)
-                    dockSite.hbz(new DockingWindow[] { toolWindow });
+                    dockSite.RaiseWindowsOpenedEvent(new DockingWindow[] { toolWindow });
                 Commit();
             }
         }
@@ -1493,7 +1493,7 @@ namespace QuaneniaSoftware.Internal {
                             else
                                 InsertContainer(content, target, side.Value);
                             if (closedWindows.Length != 0)
-                                dockSite.hbz(closedWindows);
+                                dockSite.RaiseWindowsOpenedEvent(closedWindows);
                             if (wasActive)
                                 ShowWindow(activeWindow, true);
                             Commit();
@@ -1554,7 +1554,7 @@ namespace QuaneniaSoftware.Internal {
                             Place(window, previous, state, null, index++);
                     }
                     if (closedWindows.Length != 0)
-                        dockSite.hbz(closedWindows);
+                        dockSite.RaiseWindowsOpenedEvent(closedWindows);
                     if (focusWindow != null)
                         ShowWindow(focusWindow, wasActive);
                     Commit();
@@ -1585,7 +1585,7 @@ namespace QuaneniaSoftware.Internal {
                     }
                     DockAtSide(window, target, side);
                     if (!wasOpen)
-                        dockSite.hbz(new[] { window });
+                        dockSite.RaiseWindowsOpenedEvent(new[] { window });
                     if (wasActive) ShowWindow(activeWindow, true);
                     Commit();
                     return true;
@@ -1620,7 +1620,7 @@ namespace QuaneniaSoftware.Internal {
                     fM6(toolWindow);
                 Place(toolWindow, target, state, toolWindow.cLC());
                 if (!wasOpen)
-                    dockSite.hbz(new DockingWindow[] { toolWindow });
+                    dockSite.RaiseWindowsOpenedEvent(new DockingWindow[] { toolWindow });
                 if (wasSelected) ShowWindow(toolWindow, wasActive);
                 Commit();
             }
@@ -1642,7 +1642,7 @@ namespace QuaneniaSoftware.Internal {
                     PrepareToOpen(new DockingWindow[] { documentWindow });
                 Float(new DockingWindow[] { documentWindow }, location, size, false);
                 if (!wasOpen)
-                    dockSite.hbz(new DockingWindow[] { documentWindow });
+                    dockSite.RaiseWindowsOpenedEvent(new DockingWindow[] { documentWindow });
                 ShowWindow(documentWindow, true);
                 Commit();
             }
@@ -1675,7 +1675,7 @@ namespace QuaneniaSoftware.Internal {
                         PrepareToOpen(closedWindows);
                     Float(windows, location, size, allToolWindows);
                     if (closedWindows.Length != 0)
-                        dockSite.hbz(closedWindows);
+                        dockSite.RaiseWindowsOpenedEvent(closedWindows);
                     if (selectedWindow != null) ShowWindow(selectedWindow, true);
                     Commit();
                 }
@@ -1685,7 +1685,7 @@ namespace QuaneniaSoftware.Internal {
             if (toolWindowContainer != null && toolWindowContainer.Windows.Count > 0) {
                 // The move is deferred when the site requires it or when any window cannot float.
                 // The windows stay put, and moveWindows is kept in CfV to run later.
-                var isDeferred = dockSite.y3Z() || toolWindowContainer.Windows.Any(w => !w.CanFloatResolved);
+                var isDeferred = dockSite.IsFloatingDragDeferred() || toolWindowContainer.Windows.Any(w => !w.CanFloatResolved);
                 var selectedWindow = toolWindowContainer.SelectedWindow;
                 var floatingDockHost = dockSite.jk0();
                 floatingDockHost.vGK(toolWindowContainer.DockHost);
@@ -1741,7 +1741,7 @@ namespace QuaneniaSoftware.Internal {
                 var wasOpen = dockingWindow.IsCurrentlyOpen;
                 // A window that was closed, cannot float, or whose site requires it has its move
                 // deferred.
-                var isDeferred = !wasOpen || dockSite.y3Z() || !dockingWindow.CanFloatResolved;
+                var isDeferred = !wasOpen || dockSite.IsFloatingDragDeferred() || !dockingWindow.CanFloatResolved;
                 DockHost sourceDockHost = null;
                 Control sourceContainer = null;
                 var parentContainer = dockingWindow.iOl;
@@ -1780,7 +1780,7 @@ namespace QuaneniaSoftware.Internal {
                             processor.RemoveBreadcrumbs(toolWindow.UniqueId, toolWindow.Bji(), targetDockHost);
                             dockingWindow.tjf();
                             if (!wasOpen)
-                                dockSite.hbz(new[] { dockingWindow });
+                                dockSite.RaiseWindowsOpenedEvent(new[] { dockingWindow });
                         }
                         else if (isDeferred)
                             dockingWindow.ContainerDockedSize = floatingDockHost.mVv();
@@ -1807,7 +1807,7 @@ namespace QuaneniaSoftware.Internal {
                                     processor.RemoveBreadcrumbs(dockingWindow.UniqueId, dockingWindow.Bji(), targetDockHost);
                                     dockingWindow.tjf();
                                     if (!wasOpen)
-                                        dockSite.hbz(new[] { dockingWindow });
+                                        dockSite.RaiseWindowsOpenedEvent(new[] { dockingWindow });
                                 }
                             }
                         }
@@ -1898,7 +1898,7 @@ namespace QuaneniaSoftware.Internal {
                     fM6(window);
                 Place(window, target, DockingWindowState.Document);
                 if (!wasOpen)
-                    dockSite.hbz(new[] { window });
+                    dockSite.RaiseWindowsOpenedEvent(new[] { window });
                 if (wasSelected) ShowWindow(window, wasActive);
                 Commit();
                 return true;
@@ -1911,7 +1911,7 @@ namespace QuaneniaSoftware.Internal {
                     TrackWindow(window);
                     PrepareToOpen(new[] { window });
                     Place(window, null);
-                    dockSite.hbz(new[] { window });
+                    dockSite.RaiseWindowsOpenedEvent(new[] { window });
                 }
                 Commit();
             }
@@ -1947,7 +1947,7 @@ namespace QuaneniaSoftware.Internal {
                             Place(window, previous, null, null, index++);
                     }
                     if (closedWindows.Length != 0)
-                        dockSite.hbz(closedWindows);
+                        dockSite.RaiseWindowsOpenedEvent(closedWindows);
                     if (focusWindow != null)
                         ShowWindow(focusWindow, wasActive);
                     Commit();

@@ -500,11 +500,11 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 
 	#region Engine names (spec 012 section 3.2)
 	/// <summary>Raises <see cref="WindowsOpened"/> (engine name).</summary>
-	internal void hbz(IEnumerable<DockingWindow> windows) => WindowsOpened?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
+	internal void RaiseWindowsOpenedEvent(IEnumerable<DockingWindow> windows) => WindowsOpened?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
 	/// <summary>Raises <see cref="WindowsOpening"/> (engine name).</summary>
-	internal void Vk4(IEnumerable<DockingWindow>? windows) => WindowsOpening?.Invoke(this, new DockingWindowsEventArgs(windows?.ToArray() ?? Array.Empty<DockingWindow>()));
+	internal void RaiseWindowsOpeningEvent(IEnumerable<DockingWindow>? windows) => WindowsOpening?.Invoke(this, new DockingWindowsEventArgs(windows?.ToArray() ?? Array.Empty<DockingWindow>()));
 	/// <summary>Takes a window into the site before it opens (engine name).</summary>
-	internal void Pka(DockingWindow window)
+	internal void RegisterWindow(DockingWindow window)
 	{
 		window.DockSite = this;
 		if (window is ToolWindow toolWindow && !toolWindows.Contains(toolWindow))
@@ -513,26 +513,26 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 			documentWindows.Add(documentWindow);
 	}
 	/// <summary>Raises <see cref="WindowsClosing"/>; returns whether a handler objected (engine name).</summary>
-	internal bool Nbv(IEnumerable<DockingWindow> windows)
+	internal bool RaiseWindowsClosingEvent(IEnumerable<DockingWindow> windows)
 	{
 		var e = new DockingWindowsEventArgs(windows.ToArray());
 		WindowsClosing?.Invoke(this, e);
 		return e.Cancel;
 	}
 	/// <summary>Raises <see cref="WindowsClosed"/> (engine name).</summary>
-	internal void Nbd(IEnumerable<DockingWindow> windows) => WindowsClosed?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
+	internal void RaiseWindowsClosedEvent(IEnumerable<DockingWindow> windows) => WindowsClosed?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
 	/// <summary>Raises <see cref="WindowsDockHostChanged"/> (engine name).</summary>
-	internal void ebI(IEnumerable<DockingWindow> windows) => WindowsDockHostChanged?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
+	internal void RaiseWindowsDockHostChangedEvent(IEnumerable<DockingWindow> windows) => WindowsDockHostChanged?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
 	/// <summary>Raises <see cref="WindowsStateChanged"/> (engine name).</summary>
-	internal void fkc(IEnumerable<DockingWindow> windows) => WindowsStateChanged?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
+	internal void RaiseWindowsStateChangedEvent(IEnumerable<DockingWindow> windows) => WindowsStateChanged?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
 	/// <summary>Raises <see cref="WindowsAutoHiding"/> (engine name).</summary>
-	internal void obH(DockingWindowsAutoHidingEventArgs e) => WindowsAutoHiding?.Invoke(this, e);
+	internal void RaiseWindowsAutoHidingEvent(DockingWindowsAutoHidingEventArgs e) => WindowsAutoHiding?.Invoke(this, e);
 	/// <summary>Raises <see cref="WindowDefaultLocationRequested"/> (engine name).</summary>
-	internal void obP(DockingWindowDefaultLocationEventArgs e) => WindowDefaultLocationRequested?.Invoke(this, e);
+	internal void RaiseWindowDefaultLocationRequestedEvent(DockingWindowDefaultLocationEventArgs e) => WindowDefaultLocationRequested?.Invoke(this, e);
 	/// <summary>Gets the open document windows (engine name).</summary>
-	internal IEnumerable<DocumentWindow> D3d() => documentWindows.Where(d => d.IsCurrentlyOpen);
+	internal IEnumerable<DocumentWindow> GetOpenDocumentWindows() => documentWindows.Where(d => d.IsCurrentlyOpen);
 	/// <summary>Gets the open windows (engine name).</summary>
-	internal IEnumerable<DockingWindow> u3m() => GetAllDockingWindows().Where(w => w.IsCurrentlyOpen);
+	internal IEnumerable<DockingWindow> GetOpenDockingWindows() => GetAllDockingWindows().Where(w => w.IsCurrentlyOpen);
 	/// <summary>Gets the host documents open in (engine name).</summary>
 	internal DockHost? J3y => DockWindowMdiHost?.DockHost;
 	/// <summary>Gets the MDI host of the primary host (engine name).</summary>
@@ -548,7 +548,7 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	/// <summary>Creates the floating window of a host (engine name).</summary>
 	internal FloatingWindow VkV(DockHost dockHost, Control? sourceContainer, Vector offset, bool isDeferred) => CreateFloatingWindow(dockHost);
 	/// <summary>Measures a control on its own and returns its desired size (engine name).</summary>
-	internal Size RbU(Control control)
+	internal Size MeasureDesiredSize(Control control)
 	{
 		control.Measure(Size.Infinity);
 		return control.DesiredSize;
@@ -564,12 +564,12 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	/// <summary>Gets whether layout data of an identifier is kept (engine name).</summary>
 	internal bool pkm(Guid uniqueId, DockingWindowItemKind? kind) => HasCachedLazyLoadData(uniqueId, kind);
 	/// <summary>Closes the auto-hide popups (engine name).</summary>
-	internal void nb7(bool immediate)
+	internal void CloseAutoHidePopups(bool immediate)
 	{
 		foreach (var dockHost in GetAllDockHosts())
 			dockHost.CloseAutoHidePopup(immediate, false);
 	}
 	/// <summary>Gets whether a drag-out leaves the windows in place until the drag ends: when the site is not in a native window (engine name).</summary>
-	internal bool y3Z() => TopLevel.GetTopLevel(this) is not Window;
+	internal bool IsFloatingDragDeferred() => TopLevel.GetTopLevel(this) is not Window;
 	#endregion
 }

@@ -294,7 +294,7 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 	{
 		if (newDockSite is not null)
 			foreach (var window in windows)
-				newDockSite.Pka(window);
+				newDockSite.RegisterWindow(window);
 	}
 
 	/// <summary>Called when the tab control opens its menu.</summary>
@@ -311,7 +311,7 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 				window.ParentControl = this;
 				// A window placed in a site's layout belongs to the site.
 				if (dockSite is not null)
-					dockSite.Pka(window);
+					dockSite.RegisterWindow(window);
 				window.StateCore = state;
 				window.UpdateIsOpen();
 			}
