@@ -254,7 +254,7 @@ namespace QuaneniaSoftware.Internal
 					DockingWindowBreadcrumb zmodel = (DockingWindowBreadcrumb)zvisual;
 					// A breadcrumb whose UniqueId no longer resolves to a window still gets a bare
 					// line, so the tree shape stays visible.
-					DockingWindow zdockingWindow = dockSite.m6g(zmodel.UniqueId);
+					DockingWindow zdockingWindow = dockSite.FindWindow(zmodel.UniqueId);
 					if (zdockingWindow != null)
 						zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Breadcrumb for {1} ({2})", new String('\t', w.GetDepth()), zdockingWindow.GetType().Name, zdockingWindow.Title));
 					else

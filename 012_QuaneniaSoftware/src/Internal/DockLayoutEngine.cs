@@ -263,12 +263,12 @@ namespace QuaneniaSoftware.Internal {
                     // A tool window joins a new tool container, except when the target is a tabbed
                     // MDI container. In that case it joins a new tabbed container like a document.
                     if (window is ToolWindow toolWindow && !(target is TabbedMdiContainer)) {
-                        var toolContainer = dockSite.sk1(dockHost);
+                        var toolContainer = dockSite.GetOrCreateToolWindowContainer(dockHost);
                         toolContainer.Windows.Add(toolWindow);
                         InsertContainer(toolContainer, target, side);
                     }
                     else {
-                        var tabbedContainer = dockSite.SkO(dockHost);
+                        var tabbedContainer = dockSite.GetOrCreateTabbedMdiContainer(dockHost);
                         tabbedContainer.Windows.Add(window);
                         InsertContainer(tabbedContainer, target, side);
                     }
@@ -293,7 +293,7 @@ namespace QuaneniaSoftware.Internal {
                             // container's windows into a new tabbed container, so documents stay
                             // in document containers.
                             if (isTabbed) {
-                                var tabbedContainer = dockSite.SkO(dockHost);
+                                var tabbedContainer = dockSite.GetOrCreateTabbedMdiContainer(dockHost);
                                 Avalonia.Size dockedSize;
                                 var sourceContainer = container as IResizableNode;
                                 // Moved windows keep the size of the container they came from,
@@ -328,7 +328,7 @@ namespace QuaneniaSoftware.Internal {
                                         // orientation at the same index, and insertion continues
                                         // inside it at index 0.
                                         if ((splitContainer.Orientation == Orientation.Horizontal && (side == Dock.Top || side == Dock.Bottom)) || (splitContainer.Orientation == Orientation.Vertical && (side == Dock.Left || side == Dock.Right))) {
-                                            var nested = DockSite.wkj(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
+                                            var nested = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
                                             splitContainer.sY3(index, nested);
                                             nested.Children.Add(child);
                                             nested.ApplyTemplate();
@@ -353,7 +353,7 @@ namespace QuaneniaSoftware.Internal {
                                         InvalidateDockHost(dockHost);
                                         var mdiChild = mdiHost.Child;
                                         if (mdiChild != null) {
-                                            var mdiSplitContainer = DockSite.wkj(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
+                                            var mdiSplitContainer = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
                                             try {
                                                 // uLb brackets the child swap so the host does not
                                                 // treat the temporary removal of its child as a real
@@ -395,7 +395,7 @@ namespace QuaneniaSoftware.Internal {
                     // orientation runs across the side. For example, Left against a vertical root
                     // needs a horizontal wrapper.
                     if (rootSplitContainer == null || (rootSplitContainer.Orientation == Orientation.Vertical && (side == Dock.Right || side == Dock.Left)) || (rootSplitContainer.Orientation == Orientation.Horizontal && (side == Dock.Top || side == Dock.Bottom))) {
-                        var newSplitContainer = DockSite.wkj(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
+                        var newSplitContainer = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
                         try {
                             // qG4 brackets replacing the host's child for the same reason as uLb
                             // above, and is reset in finally.
@@ -428,7 +428,7 @@ namespace QuaneniaSoftware.Internal {
             UpdateWindowStates();
             NotifyStateChanges();
             UpdateInvalidatedDockHosts();
-            dockSite.bkP();
+            dockSite.RemoveEmptyFloatingDockHosts();
             UpdateActiveWindow();
             UpdatePrimaryDocument();
             NotifyDockHostChanges();
@@ -512,7 +512,7 @@ namespace QuaneniaSoftware.Internal {
                             floatingSize = new Avalonia.Size(floatingSize.Value.Width + padding.Left + padding.Right, floatingSize.Value.Height + padding.Top + titleBarHeight + padding.Bottom);
                         }
                     }
-                    var floatingDockHost = dockSite.jk0();
+                    var floatingDockHost = dockSite.CreateFloatingDockHost();
                     floatingDockHost.lVI(floatingSize.Value);
                     if (location.HasValue) {
                         floatingDockHost.cVm(location.Value);
@@ -520,9 +520,9 @@ namespace QuaneniaSoftware.Internal {
                     InvalidateDockHost(floatingDockHost);
                     // Created before any window is moved in. If a document float fails below, this
                     // method returns false after the floating host and window have been created.
-                    var floatingWindow = dockSite.VkV(floatingDockHost, null, default, false);
+                    var floatingWindow = dockSite.CreateFloatingWindow(floatingDockHost);
                     if (isToolWindow) {
-                        var toolContainer = dockSite.sk1(floatingDockHost);
+                        var toolContainer = dockSite.GetOrCreateToolWindowContainer(floatingDockHost);
                         floatingDockHost.Child = toolContainer;
                         foreach (var window in windowArray) {
                             Detach(window);
@@ -533,12 +533,12 @@ namespace QuaneniaSoftware.Internal {
                     else {
                         // Floating documents need an MDI host on the site, a workspace and a
                         // cloned tabbed MDI host. If any of these is missing the float fails.
-                        if (dockSite.w3z is { } mdiHost) {
+                        if (dockSite.DockWindowMdiHost is { } mdiHost) {
                             if (dockSite.CreateWorkspace() is { } workspaceForFloatingDockHost) {
                                 if (mdiHost.CloneForFloatingDockHost() is TabbedMdiHost floatingMdiHost) {
                                     workspaceForFloatingDockHost.Content = floatingMdiHost;
                                     floatingDockHost.Child = workspaceForFloatingDockHost;
-                                    var tabbedContainer = dockSite.SkO(floatingDockHost);
+                                    var tabbedContainer = dockSite.GetOrCreateTabbedMdiContainer(floatingDockHost);
                                     floatingMdiHost.Child = tabbedContainer;
                                     foreach (var window in windowArray) {
                                         Detach(window);
@@ -694,7 +694,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         private void CleanUpDockHosts() {
-            foreach (var dockHost in dockSite.Q3W()) {
+            foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
                 if (dockHost != null)
                     CleanUpDockHost(dockHost);
             }
@@ -932,10 +932,10 @@ namespace QuaneniaSoftware.Internal {
             foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, null)) {
                 var breadcrumb = entry.GetNode();
                 if (breadcrumb != null) {
-                    var window = dockSite.Ck8(breadcrumb.UniqueId);
+                    var window = dockSite.FindWindow(breadcrumb.UniqueId);
                     // Tool breadcrumbs are always cleared. Document breadcrumbs are cleared only
-                    // when requested. For a window no longer on the site, pkm decides by id.
-                    if (includeDocuments || ((window != null) ? window is ToolWindow : dockSite.pkm(breadcrumb.UniqueId, DockingWindowItemKind.Tool))) {
+                    // when requested. For a window no longer on the site, HasCachedLazyLoadData decides by id.
+                    if (includeDocuments || ((window != null) ? window is ToolWindow : dockSite.HasCachedLazyLoadData(breadcrumb.UniqueId, DockingWindowItemKind.Tool))) {
                         var owner = entry.GetParentNode() as IBreadcrumbOwner;
                         if (owner != null) {
                             var ownerDockHost = owner.DockHost;
@@ -1031,7 +1031,7 @@ namespace QuaneniaSoftware.Internal {
             // only when no host was given.
             var hasTargetDockHost = targetDockHost != null;
             if (targetDockHost == null) {
-                targetDockHost = state == DockingWindowState.Document ? dockSite.J3y : null;
+                targetDockHost = state == DockingWindowState.Document ? dockSite.DockWindowMdiHost?.DockHost : null;
                 if (targetDockHost == null) {
                     targetDockHost = dockSite.PrimaryDockHost;
                 }
@@ -1040,7 +1040,7 @@ namespace QuaneniaSoftware.Internal {
                 // Applying the template can create the primary host, so the lookup is retried once
                 // before failing.
                 dockSite.ApplyTemplate();
-                targetDockHost = state == DockingWindowState.Document ? dockSite.J3y : null;
+                targetDockHost = state == DockingWindowState.Document ? dockSite.DockWindowMdiHost?.DockHost : null;
                 if (targetDockHost == null) {
                     targetDockHost = dockSite.PrimaryDockHost;
                 }
@@ -1068,7 +1068,7 @@ namespace QuaneniaSoftware.Internal {
                         if (Float(new[] { window }, args.FloatingLocation, null, true))
                             return;
                 }
-                if (dockSite.w3z is TabbedMdiHost) {
+                if (dockSite.DockWindowMdiHost is TabbedMdiHost) {
                     if (Float(new[] { window }, args.FloatingLocation, null, false))
                         return;
                 }
@@ -1104,7 +1104,7 @@ namespace QuaneniaSoftware.Internal {
                 if (state == DockingWindowState.AutoHide) {
                     var autoHideContainers = targetDockHost.Kom(dockSide);
                     if (autoHideContainers != null) {
-                        var container = dockSite.sk1(targetDockHost);
+                        var container = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                         container.State = DockingWindowState.AutoHide;
                         container.Windows.Add(toolWindow);
                         autoHideContainers.Add(container);
@@ -1296,7 +1296,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         public void Guz() {
-            foreach (var dockHost in dockSite.Q3W()) {
+            foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
                 var mdiHost = (dockHost?.DGl() as TabbedMdiHost);
                 if (mdiHost != null) {
                     // Newest first, so the most recently used documents come first in the merged
@@ -1314,7 +1314,7 @@ namespace QuaneniaSoftware.Internal {
                         }
                         var container = mdiHost.Child as TabbedMdiContainer;
                         if (container == null) {
-                            container = dockSite.SkO(dockHost);
+                            container = dockSite.GetOrCreateTabbedMdiContainer(dockHost);
                             mdiHost.Child = container;
                         }
                         foreach (var document in documents)
@@ -1448,7 +1448,7 @@ namespace QuaneniaSoftware.Internal {
                             // and breadcrumbs are copied across in order, and breadcrumbs are
                             // copied as new instances.
                             if (content is ToolWindowContainer toolContainer && !dockHost.KG8()) {
-                                var newContainer = dockSite.sk1(targetDockHost);
+                                var newContainer = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                                 foreach (var node in ((IHierarchyNode)toolContainer).ChildNodes.ToArray()) {
                                     var window = node as DockingWindow;
                                     if (window != null) {
@@ -1634,7 +1634,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         public void EMj(DocumentWindow documentWindow, Avalonia.Point? location, Avalonia.Size? size) {
-            var mdiHost = dockSite.w3z;
+            var mdiHost = dockSite.DockWindowMdiHost;
             if (documentWindow != null && mdiHost is TabbedMdiHost) {
                 TrackWindow(documentWindow);
                 var wasOpen = documentWindow.IsCurrentlyOpen;
@@ -1687,15 +1687,15 @@ namespace QuaneniaSoftware.Internal {
                 // The windows stay put, and moveWindows is kept in CfV to run later.
                 var isDeferred = dockSite.IsFloatingDragDeferred() || toolWindowContainer.Windows.Any(w => !w.CanFloatResolved);
                 var selectedWindow = toolWindowContainer.SelectedWindow;
-                var floatingDockHost = dockSite.jk0();
+                var floatingDockHost = dockSite.CreateFloatingDockHost();
                 floatingDockHost.vGK(toolWindowContainer.DockHost);
                 floatingDockHost.sGB(toolWindowContainer.State);
                 InvalidateDockHost(floatingDockHost);
-                dockSite.VkV(floatingDockHost, toolWindowContainer, offset, isDeferred);
+                dockSite.CreateFloatingWindow(floatingDockHost);
                 if (selectedWindow != null && !isDeferred)
                     MoveFocusAway(selectedWindow, toolWindowContainer.Windows);
                 Func<DockLayoutEngine, DockHost, Boolean, IHierarchyNode> moveWindows = (processor, targetDockHost, onlyRemove) => {
-                    var container = dockSite.sk1(targetDockHost);
+                    var container = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                     if (!onlyRemove)
                         targetDockHost.Child = container;
                     foreach (var node in ((IHierarchyNode)toolWindowContainer).ChildNodes.ToArray()) {
@@ -1761,11 +1761,11 @@ namespace QuaneniaSoftware.Internal {
                     offset = (Avalonia.Vector)pointerArgs.GetPosition(dockSite);
                 if (!isDeferred)
                     fM6(dockingWindow);
-                var floatingDockHost = dockSite.jk0();
+                var floatingDockHost = dockSite.CreateFloatingDockHost();
                 floatingDockHost.vGK(sourceDockHost);
                 floatingDockHost.sGB(dockingWindow.Bji());
                 InvalidateDockHost(floatingDockHost);
-                dockSite.VkV(floatingDockHost, sourceContainer, offset, isDeferred);
+                dockSite.CreateFloatingWindow(floatingDockHost);
                 Func<DockLayoutEngine, DockHost, Boolean, IHierarchyNode> moveWindow;
                 if (dockingWindow is ToolWindow toolWindow) {
                     moveWindow = (processor, targetDockHost, onlyRemove) => {
@@ -1774,7 +1774,7 @@ namespace QuaneniaSoftware.Internal {
                         if (!onlyRemove) {
                             if (!wasOpen)
                                 processor.PrepareToOpen(new[] { dockingWindow });
-                            var container = dockSite.sk1(targetDockHost);
+                            var container = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                             targetDockHost.Child = container;
                             container.Windows.Add(toolWindow);
                             processor.RemoveBreadcrumbs(toolWindow.UniqueId, toolWindow.Bji(), targetDockHost);
@@ -1791,7 +1791,7 @@ namespace QuaneniaSoftware.Internal {
                     moveWindow = (processor, targetDockHost, onlyRemove) => {
                         processor.TrackWindow(dockingWindow);
                         processor.Detach(dockingWindow);
-                        var mdiHost = dockSite.w3z;
+                        var mdiHost = dockSite.DockWindowMdiHost;
                         if (!onlyRemove && mdiHost != null) {
                             var workspace = dockSite.CreateWorkspace();
                             if (workspace != null) {
@@ -1801,7 +1801,7 @@ namespace QuaneniaSoftware.Internal {
                                         processor.PrepareToOpen(new[] { dockingWindow });
                                     workspace.Content = floatingMdiHost;
                                     targetDockHost.Child = workspace;
-                                    var container = dockSite.SkO(targetDockHost);
+                                    var container = dockSite.GetOrCreateTabbedMdiContainer(targetDockHost);
                                     floatingMdiHost.Child = container;
                                     container.Windows.Add(dockingWindow);
                                     processor.RemoveBreadcrumbs(dockingWindow.UniqueId, dockingWindow.Bji(), targetDockHost);
@@ -1835,11 +1835,11 @@ namespace QuaneniaSoftware.Internal {
                 // within this site.
                 if (windows.Any() && windows.All(CanFloat)) {
                     InvalidateDockHost(dockHost);
-                    var floatingDockHost = dockSite.jk0();
+                    var floatingDockHost = dockSite.CreateFloatingDockHost();
                     floatingDockHost.cVm(dockHost.wVn());
                     floatingDockHost.lVI(dockHost.mVv());
                     InvalidateDockHost(floatingDockHost);
-                    var floatingWindow = dockSite.VkV(floatingDockHost, null, default, false);
+                    var floatingWindow = dockSite.CreateFloatingWindow(floatingDockHost);
                     dockHost.Tfc(null);
                     var moveContent = dockHost.CfV;
                     if (moveContent != null) {
@@ -1955,7 +1955,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         public void nMY(Orientation orientation, Int32 maxGroupCount) {
-            foreach (var dockHost in dockSite.Q3W()) {
+            foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
                 var mdiHost = (dockHost?.DGl() as TabbedMdiHost);
                 if (mdiHost != null) {
                     var documents = mdiHost.GetDocuments();
@@ -1973,7 +1973,7 @@ namespace QuaneniaSoftware.Internal {
                         var perGroup = (int)Math.Ceiling(documents.Count / (double)groupCount);
                         var shortGroups = (int)groupCount * perGroup - documents.Count;
                         var secondaryOrientation = orientation == Orientation.Horizontal ? Orientation.Vertical : Orientation.Horizontal;
-                        var splitContainer = DockSite.wkj(dockHost, orientation);
+                        var splitContainer = SplitContainer.Create(dockHost, orientation);
                         SplitContainer splitContainerSecondary = null;
                         mdiHost.Child = splitContainer;
                         var constructedCols = 0;
@@ -1981,7 +1981,7 @@ namespace QuaneniaSoftware.Internal {
                         var constructedColLimit = -1;
                         foreach (var document in documents) {
                             if (constructedCols >= constructedColLimit) {
-                                splitContainerSecondary = DockSite.wkj(dockHost, secondaryOrientation);
+                                splitContainerSecondary = SplitContainer.Create(dockHost, secondaryOrientation);
                                 splitContainer.Children.Add(splitContainerSecondary);
                                 constructedCols = 0;
                                 // Short groups come first and hold one fewer document.
@@ -1990,7 +1990,7 @@ namespace QuaneniaSoftware.Internal {
                                     shortGroups--;
                             }
                             if (splitContainerSecondary != null) {
-                                var container = dockSite.SkO(dockHost);
+                                var container = dockSite.GetOrCreateTabbedMdiContainer(dockHost);
                                 container.Windows.Add(document);
                                 splitContainerSecondary.Children.Add(container);
                             }

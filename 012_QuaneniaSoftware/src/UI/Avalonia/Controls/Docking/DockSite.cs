@@ -387,7 +387,7 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	}
 
 	/// <summary>Removes floating hosts left with nothing in them.</summary>
-	private void RemoveEmptyFloatingDockHosts()
+	internal void RemoveEmptyFloatingDockHosts()
 	{
 		foreach (var dockHost in floatingDockHosts.ToArray())
 		{
@@ -533,36 +533,12 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	internal IEnumerable<DocumentWindow> GetOpenDocumentWindows() => documentWindows.Where(d => d.IsCurrentlyOpen);
 	/// <summary>Gets the open windows (engine name).</summary>
 	internal IEnumerable<DockingWindow> GetOpenDockingWindows() => GetAllDockingWindows().Where(w => w.IsCurrentlyOpen);
-	/// <summary>Gets the host documents open in (engine name).</summary>
-	internal DockHost? J3y => DockWindowMdiHost?.DockHost;
-	/// <summary>Gets the MDI host of the primary host (engine name).</summary>
-	internal MdiHostBase? w3z => DockWindowMdiHost;
-	/// <summary>Creates a tool window container for a host (engine name).</summary>
-	internal ToolWindowContainer sk1(DockHost dockHost) => GetOrCreateToolWindowContainer(dockHost);
-	/// <summary>Creates a tabbed MDI container for a host (engine name).</summary>
-	internal TabbedMdiContainer SkO(DockHost dockHost) => GetOrCreateTabbedMdiContainer(dockHost);
-	/// <summary>Creates a split container for a host (engine name).</summary>
-	internal static SplitContainer wkj(DockHost dockHost, Orientation orientation) => SplitContainer.Create(dockHost, orientation);
-	/// <summary>Creates a floating host (engine name).</summary>
-	internal DockHost jk0() => CreateFloatingDockHost();
-	/// <summary>Creates the floating window of a host (engine name).</summary>
-	internal FloatingWindow VkV(DockHost dockHost, Control? sourceContainer, Vector offset, bool isDeferred) => CreateFloatingWindow(dockHost);
 	/// <summary>Measures a control on its own and returns its desired size (engine name).</summary>
 	internal Size MeasureDesiredSize(Control control)
 	{
 		control.Measure(Size.Infinity);
 		return control.DesiredSize;
 	}
-	/// <summary>Removes floating hosts left empty (engine name).</summary>
-	internal void bkP() => RemoveEmptyFloatingDockHosts();
-	/// <summary>Gets every host (engine name).</summary>
-	internal IEnumerable<DockHost> Q3W() => GetAllDockHosts().ToArray();
-	/// <summary>Finds a window by identifier (engine names).</summary>
-	internal DockingWindow? Ck8(Guid uniqueId) => FindWindow(uniqueId);
-	/// <inheritdoc cref="Ck8"/>
-	internal DockingWindow? m6g(Guid uniqueId) => FindWindow(uniqueId);
-	/// <summary>Gets whether layout data of an identifier is kept (engine name).</summary>
-	internal bool pkm(Guid uniqueId, DockingWindowItemKind? kind) => HasCachedLazyLoadData(uniqueId, kind);
 	/// <summary>Closes the auto-hide popups (engine name).</summary>
 	internal void CloseAutoHidePopups(bool immediate)
 	{
