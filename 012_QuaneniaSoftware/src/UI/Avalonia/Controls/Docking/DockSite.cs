@@ -498,12 +498,12 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	DockSite IDockTarget.DockSite => this;
 	DockingWindowState IDockTarget.GetState(Dock? side) => DockingWindowState.Docked;
 
-	#region Engine names (spec 012 section 3.2)
-	/// <summary>Raises <see cref="WindowsOpened"/> (engine name).</summary>
+	#region Members the layout engine calls
+	/// <summary>Raises <see cref="WindowsOpened"/>.</summary>
 	internal void RaiseWindowsOpenedEvent(IEnumerable<DockingWindow> windows) => WindowsOpened?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
-	/// <summary>Raises <see cref="WindowsOpening"/> (engine name).</summary>
+	/// <summary>Raises <see cref="WindowsOpening"/>.</summary>
 	internal void RaiseWindowsOpeningEvent(IEnumerable<DockingWindow>? windows) => WindowsOpening?.Invoke(this, new DockingWindowsEventArgs(windows?.ToArray() ?? Array.Empty<DockingWindow>()));
-	/// <summary>Takes a window into the site before it opens (engine name).</summary>
+	/// <summary>Takes a window into the site before it opens.</summary>
 	internal void RegisterWindow(DockingWindow window)
 	{
 		window.DockSite = this;
@@ -512,40 +512,40 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 		else if (window is DocumentWindow documentWindow && !documentWindows.Contains(documentWindow))
 			documentWindows.Add(documentWindow);
 	}
-	/// <summary>Raises <see cref="WindowsClosing"/>; returns whether a handler objected (engine name).</summary>
+	/// <summary>Raises <see cref="WindowsClosing"/>; returns whether a handler objected.</summary>
 	internal bool RaiseWindowsClosingEvent(IEnumerable<DockingWindow> windows)
 	{
 		var e = new DockingWindowsEventArgs(windows.ToArray());
 		WindowsClosing?.Invoke(this, e);
 		return e.Cancel;
 	}
-	/// <summary>Raises <see cref="WindowsClosed"/> (engine name).</summary>
+	/// <summary>Raises <see cref="WindowsClosed"/>.</summary>
 	internal void RaiseWindowsClosedEvent(IEnumerable<DockingWindow> windows) => WindowsClosed?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
-	/// <summary>Raises <see cref="WindowsDockHostChanged"/> (engine name).</summary>
+	/// <summary>Raises <see cref="WindowsDockHostChanged"/>.</summary>
 	internal void RaiseWindowsDockHostChangedEvent(IEnumerable<DockingWindow> windows) => WindowsDockHostChanged?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
-	/// <summary>Raises <see cref="WindowsStateChanged"/> (engine name).</summary>
+	/// <summary>Raises <see cref="WindowsStateChanged"/>.</summary>
 	internal void RaiseWindowsStateChangedEvent(IEnumerable<DockingWindow> windows) => WindowsStateChanged?.Invoke(this, new DockingWindowsEventArgs(windows.ToArray()));
-	/// <summary>Raises <see cref="WindowsAutoHiding"/> (engine name).</summary>
+	/// <summary>Raises <see cref="WindowsAutoHiding"/>.</summary>
 	internal void RaiseWindowsAutoHidingEvent(DockingWindowsAutoHidingEventArgs e) => WindowsAutoHiding?.Invoke(this, e);
-	/// <summary>Raises <see cref="WindowDefaultLocationRequested"/> (engine name).</summary>
+	/// <summary>Raises <see cref="WindowDefaultLocationRequested"/>.</summary>
 	internal void RaiseWindowDefaultLocationRequestedEvent(DockingWindowDefaultLocationEventArgs e) => WindowDefaultLocationRequested?.Invoke(this, e);
-	/// <summary>Gets the open document windows (engine name).</summary>
+	/// <summary>Gets the open document windows.</summary>
 	internal IEnumerable<DocumentWindow> GetOpenDocumentWindows() => documentWindows.Where(d => d.IsCurrentlyOpen);
-	/// <summary>Gets the open windows (engine name).</summary>
+	/// <summary>Gets the open windows.</summary>
 	internal IEnumerable<DockingWindow> GetOpenDockingWindows() => GetAllDockingWindows().Where(w => w.IsCurrentlyOpen);
-	/// <summary>Measures a control on its own and returns its desired size (engine name).</summary>
+	/// <summary>Measures a control on its own and returns its desired size.</summary>
 	internal Size MeasureDesiredSize(Control control)
 	{
 		control.Measure(Size.Infinity);
 		return control.DesiredSize;
 	}
-	/// <summary>Closes the auto-hide popups (engine name).</summary>
+	/// <summary>Closes the auto-hide popups.</summary>
 	internal void CloseAutoHidePopups(bool immediate)
 	{
 		foreach (var dockHost in GetAllDockHosts())
 			dockHost.CloseAutoHidePopup(immediate, false);
 	}
-	/// <summary>Gets whether a drag-out leaves the windows in place until the drag ends: when the site is not in a native window (engine name).</summary>
+	/// <summary>Gets whether a drag-out leaves the windows in place until the drag ends: when the site is not in a native window.</summary>
 	internal bool IsFloatingDragDeferred() => TopLevel.GetTopLevel(this) is not Window;
 	#endregion
 }
