@@ -236,7 +236,7 @@ namespace QuaneniaSoftware.Internal
 					{
 						DockHost zdockHost = ztoolWindowContainer.DockHost;
 						if (zdockHost != null)
-							zdock = zdockHost.pT0(ztoolWindowContainer);
+							zdock = zdockHost.GetSide(ztoolWindowContainer);
 					}
 					// The format string leaves out either {1} or {2}x{3}, so the unused arguments
 					// are ignored and a null {1} is harmless.

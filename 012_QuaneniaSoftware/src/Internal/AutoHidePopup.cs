@@ -45,7 +45,7 @@ namespace QuaneniaSoftware.Internal
 				if ((this.pendingToolWindow == null) ||
 					(dockHost.AutoHidePopupToolWindow != this.pendingToolWindow))
 				{
-					if (!dockHost.FKJ())
+					if (!dockHost.IsAutoHidePopupFocusWithin())
 						dockHost.CloseAutoHidePopup(false, false);
 				}
 			}
@@ -142,7 +142,7 @@ namespace QuaneniaSoftware.Internal
 			if ((zdockHost != null) &&
 				(zdockHost.IsAutoHidePopupOpen) && 
 				(zdockHost.DockSite != null) && 
-				(!zdockHost.FKJ()))
+				(!zdockHost.IsAutoHidePopupFocusWithin()))
 			{
 				StartCloseTimer();
 			}
@@ -206,7 +206,7 @@ namespace QuaneniaSoftware.Internal
 			if ((zdockHost != null) &&
 				(zdockHost.IsAutoHidePopupOpen) &&
 				(zdockHost.DockSite != null) &&
-				(!zdockHost.FKJ()))
+				(!zdockHost.IsAutoHidePopupFocusWithin()))
 			{
 				// Invoke delta, but allow for browse logic to cancel hide
 				if ((ignoreDelay) || (dockHost.DockSite.AutoHidePopupOpensOnMouseHover) || ((toolWindow != null) && (!toolWindow.IsActive)))

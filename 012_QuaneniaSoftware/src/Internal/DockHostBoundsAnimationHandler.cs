@@ -114,7 +114,7 @@ namespace QuaneniaSoftware.Internal
 			Visual visual = this.toolWindowContainer.Parent as Visual;
 			if (visual != null)
 			{
-				visual.FindAncestorOfType<DockHost>(false)?.a1w();
+				visual.FindAncestorOfType<DockHost>(false)?.InvalidateArrange();
 			}
 		}
 
@@ -183,7 +183,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		public override Control xAF()
 		{
-			return this.dockHost.pKB() ?? this.dockHost;
+			return this.dockHost.GetDocumentArea() ?? this.dockHost;
 		}
 	}
 }

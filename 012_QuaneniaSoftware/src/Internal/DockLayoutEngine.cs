@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.Internal {
                             if (container.SelectedWindow != toolWindow) Avalonia.Threading.Dispatcher.UIThread.Post(new Action(() => container.SelectedWindow = toolWindow));
                             if (container.State == DockingWindowState.AutoHide && dockHost != null)
                                 if (!dockHost.IsAutoHidePopupOpen || dockHost.AutoHidePopupToolWindow != window)
-                                    dockHost.XVV(toolWindow);
+                                    dockHost.OpenAutoHidePopup(toolWindow);
                         }
                     }
                 }
@@ -223,7 +223,7 @@ namespace QuaneniaSoftware.Internal {
                                 next = sameContainer.FirstOrDefault();
                             }
                             else {
-                                var mdiHost = dockHost.DGl() ?? dockSite.PrimaryDockHost?.DGl();
+                                var mdiHost = dockHost.GetMdiHost() ?? dockSite.PrimaryDockHost?.GetMdiHost();
                                 if (mdiHost != null) {
                                     var primaryWindow = mdiHost.PrimaryWindow;
                                     if (primaryWindow != null && candidates.Contains(primaryWindow)) {
@@ -236,9 +236,9 @@ namespace QuaneniaSoftware.Internal {
                     }
                     else {
                         // With no candidate anywhere, focus goes to the host itself. A host for
-                        // which UGA() is true and that has no candidates hands focus to the
+                        // which IsFloating is true and that has no candidates hands focus to the
                         // primary host instead.
-                        if (dockHost.UGA() && !candidates.Any() && dockSite.PrimaryDockHost != null) {
+                        if (dockHost.IsFloating && !candidates.Any() && dockSite.PrimaryDockHost != null) {
                             dockHost = dockSite.PrimaryDockHost;
                         }
                         dockHost.Focus();
@@ -513,9 +513,9 @@ namespace QuaneniaSoftware.Internal {
                         }
                     }
                     var floatingDockHost = dockSite.CreateFloatingDockHost();
-                    floatingDockHost.lVI(floatingSize.Value);
+                    floatingDockHost.SetFloatingWindowSize(floatingSize.Value);
                     if (location.HasValue) {
-                        floatingDockHost.cVm(location.Value);
+                        floatingDockHost.SetFloatingWindowLocation(location.Value);
                     }
                     InvalidateDockHost(floatingDockHost);
                     // Created before any window is moved in. If a document float fails below, this
@@ -674,7 +674,7 @@ namespace QuaneniaSoftware.Internal {
                     if (targetDockHost == null && window.Bji() != targetState) {
                         var currentDockHost = window.DockHost;
                         if (currentDockHost != null) {
-                            if (targetState == DockingWindowState.Document && currentDockHost.DGl() == null) {
+                            if (targetState == DockingWindowState.Document && currentDockHost.GetMdiHost() == null) {
                                 targetDockHost = dockSite.PrimaryDockHost;
                             }
                             else {
@@ -948,14 +948,14 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         /// <summary>
-        /// With a host, the search is limited to that host when sGh() is true, otherwise to all
+        /// With a host, the search is limited to that host when IsFloating is false, otherwise to all
         /// floating hosts. Without a host, the whole site is searched. With a state, only owners in
         /// that state lose the breadcrumb.
         /// </summary>
         private void RemoveBreadcrumbs(Guid id, DockingWindowState? state, DockHost dockHost) {
             IList<NodeWrapper<DockingWindowBreadcrumb>> entries;
             if (dockHost != null) {
-                if (dockHost.sGh()) {
+                if (!dockHost.IsFloating) {
                     entries = ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockHost, b => b.UniqueId == id);
                 }
                 else {
@@ -1085,7 +1085,7 @@ namespace QuaneniaSoftware.Internal {
                     return;
             }
             if (state == DockingWindowState.Document) {
-                var mdiHost = targetDockHost.DGl() ?? dockSite.PrimaryDockHost?.DGl();
+                var mdiHost = targetDockHost.GetMdiHost() ?? dockSite.PrimaryDockHost?.GetMdiHost();
                 if (mdiHost != null) {
                     RequestLayout(mdiHost.DockHost);
                     if (mdiHost.RestoreToDefaultLocation(window)) {
@@ -1102,7 +1102,7 @@ namespace QuaneniaSoftware.Internal {
                 var dockSide = side ?? args.Side ?? toolWindow.DefaultDockSide;
                 RequestLayout(targetDockHost);
                 if (state == DockingWindowState.AutoHide) {
-                    var autoHideContainers = targetDockHost.Kom(dockSide);
+                    var autoHideContainers = targetDockHost.GetAutoHideContainers(dockSide);
                     if (autoHideContainers != null) {
                         var container = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                         container.State = DockingWindowState.AutoHide;
@@ -1158,8 +1158,8 @@ namespace QuaneniaSoftware.Internal {
                                 continue;
                             }
                             // Breadcrumbs after the first are discarded, except docked ones in a
-                            // host for which UGA() is false. Those are kept for later restores.
-                            if (state != DockingWindowState.Docked || toolDockHost == null || toolDockHost.UGA())
+                            // host for which IsFloating is false. Those are kept for later restores.
+                            if (state != DockingWindowState.Docked || toolDockHost == null || toolDockHost.IsFloating)
                                 toolContainer.xTD(entry.GetNode());
                         }
                     }
@@ -1183,9 +1183,9 @@ namespace QuaneniaSoftware.Internal {
         private void UpdateInvalidatedDockHosts() {
             foreach (var dockHost in invalidatedDockHosts) {
                 dockHost.WGM(false);
-                if (!dockHost.cVx())
-                    dockHost.QVK();
-                dockHost.DGl()?.NotifyDockHostInvalidated();
+                if (!dockHost.IsMeasureValid)
+                    dockHost.UpdateLayout();
+                dockHost.GetMdiHost()?.NotifyDockHostInvalidated();
                 if (!dockHost.KG8())
                     dockHost.cVO();
                 dockHost.CVR();
@@ -1297,7 +1297,7 @@ namespace QuaneniaSoftware.Internal {
         }
         public void Guz() {
             foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
-                var mdiHost = (dockHost?.DGl() as TabbedMdiHost);
+                var mdiHost = (dockHost?.GetMdiHost() as TabbedMdiHost);
                 if (mdiHost != null) {
                     // Newest first, so the most recently used documents come first in the merged
                     // container.
@@ -1370,9 +1370,9 @@ namespace QuaneniaSoftware.Internal {
                 TrackWindows(windows);
                 result = CloseCore(windows, closeReason, force, allowDocumentDestroy);
                 if (result) {
-                    // After a successful close, an emptied host for which UGA() is true hands
+                    // After a successful close, an emptied host for which IsFloating is true hands
                     // focus to the primary host.
-                    if (FocusExtensions.GetFocusedElement(dockSite) is DockHost dockHost && dockHost.UGA() && dockHost.IsEmpty) {
+                    if (FocusExtensions.GetFocusedElement(dockSite) is DockHost dockHost && dockHost.IsFloating && dockHost.IsEmpty) {
                         var primaryDockHost = dockSite.PrimaryDockHost;
                         if (primaryDockHost != null) FocusExtensions.Focus(primaryDockHost);
                     }
@@ -1534,11 +1534,11 @@ namespace QuaneniaSoftware.Internal {
                     var index = 0;
                     foreach (var window in windowArray) {
                         // Windows already open in the requested state in the target, or in a host
-                        // for which sGh() is true when no target is given, are skipped. Otherwise
+                        // for which IsFloating is false when no target is given, are skipped. Otherwise
                         // a missing target becomes the primary host.
                         if (window.IsCurrentlyOpen && window.Bji() == state) {
                             var dockHost = window.DockHost;
-                            if ((dockHost == null || dockHost.sGh()) && (target == null || (object)window.iOl == target))
+                            if ((dockHost == null || !dockHost.IsFloating) && (target == null || (object)window.iOl == target))
                                 continue;
                             else {
                                 if (target == null)
@@ -1600,7 +1600,7 @@ namespace QuaneniaSoftware.Internal {
                 // its host has a document layout kind. In that case it moves to the primary host.
                 if (wasOpen && toolWindow.Bji() == state && target == null) {
                     var dockHost = toolWindow.DockHost;
-                    if (dockHost == null || dockHost.sGh())
+                    if (dockHost == null || !dockHost.IsFloating)
                         return;
                     switch (dockHost.LayoutKind) {
                         case DockHostLayoutKind.DocumentWindow:
@@ -1653,12 +1653,12 @@ namespace QuaneniaSoftware.Internal {
                 var selectedWindow = windows.FirstOrDefault(w => w.IsSelected) ?? windows.FirstOrDefault();
                 if (selectedWindow != null) {
                     // A single closed docked window with a breadcrumb in a floating host, one for
-                    // which UGA() is true, is reopened there instead of in a new floating window.
+                    // which IsFloating is true, is reopened there instead of in a new floating window.
                     if (!location.HasValue && !size.HasValue && !selectedWindow.IsCurrentlyOpen && selectedWindow.Bji() == DockingWindowState.Docked && windows.Count() == 1) {
                         var rootId = selectedWindow.UniqueId;
                         foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == rootId)) {
                             if (entry.GetParentNode() is IBreadcrumbOwner owner && owner.State == DockingWindowState.Docked) {
-                                if (owner.DockHost?.UGA() ?? false) {
+                                if (owner.DockHost?.IsFloating ?? false) {
                                     DM5(selectedWindow);
                                     return;
                                 }
@@ -1706,7 +1706,7 @@ namespace QuaneniaSoftware.Internal {
                             // A deferred removal sets each window's docked size from the floating
                             // host's size.
                             if (onlyRemove & isDeferred)
-                                window.ContainerDockedSize = floatingDockHost.mVv();
+                                window.ContainerDockedSize = floatingDockHost.GetFloatingWindowSize();
                             container.Windows.Add(window);
                             if (!onlyRemove)
                                 processor.RemoveBreadcrumbs(window.UniqueId, window.Bji(), targetDockHost);
@@ -1783,7 +1783,7 @@ namespace QuaneniaSoftware.Internal {
                                 dockSite.RaiseWindowsOpenedEvent(new[] { dockingWindow });
                         }
                         else if (isDeferred)
-                            dockingWindow.ContainerDockedSize = floatingDockHost.mVv();
+                            dockingWindow.ContainerDockedSize = floatingDockHost.GetFloatingWindowSize();
                         return dockingWindow;
                     };
                 }
@@ -1812,7 +1812,7 @@ namespace QuaneniaSoftware.Internal {
                             }
                         }
                         else if (isDeferred)
-                            dockingWindow.ContainerDockedSize = floatingDockHost.mVv();
+                            dockingWindow.ContainerDockedSize = floatingDockHost.GetFloatingWindowSize();
                         return dockingWindow;
                     };
                 }
@@ -1836,8 +1836,8 @@ namespace QuaneniaSoftware.Internal {
                 if (windows.Any() && windows.All(CanFloat)) {
                     InvalidateDockHost(dockHost);
                     var floatingDockHost = dockSite.CreateFloatingDockHost();
-                    floatingDockHost.cVm(dockHost.wVn());
-                    floatingDockHost.lVI(dockHost.mVv());
+                    floatingDockHost.SetFloatingWindowLocation(dockHost.wVn());
+                    floatingDockHost.SetFloatingWindowSize(dockHost.GetFloatingWindowSize());
                     InvalidateDockHost(floatingDockHost);
                     var floatingWindow = dockSite.CreateFloatingWindow(floatingDockHost);
                     dockHost.Tfc(null);
@@ -1956,7 +1956,7 @@ namespace QuaneniaSoftware.Internal {
         }
         public void nMY(Orientation orientation, Int32 maxGroupCount) {
             foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
-                var mdiHost = (dockHost?.DGl() as TabbedMdiHost);
+                var mdiHost = (dockHost?.GetMdiHost() as TabbedMdiHost);
                 if (mdiHost != null) {
                     var documents = mdiHost.GetDocuments();
                     if (documents.Count > 1) {

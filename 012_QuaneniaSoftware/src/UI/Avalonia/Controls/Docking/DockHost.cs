@@ -459,24 +459,10 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	DockingWindowState IDockTarget.GetState(Dock? side) => isFloating ? floatingState : DockingWindowState.Docked;
 
 	#region Engine names (spec 012 section 3.2)
-	/// <summary>Gets the MDI host (engine name).</summary>
-	internal MdiHostBase? DGl() => GetMdiHost();
-	/// <summary>Gets whether the keyboard focus is in the auto-hide popup (engine name).</summary>
-	internal bool FKJ() => IsAutoHidePopupFocusWithin();
-	/// <summary>Gets the area the auto-hide popup is sized in: the document area (engine name).</summary>
-	internal Control? pKB() => GetDocumentArea();
-	/// <summary>Refreshes the layout of the auto-hide popup (engine name).</summary>
-	internal void a1w() => InvalidateArrange();
-	/// <summary>Gets whether the host floats (engine name).</summary>
-	internal bool UGA() => isFloating;
-	/// <summary>Gets whether the host is docked in its site (engine name).</summary>
-	internal bool sGh() => !isFloating;
 	/// <summary>Gets whether the host floats and is shown (engine name).</summary>
 	internal bool hsk() => isFloating && IsVisible;
 	/// <summary>Gets whether a floating host is shown and needs its window refreshed (engine name).</summary>
 	internal bool FG7() => isFloating && IsVisible;
-	/// <summary>Opens the auto-hide popup on a tool window (engine name).</summary>
-	internal void XVV(ToolWindow toolWindow) => OpenAutoHidePopup(toolWindow);
 	/// <summary>Marks a child change as an engine step (engine name): the host treats every change alike, so the mark is not kept.</summary>
 	internal void qG4(bool value) { }
 	/// <summary>Asks for a new layout pass (engine name).</summary>
@@ -487,10 +473,6 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	}
 	/// <summary>Marks the host as changed by the engine operation in progress (engine name): the host refreshes through <see cref="uVk"/> and <see cref="CVR"/>, so the mark is not kept.</summary>
 	internal void WGM(bool value) { }
-	/// <summary>Gets whether the host has no layout pass pending (engine name).</summary>
-	internal bool cVx() => IsMeasureValid;
-	/// <summary>Runs a layout pass (engine name).</summary>
-	internal void QVK() => UpdateLayout();
 	/// <summary>Sets the host on its content after an engine step (engine name).</summary>
 	internal void cVO() => AssignHost(child);
 	/// <summary>Refreshes the title of a floating host, and reports a change of whether it can close or shows a document well (engine name).</summary>
@@ -524,16 +506,6 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	internal void Tfc(IHierarchyNode? content) => deferredContent = content;
 	/// <summary>The move that runs when a deferred drag ends (engine name).</summary>
 	internal Func<DockLayoutEngine, DockHost, bool, IHierarchyNode>? CfV { get; set; }
-	/// <summary>Gets the auto-hide containers of a side (engine name).</summary>
-	internal ToolWindowContainerCollection Kom(Dock side) => GetAutoHideContainers(side);
-	/// <summary>Gets the auto-hide side of a container (engine name).</summary>
-	internal Dock? pT0(ToolWindowContainer container) => GetSide(container);
-	/// <summary>Sets the size of the floating window (engine name).</summary>
-	internal void lVI(Size size) => floatingWindowSize = size;
-	/// <summary>Sets the location of the floating window (engine name).</summary>
-	internal void cVm(Point location) => FloatingWindowLocation = location;
-	/// <summary>Gets the size of the floating window (engine names).</summary>
-	internal Size mVv() => floatingWindowSize;
 	/// <summary>Gets the location of the floating window (engine names).</summary>
 	internal Point wVn() => floatingWindowLocation ?? default;
 	/// <inheritdoc cref="wVn"/>
