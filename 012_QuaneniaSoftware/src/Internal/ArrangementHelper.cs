@@ -216,8 +216,8 @@ namespace QuaneniaSoftware.Internal
 					// Append dock host descriptor
 					DockHost zdockHost = (DockHost)zvisual;
 					// The primary host is labelled by reference equality; every other host is
-					// floating or hidden, followed by the value from KKH.
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}DockHost ({1})", new String('\t', w.GetDepth()), (zdockHost == dockSite.PrimaryDockHost ? "primary" : String.Format(CultureInfo.InvariantCulture, (zdockHost.hsk() ? "floating" : "hidden") + " at {0}", zdockHost.KKH()))));
+					// floating or hidden, followed by the value from GetFloatingWindowLocationOrDefault.
+					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}DockHost ({1})", new String('\t', w.GetDepth()), (zdockHost == dockSite.PrimaryDockHost ? "primary" : String.Format(CultureInfo.InvariantCulture, (zdockHost.IsShownFloating() ? "floating" : "hidden") + " at {0}", zdockHost.GetFloatingWindowLocationOrDefault()))));
 				}
 				else if (zvisual is SplitContainer)
 				{

@@ -397,13 +397,13 @@ namespace QuaneniaSoftware.Internal {
                     if (rootSplitContainer == null || (rootSplitContainer.Orientation == Orientation.Vertical && (side == Dock.Right || side == Dock.Left)) || (rootSplitContainer.Orientation == Orientation.Horizontal && (side == Dock.Top || side == Dock.Bottom))) {
                         var newSplitContainer = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
                         try {
-                            // qG4 brackets replacing the host's child for the same reason as uLb
+                            // SetIsChangingChild brackets replacing the host's child for the same reason as uLb
                             // above, and is reset in finally.
-                            dockHost.qG4(true);
+                            dockHost.SetIsChangingChild(true);
                             dockHost.Child = newSplitContainer;
                         }
                         finally {
-                            dockHost.qG4(false);
+                            dockHost.SetIsChangingChild(false);
                         }
                         if (rootChild != null)
                             newSplitContainer.Children.Add(rootChild);
@@ -452,7 +452,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         private static void RequestLayout(DockHost dockHost) {
-            dockHost?.uVk(true);
+            dockHost?.RequestLayout(true);
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
@@ -610,9 +610,9 @@ namespace QuaneniaSoftware.Internal {
         /// </summary>
         private static IEnumerable<Guid> GetContainedIds(DockHost dockHost) {
             if (dockHost != null) {
-                // When KG8() is true, the host's Pf4() content is used, and that may be a single
+                // When HasDeferredContent() is true, the host's GetDeferredContent() content is used, and that may be a single
                 // window rather than a container tree.
-                IHierarchyNode root = dockHost.KG8() ? dockHost.Pf4() ?? dockHost : dockHost;
+                IHierarchyNode root = dockHost.HasDeferredContent() ? dockHost.GetDeferredContent() ?? dockHost : dockHost;
                 var rootWindow = root as DockingWindow;
                 if (rootWindow != null) {
                     yield return rootWindow.UniqueId;
@@ -639,11 +639,11 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         private void InvalidateDockHost(DockHost dockHost) {
-            // Guard against duplicates, so WGM(true) runs once per host until
+            // Guard against duplicates, so SetIsInvalidated(true) runs once per host until
             // UpdateInvalidatedDockHosts clears the set.
             if (dockHost != null && !invalidatedDockHosts.Contains(dockHost)) {
                 invalidatedDockHosts.Add(dockHost);
-                dockHost.WGM(true);
+                dockHost.SetIsInvalidated(true);
             }
         }
         private void TrackWindow(DockingWindow window) {
@@ -1182,18 +1182,18 @@ namespace QuaneniaSoftware.Internal {
         }
         private void UpdateInvalidatedDockHosts() {
             foreach (var dockHost in invalidatedDockHosts) {
-                dockHost.WGM(false);
+                dockHost.SetIsInvalidated(false);
                 if (!dockHost.IsMeasureValid)
                     dockHost.UpdateLayout();
                 dockHost.GetMdiHost()?.NotifyDockHostInvalidated();
-                if (!dockHost.KG8())
-                    dockHost.cVO();
-                dockHost.CVR();
-                if (dockHost.FG7())
-                    dockHost.PVD(true);
+                if (!dockHost.HasDeferredContent())
+                    dockHost.AssignHostToContent();
+                dockHost.UpdateFloatingTitleAndState();
+                if (dockHost.IsShownFloating())
+                    dockHost.RefreshFloatingWindow(true);
             }
             // Clearing here means a host invalidated by a later operation is flagged again and
-            // gets its own WGM(true) call.
+            // gets its own SetIsInvalidated(true) call.
             invalidatedDockHosts.Clear();
         }
         private void UpdateWindowStates() {
@@ -1218,7 +1218,7 @@ namespace QuaneniaSoftware.Internal {
                 var wasOpen = window.IsCurrentlyOpen;
                 // An already open window only needs layout and showing, so no Commit runs for it.
                 if (wasOpen) {
-                    if (window.DockHost?.FG7() ?? false)
+                    if (window.DockHost?.IsShownFloating() ?? false)
                         RequestLayout(window.DockHost);
                 }
                 else {
@@ -1409,8 +1409,8 @@ namespace QuaneniaSoftware.Internal {
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
         public Boolean iMo(DockHost dockHost, IDockTarget target, Dock? side) {
             if (dockHost != null && target != null) {
-                // The host's Pf4() content is preferred, else its child when that is a container.
-                IHierarchyNode content = dockHost.Pf4() ?? dockHost.Child as IResizableNode;
+                // The host's GetDeferredContent() content is preferred, else its child when that is a container.
+                IHierarchyNode content = dockHost.GetDeferredContent() ?? dockHost.Child as IResizableNode;
                 if (content != null) {
                     // With no side, every window in the host is moved into the target as a batch.
                     // Any deferred move content is dropped first.
@@ -1419,9 +1419,9 @@ namespace QuaneniaSoftware.Internal {
                         if (entries != null && entries.Any()) {
                             var windows = entries.Select(entry => entry.GetNode());
                             TrackWindows(windows);
-                            if (dockHost.KG8()) {
-                                dockHost.Tfc(null);
-                                dockHost.CfV = null;
+                            if (dockHost.HasDeferredContent()) {
+                                dockHost.SetDeferredContent(null);
+                                dockHost.DeferredMove = null;
                             }
                             InvalidateDockHost(dockHost);
                             SetState(windows, target.GetState(side), target);
@@ -1447,7 +1447,7 @@ namespace QuaneniaSoftware.Internal {
                             // A tool container gets a fresh container in the target host. Windows
                             // and breadcrumbs are copied across in order, and breadcrumbs are
                             // copied as new instances.
-                            if (content is ToolWindowContainer toolContainer && !dockHost.KG8()) {
+                            if (content is ToolWindowContainer toolContainer && !dockHost.HasDeferredContent()) {
                                 var newContainer = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                                 foreach (var node in ((IHierarchyNode)toolContainer).ChildNodes.ToArray()) {
                                     var window = node as DockingWindow;
@@ -1469,15 +1469,15 @@ namespace QuaneniaSoftware.Internal {
                             }
                             else {
                                 // Otherwise the content itself is moved. Deferred content is first
-                                // materialized through CfV into the target host.
-                                dockHost.qG4(true);
+                                // materialized through DeferredMove into the target host.
+                                dockHost.SetIsChangingChild(true);
                                 dockHost.Child = null;
-                                dockHost.qG4(false);
-                                if (dockHost.KG8()) {
-                                    dockHost.Tfc(null);
-                                    if (dockHost.CfV != null) {
-                                        content = dockHost.CfV(this, targetDockHost, true);
-                                        dockHost.CfV = null;
+                                dockHost.SetIsChangingChild(false);
+                                if (dockHost.HasDeferredContent()) {
+                                    dockHost.SetDeferredContent(null);
+                                    if (dockHost.DeferredMove != null) {
+                                        content = dockHost.DeferredMove(this, targetDockHost, true);
+                                        dockHost.DeferredMove = null;
                                     }
                                 }
                             }
@@ -1684,12 +1684,12 @@ namespace QuaneniaSoftware.Internal {
         public void DragTo(ToolWindowContainer toolWindowContainer, Avalonia.Vector offset, PointerPressedEventArgs pointerArgs, PixelPoint? screenPosition) {
             if (toolWindowContainer != null && toolWindowContainer.Windows.Count > 0) {
                 // The move is deferred when the site requires it or when any window cannot float.
-                // The windows stay put, and moveWindows is kept in CfV to run later.
+                // The windows stay put, and moveWindows is kept in DeferredMove to run later.
                 var isDeferred = dockSite.IsFloatingDragDeferred() || toolWindowContainer.Windows.Any(w => !w.CanFloatResolved);
                 var selectedWindow = toolWindowContainer.SelectedWindow;
                 var floatingDockHost = dockSite.CreateFloatingDockHost();
-                floatingDockHost.vGK(toolWindowContainer.DockHost);
-                floatingDockHost.sGB(toolWindowContainer.State);
+                floatingDockHost.SetDragSourceDockHost(toolWindowContainer.DockHost);
+                floatingDockHost.SetFloatingState(toolWindowContainer.State);
                 InvalidateDockHost(floatingDockHost);
                 dockSite.CreateFloatingWindow(floatingDockHost);
                 if (selectedWindow != null && !isDeferred)
@@ -1725,15 +1725,15 @@ namespace QuaneniaSoftware.Internal {
                     return container;
                 };
                 if (isDeferred) {
-                    floatingDockHost.Tfc(toolWindowContainer);
-                    floatingDockHost.CfV = moveWindows;
+                    floatingDockHost.SetDeferredContent(toolWindowContainer);
+                    floatingDockHost.DeferredMove = moveWindows;
                 }
                 else
                     moveWindows(this, floatingDockHost, false);
                 Commit();
                 // Called after Commit so the floating host starts its drag from an up-to-date
                 // layout.
-                floatingDockHost.mV1(Avalonia.Vector.Zero, pointerArgs, screenPosition);
+                floatingDockHost.StartFloatingWindowDrag(Avalonia.Vector.Zero, pointerArgs, screenPosition);
             }
         }
         public void DragTo(DockingWindow dockingWindow, Avalonia.Vector offset, PointerPressedEventArgs pointerArgs, PixelPoint? screenPosition) {
@@ -1762,8 +1762,8 @@ namespace QuaneniaSoftware.Internal {
                 if (!isDeferred)
                     fM6(dockingWindow);
                 var floatingDockHost = dockSite.CreateFloatingDockHost();
-                floatingDockHost.vGK(sourceDockHost);
-                floatingDockHost.sGB(dockingWindow.Bji());
+                floatingDockHost.SetDragSourceDockHost(sourceDockHost);
+                floatingDockHost.SetFloatingState(dockingWindow.Bji());
                 InvalidateDockHost(floatingDockHost);
                 dockSite.CreateFloatingWindow(floatingDockHost);
                 Func<DockLayoutEngine, DockHost, Boolean, IHierarchyNode> moveWindow;
@@ -1817,15 +1817,15 @@ namespace QuaneniaSoftware.Internal {
                     };
                 }
                 if (isDeferred) {
-                    floatingDockHost.Tfc(dockingWindow);
-                    floatingDockHost.CfV = moveWindow;
+                    floatingDockHost.SetDeferredContent(dockingWindow);
+                    floatingDockHost.DeferredMove = moveWindow;
                 }
                 else {
                     moveWindow(this, floatingDockHost, false);
                     FocusExtensions.Focus(dockingWindow);
                 }
                 Commit();
-                floatingDockHost.mV1(Avalonia.Vector.Zero, pointerArgs, screenPosition);
+                floatingDockHost.StartFloatingWindowDrag(Avalonia.Vector.Zero, pointerArgs, screenPosition);
             }
         }
         public Boolean dMk(DockHost dockHost) {
@@ -1836,15 +1836,15 @@ namespace QuaneniaSoftware.Internal {
                 if (windows.Any() && windows.All(CanFloat)) {
                     InvalidateDockHost(dockHost);
                     var floatingDockHost = dockSite.CreateFloatingDockHost();
-                    floatingDockHost.SetFloatingWindowLocation(dockHost.wVn());
+                    floatingDockHost.SetFloatingWindowLocation(dockHost.GetFloatingWindowLocationOrDefault());
                     floatingDockHost.SetFloatingWindowSize(dockHost.GetFloatingWindowSize());
                     InvalidateDockHost(floatingDockHost);
                     var floatingWindow = dockSite.CreateFloatingWindow(floatingDockHost);
-                    dockHost.Tfc(null);
-                    var moveContent = dockHost.CfV;
+                    dockHost.SetDeferredContent(null);
+                    var moveContent = dockHost.DeferredMove;
                     if (moveContent != null) {
                         moveContent.Invoke(this, floatingDockHost, false);
-                        dockHost.CfV = null;
+                        dockHost.DeferredMove = null;
                     }
                     floatingWindow.RW8(false, true, false);
                     FocusExtensions.Focus(floatingDockHost);

@@ -458,25 +458,23 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 	DockSite IDockTarget.DockSite => dockSite!;
 	DockingWindowState IDockTarget.GetState(Dock? side) => isFloating ? floatingState : DockingWindowState.Docked;
 
-	#region Engine names (spec 012 section 3.2)
-	/// <summary>Gets whether the host floats and is shown (engine name).</summary>
-	internal bool hsk() => isFloating && IsVisible;
-	/// <summary>Gets whether a floating host is shown and needs its window refreshed (engine name).</summary>
-	internal bool FG7() => isFloating && IsVisible;
-	/// <summary>Marks a child change as an engine step (engine name): the host treats every change alike, so the mark is not kept.</summary>
-	internal void qG4(bool value) { }
-	/// <summary>Asks for a new layout pass (engine name).</summary>
-	internal void uVk(bool value)
+	#region Members the layout engine calls
+	/// <summary>Gets whether the host floats and is shown.</summary>
+	internal bool IsShownFloating() => isFloating && IsVisible;
+	/// <summary>Marks a child change as an engine step: the host treats every change alike, so the mark is not kept.</summary>
+	internal void SetIsChangingChild(bool value) { }
+	/// <summary>Asks for a new layout pass.</summary>
+	internal void RequestLayout(bool value)
 	{
 		if (value)
 			InvalidateMeasure();
 	}
-	/// <summary>Marks the host as changed by the engine operation in progress (engine name): the host refreshes through <see cref="uVk"/> and <see cref="CVR"/>, so the mark is not kept.</summary>
-	internal void WGM(bool value) { }
-	/// <summary>Sets the host on its content after an engine step (engine name).</summary>
-	internal void cVO() => AssignHost(child);
-	/// <summary>Refreshes the title of a floating host, and reports a change of whether it can close or shows a document well (engine name).</summary>
-	internal void CVR()
+	/// <summary>Marks the host as changed by the engine operation in progress: the host refreshes through <see cref="RequestLayout"/> and <see cref="UpdateFloatingTitleAndState"/>, so the mark is not kept.</summary>
+	internal void SetIsInvalidated(bool value) { }
+	/// <summary>Sets the host on its content after an engine step.</summary>
+	internal void AssignHostToContent() => AssignHost(child);
+	/// <summary>Refreshes the title of a floating host, and reports a change of whether it can close or shows a document well.</summary>
+	internal void UpdateFloatingTitleAndState()
 	{
 		UpdateFloatingTitle();
 		var canClose = CanClose;
@@ -492,30 +490,28 @@ public class DockHost : TemplatedControl, IHierarchyNode, IDockHostControl
 			DocumentWellVisibilityChanged?.Invoke(this, EventArgs.Empty);
 		}
 	}
-	/// <summary>Refreshes the floating window of the host (engine name).</summary>
-	internal void PVD(bool value)
+	/// <summary>Refreshes the floating window of the host.</summary>
+	internal void RefreshFloatingWindow(bool value)
 	{
 		if (value)
 			InvalidateMeasure();
 	}
-	/// <summary>Gets whether content waits to be moved in when a deferred drag ends (engine name).</summary>
-	internal bool KG8() => deferredContent is not null;
-	/// <summary>Gets the content that waits to be moved in (engine name).</summary>
-	internal IHierarchyNode? Pf4() => deferredContent;
-	/// <summary>Sets the content that waits to be moved in (engine name).</summary>
-	internal void Tfc(IHierarchyNode? content) => deferredContent = content;
-	/// <summary>The move that runs when a deferred drag ends (engine name).</summary>
-	internal Func<DockLayoutEngine, DockHost, bool, IHierarchyNode>? CfV { get; set; }
-	/// <summary>Gets the location of the floating window (engine names).</summary>
-	internal Point wVn() => floatingWindowLocation ?? default;
-	/// <inheritdoc cref="wVn"/>
-	internal Point KKH() => floatingWindowLocation ?? default;
-	/// <summary>Sets the host a dragged floating host came from (engine name): nothing reads it back, so it is not kept.</summary>
-	internal void vGK(DockHost? source) { }
-	/// <summary>Sets the state the floating host's windows have (engine name).</summary>
-	internal void sGB(DockingWindowState state) => floatingState = state;
-	/// <summary>Starts dragging the floating window of the host (engine name).</summary>
-	internal void mV1(Vector offset, PointerPressedEventArgs? pointerArgs, PixelPoint? screenPosition)
+	/// <summary>Gets whether content waits to be moved in when a deferred drag ends.</summary>
+	internal bool HasDeferredContent() => deferredContent is not null;
+	/// <summary>Gets the content that waits to be moved in.</summary>
+	internal IHierarchyNode? GetDeferredContent() => deferredContent;
+	/// <summary>Sets the content that waits to be moved in.</summary>
+	internal void SetDeferredContent(IHierarchyNode? content) => deferredContent = content;
+	/// <summary>The move that runs when a deferred drag ends.</summary>
+	internal Func<DockLayoutEngine, DockHost, bool, IHierarchyNode>? DeferredMove { get; set; }
+	/// <summary>Gets the location of the floating window.</summary>
+	internal Point GetFloatingWindowLocationOrDefault() => floatingWindowLocation ?? default;
+	/// <summary>Sets the host a dragged floating host came from: nothing reads it back, so it is not kept.</summary>
+	internal void SetDragSourceDockHost(DockHost? source) { }
+	/// <summary>Sets the state the floating host's windows have.</summary>
+	internal void SetFloatingState(DockingWindowState state) => floatingState = state;
+	/// <summary>Starts dragging the floating window of the host.</summary>
+	internal void StartFloatingWindowDrag(Vector offset, PointerPressedEventArgs? pointerArgs, PixelPoint? screenPosition)
 	{
 		FloatingWindowDragDelta = offset;
 		dockSite?.StartFloatingWindowDrag(this, offset, pointerArgs, screenPosition);

@@ -391,7 +391,7 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	{
 		foreach (var dockHost in floatingDockHosts.ToArray())
 		{
-			if (dockHost.IsEmpty && !dockHost.KG8() && !ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockHost).Any())
+			if (dockHost.IsEmpty && !dockHost.HasDeferredContent() && !ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockHost).Any())
 				DestroyFloatingDockHost(dockHost);
 		}
 	}
