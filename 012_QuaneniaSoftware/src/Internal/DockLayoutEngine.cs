@@ -32,7 +32,7 @@ namespace QuaneniaSoftware.Internal {
 
             public WindowSnapshot(DockingWindow window) {
                 if (window == null) throw new ArgumentNullException(("window"));
-                dockHost = window.DockHost; state = window.Bji();
+                dockHost = window.DockHost; state = window.StateCore;
             }
 
             public DockHost GetDockHost() {
@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.Internal {
                     var tabbedDockHost = tabbedContainer.DockHost;
                     // Any breadcrumb this window left in the same host and state is now stale,
                     // because the window is present there.
-                    RemoveBreadcrumbs(window.UniqueId, window.Bji(), tabbedDockHost);
+                    RemoveBreadcrumbs(window.UniqueId, window.StateCore, tabbedDockHost);
                     if (tabbedDockHost != null)
                         InvalidateDockHost(tabbedDockHost);
                     return true;
@@ -83,7 +83,7 @@ namespace QuaneniaSoftware.Internal {
             if (toolWindow != null) {
                 var targetToolWindow = target as ToolWindow ?? (target as ToolWindowContainer)?.Windows.FirstOrDefault() as ToolWindow;
                 if (targetToolWindow?.IsCurrentlyOpen == true) {
-                    var toolContainer = targetToolWindow.LLm;
+                    var toolContainer = targetToolWindow.HostContainer;
                     if (toolContainer != null) {
                         window.ContainerDockedSize = toolContainer.STz();
                         if (index == 0 && !dockSite.AreNewTabsInsertedBeforeExistingTabs)
@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.Internal {
                         index = Math.Max(0, Math.Min(toolContainer.Windows.Count, index));
                         toolContainer.Windows.Insert(index, toolWindow);
                         var toolDockHost = toolContainer.DockHost;
-                        RemoveBreadcrumbs(window.UniqueId, window.Bji(), toolDockHost);
+                        RemoveBreadcrumbs(window.UniqueId, window.StateCore, toolDockHost);
                         if (toolDockHost != null)
                             InvalidateDockHost(toolDockHost);
                         return true;
@@ -110,7 +110,7 @@ namespace QuaneniaSoftware.Internal {
                 else {
                     var toolWindow = window as ToolWindow;
                     if (toolWindow != null) {
-                        var container = toolWindow.LLm;
+                        var container = toolWindow.HostContainer;
                         if (container != null) {
                             var dockHost = container.DockHost;
                             // Selection is posted to the dispatcher instead of being set
@@ -154,7 +154,7 @@ namespace QuaneniaSoftware.Internal {
                         // allow it.
                         allowDocumentDestroy &= dockSite.AreDocumentWindowsDestroyedOnClose;
                         foreach (var window in closing) {
-                            window.SetCurrentValue(DockingWindow.AOs, closeReason);
+                            window.SetCurrentValue(DockingWindow.CloseReasonProperty, closeReason);
                             // Focus is moved before Detach, while the window still has a host to
                             // search for a successor. All windows being closed are excluded as
                             // successors.
@@ -202,12 +202,12 @@ namespace QuaneniaSoftware.Internal {
                     // Candidates are taken from the same host first, then from the whole site.
                     // Auto-hidden windows are never chosen, since activating them would pop them
                     // open.
-                    var candidates = ArrangementHelper.GetNodes<DockingWindow>(dockHost, c => c != window && !ignored.Contains(c) && c.Bji() != DockingWindowState.AutoHide)
+                    var candidates = ArrangementHelper.GetNodes<DockingWindow>(dockHost, c => c != window && !ignored.Contains(c) && c.StateCore != DockingWindowState.AutoHide)
                         .Select(entry => entry.GetNode())
                         .OrderByDescending(c => c.LastActiveDateTime);
                     var next = candidates.FirstOrDefault();
                     if (next == null) {
-                        candidates = ArrangementHelper.GetNodes<DockingWindow>(dockSite, c => c != window && !ignored.Contains(c) && c.Bji() != DockingWindowState.AutoHide)
+                        candidates = ArrangementHelper.GetNodes<DockingWindow>(dockSite, c => c != window && !ignored.Contains(c) && c.StateCore != DockingWindowState.AutoHide)
                             .Select(entry => entry.GetNode())
                             .OrderByDescending(c => c.LastActiveDateTime);
                         next = candidates.FirstOrDefault();
@@ -492,7 +492,7 @@ namespace QuaneniaSoftware.Internal {
                     if (!floatingSize.HasValue) {
                         var parentContainer = selectedWindow.ParentContainer;
                         // A parent not yet measured, with zero width or height, is skipped, so the
-                        // floating size falls back to VjC().
+                        // floating size falls back to ContainerDockedSize.
                         if (parentContainer != null && parentContainer.Bounds.Width > 0 && parentContainer.Bounds.Height > 0) {
                             // Each dimension is the smaller of the window's resolved maximum and
                             // the parent container's size, but at least 80. For example, max
@@ -501,7 +501,7 @@ namespace QuaneniaSoftware.Internal {
                             floatingSize = new Avalonia.Size(Math.Max(80, Math.Min(selectedWindow.ContainerMaxSizeResolved.Width, parentContainer.Bounds.Width)), Math.Max(80, Math.Min(selectedWindow.ContainerMaxSizeResolved.Height, parentContainer.Bounds.Height)));
                         }
                         if (!floatingSize.HasValue)
-                            floatingSize = selectedWindow.VjC();
+                            floatingSize = selectedWindow.ContainerDockedSize;
                         // A document floats inside chrome, so its title bar height and the primary
                         // host's padding are added. For example, 400×300 with 4 padding on each
                         // side and a 24 title bar gives 408×332.
@@ -527,7 +527,7 @@ namespace QuaneniaSoftware.Internal {
                         foreach (var window in windowArray) {
                             Detach(window);
                             toolContainer.Windows.Add(window);
-                            RemoveBreadcrumbs(window.UniqueId, window.Bji(), floatingDockHost);
+                            RemoveBreadcrumbs(window.UniqueId, window.StateCore, floatingDockHost);
                         }
                     }
                     else {
@@ -543,7 +543,7 @@ namespace QuaneniaSoftware.Internal {
                                     foreach (var window in windowArray) {
                                         Detach(window);
                                         tabbedContainer.Windows.Add(window);
-                                        RemoveBreadcrumbs(window.UniqueId, window.Bji(), floatingDockHost);
+                                        RemoveBreadcrumbs(window.UniqueId, window.StateCore, floatingDockHost);
                                     }
                                 }
                                 else return false;
@@ -665,13 +665,13 @@ namespace QuaneniaSoftware.Internal {
         /// </summary>
         private void Place(DockingWindow window, IDockTarget target, DockingWindowState? state = null, Dock? side = null, Int32 index = 0) {
             if (window != null) {
-                var targetState = state ?? window.Bji();
+                var targetState = state ?? window.StateCore;
                 var targetDockHost = target as DockHost;
                 if (window.IsCurrentlyOpen) {
                     // The state changes with no host given, so the window stays in its current
                     // host. The exception is becoming a document in a host without an MDI host;
                     // that goes to the primary host.
-                    if (targetDockHost == null && window.Bji() != targetState) {
+                    if (targetDockHost == null && window.StateCore != targetState) {
                         var currentDockHost = window.DockHost;
                         if (currentDockHost != null) {
                             if (targetState == DockingWindowState.Document && currentDockHost.GetMdiHost() == null) {
@@ -923,7 +923,7 @@ namespace QuaneniaSoftware.Internal {
             // As with host changes, the comparison is against the state recorded on first
             // tracking. A window moved away and back within one operation is therefore not
             // reported.
-            var changed = snapshots.Where(v => v.Key.Bji() != v.Value.GetState()).Select(v => v.Key).ToArray();
+            var changed = snapshots.Where(v => v.Key.StateCore != v.Value.GetState()).Select(v => v.Key).ToArray();
             if (changed.Length != 0) {
                 dockSite.RaiseWindowsStateChangedEvent(changed);
             }
@@ -988,7 +988,7 @@ namespace QuaneniaSoftware.Internal {
             if (window != null) {
                 var dockHost = window.DockHost;
                 InvalidateDockHost(dockHost);
-                var state = window.Bji();
+                var state = window.StateCore;
                 switch (state) {
                     case DockingWindowState.Docked:
                     case DockingWindowState.AutoHide:
@@ -996,10 +996,10 @@ namespace QuaneniaSoftware.Internal {
                         if (toolWindow != null) {
                             // Breadcrumbs are removed before the window leaves its container,
                             // while it still reports its current state and host.
-                            RemoveBreadcrumbs(window.UniqueId, window.Bji(), dockHost);
-                            if (window.Bji() == DockingWindowState.AutoHide && dockSite.AutoHidePopupToolWindow == window)
+                            RemoveBreadcrumbs(window.UniqueId, window.StateCore, dockHost);
+                            if (window.StateCore == DockingWindowState.AutoHide && dockSite.AutoHidePopupToolWindow == window)
                                 dockSite.CloseAutoHidePopups(true);
-                            var container = toolWindow.LLm;
+                            var container = toolWindow.HostContainer;
                             if (container != null) {
                                 container.JTQ(toolWindow);
                                 container.UpdateLayout();
@@ -1011,7 +1011,7 @@ namespace QuaneniaSoftware.Internal {
                         if (mdiChild != null) {
                             var mdiHost = mdiChild.MdiHost;
                             if (mdiHost != null) {
-                                RemoveBreadcrumbs(window.UniqueId, window.Bji(), dockHost);
+                                RemoveBreadcrumbs(window.UniqueId, window.StateCore, dockHost);
                                 mdiHost.Remove(window, true);
                                 var layoutable = mdiHost as Avalonia.Layout.Layoutable;
                                 if (layoutable != null)
@@ -1021,7 +1021,7 @@ namespace QuaneniaSoftware.Internal {
                         break;
                 }
                 // Runs for every state, including a window that was in no container.
-                window.SetCurrentValue(DockingWindow.COp, false);
+                window.SetCurrentValue(DockingWindow.IsOpenProperty, false);
             }
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
@@ -1052,7 +1052,7 @@ namespace QuaneniaSoftware.Internal {
             // With a group name, the default target is the most recently active other open window
             // of the same group and state.
             if (!string.IsNullOrEmpty(groupName))
-                args.Target = ArrangementHelper.GetNodes<DockingWindow>(dockSite, v => v != window && v.IsCurrentlyOpen && v.Bji() == state && v.WindowGroupName == groupName).OrderByDescending(v => v.GetNode().LastActiveDateTime).Select(v => v.GetNode()).FirstOrDefault();
+                args.Target = ArrangementHelper.GetNodes<DockingWindow>(dockSite, v => v != window && v.IsCurrentlyOpen && v.StateCore == state && v.WindowGroupName == groupName).OrderByDescending(v => v.GetNode().LastActiveDateTime).Select(v => v.GetNode()).FirstOrDefault();
             args.ShouldFloat = !hasTargetDockHost && window.IsFloating;
             window.ijb(args);
             // Rebuilt so the result of the window's own handling, ijb, is what the site-level
@@ -1202,14 +1202,14 @@ namespace QuaneniaSoftware.Internal {
                 window.UpdateCanAttachResolved();
                 window.UpdateCanDockResolved();
                 window.UpdateCanDragTabResolved();
-                window.tjf();
+                window.UpdateIsOpen();
                 if (!window.IsCurrentlyOpen && window.IsActive)
                     window.SetCurrentValue(DockingWindow.IsActiveProperty, false);
             }
         }
         private void UpdatePrimaryDocument() {
             var activeWindow = dockSite.ActiveWindow;
-            if (activeWindow != null && dockSite.PrimaryDocument != activeWindow && activeWindow.IsCurrentlyOpen && activeWindow.Bji() == DockingWindowState.Document)
+            if (activeWindow != null && dockSite.PrimaryDocument != activeWindow && activeWindow.IsCurrentlyOpen && activeWindow.StateCore == DockingWindowState.Document)
                 dockSite.PrimaryDocument = activeWindow;
         }
         public void Luy(DockingWindow window, Boolean activate) {
@@ -1250,7 +1250,7 @@ namespace QuaneniaSoftware.Internal {
                     ToolWindow previous = null;
                     var index = 0;
                     foreach (var toolWindow in toolWindows) {
-                        var container = toolWindow.LLm;
+                        var container = toolWindow.HostContainer;
                         // Windows already auto-hidden on that side are left in place.
                         if (container != null && container.XRT() == autoHideSide)
                             continue;
@@ -1279,7 +1279,7 @@ namespace QuaneniaSoftware.Internal {
                 dockSite.RaiseWindowsAutoHidingEvent(args);
                 var autoHideSide = args.Side;
                 if (args.Cancel) return;
-                var container = toolWindow.LLm;
+                var container = toolWindow.HostContainer;
                 // Already auto-hidden on the requested side, so this is a no-op and no Commit
                 // runs.
                 if (container != null && container.XRT() == autoHideSide) return;
@@ -1455,7 +1455,7 @@ namespace QuaneniaSoftware.Internal {
                                         TrackWindow(window);
                                         Detach(window);
                                         newContainer.Windows.Add(window);
-                                        window.tjf();
+                                        window.UpdateIsOpen();
                                     }
                                     else {
                                         var breadcrumb = node as DockingWindowBreadcrumb;
@@ -1536,7 +1536,7 @@ namespace QuaneniaSoftware.Internal {
                         // Windows already open in the requested state in the target, or in a host
                         // for which IsFloating is false when no target is given, are skipped. Otherwise
                         // a missing target becomes the primary host.
-                        if (window.IsCurrentlyOpen && window.Bji() == state) {
+                        if (window.IsCurrentlyOpen && window.StateCore == state) {
                             var dockHost = window.DockHost;
                             if ((dockHost == null || !dockHost.IsFloating) && (target == null || (object)window.iOl == target))
                                 continue;
@@ -1546,7 +1546,7 @@ namespace QuaneniaSoftware.Internal {
                             }
                         }
                         if (previous == null) {
-                            Place(window, target, state, (window as ToolWindow)?.cLC());
+                            Place(window, target, state, (window as ToolWindow)?.GetCurrentSide());
                             index = window.GetIndexInContainer() + 1;
                             previous = window;
                         }
@@ -1598,7 +1598,7 @@ namespace QuaneniaSoftware.Internal {
                 var wasOpen = toolWindow.IsCurrentlyOpen;
                 // An open window already in the requested state with no target stays put, unless
                 // its host has a document layout kind. In that case it moves to the primary host.
-                if (wasOpen && toolWindow.Bji() == state && target == null) {
+                if (wasOpen && toolWindow.StateCore == state && target == null) {
                     var dockHost = toolWindow.DockHost;
                     if (dockHost == null || !dockHost.IsFloating)
                         return;
@@ -1618,7 +1618,7 @@ namespace QuaneniaSoftware.Internal {
                 var wasActive = toolWindow.IsActive;
                 if (wasActive)
                     fM6(toolWindow);
-                Place(toolWindow, target, state, toolWindow.cLC());
+                Place(toolWindow, target, state, toolWindow.GetCurrentSide());
                 if (!wasOpen)
                     dockSite.RaiseWindowsOpenedEvent(new DockingWindow[] { toolWindow });
                 if (wasSelected) ShowWindow(toolWindow, wasActive);
@@ -1654,7 +1654,7 @@ namespace QuaneniaSoftware.Internal {
                 if (selectedWindow != null) {
                     // A single closed docked window with a breadcrumb in a floating host, one for
                     // which IsFloating is true, is reopened there instead of in a new floating window.
-                    if (!location.HasValue && !size.HasValue && !selectedWindow.IsCurrentlyOpen && selectedWindow.Bji() == DockingWindowState.Docked && windows.Count() == 1) {
+                    if (!location.HasValue && !size.HasValue && !selectedWindow.IsCurrentlyOpen && selectedWindow.StateCore == DockingWindowState.Docked && windows.Count() == 1) {
                         var rootId = selectedWindow.UniqueId;
                         foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == rootId)) {
                             if (entry.GetParentNode() is IBreadcrumbOwner owner && owner.State == DockingWindowState.Docked) {
@@ -1709,8 +1709,8 @@ namespace QuaneniaSoftware.Internal {
                                 window.ContainerDockedSize = floatingDockHost.GetFloatingWindowSize();
                             container.Windows.Add(window);
                             if (!onlyRemove)
-                                processor.RemoveBreadcrumbs(window.UniqueId, window.Bji(), targetDockHost);
-                            window.tjf();
+                                processor.RemoveBreadcrumbs(window.UniqueId, window.StateCore, targetDockHost);
+                            window.UpdateIsOpen();
                         }
                         else {
                             var breadcrumb = node as DockingWindowBreadcrumb;
@@ -1763,7 +1763,7 @@ namespace QuaneniaSoftware.Internal {
                     fM6(dockingWindow);
                 var floatingDockHost = dockSite.CreateFloatingDockHost();
                 floatingDockHost.SetDragSourceDockHost(sourceDockHost);
-                floatingDockHost.SetFloatingState(dockingWindow.Bji());
+                floatingDockHost.SetFloatingState(dockingWindow.StateCore);
                 InvalidateDockHost(floatingDockHost);
                 dockSite.CreateFloatingWindow(floatingDockHost);
                 Func<DockLayoutEngine, DockHost, Boolean, IHierarchyNode> moveWindow;
@@ -1777,8 +1777,8 @@ namespace QuaneniaSoftware.Internal {
                             var container = dockSite.GetOrCreateToolWindowContainer(targetDockHost);
                             targetDockHost.Child = container;
                             container.Windows.Add(toolWindow);
-                            processor.RemoveBreadcrumbs(toolWindow.UniqueId, toolWindow.Bji(), targetDockHost);
-                            dockingWindow.tjf();
+                            processor.RemoveBreadcrumbs(toolWindow.UniqueId, toolWindow.StateCore, targetDockHost);
+                            dockingWindow.UpdateIsOpen();
                             if (!wasOpen)
                                 dockSite.RaiseWindowsOpenedEvent(new[] { dockingWindow });
                         }
@@ -1804,8 +1804,8 @@ namespace QuaneniaSoftware.Internal {
                                     var container = dockSite.GetOrCreateTabbedMdiContainer(targetDockHost);
                                     floatingMdiHost.Child = container;
                                     container.Windows.Add(dockingWindow);
-                                    processor.RemoveBreadcrumbs(dockingWindow.UniqueId, dockingWindow.Bji(), targetDockHost);
-                                    dockingWindow.tjf();
+                                    processor.RemoveBreadcrumbs(dockingWindow.UniqueId, dockingWindow.StateCore, targetDockHost);
+                                    dockingWindow.UpdateIsOpen();
                                     if (!wasOpen)
                                         dockSite.RaiseWindowsOpenedEvent(new[] { dockingWindow });
                                 }
@@ -1883,7 +1883,7 @@ namespace QuaneniaSoftware.Internal {
             if (window != null) {
                 var targetDockHost = (target as DockHost) ?? target?.DockHost;
                 var wasOpen = window.IsCurrentlyOpen;
-                if (wasOpen && window.Bji() == DockingWindowState.Document) {
+                if (wasOpen && window.StateCore == DockingWindowState.Document) {
                     // An open document is not moved with no target, or when the target is the host
                     // it already sits in.
                     if (target == null || target == targetDockHost && window.DockHost == targetDockHost)

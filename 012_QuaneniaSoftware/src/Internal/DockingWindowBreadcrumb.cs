@@ -57,7 +57,7 @@ internal class DockingWindowBreadcrumb : AvaloniaObject, global::QuaneniaSoftwar
 		ArgumentNullException.ThrowIfNull(window);
 
 		// Initialize single-value properties
-		this.containerDockedSize = window.Wvy();
+		this.containerDockedSize = window.ContainerDockedSize;
 		// Replaces the 200 by 200 default with the size taken from the window.
 		this.uniqueId = window.UniqueId;
 	}

@@ -214,23 +214,11 @@ public abstract class DockingWindow : ContentControl, IHierarchyNode, IDockTarge
 	DockingWindowState IDockTarget.GetState(Dock? side) => side.HasValue && this is ToolWindow ? DockingWindowState.Docked : stateCore;
 
 	#region Engine names (spec 012 section 3.2)
-	/// <summary>The close reason (engine name).</summary>
-	internal static StyledProperty<DockHostLayoutKind> AOs => CloseReasonProperty;
-	/// <summary>The open flag (engine name).</summary>
-	internal static StyledProperty<bool> COp => IsOpenProperty;
-	/// <summary>The current state (engine name).</summary>
-	internal DockingWindowState Bji() => stateCore;
 	/// <summary>The parent container (engine name).</summary>
 	internal IMdiContainer? iOl => ParentControl as IMdiContainer;
-	/// <summary>The docked size (engine names).</summary>
-	internal Size VjC() => ContainerDockedSize;
-	/// <inheritdoc cref="VjC"/>
-	internal Size Wvy() => ContainerDockedSize;
 	/// <summary>Sets the open flag (engine name).</summary>
 	internal void Cj0(bool isOpen) => SetCurrentValue(IsOpenProperty, isOpen);
 	/// <summary>Asks the window for its default location (engine name).</summary>
 	internal void ijb(DockingWindowDefaultLocationEventArgs e) => OnDefaultLocationRequested(e);
-	/// <summary>Sets the open flag from the placement (engine name).</summary>
-	internal void tjf() => UpdateIsOpen();
 	#endregion
 }

@@ -54,9 +54,5 @@ public class ToolWindow : DockingWindow
 	public Dock? GetCurrentSide() => HostContainer is { } container ? container.DockHost?.GetSide(container) : null;
 
 	#region Engine names (spec 012 section 3.2)
-	/// <summary>The parent tool window container (engine name).</summary>
-	internal ToolWindowContainer? LLm => HostContainer;
-	/// <summary>The side the window returns to (engine name).</summary>
-	internal Dock? cLC() => GetCurrentSide();
 	#endregion
 }
