@@ -57,7 +57,7 @@ namespace QuaneniaSoftware.Internal {
             if (mdiHost != null) return mdiHost.RestoreToDefaultLocation(window);
             var targetWindow = target as DockingWindow ?? (target as TabbedMdiContainer)?.Windows.FirstOrDefault();
             if (targetWindow?.IsCurrentlyOpen == true) {
-                var tabbedContainer = targetWindow.iOl as TabbedMdiContainer;
+                var tabbedContainer = targetWindow.ParentMdiContainer as TabbedMdiContainer;
                 if (tabbedContainer != null) {
                     // The window takes on the size of the container it joins, so it keeps that
                     // size if it is later split out.
@@ -104,7 +104,7 @@ namespace QuaneniaSoftware.Internal {
         }
         private static void ShowWindow(DockingWindow window, Boolean activate) {
             if (window != null) {
-                var mdiChild = window.iOl as IMdiHostContainer;
+                var mdiChild = window.ParentMdiContainer as IMdiHostContainer;
                 if (mdiChild != null)
                     mdiChild.MdiHost?.BringToFront(window);
                 else {
@@ -181,10 +181,10 @@ namespace QuaneniaSoftware.Internal {
                     else {
                         foreach (var window in closing) {
                             // On a cancelled close, windows no longer marked open are flagged
-                            // again with Cj0(true). This keeps them consistent with still being
+                            // again with SetIsOpen(true). This keeps them consistent with still being
                             // placed.
                             if (!window.IsOpen)
-                                window.Cj0(true);
+                                window.SetIsOpen(true);
                         }
                         return false;
                     }
@@ -218,7 +218,7 @@ namespace QuaneniaSoftware.Internal {
                         // tie. A window in the same container as the closing one wins first;
                         // otherwise the MDI primary window wins if it is among them.
                         if (candidates.TakeWhile(c => c.LastActiveDateTime == lastActive).ToArray().Length > 1) {
-                            var sameContainer = candidates.Where(c => c.iOl == window.iOl);
+                            var sameContainer = candidates.Where(c => c.ParentMdiContainer == window.ParentMdiContainer);
                             if (sameContainer.Any()) {
                                 next = sameContainer.FirstOrDefault();
                             }
@@ -284,7 +284,7 @@ namespace QuaneniaSoftware.Internal {
                 var inserted = false;
                 var dockHost = target as DockHost;
                 if (dockHost == null) {
-                    var targetContainer = target as IResizableNode ?? (target as DockingWindow)?.iOl as IResizableNode;
+                    var targetContainer = target as IResizableNode ?? (target as DockingWindow)?.ParentMdiContainer as IResizableNode;
                     if (targetContainer != null) {
                         dockHost = targetContainer.DockHost;
                         if (dockHost != null) {
@@ -306,7 +306,7 @@ namespace QuaneniaSoftware.Internal {
                                 // container being walked.
                                 foreach (var window in ArrangementHelper.GetNodes<DockingWindow>(container, null).Select(entry => entry.GetNode()).ToArray()) {
                                     if (window != null) {
-                                        if (window.iOl?.RemoveWindow(window) ?? false) {
+                                        if (window.ParentMdiContainer?.RemoveWindow(window) ?? false) {
                                             window.ContainerDockedSize = dockedSize;
                                             tabbedContainer.Windows.Add(window);
                                         }
@@ -1007,7 +1007,7 @@ namespace QuaneniaSoftware.Internal {
                         }
                         break;
                     case DockingWindowState.Document:
-                        var mdiChild = window.iOl as IMdiHostContainer;
+                        var mdiChild = window.ParentMdiContainer as IMdiHostContainer;
                         if (mdiChild != null) {
                             var mdiHost = mdiChild.MdiHost;
                             if (mdiHost != null) {
@@ -1054,8 +1054,8 @@ namespace QuaneniaSoftware.Internal {
             if (!string.IsNullOrEmpty(groupName))
                 args.Target = ArrangementHelper.GetNodes<DockingWindow>(dockSite, v => v != window && v.IsCurrentlyOpen && v.StateCore == state && v.WindowGroupName == groupName).OrderByDescending(v => v.GetNode().LastActiveDateTime).Select(v => v.GetNode()).FirstOrDefault();
             args.ShouldFloat = !hasTargetDockHost && window.IsFloating;
-            window.ijb(args);
-            // Rebuilt so the result of the window's own handling, ijb, is what the site-level
+            window.RaiseDefaultLocationRequested(args);
+            // Rebuilt so the result of the window's own handling, RaiseDefaultLocationRequested, is what the site-level
             // handler, RaiseWindowDefaultLocationRequestedEvent, sees. A handler may replace the window or state.
             args = new DockingWindowDefaultLocationEventArgs(args.Window ?? window, args.State) { ShouldFloat = args.ShouldFloat, Side = args.Side, Target = args.Target };
             dockSite.RaiseWindowDefaultLocationRequestedEvent(args);
@@ -1538,7 +1538,7 @@ namespace QuaneniaSoftware.Internal {
                         // a missing target becomes the primary host.
                         if (window.IsCurrentlyOpen && window.StateCore == state) {
                             var dockHost = window.DockHost;
-                            if ((dockHost == null || !dockHost.IsFloating) && (target == null || (object)window.iOl == target))
+                            if ((dockHost == null || !dockHost.IsFloating) && (target == null || (object)window.ParentMdiContainer == target))
                                 continue;
                             else {
                                 if (target == null)
@@ -1744,7 +1744,7 @@ namespace QuaneniaSoftware.Internal {
                 var isDeferred = !wasOpen || dockSite.IsFloatingDragDeferred() || !dockingWindow.CanFloatResolved;
                 DockHost sourceDockHost = null;
                 Control sourceContainer = null;
-                var parentContainer = dockingWindow.iOl;
+                var parentContainer = dockingWindow.ParentMdiContainer;
                 switch (parentContainer) {
                     case ToolWindowContainer toolContainer:
                         sourceContainer = toolContainer;

@@ -213,12 +213,12 @@ public abstract class DockingWindow : ContentControl, IHierarchyNode, IDockTarge
 	DockSite? IDockTarget.DockSite => DockSite;
 	DockingWindowState IDockTarget.GetState(Dock? side) => side.HasValue && this is ToolWindow ? DockingWindowState.Docked : stateCore;
 
-	#region Engine names (spec 012 section 3.2)
-	/// <summary>The parent container (engine name).</summary>
-	internal IMdiContainer? iOl => ParentControl as IMdiContainer;
-	/// <summary>Sets the open flag (engine name).</summary>
-	internal void Cj0(bool isOpen) => SetCurrentValue(IsOpenProperty, isOpen);
-	/// <summary>Asks the window for its default location (engine name).</summary>
-	internal void ijb(DockingWindowDefaultLocationEventArgs e) => OnDefaultLocationRequested(e);
+	#region Members the layout engine calls
+	/// <summary>The parent container.</summary>
+	internal IMdiContainer? ParentMdiContainer => ParentControl as IMdiContainer;
+	/// <summary>Sets the open flag.</summary>
+	internal void SetIsOpen(bool isOpen) => SetCurrentValue(IsOpenProperty, isOpen);
+	/// <summary>Asks the window for its default location.</summary>
+	internal void RaiseDefaultLocationRequested(DockingWindowDefaultLocationEventArgs e) => OnDefaultLocationRequested(e);
 	#endregion
 }

@@ -52,7 +52,4 @@ public class ToolWindow : DockingWindow
 
 	/// <summary>Gets the side of the host the window is docked or auto-hidden on, or <c>null</c>.</summary>
 	public Dock? GetCurrentSide() => HostContainer is { } container ? container.DockHost?.GetSide(container) : null;
-
-	#region Engine names (spec 012 section 3.2)
-	#endregion
 }
