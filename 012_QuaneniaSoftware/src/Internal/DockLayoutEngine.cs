@@ -314,7 +314,7 @@ namespace QuaneniaSoftware.Internal {
                                 }
                                 control = tabbedContainer;
                             }
-                            var location = SplitContainer.NY1(targetContainer as Control);
+                            var location = SplitContainer.GetParentSplitContainer(targetContainer as Control);
                             if (location != null) {
                                 var splitContainer = location.Item1;
                                 if (splitContainer != null) {

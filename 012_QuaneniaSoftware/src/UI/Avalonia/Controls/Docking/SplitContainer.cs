@@ -124,8 +124,6 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 	#region Engine names (spec 012 section 3.2)
 	/// <summary>Creates a split container for a host (engine name on the dock site).</summary>
 	internal static SplitContainer Create(DockHost dockHost, Orientation orientation) => new SplitContainer { DockHost = dockHost, Orientation = orientation };
-	/// <inheritdoc cref="GetParentSplitContainer"/>
-	internal static Tuple<SplitContainer, Control>? NY1(Control? control) => GetParentSplitContainer(control);
 	/// <summary>Inserts a child (engine name).</summary>
 	internal void EYb(int index, Control child) => Children.Insert(Math.Max(0, Math.Min(index, Children.Count)), child);
 	/// <summary>Replaces the child at an index (engine name).</summary>
