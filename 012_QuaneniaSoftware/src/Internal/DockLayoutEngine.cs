@@ -329,7 +329,7 @@ namespace QuaneniaSoftware.Internal {
                                         // inside it at index 0.
                                         if ((splitContainer.Orientation == Orientation.Horizontal && (side == Dock.Top || side == Dock.Bottom)) || (splitContainer.Orientation == Orientation.Vertical && (side == Dock.Left || side == Dock.Right))) {
                                             var nested = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
-                                            splitContainer.sY3(index, nested);
+                                            splitContainer.ReplaceChild(index, nested);
                                             nested.Children.Add(child);
                                             nested.ApplyTemplate();
                                             splitContainer = nested;
@@ -340,7 +340,7 @@ namespace QuaneniaSoftware.Internal {
                                         // Right inserts at 3.
                                         if (side == Dock.Right || side == Dock.Bottom)
                                             index++;
-                                        splitContainer.EYb(index, control);
+                                        splitContainer.InsertChild(index, control);
                                         inserted = true;
                                     }
                                 }
@@ -355,21 +355,21 @@ namespace QuaneniaSoftware.Internal {
                                         if (mdiChild != null) {
                                             var mdiSplitContainer = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
                                             try {
-                                                // uLb brackets the child swap so the host does not
+                                                // SetIsChangingChild brackets the child swap so the host does not
                                                 // treat the temporary removal of its child as a real
                                                 // change. finally keeps the flag from staying set if
                                                 // the swap throws.
-                                                mdiHost.uLb(true);
+                                                mdiHost.SetIsChangingChild(true);
                                                 mdiHost.Child = mdiSplitContainer;
                                             }
                                             finally {
-                                                mdiHost.uLb(false);
+                                                mdiHost.SetIsChangingChild(false);
                                             }
                                             mdiSplitContainer.Children.Add(mdiChild);
                                             var mdiIndex = 0;
                                             if (side == Dock.Right || side == Dock.Bottom)
                                                 mdiIndex++;
-                                            mdiSplitContainer.EYb(mdiIndex, control);
+                                            mdiSplitContainer.InsertChild(mdiIndex, control);
                                             mdiSplitContainer.ApplyTemplate();
                                         }
                                         else
@@ -397,7 +397,7 @@ namespace QuaneniaSoftware.Internal {
                     if (rootSplitContainer == null || (rootSplitContainer.Orientation == Orientation.Vertical && (side == Dock.Right || side == Dock.Left)) || (rootSplitContainer.Orientation == Orientation.Horizontal && (side == Dock.Top || side == Dock.Bottom))) {
                         var newSplitContainer = SplitContainer.Create(dockHost, side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical });
                         try {
-                            // SetIsChangingChild brackets replacing the host's child for the same reason as uLb
+                            // SetIsChangingChild brackets replacing the host's child for the same reason as SetIsChangingChild
                             // above, and is reset in finally.
                             dockHost.SetIsChangingChild(true);
                             dockHost.Child = newSplitContainer;
@@ -418,7 +418,7 @@ namespace QuaneniaSoftware.Internal {
                             Dock.Bottom => rootSplitContainer.Children.Count,
                             _ => 0
                         };
-                        rootSplitContainer.EYb(insertIndex, control);
+                        rootSplitContainer.InsertChild(insertIndex, control);
                     }
                 }
             }
@@ -575,12 +575,12 @@ namespace QuaneniaSoftware.Internal {
             ToolWindowContainer result = null;
             if (dockHost != null) {
                 var splitContainer = dockHost.Child as SplitContainer;
-                if (splitContainer?.HYZ() == true) {
+                if (splitContainer?.HasDockingWindows() == true) {
                     var orientation = side switch { Dock.Left => Orientation.Horizontal, Dock.Right => Orientation.Horizontal, _ => Orientation.Vertical };
                     if (splitContainer.Orientation != orientation) {
                         // The root does not run along the side, so a direct child split that does
                         // is used instead. When none is found, there is no attach container.
-                        splitContainer = splitContainer.Children.OfType<SplitContainer>().FirstOrDefault(c => c.Orientation == orientation && c.HYZ());
+                        splitContainer = splitContainer.Children.OfType<SplitContainer>().FirstOrDefault(c => c.Orientation == orientation && c.HasDockingWindows());
                     }
                 }
                 if (splitContainer != null) {
@@ -744,13 +744,13 @@ namespace QuaneniaSoftware.Internal {
                                     childContainer.DockedSize = new Avalonia.Size(childContainer.DockedSize.Width, splitContainer.Bounds.Height);
                             }
                             try {
-                                // uYE brackets the removal so the split does not treat detaching
+                                // SetIsChangingChildren brackets the removal so the split does not treat detaching
                                 // its last child as a real change.
-                                splitContainer.uYE(true);
+                                splitContainer.SetIsChangingChildren(true);
                                 splitContainer.Children.RemoveAt(0);
                             }
                             finally {
-                                splitContainer.uYE(false);
+                                splitContainer.SetIsChangingChildren(false);
                             }
                             dockHost.Child = child;
                             break;
@@ -792,18 +792,18 @@ namespace QuaneniaSoftware.Internal {
                                         childContainer.DockedSize = new Avalonia.Size(childContainer.DockedSize.Width, nested.Bounds.Height);
                                 }
                                 try {
-                                    splitContainer.uYE(true);
+                                    splitContainer.SetIsChangingChildren(true);
                                     splitContainer.Children.RemoveAt(i);
                                 }
                                 finally {
-                                    splitContainer.uYE(false);
+                                    splitContainer.SetIsChangingChildren(false);
                                 }
                                 try {
-                                    nested.uYE(true);
+                                    nested.SetIsChangingChildren(true);
                                     nested.Children.RemoveAt(0);
                                 }
                                 finally {
-                                    nested.uYE(false);
+                                    nested.SetIsChangingChildren(false);
                                 }
                                 splitContainer.Children.Insert(i, onlyChild);
                                 break;
@@ -814,19 +814,19 @@ namespace QuaneniaSoftware.Internal {
                                 if (splitContainer.Orientation == nested.Orientation) {
                                     var nestedChildren = nested.Children.ToArray();
                                     try {
-                                        splitContainer.uYE(true);
+                                        splitContainer.SetIsChangingChildren(true);
                                         splitContainer.Children.RemoveAt(i);
                                     }
                                     finally {
-                                        splitContainer.uYE(false);
+                                        splitContainer.SetIsChangingChildren(false);
                                     }
                                     foreach (var nestedChild in nestedChildren) {
                                         try {
-                                            nested.uYE(true);
+                                            nested.SetIsChangingChildren(true);
                                             nested.Children.Remove(nestedChild);
                                         }
                                         finally {
-                                            nested.uYE(false);
+                                            nested.SetIsChangingChildren(false);
                                         }
                                         // i++ keeps the spliced children in their original order.
                                         // Those indices have already been visited by the backward
@@ -876,9 +876,9 @@ namespace QuaneniaSoftware.Internal {
                                 else
                                     childContainer.DockedSize = new Avalonia.Size(childContainer.DockedSize.Width, splitContainer.Bounds.Height);
                             }
-                            splitContainer.uYE(true);
+                            splitContainer.SetIsChangingChildren(true);
                             splitContainer.Children.RemoveAt(0);
-                            splitContainer.uYE(false);
+                            splitContainer.SetIsChangingChildren(false);
                             mdiHost.Child = child;
                             break;
                     }

@@ -121,16 +121,16 @@ public class SplitContainer : TemplatedControl, IResizableNode, IDockHostControl
 	DockSite IDockTarget.DockSite => DockSite!;
 	DockingWindowState IDockTarget.GetState(Dock? side) => DockingWindowState.Docked;
 
-	#region Engine names (spec 012 section 3.2)
-	/// <summary>Creates a split container for a host (engine name on the dock site).</summary>
+	#region Members the layout engine calls
+	/// <summary>Creates a split container for a host.</summary>
 	internal static SplitContainer Create(DockHost dockHost, Orientation orientation) => new SplitContainer { DockHost = dockHost, Orientation = orientation };
-	/// <summary>Inserts a child (engine name).</summary>
-	internal void EYb(int index, Control child) => Children.Insert(Math.Max(0, Math.Min(index, Children.Count)), child);
-	/// <summary>Replaces the child at an index (engine name).</summary>
-	internal void sY3(int index, Control child) => Children[index] = child;
-	/// <summary>Gets whether the split container holds docking windows (engine name).</summary>
-	internal bool HYZ() => ((IResizableNode)this).ContainsDockingWindows;
-	/// <summary>Marks a child change as an engine step (engine name): the split container treats every change alike, so the mark is not kept.</summary>
-	internal void uYE(bool value) { }
+	/// <summary>Inserts a child.</summary>
+	internal void InsertChild(int index, Control child) => Children.Insert(Math.Max(0, Math.Min(index, Children.Count)), child);
+	/// <summary>Replaces the child at an index.</summary>
+	internal void ReplaceChild(int index, Control child) => Children[index] = child;
+	/// <summary>Gets whether the split container holds docking windows.</summary>
+	internal bool HasDockingWindows() => ((IResizableNode)this).ContainsDockingWindows;
+	/// <summary>Marks a child change as an engine step: the split container treats every change alike, so the mark is not kept.</summary>
+	internal void SetIsChangingChildren(bool value) { }
 	#endregion
 }

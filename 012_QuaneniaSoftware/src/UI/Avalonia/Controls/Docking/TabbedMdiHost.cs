@@ -87,6 +87,6 @@ public class TabbedMdiHost : MdiHostBase
 		}
 	}
 
-	/// <summary>Marks a child change as an engine step (engine name): the host treats every change alike, so the mark is not kept.</summary>
-	internal void uLb(bool value) { }
+	/// <summary>Marks a child change as an engine step: the host treats every change alike, so the mark is not kept.</summary>
+	internal void SetIsChangingChild(bool value) { }
 }
