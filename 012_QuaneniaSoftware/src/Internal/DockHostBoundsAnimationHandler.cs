@@ -142,7 +142,7 @@ namespace QuaneniaSoftware.Internal
 			Double zpaddedSize = (this.GetInitialSize() + delta).ClampToNonnegative();
 
 			// Update size
-			this.toolWindowContainer.dE8(AjV().CreateSize(zpaddedSize, AjV().GetSizeAscent(this.toolWindowContainer.IEG())));
+			this.toolWindowContainer.SetAutoHidePopupSize(AjV().CreateSize(zpaddedSize, AjV().GetSizeAscent(this.toolWindowContainer.GetAutoHidePopupSize())));
 
 			// Update the size of the parent
 			Layoutable zcontainer;

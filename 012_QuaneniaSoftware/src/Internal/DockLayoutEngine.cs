@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.Internal {
                 if (tabbedContainer != null) {
                     // The window takes on the size of the container it joins, so it keeps that
                     // size if it is later split out.
-                    window.ContainerDockedSize = tabbedContainer.STz();
+                    window.ContainerDockedSize = tabbedContainer.ContainerDockedSize;
                     // With new tabs appended, an index of 0 means "append". For example, 3
                     // existing tabs and index 0 give index 3.
                     if (index == 0 && !dockSite.AreNewTabsInsertedBeforeExistingTabs)
@@ -85,7 +85,7 @@ namespace QuaneniaSoftware.Internal {
                 if (targetToolWindow?.IsCurrentlyOpen == true) {
                     var toolContainer = targetToolWindow.HostContainer;
                     if (toolContainer != null) {
-                        window.ContainerDockedSize = toolContainer.STz();
+                        window.ContainerDockedSize = toolContainer.ContainerDockedSize;
                         if (index == 0 && !dockSite.AreNewTabsInsertedBeforeExistingTabs)
                             index = toolContainer.Windows.Count;
                         index = Math.Max(0, Math.Min(toolContainer.Windows.Count, index));
@@ -301,7 +301,7 @@ namespace QuaneniaSoftware.Internal {
                                 if (sourceContainer != null)
                                     dockedSize = sourceContainer.DockedSize;
                                 else
-                                    dockedSize = tabbedContainer.STz();
+                                    dockedSize = tabbedContainer.ContainerDockedSize;
                                 // Materialized with ToArray because RemoveWindow changes the
                                 // container being walked.
                                 foreach (var window in ArrangementHelper.GetNodes<DockingWindow>(container, null).Select(entry => entry.GetNode()).ToArray()) {
@@ -1461,7 +1461,7 @@ namespace QuaneniaSoftware.Internal {
                                         var breadcrumb = node as DockingWindowBreadcrumb;
                                         if (breadcrumb != null) {
                                             toolContainer.xTD(breadcrumb);
-                                            newContainer.tTl(new DockingWindowBreadcrumb(breadcrumb));
+                                            newContainer.AddBreadcrumb(new DockingWindowBreadcrumb(breadcrumb));
                                         }
                                     }
                                 }
@@ -1716,7 +1716,7 @@ namespace QuaneniaSoftware.Internal {
                             var breadcrumb = node as DockingWindowBreadcrumb;
                             if (breadcrumb != null) {
                                 toolWindowContainer.xTD(breadcrumb);
-                                container.tTl(new DockingWindowBreadcrumb(breadcrumb));
+                                container.AddBreadcrumb(new DockingWindowBreadcrumb(breadcrumb));
                             }
                         }
                     }

@@ -226,11 +226,7 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 		return false;
 	}
 
-	/// <summary>Gets the docked size of the container (engine name).</summary>
-	internal Size STz() => ContainerDockedSize;
 
-	/// <summary>Adds a breadcrumb (engine name).</summary>
-	internal void tTl(DockingWindowBreadcrumb breadcrumb) => AddBreadcrumb(breadcrumb);
 
 	/// <summary>Gets whether the container holds windows or breadcrumbs, so it stays in the layout (engine name).</summary>
 	internal bool FTh() => windows.Count > 0 || breadcrumbs.Count > 0;
@@ -263,11 +259,7 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 		UpdatePseudoClasses();
 	}
 
-	/// <summary>Gets the auto-hide popup size (engine name).</summary>
-	internal Size IEG() => GetAutoHidePopupSize();
 
-	/// <summary>Sets the auto-hide popup size (engine name).</summary>
-	internal void dE8(Size size) => SetAutoHidePopupSize(size);
 
 	/// <summary>Gets the minimum size (engine name).</summary>
 	internal Size B71() => ((IResizableNode)this).MinSize;
