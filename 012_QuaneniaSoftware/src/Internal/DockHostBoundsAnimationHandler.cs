@@ -75,8 +75,8 @@ namespace QuaneniaSoftware.Internal
 			DockingWindow zpe = toolWindowContainer.SelectedWindow;
 
 			// Use the window's size constraints, or else the tool window container's
-			Size zminSize = (zpe?.ContainerMinSizeResolved ?? toolWindowContainer.B71());
-			Size zmaxSize = (zpe?.ContainerMaxSizeResolved ?? toolWindowContainer.r7H());
+			Size zminSize = (zpe?.ContainerMinSizeResolved ?? toolWindowContainer.GetMinSize());
+			Size zmaxSize = (zpe?.ContainerMaxSizeResolved ?? toolWindowContainer.GetMaxSize());
 
 			// Determine min and max allowed sizes
 			Double zminAllowed = Math.Min(AjV().GetSizeExtent(zmaximumSize) - 15 - AjV().GetSizeExtent(zboundsAdjusted), AjV().GetSizeExtent(zminSize)).ClampToNonnegative();

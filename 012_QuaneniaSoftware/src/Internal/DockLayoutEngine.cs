@@ -705,22 +705,22 @@ namespace QuaneniaSoftware.Internal {
                 // visited.
                 for (int i = dockHost.AutoHideLeftContainers.Count - 1; i >= 0; i--) {
                     var container = dockHost.AutoHideLeftContainers[i];
-                    if (!container.FTh())
+                    if (!container.HasWindowsOrBreadcrumbs())
                         dockHost.AutoHideLeftContainers.RemoveAt(i);
                 }
                 for (int i = dockHost.AutoHideTopContainers.Count - 1; i >= 0; i--) {
                     var container = dockHost.AutoHideTopContainers[i];
-                    if (!container.FTh())
+                    if (!container.HasWindowsOrBreadcrumbs())
                         dockHost.AutoHideTopContainers.RemoveAt(i);
                 }
                 for (int i = dockHost.AutoHideRightContainers.Count - 1; i >= 0; i--) {
                     var container = dockHost.AutoHideRightContainers[i];
-                    if (!container.FTh())
+                    if (!container.HasWindowsOrBreadcrumbs())
                         dockHost.AutoHideRightContainers.RemoveAt(i);
                 }
                 for (int i = dockHost.AutoHideBottomContainers.Count - 1; i >= 0; i--) {
                     var container = dockHost.AutoHideBottomContainers[i];
-                    if (!container.FTh())
+                    if (!container.HasWindowsOrBreadcrumbs())
                         dockHost.AutoHideBottomContainers.RemoveAt(i);
                 }
                 var splitContainer = dockHost.Child as SplitContainer;
@@ -759,7 +759,7 @@ namespace QuaneniaSoftware.Internal {
                 else {
                     var toolContainer = dockHost.Child as ToolWindowContainer;
                     if (toolContainer != null) {
-                        if (!toolContainer.FTh())
+                        if (!toolContainer.HasWindowsOrBreadcrumbs())
                             dockHost.Child = null;
                     }
                     else {
@@ -840,13 +840,13 @@ namespace QuaneniaSoftware.Internal {
                     else {
                         var toolContainer = child as ToolWindowContainer;
                         if (toolContainer != null) {
-                            if (!toolContainer.FTh())
+                            if (!toolContainer.HasWindowsOrBreadcrumbs())
                                 splitContainer.Children.RemoveAt(i);
                         }
                         else {
                             var tabbedContainer = child as TabbedMdiContainer;
                             if (tabbedContainer != null) {
-                                if (!tabbedContainer.FTh())
+                                if (!tabbedContainer.HasWindowsOrBreadcrumbs())
                                     splitContainer.Children.RemoveAt(i);
                             }
                             else {
@@ -886,7 +886,7 @@ namespace QuaneniaSoftware.Internal {
                 else {
                     var tabbedContainer = mdiHost.Child as TabbedMdiContainer;
                     if (tabbedContainer != null) {
-                        if (!tabbedContainer.FTh())
+                        if (!tabbedContainer.HasWindowsOrBreadcrumbs())
                             mdiHost.Child = null;
                     }
                 }
@@ -1001,7 +1001,7 @@ namespace QuaneniaSoftware.Internal {
                                 dockSite.CloseAutoHidePopups(true);
                             var container = toolWindow.HostContainer;
                             if (container != null) {
-                                container.JTQ(toolWindow);
+                                container.RemoveWindow(toolWindow);
                                 container.UpdateLayout();
                             }
                         }
@@ -1152,15 +1152,15 @@ namespace QuaneniaSoftware.Internal {
                             var toolWindow = window as ToolWindow;
                             // Only the first matching breadcrumb restores the window. For
                             // auto-hide with a side, its container must be on that side.
-                            if (!restored && toolWindow != null && (!side.HasValue || state != DockingWindowState.AutoHide || toolContainer.XRT() == side)) {
-                                restored = toolContainer.DTZ(entry.GetNode(), toolWindow);
+                            if (!restored && toolWindow != null && (!side.HasValue || state != DockingWindowState.AutoHide || toolContainer.GetAutoHideSide() == side)) {
+                                restored = toolContainer.RestoreFromBreadcrumb(entry.GetNode(), toolWindow);
                                 RequestLayout(toolDockHost);
                                 continue;
                             }
                             // Breadcrumbs after the first are discarded, except docked ones in a
                             // host for which IsFloating is false. Those are kept for later restores.
                             if (state != DockingWindowState.Docked || toolDockHost == null || toolDockHost.IsFloating)
-                                toolContainer.xTD(entry.GetNode());
+                                toolContainer.RemoveBreadcrumb(entry.GetNode());
                         }
                     }
                     else if (state == DockingWindowState.Document) {
@@ -1169,11 +1169,11 @@ namespace QuaneniaSoftware.Internal {
                             var tabbedDockHost = tabbedContainer.DockHost;
                             if (!restored && tabbedDockHost != null) {
                                 InvalidateDockHost(tabbedDockHost);
-                                restored = tabbedContainer.DTZ(entry.GetNode(), window);
+                                restored = tabbedContainer.RestoreFromBreadcrumb(entry.GetNode(), window);
                                 RequestLayout(tabbedDockHost);
                             }
                             else
-                                tabbedContainer.xTD(entry.GetNode());
+                                tabbedContainer.RemoveBreadcrumb(entry.GetNode());
                         }
                     }
                 }
@@ -1252,7 +1252,7 @@ namespace QuaneniaSoftware.Internal {
                     foreach (var toolWindow in toolWindows) {
                         var container = toolWindow.HostContainer;
                         // Windows already auto-hidden on that side are left in place.
-                        if (container != null && container.XRT() == autoHideSide)
+                        if (container != null && container.GetAutoHideSide() == autoHideSide)
                             continue;
                         if (toolWindow.IsActive)
                             MoveFocusAway(toolWindow, toolWindows);
@@ -1282,7 +1282,7 @@ namespace QuaneniaSoftware.Internal {
                 var container = toolWindow.HostContainer;
                 // Already auto-hidden on the requested side, so this is a no-op and no Commit
                 // runs.
-                if (container != null && container.XRT() == autoHideSide) return;
+                if (container != null && container.GetAutoHideSide() == autoHideSide) return;
                 TrackWindow(toolWindow);
                 var wasOpen = toolWindow.IsCurrentlyOpen;
                 if (!wasOpen)
@@ -1460,7 +1460,7 @@ namespace QuaneniaSoftware.Internal {
                                     else {
                                         var breadcrumb = node as DockingWindowBreadcrumb;
                                         if (breadcrumb != null) {
-                                            toolContainer.xTD(breadcrumb);
+                                            toolContainer.RemoveBreadcrumb(breadcrumb);
                                             newContainer.AddBreadcrumb(new DockingWindowBreadcrumb(breadcrumb));
                                         }
                                     }
@@ -1630,7 +1630,7 @@ namespace QuaneniaSoftware.Internal {
             var entries = ArrangementHelper.GetNodes<DockingWindowContainerBase>(dockSite, null);
             if (entries != null) {
                 foreach (var entry in entries)
-                    entry.GetNode().wTA();
+                    entry.GetNode().UpdatePresentation();
             }
         }
         public void EMj(DocumentWindow documentWindow, Avalonia.Point? location, Avalonia.Size? size) {
@@ -1715,7 +1715,7 @@ namespace QuaneniaSoftware.Internal {
                         else {
                             var breadcrumb = node as DockingWindowBreadcrumb;
                             if (breadcrumb != null) {
-                                toolWindowContainer.xTD(breadcrumb);
+                                toolWindowContainer.RemoveBreadcrumb(breadcrumb);
                                 container.AddBreadcrumb(new DockingWindowBreadcrumb(breadcrumb));
                             }
                         }

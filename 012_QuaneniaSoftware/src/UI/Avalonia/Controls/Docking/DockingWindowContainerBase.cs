@@ -228,11 +228,11 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 
 
 
-	/// <summary>Gets whether the container holds windows or breadcrumbs, so it stays in the layout (engine name).</summary>
-	internal bool FTh() => windows.Count > 0 || breadcrumbs.Count > 0;
+	/// <summary>Gets whether the container holds windows or breadcrumbs, so it stays in the layout.</summary>
+	internal bool HasWindowsOrBreadcrumbs() => windows.Count > 0 || breadcrumbs.Count > 0;
 
-	/// <summary>Puts a window where its breadcrumb was, with the breadcrumb's docked size; returns whether it was placed (engine name).</summary>
-	internal bool DTZ(DockingWindowBreadcrumb breadcrumb, DockingWindow window)
+	/// <summary>Puts a window where its breadcrumb was, with the breadcrumb's docked size; returns whether it was placed.</summary>
+	internal bool RestoreFromBreadcrumb(DockingWindowBreadcrumb breadcrumb, DockingWindow window)
 	{
 		if (!breadcrumbs.Remove(breadcrumb))
 			return false;
@@ -241,17 +241,17 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 		return true;
 	}
 
-	/// <summary>Removes a breadcrumb (engine name).</summary>
-	internal void xTD(DockingWindowBreadcrumb breadcrumb) => breadcrumbs.Remove(breadcrumb);
+	/// <summary>Removes a breadcrumb.</summary>
+	internal void RemoveBreadcrumb(DockingWindowBreadcrumb breadcrumb) => breadcrumbs.Remove(breadcrumb);
 
-	/// <summary>Removes a window (engine name).</summary>
-	internal void JTQ(DockingWindow window) => windows.Remove(window);
+	/// <summary>Removes a window.</summary>
+	internal void RemoveWindow(DockingWindow window) => windows.Remove(window);
 
-	/// <summary>Gets the auto-hide side of the container, or <c>null</c> when it is not auto-hidden (engine name).</summary>
-	internal Dock? XRT() => state == DockingWindowState.AutoHide ? dockHost?.GetSide(this) : null;
+	/// <summary>Gets the auto-hide side of the container, or <c>null</c> when it is not auto-hidden.</summary>
+	internal Dock? GetAutoHideSide() => state == DockingWindowState.AutoHide ? dockHost?.GetSide(this) : null;
 
-	/// <summary>Refreshes the tab strip, commands, buttons and pseudo classes after an engine step (engine name).</summary>
-	internal void wTA()
+	/// <summary>Refreshes the tab strip, commands, buttons and pseudo classes after an engine step.</summary>
+	internal void UpdatePresentation()
 	{
 		UpdateIsTabStripVisible();
 		UpdateCommands();
@@ -261,11 +261,11 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 
 
 
-	/// <summary>Gets the minimum size (engine name).</summary>
-	internal Size B71() => ((IResizableNode)this).MinSize;
+	/// <summary>Gets the minimum size.</summary>
+	internal Size GetMinSize() => ((IResizableNode)this).MinSize;
 
-	/// <summary>Gets the maximum size (engine name).</summary>
-	internal Size r7H() => ((IResizableNode)this).MaxSize;
+	/// <summary>Gets the maximum size.</summary>
+	internal Size GetMaxSize() => ((IResizableNode)this).MaxSize;
 
 	/// <inheritdoc/>
 	protected override Size MeasureOverride(Size availableSize)
