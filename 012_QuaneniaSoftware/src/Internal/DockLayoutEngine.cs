@@ -555,7 +555,7 @@ namespace QuaneniaSoftware.Internal {
                     // Size to content applies only when the caller gave no size and the selected
                     // window allows it when floating.
                     var sizeToContent = (!size.HasValue) && selectedWindow.SizeToContentModes.HasFlag(SizeToContentModes.Floating);
-                    floatingWindow.RW8(true, true, sizeToContent);
+                    floatingWindow.Show(true, true, sizeToContent);
                     return true;
                 }
             }
@@ -1846,7 +1846,7 @@ namespace QuaneniaSoftware.Internal {
                         moveContent.Invoke(this, floatingDockHost, false);
                         dockHost.DeferredMove = null;
                     }
-                    floatingWindow.RW8(false, true, false);
+                    floatingWindow.Show(false, true, false);
                     FocusExtensions.Focus(floatingDockHost);
                     Commit();
                     return true;

@@ -24,9 +24,6 @@ internal abstract class FloatingWindow : IFloatingWindow
 	/// <param name="isInitialDisplay">Whether the window sizes to its content.</param>
 	public abstract void Show(bool fSnapBack, bool fAllowFocus, bool isInitialDisplay);
 
-	/// <summary>Shows the window (engine name).</summary>
-	public void RW8(bool fSnapBack, bool fAllowFocus, bool isInitialDisplay) => Show(fSnapBack, fAllowFocus, isInitialDisplay);
-
 	/// <summary>Closes the window.</summary>
 	public abstract void CloseAll();
 
