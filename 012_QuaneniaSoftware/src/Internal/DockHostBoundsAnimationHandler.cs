@@ -65,11 +65,11 @@ namespace QuaneniaSoftware.Internal
 				return;
 
 			// Calculate initial size
-			this.initialSize = AjV().GetSizeExtent(GetBoundsSize(this.toolWindowContainer));
+			this.initialSize = GetSplitter().GetSizeExtent(GetBoundsSize(this.toolWindowContainer));
 
 			// Cache max docking size
-			Size zmaximumSize = GetBoundsSize(xAF());
-			Rect zboundsAdjusted = AjV().GetBounds();
+			Size zmaximumSize = GetBoundsSize(GetDragArea());
+			Rect zboundsAdjusted = GetSplitter().GetBounds();
 
 			// Select tool window properly
 			DockingWindow zpe = toolWindowContainer.SelectedWindow;
@@ -79,8 +79,8 @@ namespace QuaneniaSoftware.Internal
 			Size zmaxSize = (zpe?.ContainerMaxSizeResolved ?? toolWindowContainer.GetMaxSize());
 
 			// Determine min and max allowed sizes
-			Double zminAllowed = Math.Min(AjV().GetSizeExtent(zmaximumSize) - 15 - AjV().GetSizeExtent(zboundsAdjusted), AjV().GetSizeExtent(zminSize)).ClampToNonnegative();
-			Double zmaxAllowed = Math.Min(AjV().GetSizeExtent(zmaximumSize) - 15 - AjV().GetSizeExtent(zboundsAdjusted), AjV().GetSizeExtent(zmaxSize)).ClampToNonnegative();
+			Double zminAllowed = Math.Min(GetSplitter().GetSizeExtent(zmaximumSize) - 15 - GetSplitter().GetSizeExtent(zboundsAdjusted), GetSplitter().GetSizeExtent(zminSize)).ClampToNonnegative();
+			Double zmaxAllowed = Math.Min(GetSplitter().GetSizeExtent(zmaximumSize) - 15 - GetSplitter().GetSizeExtent(zboundsAdjusted), GetSplitter().GetSizeExtent(zmaxSize)).ClampToNonnegative();
 
 			// Determine direction based on orientation
 			switch (this.dock)
@@ -96,7 +96,7 @@ namespace QuaneniaSoftware.Internal
 				case Dock.Right:
 				case Dock.Bottom:
 				default:
-					// On the right and bottom the delta is reversed in DA6, so here a decrease is
+					// On the right and bottom the delta is reversed in ApplyDelta, so here a decrease is
 					// bounded by the maximum size and an increase by the minimum.
 					this.maxDecrease = (zmaxAllowed - this.initialSize.Value).ClampToNonnegative();
 					this.maxIncrease = (this.initialSize.Value - zminAllowed).ClampToNonnegative();
@@ -122,7 +122,7 @@ namespace QuaneniaSoftware.Internal
 		/// Changes the bounds to min or max by the specified delta value.
 		/// </summary>
 		/// <param name="delta">The change.</param>
-		protected override void DA6(Double delta)
+		protected override void ApplyDelta(Double delta)
 		{
 			// Change sign if shrinking
 			switch (this.dock)
@@ -136,20 +136,20 @@ namespace QuaneniaSoftware.Internal
 			}
 
 			// Get the extent of the bounds
-			Double zExtentOfChildren = AjV().GetSizeExtent(AjV().GetBounds());
+			Double zExtentOfChildren = GetSplitter().GetSizeExtent(GetSplitter().GetBounds());
 
 			// Pad adjustable component
 			Double zpaddedSize = (this.GetInitialSize() + delta).ClampToNonnegative();
 
 			// Update size
-			this.toolWindowContainer.SetAutoHidePopupSize(AjV().CreateSize(zpaddedSize, AjV().GetSizeAscent(this.toolWindowContainer.GetAutoHidePopupSize())));
+			this.toolWindowContainer.SetAutoHidePopupSize(GetSplitter().CreateSize(zpaddedSize, GetSplitter().GetSizeAscent(this.toolWindowContainer.GetAutoHidePopupSize())));
 
 			// Update the size of the parent
 			Layoutable zcontainer;
 			if ((zcontainer = this.toolWindowContainer.Parent as Layoutable) != null)
 			{
 				// Update layout
-				if (AjV().Orientation == Orientation.Horizontal)
+				if (GetSplitter().Orientation == Orientation.Horizontal)
 					zcontainer.Width = zExtentOfChildren + zpaddedSize;
 				else
 					zcontainer.Height = zExtentOfChildren + zpaddedSize;
@@ -161,7 +161,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets the maximum amount by which to decrease the bounds value.
 		/// </summary>
-		protected override Double zAV()
+		protected override Double GetMaxBackwardDelta()
 		{
 			// Ensure constraint values are cached
 			this.CacheConstraints();
@@ -171,7 +171,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets the maximum amount by which to increase the bounds value.
 		/// </summary>
-		protected override Double EAU()
+		protected override Double GetMaxForwardDelta()
 		{
 			// Ensure constraint values are cached
 			this.CacheConstraints();
@@ -181,7 +181,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets the defining panel.
 		/// </summary>
-		public override Control xAF()
+		public override Control GetDragArea()
 		{
 			return this.dockHost.GetDocumentArea() ?? this.dockHost;
 		}

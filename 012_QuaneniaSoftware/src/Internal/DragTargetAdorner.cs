@@ -19,23 +19,23 @@ internal abstract class DragTargetAdorner
 	/// <summary>Gets whether popups are hosted in the window rather than in popup windows of their own.</summary>
 	protected bool UseHostedPopups => (splitter as Visual) is { } visual && TopLevel.GetTopLevel(visual) is not PopupRoot;
 
-	/// <summary>Gets the splitter (engine name).</summary>
-	protected IDockHostOrientedElement AjV() => splitter;
+	/// <summary>Gets the splitter.</summary>
+	protected IDockHostOrientedElement GetSplitter() => splitter;
 
-	/// <summary>Gets the element the drag is measured in (engine name).</summary>
-	public virtual Control xAF() => (splitter as Visual)?.GetVisualParent() as Control ?? (Control)splitter;
+	/// <summary>Gets the element the drag is measured in.</summary>
+	public virtual Control GetDragArea() => (splitter as Visual)?.GetVisualParent() as Control ?? (Control)splitter;
 
 	/// <summary>Gets the element pointer positions are taken relative to.</summary>
-	public Visual? GetParent() => xAF();
+	public Visual? GetParent() => GetDragArea();
 
-	/// <summary>Applies a move of the splitter (engine name).</summary>
-	protected abstract void DA6(double delta);
+	/// <summary>Applies a move of the splitter.</summary>
+	protected abstract void ApplyDelta(double delta);
 
-	/// <summary>Gets how far the splitter may move back (engine name).</summary>
-	protected abstract double zAV();
+	/// <summary>Gets how far the splitter may move back.</summary>
+	protected abstract double GetMaxBackwardDelta();
 
-	/// <summary>Gets how far the splitter may move forward (engine name).</summary>
-	protected abstract double EAU();
+	/// <summary>Gets how far the splitter may move forward.</summary>
+	protected abstract double GetMaxForwardDelta();
 
 	/// <summary>Starts the drag at a point.</summary>
 	public void Start(Point point)
@@ -54,13 +54,13 @@ internal abstract class DragTargetAdorner
 		splitter.TranslationOffset = 0;
 		var delta = GetDelta(point);
 		if (delta != 0)
-			DA6(delta);
+			ApplyDelta(delta);
 	}
 
 	/// <summary>Gets the move from the start along the splitter's axis, limited to the allowed range.</summary>
 	private double GetDelta(Point point)
 	{
 		var delta = splitter.Orientation == Orientation.Horizontal ? point.X - startPoint.X : point.Y - startPoint.Y;
-		return Math.Max(-zAV(), Math.Min(EAU(), delta));
+		return Math.Max(-GetMaxBackwardDelta(), Math.Min(GetMaxForwardDelta(), delta));
 	}
 }

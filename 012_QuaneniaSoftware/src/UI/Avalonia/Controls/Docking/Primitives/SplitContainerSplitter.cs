@@ -38,7 +38,7 @@ public class SplitContainerSplitter : SplitterBase, IDockHostOrientedElement
 
 		private static double Extent(Orientation orientation, Size size) => orientation == Orientation.Horizontal ? size.Width : size.Height;
 
-		protected override void DA6(double delta)
+		protected override void ApplyDelta(double delta)
 		{
 			if (splitter.ElementBefore is not IResizableNode before || splitter.ElementAfter is not IResizableNode after)
 				return;
@@ -52,8 +52,8 @@ public class SplitContainerSplitter : SplitterBase, IDockHostOrientedElement
 			(splitter.GetVisualParent() as Layoutable)?.InvalidateMeasure();
 		}
 
-		protected override double zAV() => splitter.ElementBefore is { } e ? (Extent(splitter.Orientation, e.Bounds.Size) - Extent(splitter.Orientation, ((IResizableNode)e).MinSize)).ClampToNonnegative() : 0;
+		protected override double GetMaxBackwardDelta() => splitter.ElementBefore is { } e ? (Extent(splitter.Orientation, e.Bounds.Size) - Extent(splitter.Orientation, ((IResizableNode)e).MinSize)).ClampToNonnegative() : 0;
 
-		protected override double EAU() => splitter.ElementAfter is { } e ? (Extent(splitter.Orientation, e.Bounds.Size) - Extent(splitter.Orientation, ((IResizableNode)e).MinSize)).ClampToNonnegative() : 0;
+		protected override double GetMaxForwardDelta() => splitter.ElementAfter is { } e ? (Extent(splitter.Orientation, e.Bounds.Size) - Extent(splitter.Orientation, ((IResizableNode)e).MinSize)).ClampToNonnegative() : 0;
 	}
 }
