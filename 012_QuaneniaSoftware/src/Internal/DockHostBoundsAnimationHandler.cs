@@ -42,12 +42,12 @@ namespace QuaneniaSoftware.Internal
 
 			// The tool window container sits on either side of the splitter; the before side is
 			// checked first.
-			ToolWindowContainer zpe = (splitter.ElementBefore as ToolWindowContainer);
-			if (zpe == null)
-				zpe = (splitter.ElementAfter as ToolWindowContainer);
-			if (zpe == null)
+			ToolWindowContainer container = (splitter.ElementBefore as ToolWindowContainer);
+			if (container == null)
+				container = (splitter.ElementAfter as ToolWindowContainer);
+			if (container == null)
 				throw new ArgumentException("Splitter is not properly configured with a ToolWindowContainer.", "splitter");
-			this.toolWindowContainer = zpe;
+			this.toolWindowContainer = container;
 		}
 
 		private Double GetInitialSize()
@@ -72,11 +72,11 @@ namespace QuaneniaSoftware.Internal
 			Rect zboundsAdjusted = GetSplitter().GetBounds();
 
 			// Select tool window properly
-			DockingWindow zpe = toolWindowContainer.SelectedWindow;
+			DockingWindow selectedWindow = toolWindowContainer.SelectedWindow;
 
 			// Use the window's size constraints, or else the tool window container's
-			Size zminSize = (zpe?.ContainerMinSizeResolved ?? toolWindowContainer.GetMinSize());
-			Size zmaxSize = (zpe?.ContainerMaxSizeResolved ?? toolWindowContainer.GetMaxSize());
+			Size zminSize = (selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.GetMinSize());
+			Size zmaxSize = (selectedWindow?.ContainerMaxSizeResolved ?? toolWindowContainer.GetMaxSize());
 
 			// Determine min and max allowed sizes
 			Double zminAllowed = Math.Min(GetSplitter().GetSizeExtent(zmaximumSize) - 15 - GetSplitter().GetSizeExtent(zboundsAdjusted), GetSplitter().GetSizeExtent(zminSize)).ClampToNonnegative();
