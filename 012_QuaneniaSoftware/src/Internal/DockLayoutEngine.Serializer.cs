@@ -13,8 +13,5 @@ namespace QuaneniaSoftware.Internal {
 
         /// <summary>Opens one window back in a host and state, from its breadcrumbs or the default location.</summary>
         internal void Restore(DockingWindow window, DockHost preferredDockHost, DockingWindowState? state) => Restore(new[] { window }, preferredDockHost, state);
-
-        /// <summary>Force-closes a window and removes it from the site.</summary>
-        internal void HideAndDestroy(DockingWindow window) => hM0(window);
     }
 }

@@ -1288,7 +1288,7 @@ namespace QuaneniaSoftware.Internal {
                 if (!wasOpen)
                     PrepareToOpen(new DockingWindow[] { toolWindow });
                 if (toolWindow.IsActive)
-                    fM6(toolWindow);
+                    MoveFocusAway(toolWindow, null);
                 Place(toolWindow, null, DockingWindowState.AutoHide, autoHideSide);
                 if (!wasOpen)
                     dockSite.RaiseWindowsOpenedEvent(new DockingWindow[] { toolWindow });
@@ -1390,15 +1390,11 @@ namespace QuaneniaSoftware.Internal {
             }
             return result;
         }
-        public void fM6(DockingWindow window) {
-            if (window != null)
-                MoveFocusAway(window, null);
-        }
         /// <summary>
         /// Force-closes the window as a tool window without destroying documents, then destroys
         /// this window regardless of its kind.
         /// </summary>
-        public void hM0(DockingWindow window) {
+        public void HideAndDestroy(DockingWindow window) {
             if (window != null) {
                 TrackWindow(window);
                 CloseCore(new[] { window }, DockHostLayoutKind.ToolWindowClosed, true, false);
@@ -1617,7 +1613,7 @@ namespace QuaneniaSoftware.Internal {
                 var wasSelected = toolWindow.IsSelected;
                 var wasActive = toolWindow.IsActive;
                 if (wasActive)
-                    fM6(toolWindow);
+                    MoveFocusAway(toolWindow, null);
                 Place(toolWindow, target, state, toolWindow.GetCurrentSide());
                 if (!wasOpen)
                     dockSite.RaiseWindowsOpenedEvent(new DockingWindow[] { toolWindow });
@@ -1760,7 +1756,7 @@ namespace QuaneniaSoftware.Internal {
                 if (sourceContainer == null)
                     offset = (Avalonia.Vector)pointerArgs.GetPosition(dockSite);
                 if (!isDeferred)
-                    fM6(dockingWindow);
+                    MoveFocusAway(dockingWindow, null);
                 var floatingDockHost = dockSite.CreateFloatingDockHost();
                 floatingDockHost.SetDragSourceDockHost(sourceDockHost);
                 floatingDockHost.SetFloatingState(dockingWindow.StateCore);
@@ -1895,7 +1891,7 @@ namespace QuaneniaSoftware.Internal {
                 var wasSelected = window.IsSelected;
                 var wasActive = window.IsActive;
                 if (wasActive)
-                    fM6(window);
+                    MoveFocusAway(window, null);
                 Place(window, target, DockingWindowState.Document);
                 if (!wasOpen)
                     dockSite.RaiseWindowsOpenedEvent(new[] { window });

@@ -490,7 +490,7 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 		if (e.OldItems is not null)
 			foreach (DockingWindow window in e.OldItems)
 				if (window.IsCurrentlyOpen)
-					layoutService.hM0(window);
+					layoutService.HideAndDestroy(window);
 	}
 
 	IEnumerable<IHierarchyNode> IHierarchyNode.ChildNodes => GetAllDockHosts();
