@@ -1212,7 +1212,7 @@ namespace QuaneniaSoftware.Internal {
             if (activeWindow != null && dockSite.PrimaryDocument != activeWindow && activeWindow.IsCurrentlyOpen && activeWindow.StateCore == DockingWindowState.Document)
                 dockSite.PrimaryDocument = activeWindow;
         }
-        public void Luy(DockingWindow window, Boolean activate) {
+        public void Activate(DockingWindow window, Boolean activate) {
             if (window != null) {
                 TrackWindow(window);
                 var wasOpen = window.IsCurrentlyOpen;
@@ -1273,7 +1273,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        public void yuX(ToolWindow toolWindow, Dock? side) {
+        public void AutoHide(ToolWindow toolWindow, Dock? side) {
             if (toolWindow != null) {
                 var args = new DockingWindowsAutoHidingEventArgs(new DockingWindow[] { toolWindow }) { Side = side ?? GetAutoHideSide(toolWindow) };
                 dockSite.RaiseWindowsAutoHidingEvent(args);
@@ -1295,7 +1295,7 @@ namespace QuaneniaSoftware.Internal {
                 Commit();
             }
         }
-        public void Guz() {
+        public void MergeDocuments() {
             foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
                 var mdiHost = (dockHost?.GetMdiHost() as TabbedMdiHost);
                 if (mdiHost != null) {
@@ -1327,7 +1327,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        public void WM4(DockHost dockHost, MdiHostBase oldMdiHost, MdiHostBase newMdiHost) {
+        public void ReplaceMdiHost(DockHost dockHost, MdiHostBase oldMdiHost, MdiHostBase newMdiHost) {
             // The new MDI host takes over the given host, or the old host's host.
             if (newMdiHost != null)
                 newMdiHost.DockHost = dockHost ?? oldMdiHost?.DockHost;
@@ -1354,7 +1354,7 @@ namespace QuaneniaSoftware.Internal {
                 Commit();
             }
         }
-        public void xMc(Boolean includeDocuments, Boolean allowDocumentDestroy) {
+        public void CloseAll(Boolean includeDocuments, Boolean allowDocumentDestroy) {
             var windows = new List<DockingWindow>(dockSite.ToolWindows);
             if (includeDocuments) windows.AddRange(dockSite.DocumentWindows);
             TrackWindows(windows);
@@ -1403,7 +1403,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        public Boolean iMo(DockHost dockHost, IDockTarget target, Dock? side) {
+        public Boolean MoveDockHostTo(DockHost dockHost, IDockTarget target, Dock? side) {
             if (dockHost != null && target != null) {
                 // The host's GetDeferredContent() content is preferred, else its child when that is a container.
                 IHierarchyNode content = dockHost.GetDeferredContent() ?? dockHost.Child as IResizableNode;
@@ -1557,7 +1557,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        public Boolean rMG(DockingWindow window, IDockTarget target, Dock side) {
+        public Boolean DockToSide(DockingWindow window, IDockTarget target, Dock side) {
             if (window != null) {
                 var targetDockHost = target?.DockHost;
                 if (targetDockHost != null) {
@@ -1589,7 +1589,7 @@ namespace QuaneniaSoftware.Internal {
             }
             return false;
         }
-        public void VMf(ToolWindow toolWindow, DockingWindowState state, IDockTarget target) {
+        public void SetState(ToolWindow toolWindow, DockingWindowState state, IDockTarget target) {
             if (toolWindow != null) {
                 var wasOpen = toolWindow.IsCurrentlyOpen;
                 // An open window already in the requested state with no target stays put, unless
@@ -1621,7 +1621,7 @@ namespace QuaneniaSoftware.Internal {
                 Commit();
             }
         }
-        public void TMl() {
+        public void CleanUpLayout() {
             CleanUpDockHosts();
             var entries = ArrangementHelper.GetNodes<DockingWindowContainerBase>(dockSite, null);
             if (entries != null) {
@@ -1629,7 +1629,7 @@ namespace QuaneniaSoftware.Internal {
                     entry.GetNode().UpdatePresentation();
             }
         }
-        public void EMj(DocumentWindow documentWindow, Avalonia.Point? location, Avalonia.Size? size) {
+        public void FloatDocument(DocumentWindow documentWindow, Avalonia.Point? location, Avalonia.Size? size) {
             var mdiHost = dockSite.DockWindowMdiHost;
             if (documentWindow != null && mdiHost is TabbedMdiHost) {
                 TrackWindow(documentWindow);
@@ -1644,7 +1644,7 @@ namespace QuaneniaSoftware.Internal {
             }
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        public void HMO(IEnumerable<DockingWindow> windows, Avalonia.Point? location, Avalonia.Size? size) {
+        public void Float(IEnumerable<DockingWindow> windows, Avalonia.Point? location, Avalonia.Size? size) {
             if (windows != null) {
                 var selectedWindow = windows.FirstOrDefault(w => w.IsSelected) ?? windows.FirstOrDefault();
                 if (selectedWindow != null) {
@@ -1655,7 +1655,7 @@ namespace QuaneniaSoftware.Internal {
                         foreach (var entry in ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(dockSite, b => b.UniqueId == rootId)) {
                             if (entry.GetParentNode() is IBreadcrumbOwner owner && owner.State == DockingWindowState.Docked) {
                                 if (owner.DockHost?.IsFloating ?? false) {
-                                    DM5(selectedWindow);
+                                    Open(selectedWindow);
                                     return;
                                 }
                             }
@@ -1824,7 +1824,7 @@ namespace QuaneniaSoftware.Internal {
                 floatingDockHost.StartFloatingWindowDrag(Avalonia.Vector.Zero, pointerArgs, screenPosition);
             }
         }
-        public Boolean dMk(DockHost dockHost) {
+        public Boolean FloatDockHost(DockHost dockHost) {
             if (dockHost != null) {
                 var windows = ArrangementHelper.GetNodes<DockingWindow>(dockHost, null).Select(entry => entry.GetNode());
                 // The host is floated only if it has windows and every one of them can float
@@ -1850,7 +1850,7 @@ namespace QuaneniaSoftware.Internal {
             }
             return false;
         }
-        public Boolean vM3(DockingWindow window, Int32 index) {
+        public Boolean MoveToIndex(DockingWindow window, Int32 index) {
             if (window?.ParentContainer is DockingWindowContainerBase container) {
                 var currentIndex = container.WindowsCore.IndexOf(window);
                 // -1 means the window is not in its parent container's list. Moving to the same
@@ -1875,7 +1875,7 @@ namespace QuaneniaSoftware.Internal {
             }
             return false;
         }
-        public Boolean PMN(DockingWindow window, IDockTarget target) {
+        public Boolean MakeDocument(DockingWindow window, IDockTarget target) {
             if (window != null) {
                 var targetDockHost = (target as DockHost) ?? target?.DockHost;
                 var wasOpen = window.IsCurrentlyOpen;
@@ -1901,7 +1901,7 @@ namespace QuaneniaSoftware.Internal {
             }
             return false;
         }
-        public void DM5(DockingWindow window) {
+        public void Open(DockingWindow window) {
             if (window != null) {
                 if (!window.IsCurrentlyOpen) {
                     TrackWindow(window);
@@ -1950,7 +1950,7 @@ namespace QuaneniaSoftware.Internal {
                 }
             }
         }
-        public void nMY(Orientation orientation, Int32 maxGroupCount) {
+        public void TileDocuments(Orientation orientation, Int32 maxGroupCount) {
             foreach (var dockHost in dockSite.GetAllDockHosts().ToArray()) {
                 var mdiHost = (dockHost?.GetMdiHost() as TabbedMdiHost);
                 if (mdiHost != null) {

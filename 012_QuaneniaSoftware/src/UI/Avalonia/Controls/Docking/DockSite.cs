@@ -350,7 +350,7 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 		var target = windowDragMoveState?.Target;
 		windowDragMoveState = null;
 		if (!isCancel && target is not null && window.DockHost is { } dockHost)
-			layoutService.iMo(dockHost, target, null);
+			layoutService.MoveDockHostTo(dockHost, target, null);
 		onEnded();
 	}
 
@@ -381,7 +381,7 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 		CurrentGuidePanel = null;
 		var dockHost = window.DockHost;
 		if (commit && (target ?? destination?.Target) is { } dockTarget)
-			layoutService.iMo(dockHost, dockTarget, target is null ? destination?.TargetDock : null);
+			layoutService.MoveDockHostTo(dockHost, dockTarget, target is null ? destination?.TargetDock : null);
 		else
 			dockHost.SetLastActiveDateTime(DateTime.Now);
 	}
@@ -450,9 +450,9 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 			item.Click += (_, _) => action();
 			menu.Items.Add(item);
 		}
-		Add(QuaneniaSoftware.Properties.Docking.SRName.UICommandMakeFloatingWindowText, () => layoutService.HMO(new[] { window }, null, null), window.CanFloatResolved && !window.IsFloating);
+		Add(QuaneniaSoftware.Properties.Docking.SRName.UICommandMakeFloatingWindowText, () => layoutService.Float(new[] { window }, null, null), window.CanFloatResolved && !window.IsFloating);
 		Add(QuaneniaSoftware.Properties.Docking.SRName.UICommandMakeDockedWindowText, () => layoutService.SetState(new[] { window }, DockingWindowState.Docked, null), window is ToolWindow && window.CanDockResolved && (window.IsFloating || window.StateCore != DockingWindowState.Docked));
-		Add(QuaneniaSoftware.Properties.Docking.SRName.UICommandMakeDocumentWindowText, () => layoutService.PMN(window, null), window.StateCore != DockingWindowState.Document && DockWindowMdiHost is not null);
+		Add(QuaneniaSoftware.Properties.Docking.SRName.UICommandMakeDocumentWindowText, () => layoutService.MakeDocument(window, null), window.StateCore != DockingWindowState.Document && DockWindowMdiHost is not null);
 		Add(QuaneniaSoftware.Properties.Docking.SRName.UICommandCloseWindowText, () => window.Close(), window.CanCloseResolved);
 		return menu;
 	}

@@ -172,7 +172,7 @@ public abstract class DockingWindow : ContentControl, IHierarchyNode, IDockTarge
 	public void Activate() => Activate(true);
 
 	/// <summary>Opens, shows and optionally focuses the window.</summary>
-	public void Activate(bool focus) => DockSite?.LayoutService.Luy(this, focus);
+	public void Activate(bool focus) => DockSite?.LayoutService.Activate(this, focus);
 
 	/// <summary>Closes the window.</summary>
 	public bool Close() => DockSite?.LayoutService.Close(this, this is DocumentWindow ? DockHostLayoutKind.DocumentWindowClosed : DockHostLayoutKind.ToolWindowClosed, false, true) ?? false;

@@ -170,7 +170,7 @@ public abstract class DockingWindowContainerBase : TemplatedControl, IResizableN
 		if (dockHost is { IsFloating: true })
 			dockSite.LayoutService.SetState(windows.ToArray(), DockingWindowState.Docked, null);
 		else
-			dockSite.LayoutService.HMO(windows.ToArray(), null, null);
+			dockSite.LayoutService.Float(windows.ToArray(), null, null);
 	}
 
 	/// <summary>Gets the size of the tab panel.</summary>

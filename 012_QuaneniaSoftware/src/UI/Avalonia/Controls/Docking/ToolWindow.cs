@@ -43,9 +43,9 @@ public class ToolWindow : DockingWindow
 	public bool CanSerialize { get; set; } = true;
 
 	/// <summary>Gets the command that auto-hides the window.</summary>
-	public ICommand AutoHideCommand => autoHideCommand ??= new(_ => DockSite?.LayoutService.yuX(this, null), _ => CanAutoHideResolved);
+	public ICommand AutoHideCommand => autoHideCommand ??= new(_ => DockSite?.LayoutService.AutoHide(this, null), _ => CanAutoHideResolved);
 	/// <summary>Gets the command that docks the window.</summary>
-	public ICommand DockCommand => dockCommand ??= new(_ => DockSite?.LayoutService.VMf(this, DockingWindowState.Docked, null), _ => CanDockResolved);
+	public ICommand DockCommand => dockCommand ??= new(_ => DockSite?.LayoutService.SetState(this, DockingWindowState.Docked, null), _ => CanDockResolved);
 
 	/// <summary>Gets the tool window container that holds the window.</summary>
 	internal ToolWindowContainer? HostContainer => ParentContainer as ToolWindowContainer;
