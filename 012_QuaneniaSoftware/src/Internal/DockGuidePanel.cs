@@ -739,7 +739,7 @@ internal partial class DockGuidePanel : Grid {
 		}
 		else {
 			// Determine the hover target
-			var hoverTarget = ArrangementHelper.GetLayoutSubregionAt(this.GetTargetDockHost(), screenPoint); // DockTargetHitTest.HitTest: the tree walk under its kept name
+			var hoverTarget = ArrangementHelper.GetLayoutSubregionAt(this.GetTargetDockHost(), screenPoint);
 			// If hoverTarget is the dragged control, then ignore it
 			if (hoverTarget is not null && this.exceptDockTarget is not null) {
 				if (hoverTarget == this.exceptDockTarget)

@@ -57,7 +57,7 @@ public class DockingWindowsEventArgs : CancelRoutedEventArgs
 			{
 				// Caches the query, not a snapshot. Select is deferred, so every enumeration
 				// re-runs the projection against the host's current contents.
-				this.windows = ArrangementHelper.GetNodes<DockingWindow>(this.dockHost, null).Select(r => r.GetNode()); // AZg/tZU: the tree walk under its readable names
+				this.windows = ArrangementHelper.GetNodes<DockingWindow>(this.dockHost, null).Select(r => r.GetNode());
 			}
 
 			// Never returns null, even when neither constructor argument produced a list.
