@@ -19,13 +19,13 @@ namespace QuaneniaSoftware.Internal
 		[return: NotNullIfNotNull("brush")]
 		public static IBrush GetLastColorBrush(IBrush brush)
 		{
-			ILinearGradientBrush zlinearGradientBrush = brush as ILinearGradientBrush;
-			if (zlinearGradientBrush != null)
+			ILinearGradientBrush linearGradientBrush = brush as ILinearGradientBrush;
+			if (linearGradientBrush != null)
 			{
-				var zgradientStops = zlinearGradientBrush.GradientStops;
-				if ((zgradientStops != null) &&
-					(zgradientStops.Count > 0))
-					return new SolidColorBrush(zgradientStops[zlinearGradientBrush.GradientStops.Count - 1].Color);
+				var gradientStops = linearGradientBrush.GradientStops;
+				if ((gradientStops != null) &&
+					(gradientStops.Count > 0))
+					return new SolidColorBrush(gradientStops[linearGradientBrush.GradientStops.Count - 1].Color);
 			}
 
 			return brush;
@@ -45,28 +45,28 @@ namespace QuaneniaSoftware.Internal
 				return null;
 
 			// Always clone in case it can't be tinted and acts as a sanity check
-			IBrush zreturn = brush.Clone(true);
+			IBrush result = brush.Clone(true);
 
 			// Determine if tinting should be performed
 			if (color != Colors.Transparent)
 			{
 				// Perform the tint procedure
-				SolidColorBrush zsolidColorBrush = zreturn as SolidColorBrush;
-				if (zsolidColorBrush != null)
-					zsolidColorBrush.Color = TintColor(zsolidColorBrush.Color, color, preserveAlpha);
+				SolidColorBrush solidColorBrush = result as SolidColorBrush;
+				if (solidColorBrush != null)
+					solidColorBrush.Color = TintColor(solidColorBrush.Color, color, preserveAlpha);
 				else
 				{
-					GradientBrush zgradientBrush = zreturn as GradientBrush;
-					if (zgradientBrush != null)
+					GradientBrush gradientBrush = result as GradientBrush;
+					if (gradientBrush != null)
 					{
-						foreach (GradientStop zgradientStop in zgradientBrush.GradientStops)
-							zgradientStop.Color = TintColor(zgradientStop.Color, color, preserveAlpha);
+						foreach (GradientStop gradientStop in gradientBrush.GradientStops)
+							gradientStop.Color = TintColor(gradientStop.Color, color, preserveAlpha);
 					}
 				}
 			}
 
 			// Return
-			return zreturn;
+			return result;
 		}
 
 		/// <summary>
@@ -79,27 +79,27 @@ namespace QuaneniaSoftware.Internal
 		public static Color TintColor(Color color, Color tintColor, Boolean preserveAlpha)
 		{
 			// Obtain tint
-			UIColor ztinted = color.ToUIColor().Tint((UIColor)tintColor);
+			UIColor tinted = color.ToUIColor().Tint((UIColor)tintColor);
 			if (preserveAlpha)
 			{
 				// Obtain tint percentage
-				double ztintPercentage = (tintColor.A / (double)255);
+				double tintPercentage = (tintColor.A / (double)255);
 
 				// Store original alpha
-				var zoldAlpha = color.A;
+				var oldAlpha = color.A;
 
 				// Blend value
-				var zblended = UIColor.FromMix((UIColor)color, ztinted, ztintPercentage, ColorInterpolationMode.Alpha);
+				var blended = UIColor.FromMix((UIColor)color, tinted, tintPercentage, ColorInterpolationMode.Alpha);
 
 				// Apply adjusted alphas
-				zblended.RgbAlpha = (Byte)(zoldAlpha - ((zoldAlpha - zblended.RgbAlpha) * ztintPercentage));
+				blended.RgbAlpha = (Byte)(oldAlpha - ((oldAlpha - blended.RgbAlpha) * tintPercentage));
 
 				// Return
-				ztinted = (UIColor)zblended.ToRgb();
+				tinted = (UIColor)blended.ToRgb();
 			}
 
 			// Return color
-			return (Color)ztinted;
+			return (Color)tinted;
 		}
 	}
 }
