@@ -68,19 +68,19 @@ namespace QuaneniaSoftware.Internal
 			this.initialSize = GetSplitter().GetSizeExtent(GetBoundsSize(this.toolWindowContainer));
 
 			// Cache max docking size
-			Size zmaximumSize = GetBoundsSize(GetDragArea());
-			Rect zboundsAdjusted = GetSplitter().GetBounds();
+			Size maximumSize = GetBoundsSize(GetDragArea());
+			Rect boundsAdjusted = GetSplitter().GetBounds();
 
 			// Select tool window properly
 			DockingWindow selectedWindow = toolWindowContainer.SelectedWindow;
 
 			// Use the window's size constraints, or else the tool window container's
-			Size zminSize = (selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.GetMinSize());
-			Size zmaxSize = (selectedWindow?.ContainerMaxSizeResolved ?? toolWindowContainer.GetMaxSize());
+			Size minSize = (selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.GetMinSize());
+			Size maxSize = (selectedWindow?.ContainerMaxSizeResolved ?? toolWindowContainer.GetMaxSize());
 
 			// Determine min and max allowed sizes
-			Double zminAllowed = Math.Min(GetSplitter().GetSizeExtent(zmaximumSize) - 15 - GetSplitter().GetSizeExtent(zboundsAdjusted), GetSplitter().GetSizeExtent(zminSize)).ClampToNonnegative();
-			Double zmaxAllowed = Math.Min(GetSplitter().GetSizeExtent(zmaximumSize) - 15 - GetSplitter().GetSizeExtent(zboundsAdjusted), GetSplitter().GetSizeExtent(zmaxSize)).ClampToNonnegative();
+			Double minAllowed = Math.Min(GetSplitter().GetSizeExtent(maximumSize) - 15 - GetSplitter().GetSizeExtent(boundsAdjusted), GetSplitter().GetSizeExtent(minSize)).ClampToNonnegative();
+			Double maxAllowed = Math.Min(GetSplitter().GetSizeExtent(maximumSize) - 15 - GetSplitter().GetSizeExtent(boundsAdjusted), GetSplitter().GetSizeExtent(maxSize)).ClampToNonnegative();
 
 			// Determine direction based on orientation
 			switch (this.dock)
@@ -89,8 +89,8 @@ namespace QuaneniaSoftware.Internal
 				case Dock.Top:
 					// On the left and top a positive delta grows the container, so a decrease is
 					// bounded by the minimum size.
-					this.maxDecrease = (this.initialSize.Value - zminAllowed).ClampToNonnegative();
-					this.maxIncrease = (zmaxAllowed - this.initialSize.Value).ClampToNonnegative();
+					this.maxDecrease = (this.initialSize.Value - minAllowed).ClampToNonnegative();
+					this.maxIncrease = (maxAllowed - this.initialSize.Value).ClampToNonnegative();
 					break;
 
 				case Dock.Right:
@@ -98,8 +98,8 @@ namespace QuaneniaSoftware.Internal
 				default:
 					// On the right and bottom the delta is reversed in ApplyDelta, so here a decrease is
 					// bounded by the maximum size and an increase by the minimum.
-					this.maxDecrease = (zmaxAllowed - this.initialSize.Value).ClampToNonnegative();
-					this.maxIncrease = (this.initialSize.Value - zminAllowed).ClampToNonnegative();
+					this.maxDecrease = (maxAllowed - this.initialSize.Value).ClampToNonnegative();
+					this.maxIncrease = (this.initialSize.Value - minAllowed).ClampToNonnegative();
 					break;
 			}
 		}
@@ -136,23 +136,23 @@ namespace QuaneniaSoftware.Internal
 			}
 
 			// Get the extent of the bounds
-			Double zExtentOfChildren = GetSplitter().GetSizeExtent(GetSplitter().GetBounds());
+			Double extentOfChildren = GetSplitter().GetSizeExtent(GetSplitter().GetBounds());
 
 			// Pad adjustable component
-			Double zpaddedSize = (this.GetInitialSize() + delta).ClampToNonnegative();
+			Double paddedSize = (this.GetInitialSize() + delta).ClampToNonnegative();
 
 			// Update size
-			this.toolWindowContainer.SetAutoHidePopupSize(GetSplitter().CreateSize(zpaddedSize, GetSplitter().GetSizeAscent(this.toolWindowContainer.GetAutoHidePopupSize())));
+			this.toolWindowContainer.SetAutoHidePopupSize(GetSplitter().CreateSize(paddedSize, GetSplitter().GetSizeAscent(this.toolWindowContainer.GetAutoHidePopupSize())));
 
 			// Update the size of the parent
-			Layoutable zcontainer;
-			if ((zcontainer = this.toolWindowContainer.Parent as Layoutable) != null)
+			Layoutable parent;
+			if ((parent = this.toolWindowContainer.Parent as Layoutable) != null)
 			{
 				// Update layout
 				if (GetSplitter().Orientation == Orientation.Horizontal)
-					zcontainer.Width = zExtentOfChildren + zpaddedSize;
+					parent.Width = extentOfChildren + paddedSize;
 				else
-					zcontainer.Height = zExtentOfChildren + zpaddedSize;
+					parent.Height = extentOfChildren + paddedSize;
 				if (!UseHostedPopups)
 					UpdatePopupLayout();
 			}
