@@ -63,21 +63,21 @@ namespace QuaneniaSoftware.Internal
 		private Double GetCloseDelay()
 		{
 			// Resolve the reasonable closing delta for a dock site
-			DockSite zdockSite = dockHost.DockSite;
-			if (zdockSite == null)
+			DockSite dockSite = dockHost.DockSite;
+			if (dockSite == null)
 				return 500;  // Default
 			// Delays are kept at 100 ms or more; with no dock site the defaults are 500 ms to
 			// close and 200 ms to open.
-			return Double.Max(100, zdockSite.AutoHidePopupCloseDelay);
+			return Double.Max(100, dockSite.AutoHidePopupCloseDelay);
 		}
 
 		private Double GetOpenDelay()
 		{
 			// Resolve the reasonable opening delta for a dock site
-			DockSite zdockSite = dockHost.DockSite;
-			if (zdockSite == null)
+			DockSite dockSite = dockHost.DockSite;
+			if (dockSite == null)
 				return 200;  // Default
-			return Double.Max(100, zdockSite.AutoHidePopupOpenDelay);
+			return Double.Max(100, dockSite.AutoHidePopupOpenDelay);
 		}
 
 		private void StartCloseTimer()
@@ -138,11 +138,10 @@ namespace QuaneniaSoftware.Internal
 		public void EnableBrowseHandling()
 		{
 			this.isBrowseHandlingDisabled = false;
-			DockHost zdockHost = dockHost;
-			if ((zdockHost != null) &&
-				(zdockHost.IsAutoHidePopupOpen) && 
-				(zdockHost.DockSite != null) && 
-				(!zdockHost.IsAutoHidePopupFocusWithin()))
+			if ((dockHost != null) &&
+				(dockHost.IsAutoHidePopupOpen) && 
+				(dockHost.DockSite != null) && 
+				(!dockHost.IsAutoHidePopupFocusWithin()))
 			{
 				StartCloseTimer();
 			}
@@ -202,11 +201,10 @@ namespace QuaneniaSoftware.Internal
 			StopOpenTimer();
 
 			// Check if popup is open
-			DockHost zdockHost = dockHost;
-			if ((zdockHost != null) &&
-				(zdockHost.IsAutoHidePopupOpen) &&
-				(zdockHost.DockSite != null) &&
-				(!zdockHost.IsAutoHidePopupFocusWithin()))
+			if ((dockHost != null) &&
+				(dockHost.IsAutoHidePopupOpen) &&
+				(dockHost.DockSite != null) &&
+				(!dockHost.IsAutoHidePopupFocusWithin()))
 			{
 				// Invoke delta, but allow for browse logic to cancel hide
 				if ((ignoreDelay) || (dockHost.DockSite.AutoHidePopupOpensOnMouseHover) || ((toolWindow != null) && (!toolWindow.IsActive)))
