@@ -31,22 +31,22 @@ namespace QuaneniaSoftware.Internal
 			if (node != null)
 			{
 				// Loop over children
-				foreach (IHierarchyNode znode2 in node.ChildNodes)
+				foreach (IHierarchyNode childNode in node.ChildNodes)
 				{
 					// Determine if node qualifies
-					TNode zMask = znode2 as TNode;
+					TNode match = childNode as TNode;
 					
 					// Check that type is correct (can be cast to generic type param) and if condition exists, but is not true, skip qualification
-					if ((zMask != null) && ((condition == null) || condition(zMask)))
+					if ((match != null) && ((condition == null) || condition(match)))
 					{
 						// The wrapper records the node being searched as the parent, so the parent
 						// is the direct container of the match and depth counts from 1 for the
 						// root's children.
-						results.Add(new NodeWrapper<TNode>(depth, node, zMask));
+						results.Add(new NodeWrapper<TNode>(depth, node, match));
 					}
 					
 					// Recursive call
-					FindNodes<TNode>(results, condition, depth + 1, znode2);
+					FindNodes<TNode>(results, condition, depth + 1, childNode);
 				}
 
 				// Check if sorting needed
@@ -83,29 +83,29 @@ namespace QuaneniaSoftware.Internal
 			if (node != null)
 			{
 				// Determine if child dock host
-				IDockHostControl zsubregion = node as IDockHostControl;
+				IDockHostControl subregion = node as IDockHostControl;
 
 				// Only subregions with dock guides can be hit; a subregion without guides is
 				// passed over but its children are still searched.
-				if (zsubregion != null)
+				if (subregion != null)
 				{
-					if (zsubregion.HasDockGuides)
+					if (subregion.HasDockGuides)
 					{
-						Control zControl = (node as Control);
-						if (zControl != null)
+						Control nodeControl = (node as Control);
+						if (nodeControl != null)
 						{
 							// An invisible or detached subregion hides its whole branch, so the
 							// search returns null here instead of looking at its children.
-							if (zControl.IsVisible &&
-								zControl.GetVisualParent() != null)
+							if (nodeControl.IsVisible &&
+								nodeControl.GetVisualParent() != null)
 							{
 								// Test boundaries
-								Point pointTranslated = dockHost.TransformToVisual(zControl)?.Transform(point) ?? default;
+								Point pointTranslated = dockHost.TransformToVisual(nodeControl)?.Transform(point) ?? default;
 								// Bounds are tested in the control's own coordinates, so the
 								// rectangle starts at the origin rather than at Bounds.Position.
-								Rect zRect = new Rect(new Point(), zControl.Bounds.Size);
-								if (zRect.Contains(pointTranslated))
-									return zsubregion;
+								Rect bounds = new Rect(new Point(), nodeControl.Bounds.Size);
+								if (bounds.Contains(pointTranslated))
+									return subregion;
 							}
 							else
 							{
@@ -117,15 +117,15 @@ namespace QuaneniaSoftware.Internal
 				}
 
 				// Loop over children
-				foreach (IHierarchyNode znode2 in node.ChildNodes)
+				foreach (IHierarchyNode childNode in node.ChildNodes)
 				{
 					// Check for valid result
-					IDockHostControl zReturn = ArrangementHelper.FindLayoutSubregion(dockHost, point, znode2 as IHierarchyNode);
+					IDockHostControl found = ArrangementHelper.FindLayoutSubregion(dockHost, point, childNode as IHierarchyNode);
 					// The first hit in child order wins, and an outer subregion is tested before
 					// its children, so nested subregions are only reached when the outer one
 					// misses the point.
-					if (zReturn != null)
-						return zReturn;
+					if (found != null)
+						return found;
 				}
 			}
 
@@ -146,13 +146,13 @@ namespace QuaneniaSoftware.Internal
 				throw new ArgumentNullException("rootNode");
 			
 			// Create the results list
-			List<NodeWrapper<TNode>> zresults = new List<NodeWrapper<TNode>>();
+			List<NodeWrapper<TNode>> nodes = new List<NodeWrapper<TNode>>();
 			
 			// Call recursive logic
-			FindNodes<TNode>(zresults, condition, 1, rootNode);
+			FindNodes<TNode>(nodes, condition, 1, rootNode);
 			
 			// Return
-			return zresults;
+			return nodes;
 		}
 
 		/// <summary>
@@ -168,14 +168,14 @@ namespace QuaneniaSoftware.Internal
 				throw new ArgumentNullException("rootNodes");
 			
 			// Create the results list
-			List<NodeWrapper<TNode>> zresults = new List<NodeWrapper<TNode>>();
+			List<NodeWrapper<TNode>> nodes = new List<NodeWrapper<TNode>>();
 			
 			// Call recursive logic
-			foreach (IHierarchyNode znode in rootNodes)
-				FindNodes<TNode>(zresults, condition, 1, znode);
+			foreach (IHierarchyNode root in rootNodes)
+				FindNodes<TNode>(nodes, condition, 1, root);
 
 			// Return
-			return zresults;
+			return nodes;
 		}
 		
 		/// <summary>
@@ -201,93 +201,93 @@ namespace QuaneniaSoftware.Internal
 				throw new ArgumentNullException("dockSite");
 			
 			// Store a result string
-			StringBuilder zresult = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 
 			// Append primary descriptor
-			zresult.AppendLine("DockSite");
+			builder.AppendLine("DockSite");
 
 			// Loop over all windows
 			foreach (NodeWrapper<IHierarchyNode> w in ArrangementHelper.GetNodes<IHierarchyNode>(dockSite))
 			{
 				// Check node type
-				IHierarchyNode zvisual = w.GetNode();
-				if (zvisual is DockHost)
+				IHierarchyNode treeNode = w.GetNode();
+				if (treeNode is DockHost)
 				{
 					// Append dock host descriptor
-					DockHost zdockHost = (DockHost)zvisual;
+					DockHost dockHost = (DockHost)treeNode;
 					// The primary host is labelled by reference equality; every other host is
 					// floating or hidden, followed by the value from GetFloatingWindowLocationOrDefault.
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}DockHost ({1})", new String('\t', w.GetDepth()), (zdockHost == dockSite.PrimaryDockHost ? "primary" : String.Format(CultureInfo.InvariantCulture, (zdockHost.IsShownFloating() ? "floating" : "hidden") + " at {0}", zdockHost.GetFloatingWindowLocationOrDefault()))));
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}DockHost ({1})", new String('\t', w.GetDepth()), (dockHost == dockSite.PrimaryDockHost ? "primary" : String.Format(CultureInfo.InvariantCulture, (dockHost.IsShownFloating() ? "floating" : "hidden") + " at {0}", dockHost.GetFloatingWindowLocationOrDefault()))));
 				}
-				else if (zvisual is SplitContainer)
+				else if (treeNode is SplitContainer)
 				{
 					// Append split container descriptor
-					SplitContainer zsplitContainer = (SplitContainer)zvisual;
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}SplitContainer ({1}) - {2}x{3}", new String('\t', w.GetDepth()), zsplitContainer.Orientation.ToString().ToLowerInvariant(), zsplitContainer.Bounds.Width, zsplitContainer.Bounds.Height));
+					SplitContainer splitContainer = (SplitContainer)treeNode;
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}SplitContainer ({1}) - {2}x{3}", new String('\t', w.GetDepth()), splitContainer.Orientation.ToString().ToLowerInvariant(), splitContainer.Bounds.Width, splitContainer.Bounds.Height));
 				}
-				else if (zvisual is ToolWindowContainer)
+				else if (treeNode is ToolWindowContainer)
 				{
 					// Append tool window container descriptor
-					ToolWindowContainer ztoolWindowContainer = (ToolWindowContainer)zvisual;
+					ToolWindowContainer toolWindowContainer = (ToolWindowContainer)treeNode;
 					// A dock side is reported only for an auto-hide container whose host can
 					// resolve it; otherwise the line shows the container's size instead.
-					Dock? zdock = null;
-					if ((ztoolWindowContainer != null) && (ztoolWindowContainer.State == DockingWindowState.AutoHide))
+					Dock? dock = null;
+					if ((toolWindowContainer != null) && (toolWindowContainer.State == DockingWindowState.AutoHide))
 					{
-						DockHost zdockHost = ztoolWindowContainer.DockHost;
-						if (zdockHost != null)
-							zdock = zdockHost.GetSide(ztoolWindowContainer);
+						DockHost dockHost = toolWindowContainer.DockHost;
+						if (dockHost != null)
+							dock = dockHost.GetSide(toolWindowContainer);
 					}
 					// The format string leaves out either {1} or {2}x{3}, so the unused arguments
 					// are ignored and a null {1} is harmless.
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}ToolWindowContainer" + (zdock.HasValue ? " (auto-hide {1})" : " - {2}x{3}"), new String('\t', w.GetDepth()), (zdock.HasValue ? zdock.Value.ToString().ToLowerInvariant() : null), ztoolWindowContainer.Bounds.Width, ztoolWindowContainer.Bounds.Height));
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}ToolWindowContainer" + (dock.HasValue ? " (auto-hide {1})" : " - {2}x{3}"), new String('\t', w.GetDepth()), (dock.HasValue ? dock.Value.ToString().ToLowerInvariant() : null), toolWindowContainer.Bounds.Width, toolWindowContainer.Bounds.Height));
 				}
-				else if (zvisual is DockingWindow)
+				else if (treeNode is DockingWindow)
 				{
 					// Append docking window descriptor
-					DockingWindow zdockingWindow = (DockingWindow)zvisual;
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1} ({2})", new String('\t', w.GetDepth()), zdockingWindow.GetType().Name, zdockingWindow.Title));
+					DockingWindow dockingWindow = (DockingWindow)treeNode;
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1} ({2})", new String('\t', w.GetDepth()), dockingWindow.GetType().Name, dockingWindow.Title));
 				}
-				else if (zvisual is DockingWindowBreadcrumb)
+				else if (treeNode is DockingWindowBreadcrumb)
 				{
 					// Append breadcrumb container descriptor
-					DockingWindowBreadcrumb zmodel = (DockingWindowBreadcrumb)zvisual;
+					DockingWindowBreadcrumb breadcrumb = (DockingWindowBreadcrumb)treeNode;
 					// A breadcrumb whose UniqueId no longer resolves to a window still gets a bare
 					// line, so the tree shape stays visible.
-					DockingWindow zdockingWindow = dockSite.FindWindow(zmodel.UniqueId);
-					if (zdockingWindow != null)
-						zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Breadcrumb for {1} ({2})", new String('\t', w.GetDepth()), zdockingWindow.GetType().Name, zdockingWindow.Title));
+					DockingWindow dockingWindow = dockSite.FindWindow(breadcrumb.UniqueId);
+					if (dockingWindow != null)
+						builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Breadcrumb for {1} ({2})", new String('\t', w.GetDepth()), dockingWindow.GetType().Name, dockingWindow.Title));
 					else
-						zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Breadcrumb", new String('\t', w.GetDepth())));
+						builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Breadcrumb", new String('\t', w.GetDepth())));
 				}
-				else if (zvisual is Workspace)
+				else if (treeNode is Workspace)
 				{
 					// Append workspace descriptor
-					Workspace zworkspace = (Workspace)zvisual;
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Workspace - {1}x{2}", new String('\t', w.GetDepth()), zworkspace.Bounds.Width, zworkspace.Bounds.Height));
+					Workspace workspace = (Workspace)treeNode;
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}Workspace - {1}x{2}", new String('\t', w.GetDepth()), workspace.Bounds.Width, workspace.Bounds.Height));
 				}
-				else if (zvisual is MdiHostBase)
+				else if (treeNode is MdiHostBase)
 				{
 					// Append linked window container descriptor
-					MdiHostBase zlinkedWindowCollectionViewContainer = (MdiHostBase)zvisual;
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1}", new String('\t', w.GetDepth()), zlinkedWindowCollectionViewContainer.GetType().Name));
+					MdiHostBase mdiHost = (MdiHostBase)treeNode;
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1}", new String('\t', w.GetDepth()), mdiHost.GetType().Name));
 				}
-				else if (zvisual is TabbedMdiContainer)
+				else if (treeNode is TabbedMdiContainer)
 				{
 					// Append mdi container descriptor
-					TabbedMdiContainer zmdiContainer = (TabbedMdiContainer)zvisual;
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}TabbedMdiContainer - {1}x{2}", new String('\t', w.GetDepth()), zmdiContainer.Bounds.Width, zmdiContainer.Bounds.Height));
+					TabbedMdiContainer mdiContainer = (TabbedMdiContainer)treeNode;
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}TabbedMdiContainer - {1}x{2}", new String('\t', w.GetDepth()), mdiContainer.Bounds.Width, mdiContainer.Bounds.Height));
 				}
-				else if (zvisual is StandardMdiWindowControl)
+				else if (treeNode is StandardMdiWindowControl)
 				{
 					// Append mdi container descriptor
-					StandardMdiWindowControl ztilingMdiContainer = (StandardMdiWindowControl)zvisual;
-					zresult.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1}", new String('\t', w.GetDepth()), ztilingMdiContainer.GetType().Name));
+					StandardMdiWindowControl mdiWindow = (StandardMdiWindowControl)treeNode;
+					builder.AppendLine(String.Format(CultureInfo.InvariantCulture, "{0}{1}", new String('\t', w.GetDepth()), mdiWindow.GetType().Name));
 				}
 			}
 
 			// Return
-			return zresult.ToString();
+			return builder.ToString();
 		}
 	}
 	
