@@ -183,9 +183,6 @@ public class DockSite : TemplatedControl, IHierarchyNode, IDockTarget
 	/// <summary>Gets the layout engine.</summary>
 	internal DockLayoutEngine LayoutService => layoutService;
 
-	/// <summary>Gets the layout engine.</summary>
-	internal DockLayoutEngine GetCoreDockSite() => layoutService;
-
 	/// <summary>Gets the MDI host of the primary host's workspace.</summary>
 	public MdiHostBase? DockWindowMdiHost => primaryDockHost.GetMdiHost();
 

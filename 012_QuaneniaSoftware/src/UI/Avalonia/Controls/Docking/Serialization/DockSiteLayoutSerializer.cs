@@ -624,7 +624,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 		// Ensure content controls are all loaded to prevent a whole bunch of unnecessary notifications and events (e.g. DockingWindow.DockStateChanged is raised once per floating dock host, and then again during final deserialization)
 		EnsureChildrenCompleted(dockSite);
 
-		DockLayoutEngine? coreDockSite = null;
+		DockLayoutEngine? layoutEngine = null;
 		try {
 			// The deserializing flag and the core bulk-change scope are reset in the finally
 			// block, so an exception part way through cannot leave the site stuck in either state.
@@ -641,8 +641,8 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 			
 			dockSite.BeginBulkDockingWindowChanges(serializingAllDocumentWindows);
 
-			coreDockSite = dockSite.GetCoreDockSite();
-			coreDockSite.BeginBulkDockingWindowChanges(serializingAllDocumentWindows, false);
+			layoutEngine = dockSite.LayoutService;
+			layoutEngine.BeginBulkDockingWindowChanges(serializingAllDocumentWindows, false);
 			
 			// Populate any non-content-related docking windows
 			foreach (var xmlToolWindow in xmlLayout.ToolWindows) {
@@ -706,7 +706,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 						
 						var toolWindow = this.GetDockingWindow(dockSite.ToolWindows, xmlToolWindow);
 						if (toolWindow != null && !toolWindow.IsOpen)
-							coreDockSite!.Restore(toolWindow, primaryDockHost, DockingWindowState.Document);
+							layoutEngine!.Restore(toolWindow, primaryDockHost, DockingWindowState.Document);
 					}
 				}
 			}
@@ -734,9 +734,9 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 					// host when keeping is allowed. Otherwise it is destroyed only if the site
 					// destroys document windows on close; in any other case it stays closed.
 					if (this.CanKeepExistingDocumentWindowsOpen) {
-						coreDockSite!.Restore(documentWindow, dockSite.PrimaryDockHost, DockingWindowState.Document);
+						layoutEngine!.Restore(documentWindow, dockSite.PrimaryDockHost, DockingWindowState.Document);
 					} else if (areDocWindowsDestroyedOnClose) {
-						coreDockSite!.HideAndDestroy(documentWindow);
+						layoutEngine!.HideAndDestroy(documentWindow);
 					}
 				}
 			}
@@ -750,7 +750,7 @@ public class DockSiteLayoutSerializer : XmlSerializerBase<DockSite, XmlDockSiteL
 				floatingDockHost.UpdateAfterLayoutDeserialization(false);
 		} finally {
 			dockSite.SetIsLayoutDeserializing(false);
-			coreDockSite?.EndBulkDockingWindowChanges();
+			layoutEngine?.EndBulkDockingWindowChanges();
 		}
 
 		// Restore active window
