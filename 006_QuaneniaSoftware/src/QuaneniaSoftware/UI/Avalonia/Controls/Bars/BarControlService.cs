@@ -605,15 +605,15 @@ public class BarControlService : AvaloniaObject {
 			// owners, to reach the RibbonGroupPanel that hosts the item. Each step is allowed to
 			// end in null, in which case no group-level invalidation happens.
 			var parent = owner.GetVisualParent();
-			var panel2 = parent as RibbonControlGroupPanel;
-			if (panel2 != null)
-				parent = panel2.Owner?.GetVisualParent();
+			var controlGroupPanel = parent as RibbonControlGroupPanel;
+			if (controlGroupPanel != null)
+				parent = controlGroupPanel.Owner?.GetVisualParent();
 			if (parent is RibbonMultiRowControlGroupPanel panel)
 				parent = panel.Owner?.GetVisualParent();
 			// The whole ancestor path up to the RibbonGroup is invalidated only in the Simplified
 			// layout or while the immediate group is changing layout mode. In the other cases,
 			// invalidating the template alone is enough.
-			if (parent is RibbonGroupPanel panel3 && (panel3.Owner?.LayoutMode == RibbonLayoutMode.Simplified || panel2 is { Owner.IsChangingLayoutMode: true }))
+			if (parent is RibbonGroupPanel groupPanel && (groupPanel.Owner?.LayoutMode == RibbonLayoutMode.Simplified || controlGroupPanel is { Owner.IsChangingLayoutMode: true }))
 				owner.InvalidateMeasureForVisualAncestorPath<RibbonGroup>();
 			// IsVisible is coerced again so that any visibility coercion that depends on size or
 			// behavior sees the new values.

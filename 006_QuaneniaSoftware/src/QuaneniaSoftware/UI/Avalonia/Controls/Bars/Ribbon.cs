@@ -2896,10 +2896,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 						content.IsInWindowTitleBar = (newTarget == ExternalQuickAccessToolBarHost);
 						UpdateQuickAccessToolBarIsActiveState();
 					}
-					if (newTarget is Decorator decorator2) {
-						decorator2.Child = content;
-					} else if (newTarget is ContentPresenter contentPresenter2) {
-						contentPresenter2.Content = content;
+					if (newTarget is Decorator targetDecorator) {
+						targetDecorator.Child = content;
+					} else if (newTarget is ContentPresenter targetContentPresenter) {
+						targetContentPresenter.Content = content;
 					}
 					// Whichever target shows the toolbar is hidden while the ribbon is collapsed;
 					// it is visible whenever IsCollapsed is not true.

@@ -940,10 +940,10 @@ public class RibbonGroup : ItemsControl, ISubContainerVariantSizeItem, IVariantS
             this.LauncherButton = launcherButton;
         else
             if (BarControlService.GetItemContainerTemplateSelector(this) is { } templateSelector
-            && BarsHelper.CreateItemsControlContainer(templateSelector, this, launcherButtonContent) is RibbonGroupLauncherButton launcherButton2) {
-                launcherButton2.DataContext = launcherButtonContent;
+            && BarsHelper.CreateItemsControlContainer(templateSelector, this, launcherButtonContent) is RibbonGroupLauncherButton generatedLauncherButton) {
+                generatedLauncherButton.DataContext = launcherButtonContent;
                 this.isLauncherButtonContentApplied = true;
-                this.LauncherButton = launcherButton2;
+                this.LauncherButton = generatedLauncherButton;
             }
             else
                 this.LauncherButton = null;

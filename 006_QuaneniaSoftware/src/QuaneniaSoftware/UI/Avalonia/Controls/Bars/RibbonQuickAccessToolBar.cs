@@ -426,12 +426,12 @@ public class RibbonQuickAccessToolBar : ItemsControl, IOverflowingBarItemsContro
                 if (item is AvaloniaObject avaloniaObject && BarControlService.GetIsInRibbonQuickAccessToolBar(avaloniaObject))
                     return false;
 
-                if (item is AvaloniaObject avaloniaObject1) {
-                    var key = BarControlService.GetKey(avaloniaObject1);
+                if (item is AvaloniaObject avaloniaItem) {
+                    var key = BarControlService.GetKey(avaloniaItem);
                     // Avalonia objects need a non-empty key to be added; non-Avalonia items are
                     // added without a key and only when the list does not already contain them.
                     if (!String.IsNullOrEmpty(key))
-                        return this.TryAddItemCore(ribbon, items, key, avaloniaObject1, canAdd);
+                        return this.TryAddItemCore(ribbon, items, key, avaloniaItem, canAdd);
                 }
                 else if (!items.Contains(item))
                     return this.TryAddItemCore(ribbon, items, default, item, canAdd);

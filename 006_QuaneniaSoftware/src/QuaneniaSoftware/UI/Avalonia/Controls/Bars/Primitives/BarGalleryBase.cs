@@ -302,12 +302,12 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
 				index = this.SelectedIndex;
 
 			// Find the next item in the specified direction
-			object? result2 = null;
+			object? nextItem = null;
 			if (isMovingForward) {
 
 				// First, try the rest of the items in the list
 				if (index < this.Items.Count - 1)
-					result2 = this.Items.Skip(index + 1).FirstOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
+					nextItem = this.Items.Skip(index + 1).FirstOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
 
 				// Can we focus the next element in the focus tree?
 				if (canFocusExternal) {
@@ -325,14 +325,14 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
 				}
 
 				// Otherwise, fall back to cycling back from the beginning (if needed)
-				if (result2 is null && index > 0)
-					result2 = this.Items.Take(index).FirstOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
+				if (nextItem is null && index > 0)
+					nextItem = this.Items.Take(index).FirstOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
 			}
 			else {
 
 				// First, try the remainder of the items we've navigated so far
 				if (index > 0)
-					result2 = this.Items.Take(index).LastOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
+					nextItem = this.Items.Take(index).LastOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
 
 				// Can we focus the next element in the focus tree?
 				if (canFocusExternal) {
@@ -347,14 +347,14 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
 				}
 
 				// Otherwise, fall back to cycling forward from the end (if needed)
-				if (result2 is null && index < this.Items.Count - 1)
-					result2 = this.Items.Skip(index + 1).LastOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
+				if (nextItem is null && index < this.Items.Count - 1)
+					nextItem = this.Items.Skip(index + 1).LastOrDefault(i => !(i is QuaneniaSoftware.UI.Avalonia.Data.CollectionViewGroup));
 			}
 
 			// Highlight and return the index of the next item, if found
-			if (result2 is not null) {
-				this.HighlightItem(result2);
-				return result2;
+			if (nextItem is not null) {
+				this.HighlightItem(nextItem);
+				return nextItem;
 			}
 		}
 

@@ -197,7 +197,7 @@ public class BarMenuPanel : Panel, ICustomKeyboardNavigation, INavigableContaine
 		// First we'll manually measure/track all but the gallery (if one exists)
 		foreach (var child in measureVisibleChildren) {
 			var prevGallery = child as BarMenuGallery;
-			var isSeparator = (child is BarMenuGallery gallery2) && gallery2.AreSurroundingSeparatorsAllowed;
+			var isSeparator = (child is BarMenuGallery gallery) && gallery.AreSurroundingSeparatorsAllowed;
 			if (first || (isSeparator && (autoSizeChildrenHeight > 0))) {
 				autoSizeChildrenHeight += 3;
 			}
@@ -237,7 +237,7 @@ public class BarMenuPanel : Panel, ICustomKeyboardNavigation, INavigableContaine
 		autoSizeChildrenHeight = 0;
 		first = false;
 		foreach (var child in measureVisibleChildren) {
-			var isSeparator = (child is BarMenuGallery gallery3) && gallery3.AreSurroundingSeparatorsAllowed;
+			var isSeparator = (child is BarMenuGallery gallery) && gallery.AreSurroundingSeparatorsAllowed;
 			if (first || (isSeparator && (autoSizeChildrenHeight > 0))) {
 				autoSizeChildrenHeight += 3;
 			}

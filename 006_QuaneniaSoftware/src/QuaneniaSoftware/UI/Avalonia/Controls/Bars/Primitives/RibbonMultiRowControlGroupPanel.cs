@@ -340,8 +340,8 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 						var paddingWidth = GetSpacerWidth(children, index, true, out var _);
 						sizes[0] = sizes[0].WithWidth(sizes[0].Width - (child.DesiredSize.Width + paddingWidth));
 						SetRowIndex(child, 1);
-						var paddingWidth2 = GetSpacerWidth(children, index + 1, true, out _);
-						sizes[1] = sizes[1].WithWidth(sizes[1].Width + (child.DesiredSize.Width + paddingWidth2));
+						var middleRowPaddingWidth = GetSpacerWidth(children, index + 1, true, out _);
+						sizes[1] = sizes[1].WithWidth(sizes[1].Width + (child.DesiredSize.Width + middleRowPaddingWidth));
 						continue;
 					}
 				}
@@ -351,8 +351,8 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 						var paddingWidth = GetSpacerWidth(children, index + 1, true, out var _);
 						sizes[2] = sizes[2].WithWidth(sizes[2].Width - (child.DesiredSize.Width + paddingWidth));
 						SetRowIndex(child, 1);
-						var paddingWidth2 = GetSpacerWidth(children, index, true, out _);
-						sizes[1] = sizes[1].WithWidth(sizes[1].Width + (child.DesiredSize.Width + paddingWidth2));
+						var middleRowPaddingWidth = GetSpacerWidth(children, index, true, out _);
+						sizes[1] = sizes[1].WithWidth(sizes[1].Width + (child.DesiredSize.Width + middleRowPaddingWidth));
 						continue;
 					}
 				}

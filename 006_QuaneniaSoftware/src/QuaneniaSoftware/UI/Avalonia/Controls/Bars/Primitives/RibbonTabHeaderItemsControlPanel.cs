@@ -32,28 +32,28 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 	/// </summary>
 	private static void ConfigureHeadersPaddingAndSeparatorOpacity(RibbonTabHeaderItemsControlPanel.TabHeaderCollection tabHeaders, double overflowExtent)
 	{
-		double num = tabHeaders.CalculateSeparatorOpacityFactor(overflowExtent);
+		double separatorOpacity = tabHeaders.CalculateSeparatorOpacityFactor(overflowExtent);
 		foreach (RibbonTabHeaderItemsControlPanel.TabHeaderInfo tabHeader in tabHeaders)
 		{
-			tabHeader.TabHeader.SeparatorOpacity = num;
+			tabHeader.TabHeader.SeparatorOpacity = separatorOpacity;
 			tabHeader.TabHeader.IsContentTruncated = tabHeader.TabHeader.DesiredSize.Width < tabHeader.InnerExtentWithMaxPadding;
 		}
 	}
 
 	protected override Size ArrangeOverride(Size finalSize)
 	{
-		double num = 0.0;
+		double offset = 0.0;
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
 			Size desiredSize = item.DesiredSize;
-			item.Arrange(new Rect(num, 0.0, desiredSize.Width, Math.Max(finalSize.Height, desiredSize.Height)));
-			num += desiredSize.Width;
+			item.Arrange(new Rect(offset, 0.0, desiredSize.Width, Math.Max(finalSize.Height, desiredSize.Height)));
+			offset += desiredSize.Width;
 		}
 		// Reports the total child width so the scroll presenter can decide whether to scroll.
 		ScrollableOverflowPresenter presenter = this.FindAncestorOfType<ScrollableOverflowPresenter>(includeSelf: false);
 		if (presenter != null)
 		{
-			presenter.ChildExtent = num;
+			presenter.ChildExtent = offset;
 		}
 		ItemsControl?.ArrangeSelectionElement(false);
 		return finalSize;
@@ -65,40 +65,40 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 	/// </summary>
 	protected override Size MeasureOverride(Size availableSize)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
-		double num3 = 0.0;
-		Size availableSize2 = new Size(double.PositiveInfinity, availableSize.Height);
+		double desiredWidth = 0.0;
+		double desiredHeight = 0.0;
+		double otherChildrenWidth = 0.0;
+		Size unboundedWidthSize = new Size(double.PositiveInfinity, availableSize.Height);
 		RibbonTabHeaderItemsControlPanel.TabHeaderCollection tabHeaders = new RibbonTabHeaderItemsControlPanel.TabHeaderCollection();
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
 			if (!(item is RibbonTabHeader tabHeader))
 			{
-				item.Measure(availableSize2);
-				num3 += item.DesiredSize.Width;
+				item.Measure(unboundedWidthSize);
+				otherChildrenWidth += item.DesiredSize.Width;
 			}
 			else
 			{
-				tabHeaders.Add(new RibbonTabHeaderItemsControlPanel.TabHeaderInfo(tabHeader, availableSize2));
+				tabHeaders.Add(new RibbonTabHeaderItemsControlPanel.TabHeaderInfo(tabHeader, unboundedWidthSize));
 			}
-			num += item.DesiredSize.Width;
-			num2 = Math.Max(num2, item.DesiredSize.Height);
+			desiredWidth += item.DesiredSize.Width;
+			desiredHeight = Math.Max(desiredHeight, item.DesiredSize.Height);
 		}
 		// Re-measures only when the width is finite and the natural total is wider than the
 		// available width.
-		if (!double.IsPositiveInfinity(availableSize.Width) && num > availableSize.Width)
+		if (!double.IsPositiveInfinity(availableSize.Width) && desiredWidth > availableSize.Width)
 		{
 			// Non-header children keep their natural width, so headers get whatever remains, never
 			// below zero.
-			double availableTabHeaderExtent = Math.Max(0.0, availableSize.Width - num3);
+			double availableTabHeaderExtent = Math.Max(0.0, availableSize.Width - otherChildrenWidth);
 			if (tabHeaders.TryMeasureAllAndGetExtent(new Size(availableTabHeaderExtent, availableSize.Height), out var totalDesiredHeaderExtent))
 			{
-				num = num3 + totalDesiredHeaderExtent;
+				desiredWidth = otherChildrenWidth + totalDesiredHeaderExtent;
 			}
 		}
 		// Passes the header width finally claimed, which drives the separator fade.
-		ConfigureHeadersPaddingAndSeparatorOpacity(tabHeaders, num - num3);
-		return new Size(num, num2);
+		ConfigureHeadersPaddingAndSeparatorOpacity(tabHeaders, desiredWidth - otherChildrenWidth);
+		return new Size(desiredWidth, desiredHeight);
 	}
 
 	private class TabHeaderCollection : List<RibbonTabHeaderItemsControlPanel.TabHeaderInfo>
@@ -110,7 +110,7 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 		/// </summary>
 		public double CalculateSeparatorOpacityFactor(double overflowExtent)
 		{
-			double num = 0.0;
+			double factor = 0.0;
 			overflowExtent = overflowExtent.ClampToNonnegative();
 			double extentSum = GetExtentSum();
 			if (overflowExtent < extentSum)
@@ -118,10 +118,10 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 				double minInnerExtentSum = GetMinInnerExtentSum();
 				if (extentSum > minInnerExtentSum)
 				{
-					num = ((extentSum - overflowExtent) / (extentSum - minInnerExtentSum)).ClampToPercentage();
+					factor = ((extentSum - overflowExtent) / (extentSum - minInnerExtentSum)).ClampToPercentage();
 				}
 			}
-			return num;
+			return factor;
 		}
 
 		public double GetExtentSum()
@@ -149,8 +149,8 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 			if (Count > 0)
 			{
 				// Stage two: even minimum padding cannot fit, so content widths must shrink.
-				double num = GetInnerExtentWithMaxPaddingSum() - availableSize.Width;
-				if (num > 0.0)
+				double excessExtent = GetInnerExtentWithMaxPaddingSum() - availableSize.Width;
+				if (excessExtent > 0.0)
 				{
 					if (Count > 1)
 					{
@@ -158,17 +158,16 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 						// Trims the widest header down toward the next widest, by at least 1 per
 						// step, until the excess is gone or the widest is already at its minimum
 						// width.
-						while (num > 0.0)
+						while (excessExtent > 0.0)
 						{
 							Sort(comparer);
 							if (base[0].InnerExtent == base[0].MinInnerExtent)
 							{
 								break;
 							}
-							double num2 = Math.Min(num, Math.Max(1.0, base[0].InnerExtent - base[1].InnerExtent));
-							RibbonTabHeaderItemsControlPanel.TabHeaderInfo tabHeaderInfo = base[0];
-							tabHeaderInfo.InnerExtent = tabHeaderInfo.InnerExtent - num2;
-							num -= num2;
+							double reduction = Math.Min(excessExtent, Math.Max(1.0, base[0].InnerExtent - base[1].InnerExtent));
+							base[0].InnerExtent -= reduction;
+							excessExtent -= reduction;
 						}
 						foreach (RibbonTabHeaderItemsControlPanel.TabHeaderInfo item in this)
 						{
@@ -187,17 +186,17 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement
 				// Stage one: only padding is reduced, with the excess split evenly and rounded up.
 				// Example: excess 10 over 3 headers takes 4, 4, then 2; padding loses half of each
 				// share.
-				num = GetExtentSum() - availableSize.Width;
-				if (num > 0.0)
+				excessExtent = GetExtentSum() - availableSize.Width;
+				if (excessExtent > 0.0)
 				{
-					double num3 = Math.Ceiling(num / Count);
-					foreach (RibbonTabHeaderItemsControlPanel.TabHeaderInfo item2 in this)
+					double share = Math.Ceiling(excessExtent / Count);
+					foreach (RibbonTabHeaderItemsControlPanel.TabHeaderInfo item in this)
 					{
-						double num4 = Math.Min(num, num3);
-						num = (num - num4).ClampToNonnegative();
-						double num5 = (item2.Extent - num4).ClampToNonnegative();
-						double paddingExtent = (item2.MaxPaddingExtent - num4 / 2.0).ClampToNonnegative();
-						totalDesiredHeaderExtent += item2.TabHeader.MeasureWithHorizontalPadding(new Size(num5, availableSize.Height), paddingExtent).Width;
+						double reduction = Math.Min(excessExtent, share);
+						excessExtent = (excessExtent - reduction).ClampToNonnegative();
+						double extent = (item.Extent - reduction).ClampToNonnegative();
+						double paddingExtent = (item.MaxPaddingExtent - reduction / 2.0).ClampToNonnegative();
+						totalDesiredHeaderExtent += item.TabHeader.MeasureWithHorizontalPadding(new Size(extent, availableSize.Height), paddingExtent).Width;
 					}
 					return true;
 				}

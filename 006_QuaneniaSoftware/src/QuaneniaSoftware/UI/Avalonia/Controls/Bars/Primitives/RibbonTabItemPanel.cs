@@ -16,16 +16,16 @@ public class RibbonTabItemPanel : AnimatedPanelBase
 
 	protected override Size ArrangeOverride(Size finalSize)
 	{
-		double num = 0.0;
+		double offset = 0.0;
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
-			ArrangeChildWithAnimation(item, new Rect(num, 0.0, item.DesiredSize.Width, finalSize.Height), false);
-			num += item.DesiredSize.Width;
+			ArrangeChildWithAnimation(item, new Rect(offset, 0.0, item.DesiredSize.Width, finalSize.Height), false);
+			offset += item.DesiredSize.Width;
 		}
 		ScrollableOverflowPresenter presenter = this.FindAncestorOfType<ScrollableOverflowPresenter>(includeSelf: false);
 		if (presenter != null)
 		{
-			presenter.ChildExtent = num;
+			presenter.ChildExtent = offset;
 		}
 		return finalSize;
 	}

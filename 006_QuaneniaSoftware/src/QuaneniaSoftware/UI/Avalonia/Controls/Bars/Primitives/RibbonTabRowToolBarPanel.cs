@@ -14,34 +14,34 @@ public class RibbonTabRowToolBarPanel : Panel
 	/// </summary>
 	protected override Size ArrangeOverride(Size finalSize)
 	{
-		double num = 0.0;
+		double offset = 0.0;
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
-			if (num > 0.0)
+			if (offset > 0.0)
 			{
-				num += 7.0;
+				offset += 7.0;
 			}
-			Rect finalRect = new Rect(num, 0.0, item.DesiredSize.Width, finalSize.Height);
+			Rect finalRect = new Rect(offset, 0.0, item.DesiredSize.Width, finalSize.Height);
 			item.Arrange(finalRect);
-			num += item.DesiredSize.Width;
+			offset += item.DesiredSize.Width;
 		}
 		return finalSize;
 	}
 
 	protected override Size MeasureOverride(Size availableSize)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
+		double desiredWidth = 0.0;
+		double desiredHeight = 0.0;
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
 			item.Measure(new Size(double.PositiveInfinity, availableSize.Height));
-			if (num > 0.0)
+			if (desiredWidth > 0.0)
 			{
-				num += 7.0;
+				desiredWidth += 7.0;
 			}
-			num += item.DesiredSize.Width;
-			num2 = Math.Max(num2, item.DesiredSize.Height);
+			desiredWidth += item.DesiredSize.Width;
+			desiredHeight = Math.Max(desiredHeight, item.DesiredSize.Height);
 		}
-		return new Size(num, num2);
+		return new Size(desiredWidth, desiredHeight);
 	}
 }

@@ -15,36 +15,36 @@ public class TaskTabControlPanel : Panel
 
 	protected override Size ArrangeOverride(Size finalSize)
 	{
-		double num = 0.0;
+		double offset = 0.0;
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
-			if (num > 0.0)
+			if (offset > 0.0)
 			{
-				num += Spacing;
+				offset += Spacing;
 			}
-			Rect finalRect = new Rect(0.0, num, finalSize.Width, item.DesiredSize.Height);
+			Rect finalRect = new Rect(0.0, offset, finalSize.Width, item.DesiredSize.Height);
 			item.Arrange(finalRect);
-			num += item.DesiredSize.Height;
+			offset += item.DesiredSize.Height;
 		}
 		return finalSize;
 	}
 
 	protected override Size MeasureOverride(Size availableSize)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
+		double desiredHeight = 0.0;
+		double desiredWidth = 0.0;
 		foreach (Control item in Children.Where((Control c) => c.IsVisible))
 		{
 			// Width is constrained while height is unbounded, so each child takes its natural
 			// height.
 			item.Measure(new Size(availableSize.Width, double.PositiveInfinity));
-			if (num > 0.0)
+			if (desiredHeight > 0.0)
 			{
-				num += Spacing;
+				desiredHeight += Spacing;
 			}
-			num += item.DesiredSize.Height;
-			num2 = System.Math.Max(num2, item.DesiredSize.Width);
+			desiredHeight += item.DesiredSize.Height;
+			desiredWidth = System.Math.Max(desiredWidth, item.DesiredSize.Width);
 		}
-		return new Size(num2, num);
+		return new Size(desiredWidth, desiredHeight);
 	}
 }
