@@ -45,7 +45,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 				topLevelToControlsMap[topLevel] = controlsList;
 
 				// Wire event handler only once per top-level
-				topLevel.AddHandler(InputElement.GotFocusEvent, topLevel_GotFocusOld, RoutingStrategies.Bubble, true);
+				topLevel.AddHandler(InputElement.GotFocusEvent, topLevel_GotFocus, RoutingStrategies.Bubble, true);
 			}
 
 			// Only add the control if not already tracked
@@ -158,7 +158,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// </summary>
 		/// <param name="sender">The sender.</param>
 		/// <param name="e">A <see cref="FocusChangedEventArgs"/> that contains event data.</param>
-		private static void topLevel_GotFocusOld(object? sender, FocusChangedEventArgs e)
+		private static void topLevel_GotFocus(object? sender, FocusChangedEventArgs e)
 		{
 			// Only main-area elements are remembered, so focus moving into a toolbar or menu never
 			// replaces the element that focus should return to.
@@ -199,7 +199,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 							// so the static map no longer holds that top-level or its handler.
 							if (topLevelToControlsMap.Remove(topLevel))
 							{
-								topLevel.RemoveHandler(InputElement.GotFocusEvent, topLevel_GotFocusOld);
+								topLevel.RemoveHandler(InputElement.GotFocusEvent, topLevel_GotFocus);
 							}
 						}
 						

@@ -131,7 +131,7 @@ public class RibbonSerializer {
 		// without touching state; a cleared toolbar stays cleared if a later key fails to add.
 		if (options.HasFlag(RibbonSerializerOptions.QuickAccessToolBarItems)) {
 			if (ribbon.QuickAccessToolBar == null) throw new InvalidOperationException("Unable to restore Quick Access ToolBar items because the 'Ribbon.QuickAccessToolBar' is undefined.");
-			if (!this.TryClearQA(ribbon.QuickAccessToolBar)) throw new InvalidOperationException("Unable to restore Quick Access ToolBar items because the current collection of items could not be cleared. Ensure the 'RibbonQuickAccessToolBar.ItemsSource' supports modification and/or remove the 'RibbonSerializerOptions.QuickAccessToolBarItems' option when deserializing.");
+			if (!this.TryClearQuickAccessToolBarItems(ribbon.QuickAccessToolBar)) throw new InvalidOperationException("Unable to restore Quick Access ToolBar items because the current collection of items could not be cleared. Ensure the 'RibbonQuickAccessToolBar.ItemsSource' supports modification and/or remove the 'RibbonSerializerOptions.QuickAccessToolBarItems' option when deserializing.");
 			// Keys that are empty, unknown or rejected by TryAddElement are dropped, and
 			// UnsupportedItem entries are skipped because only Key elements are read.
 			foreach (var child in element.Elements()) DeserializeQuickAccessToolBarItem(child, ribbon);
@@ -139,12 +139,12 @@ public class RibbonSerializer {
 	}
 
 	/// <summary>
-	/// Determines whether a key represents a command that can be executed.
+	/// Attempts to add the item with the specified key to the quick access toolbar.
 	/// </summary>
 	/// <param name="key">The command key.</param>
 	/// <param name="ribbon">The target <see cref="Ribbon"/>.</param>
 	/// <returns><see langword="true"/> if the operation was successful; otherwise, <see langword="false"/>.</returns>
-	private static bool IsCommandKeyTryExecute(string key, Ribbon ribbon) {
+	private static bool TryAddQuickAccessToolBarItem(string key, Ribbon ribbon) {
 		// Adding the element is what actually restores the item; a true result means it was added,
 		// not only that the key was recognized.
 		return (!string.IsNullOrEmpty(key) && (ribbon.QuickAccessToolBar?.TryAddElement(key) == true));
@@ -160,7 +160,7 @@ public class RibbonSerializer {
 		if (element.Name.LocalName == "Key") {
 			var key = element.Value;
 			// An empty Key element yields false without calling the toolbar.
-			if (!string.IsNullOrEmpty(key)) return IsCommandKeyTryExecute(key, ribbon);
+			if (!string.IsNullOrEmpty(key)) return TryAddQuickAccessToolBarItem(key, ribbon);
 		}
 		return false;
 	}
@@ -170,7 +170,7 @@ public class RibbonSerializer {
 	/// </summary>
 	/// <param name="toolBar">The target <see cref="RibbonQuickAccessToolBar"/>.</param>
 	/// <returns><see langword="true"/> if the operation was successful; otherwise, <see langword="false"/>.</returns>
-	private bool TryClearQA(RibbonQuickAccessToolBar toolBar) {
+	private bool TryClearQuickAccessToolBarItems(RibbonQuickAccessToolBar toolBar) {
 		return toolBar.TryClearItems();
 	}
 

@@ -193,7 +193,7 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 	/// <summary>
 	/// Gets the overflow panel.
 	/// </summary>
-	private OverflowingItemsControlOverflowPanel? WP_OverflowPanel {
+	private OverflowingItemsControlOverflowPanel? OverflowPanel {
 		get => this._overflowPanel;
 		set => this._overflowPanel = value;
 	}
@@ -253,7 +253,7 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 		// Find returns null when the part is absent, so the overflow button is optional. Get
 		// throws when the overflow panel is missing, matching its required template part.
 		this.ToolbarOverflowButton = nameScope.Find<StandaloneToolBarOverflowButton>("PART_OverflowButton");
-		this.WP_OverflowPanel = nameScope.Get<StandaloneToolBarOverflowPanel>("PART_OverflowPanel");
+		this.OverflowPanel = nameScope.Get<StandaloneToolBarOverflowPanel>("PART_OverflowPanel");
 	}
 
 	/// <inheritdoc/>
@@ -329,7 +329,7 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 	/// <returns>
 	/// true if the menu can be opened; otherwise, false.
 	/// </returns>
-	private bool BarControlService_OnMenuOpening(BarMenuKind kind, MenuFlyout? rootMenu, object? owner, out MenuFlyout? menu) {
+	private bool RaiseMenuOpeningEvent(BarMenuKind kind, MenuFlyout? rootMenu, object? owner, out MenuFlyout? menu) {
 		BarMenuEventArgs e = new BarMenuEventArgs(kind) {
 			Menu = rootMenu,
 			Owner = owner
@@ -355,7 +355,7 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 	/// <returns>
 	/// true if the menu can be opened; otherwise, false.
 	/// </returns>
-	private bool BarsUIService_OnMenuOpening(BarMenuKind kind, ItemsControl menu) {
+	private bool RaiseMenuOpeningEvent(BarMenuKind kind, ItemsControl menu) {
 		BarMenuEventArgs e = new BarMenuEventArgs(kind) {
 			Menu = menu,
 		};
@@ -379,10 +379,10 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 	protected virtual void OnMenuOpening(BarMenuEventArgs e) => this.RaiseEvent(e);
 
 	// IRootBarControl members
-	bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => this.BarsUIService_OnMenuOpening(BarMenuKind.MenuItemSubmenu, menuItem);
+	bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => this.RaiseMenuOpeningEvent(BarMenuKind.MenuItemSubmenu, menuItem);
 
 	// IRootBarControl members
-	bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => this.BarsUIService_OnMenuOpening(BarMenuKind.PopupButtonMenu, popupButton);
+	bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => this.RaiseMenuOpeningEvent(BarMenuKind.PopupButtonMenu, popupButton);
 
 	/// <summary>
 	/// Creates the control context menu.
@@ -393,7 +393,7 @@ public class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBar
 	/// </returns>
 	private MenuFlyout? CreateControlContextMenu(Control? owner) {
 		var rootMenu = MenuHelper.CreateBarMenuFlyout(this);
-		return this.BarControlService_OnMenuOpening(BarMenuKind.ControlContextMenu, rootMenu, owner, out var rootMenuResult) ? rootMenuResult : null;
+		return this.RaiseMenuOpeningEvent(BarMenuKind.ControlContextMenu, rootMenu, owner, out var rootMenuResult) ? rootMenuResult : null;
 	}
 
 	/// <summary>

@@ -70,7 +70,7 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 	/// <param name="availableSize">The available size that parent can give to the child.  This is soft constraint.</param>
 	/// <param name="mode">The layout mode.</param>
 	/// <returns>The extent of the arranged content.</returns>
-	private Size ArrangeLoayoutIn1RowMode(Size availableSize, RibbonGroupPanelLayoutMode mode) {
+	private Size ArrangeLayoutIn1RowMode(Size availableSize, RibbonGroupPanelLayoutMode mode) {
 		// Clear member state
 		this.rtlSeparatorRects = null;
 		
@@ -238,7 +238,7 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 	
 	/// <summary>
 	/// Measures children in one row, unlimited in width; the gap steps must match
-	/// ArrangeLoayoutIn1RowMode.
+	/// ArrangeLayoutIn1RowMode.
 	/// </summary>
 	private Size GetDesiredSizeIn1RowMode(Size availableSize, RibbonGroupPanelLayoutMode mode) {
 		var width = 0d;         // The width of the panel
@@ -639,7 +639,7 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 		var preferredSize = mode switch {
 			RibbonGroupPanelLayoutMode.TwoRow => this.ArrangeLayoutInTwoRowMode(finalSize),
 			RibbonGroupPanelLayoutMode.ThreeRow => this.ArrangeLayoutInThreeRowMode(finalSize),
-			_ => this.ArrangeLoayoutIn1RowMode(finalSize, mode),
+			_ => this.ArrangeLayoutIn1RowMode(finalSize, mode),
 		};
 
 		// The presenter gets the content extent while the panel itself reports the full final
