@@ -201,7 +201,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	/// Gets or sets a value indicating whether the item can be cloned to the <see cref="RibbonQuickAccessToolBar"/>.
 	/// </summary>
 	public bool CanCloneToRibbonQuickAccessToolBar {
-		get => (bool)GetValue(CanCloneToRibbonQuickAccessToolBarProperty);
+		get => GetValue(CanCloneToRibbonQuickAccessToolBarProperty);
 		set => SetValue(CanCloneToRibbonQuickAccessToolBarProperty, value);
 	}
 
@@ -225,7 +225,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	/// Gets or sets how focus is returned to the owning <see cref="IInputElement"/> when the popup is closed.
 	/// </summary>
 	public InvocationFocusBehavior InvocationFocusBehavior {
-		get => (InvocationFocusBehavior)GetValue(InvocationFocusBehaviorProperty);
+		get => GetValue(InvocationFocusBehaviorProperty);
 		set => SetValue(InvocationFocusBehaviorProperty, value);
 	}
 
@@ -233,7 +233,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	/// Gets or sets a value indicating whether <see cref="InputGesture"/> text should be visible.
 	/// </summary>
 	public bool IsInputGestureTextVisible {
-		get => (bool)GetValue(IsInputGestureTextVisibleProperty);
+		get => GetValue(IsInputGestureTextVisibleProperty);
 		set => SetValue(IsInputGestureTextVisibleProperty, value);
 	}
 
@@ -317,7 +317,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	/// Gets or sets how a tool bar item behaves when the tool bar is collapsed.
 	/// </summary>
 	public ItemCollapseBehavior ToolBarItemCollapseBehavior {
-		get => (ItemCollapseBehavior)GetValue(ToolBarItemCollapseBehaviorProperty);
+		get => GetValue(ToolBarItemCollapseBehaviorProperty);
 		set => SetValue(ToolBarItemCollapseBehaviorProperty, value);
 	}
 
@@ -325,7 +325,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	/// Gets or sets which variant sizes a tool bar item supports.
 	/// </summary>
 	public ItemVariantBehavior ToolBarItemVariantBehavior {
-		get => (ItemVariantBehavior)GetValue(ToolBarItemVariantBehaviorProperty);
+		get => GetValue(ToolBarItemVariantBehaviorProperty);
 		set => SetValue(ToolBarItemVariantBehaviorProperty, value);
 	}
 
@@ -341,7 +341,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	/// Gets or sets which size variant should be used for the button when the button is contained by a <see cref="StandaloneToolBar"/> or <see cref="Ribbon"/>.
 	/// </summary>
 	public VariantSize VariantSize {
-		get => (VariantSize)GetValue(VariantSizeProperty);
+		get => GetValue(VariantSizeProperty);
 		set => SetValue(VariantSizeProperty, value);
 	}
 

@@ -76,7 +76,7 @@ public class BarSeparator : Separator {
 	/// Gets or sets how the separator is used within a <see cref="StandaloneToolBar"/>.
 	/// </summary>
 	public StandaloneToolBarSeparatorMode StandaloneToolBarSeparatorMode {
-		get => (StandaloneToolBarSeparatorMode)GetValue(StandaloneToolBarSeparatorModeProperty);
+		get => GetValue(StandaloneToolBarSeparatorModeProperty);
 		set => SetValue(StandaloneToolBarSeparatorModeProperty, value);
 	}
 }

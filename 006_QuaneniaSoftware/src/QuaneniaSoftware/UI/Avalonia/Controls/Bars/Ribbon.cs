@@ -638,7 +638,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 
 			ContainerPrepared += OnContainerPrepared;
 			ContextRequested += OnContextRequested;
-			(Items as ItemCollection).CollectionChanged += OnItemsCollectionChanged;
+			Items.CollectionChanged += OnItemsCollectionChanged;
 			SelectionChanged += OnSelectionChanged;
 			this.AddHandler(RequestBringIntoViewEvent, OnRequestBringIntoView, RoutingStrategies.Direct | RoutingStrategies.Bubble, false);
 		}
@@ -1125,7 +1125,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 						// ItemsSource is detached only when it is this ribbon's own tabItems
 						// collection. A source assigned by the template or by a user is left
 						// alone.
-						if ((object)tabHeaderItemsControl.ItemsSource == tabItems)
+						if (tabHeaderItemsControl.ItemsSource == tabItems)
 							tabHeaderItemsControl.ItemsSource = null;
 					}
 
@@ -2213,7 +2213,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 							// existing container. Otherwise the entry adds the common item itself.
 							menuItem = MenuHelper.CreateBarMenuItem("Toggle" + key, label,
 								isOnQuickAccessToolBar ? RemoveFromQuickAccessToolBarCommand : AddToQuickAccessToolBarCommand,
-								isOnQuickAccessToolBar ? (object)existingContainer : commonItem,
+								isOnQuickAccessToolBar ? existingContainer : commonItem,
 								isOnQuickAccessToolBar);
 
 							var automationId = AutomationProperties.GetAutomationId(control);

@@ -103,8 +103,8 @@ public class RibbonBackstageTabItem : TabItem, ISupportsCoerceKeyTipText, ISuppo
 
 		// Key tip events are routed, so both handlers check that the source is this item before
 		// acting.
-		KeyTipService.KeyTipInvokedEvent.AddClassHandler<RibbonBackstageTabItem>((sender, e) => (sender as RibbonBackstageTabItem)?.OnKeyTipInvoked(e));
-		KeyTipService.KeyTipOpeningEvent.AddClassHandler<RibbonBackstageTabItem>((sender, e) => (sender as RibbonBackstageTabItem)?.OnKeyTipOpening(e));
+		KeyTipService.KeyTipInvokedEvent.AddClassHandler<RibbonBackstageTabItem>((sender, e) => sender?.OnKeyTipInvoked(e));
+		KeyTipService.KeyTipOpeningEvent.AddClassHandler<RibbonBackstageTabItem>((sender, e) => sender?.OnKeyTipOpening(e));
 	}
 
 	/// <summary>

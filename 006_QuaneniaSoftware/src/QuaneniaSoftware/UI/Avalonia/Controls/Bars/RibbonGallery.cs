@@ -152,15 +152,15 @@ public class RibbonGallery : BarMenuGalleryHostBase, IOrientedElement, IVariantS
 		// A gallery whose VariantSize is None is always coerced to invisible, whatever IsVisible
 		// was set to.
 		IsVisibleProperty.OverrideMetadata<RibbonGallery>(
-			new StyledPropertyMetadata<bool>(coerce: (Func<AvaloniaObject, bool, bool>)((obj, visible) => {
+			new StyledPropertyMetadata<bool>(coerce: (obj, visible) => {
 				var instance = (RibbonGallery)obj;
 				return (instance.VariantSize != VariantSize.None) && visible;
-			})));
+			}));
 	}
 	
 	/// <summary>Initializes a new instance of the <see cref="RibbonGallery"/> class.</summary>
 	public RibbonGallery() {
-		((ItemsSourceView)base.Items).CollectionChanged += this.OnItemsCollectionChanged;
+		base.Items.CollectionChanged += this.OnItemsCollectionChanged;
 		
 		this.Loaded += this.OnLoaded;
 		

@@ -64,7 +64,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 
       // The handler is registered per class, so every instance gets key tip handling without
       // subscribing to events.
-      KeyTipService.KeyTipInvokedEvent.AddClassHandler<RibbonGroupLauncherButton>(static (s, e) => (s as RibbonGroupLauncherButton)?.OnKeyTipInvoked(e));
+      KeyTipService.KeyTipInvokedEvent.AddClassHandler<RibbonGroupLauncherButton>(static (s, e) => s?.OnKeyTipInvoked(e));
     }
 
         /// <summary>

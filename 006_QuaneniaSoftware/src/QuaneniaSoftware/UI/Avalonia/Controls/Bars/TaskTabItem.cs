@@ -61,10 +61,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		static TaskTabItem()
 		{
 			// Key Tips
-			KeyTipService.KeyTipInvokedEvent.AddClassHandler<TaskTabItem>((sender, e) => (sender as TaskTabItem)?.OnKeyTipInvoked(e));
+			KeyTipService.KeyTipInvokedEvent.AddClassHandler<TaskTabItem>((sender, e) => sender?.OnKeyTipInvoked(e));
 			// Both handlers check that the event source is this item, so key tip events bubbling
 			// up from descendants are left alone.
-			KeyTipService.KeyTipOpeningEvent.AddClassHandler<TaskTabItem>((sender, e) => (sender as TaskTabItem)?.OnKeyTipOpening(e));
+			KeyTipService.KeyTipOpeningEvent.AddClassHandler<TaskTabItem>((sender, e) => sender?.OnKeyTipOpening(e));
 		}
 		
 		#endregion

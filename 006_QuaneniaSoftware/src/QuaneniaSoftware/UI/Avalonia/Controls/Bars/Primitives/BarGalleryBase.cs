@@ -483,7 +483,7 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
 
 		// A tick in the Previewing or None state only stops the timer. Passing null keeps the
 		// current delay type, so an active preview stays active.
-		this.StopTransitioning((DelayType?)null);
+		this.StopTransitioning(null);
 	}
 
 	/// <summary>

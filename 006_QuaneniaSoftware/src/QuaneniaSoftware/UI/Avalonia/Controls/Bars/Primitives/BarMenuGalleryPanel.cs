@@ -355,7 +355,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
 			int computedColumnCount = this.GetComputedColumnCount(constraint, maxColumnCount, itemMinWidth, itemSpacing);
 
 			// Compute dimensions
-			var computedWidth = Math.Round(Math.Max(rootPadding.Left + (computedColumnCount * itemMinWidth) + (((int)(computedColumnCount - 1).ClampToNonnegative()) * itemSpacing) + rootPadding.Right, maxRequiredSubItemWidth), 
+			var computedWidth = Math.Round(Math.Max(rootPadding.Left + (computedColumnCount * itemMinWidth) + ((computedColumnCount - 1).ClampToNonnegative() * itemSpacing) + rootPadding.Right, maxRequiredSubItemWidth), 
 				MidpointRounding.AwayFromZero);
 			
 			// If we are measured as auto-sizing a child resizable panel, communicate the desired width to it as a minimum

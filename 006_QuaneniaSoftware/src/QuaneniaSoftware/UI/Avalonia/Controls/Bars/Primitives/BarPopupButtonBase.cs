@@ -215,8 +215,8 @@ public abstract class BarPopupButtonBase : MenuBase, ICommandSource
 		Ribbon.LayoutModeProperty.Changed.AddClassHandler<BarPopupButtonBase>(static (x, e) => x.UpdatePseudoClasses());
 
 		// KeyTip event handlers
-		KeyTipService.KeyTipInvokedEvent.AddClassHandler<BarPopupButtonBase>(static (x, e) => x.OnKeyTipInvoked((KeyTipInvokedEventArgs)e));
-		KeyTipService.KeyTipOpeningEvent.AddClassHandler<BarPopupButtonBase>(static (x, e) => x.OnKeyTipOpening((KeyTipOpeningEventArgs)e));
+		KeyTipService.KeyTipInvokedEvent.AddClassHandler<BarPopupButtonBase>(static (x, e) => x.OnKeyTipInvoked(e));
+		KeyTipService.KeyTipOpeningEvent.AddClassHandler<BarPopupButtonBase>(static (x, e) => x.OnKeyTipOpening(e));
 	}
 
 	/// <summary>

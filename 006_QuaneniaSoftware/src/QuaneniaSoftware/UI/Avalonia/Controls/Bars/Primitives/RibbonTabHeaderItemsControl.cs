@@ -119,7 +119,7 @@ public class RibbonTabHeaderItemsControl : ItemsControl {
 				var tabHeader = this.ContainerFromItem(selectedTabItem) as RibbonTabHeader;
 				// The logical-ancestor check keeps a container that is no longer logically
 				// parented by this control from being measured.
-				if (tabHeader is not null && ((ILogical)this).IsLogicalAncestorOf(tabHeader)) {
+				if (tabHeader is not null && this.IsLogicalAncestorOf(tabHeader)) {
 					// Calculate tab header offset relative to presenter
 					double left = 0;
 					// TransformToVisual returns null when the header and presenter share no visual

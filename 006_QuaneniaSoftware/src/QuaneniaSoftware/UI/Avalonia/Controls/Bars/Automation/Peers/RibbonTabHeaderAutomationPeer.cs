@@ -33,7 +33,7 @@ public class RibbonTabHeaderAutomationPeer : ControlAutomationPeer, ISelectionIt
 	/// reports none.
 	/// </summary>
 	ISelectionProvider? ISelectionItemProvider.SelectionContainer =>
-		(Owner as Control)?.Parent is Control parent
+		Owner?.Parent is Control parent
 			? GetOrCreate(parent).GetProvider<ISelectionProvider>()
 			: null;
 
