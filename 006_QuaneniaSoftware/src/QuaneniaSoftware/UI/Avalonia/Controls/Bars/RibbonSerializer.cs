@@ -214,7 +214,7 @@ public class RibbonSerializer {
 	}
 
 	/// <summary>
-	/// Serializes the ribbon QAt items to the specified <see cref="StringBuilder"/>.
+	/// Serializes the ribbon QAT items to the specified <see cref="StringBuilder"/>.
 	/// </summary>
 	/// <param name="xml">The <see cref="XmlWriter"/> to which the data should be serialized.</param>
 	/// <param name="ribbon">The <see cref="Ribbon"/>.</param>
@@ -240,7 +240,7 @@ public class RibbonSerializer {
 	}
 
 	/// <summary>
-	/// Serializes the Ribbon QAt items to the specified <see cref="StringBuilder"/>.
+	/// Serializes the Ribbon QAT items to the specified <see cref="StringBuilder"/>.
 	/// </summary>
 	/// <param name="xml">The <see cref="XmlWriter"/> to which the data should be serialized.</param>
 	/// <param name="ribbon">The <see cref="Ribbon"/>.</param>
@@ -327,12 +327,12 @@ public class RibbonSerializer {
 	}
 
 	/// <summary>
-	/// Gets a serialized item for a Ribbon QAt item.
+	/// Gets a serialized item for a Ribbon QAT item.
 	/// </summary>
 	/// <param name="ribbon">The ribbon to project from.</param>
-	/// <param name="item">The QAt item object.</param>
+	/// <param name="item">The QAT item object.</param>
 	/// <returns>
-	/// A serialized item for the Ribbon QAt item.
+	/// A serialized item for the Ribbon QAT item.
 	/// </returns>
 	protected virtual string? GetQuickAccessToolBarItemKey(Ribbon ribbon, object item) {
 		// A key from the keyed-object resolver wins; the container lookup is tried only for plain
