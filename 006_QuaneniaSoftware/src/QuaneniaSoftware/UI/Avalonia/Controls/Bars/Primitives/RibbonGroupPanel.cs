@@ -45,28 +45,28 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
             double x = 0;
             // Counts only children that take part in spacing, so no gap or separator is added
             // before the first visible child.
-            int c = 0;
-            double lh = 0;
+            int spacedChildCount = 0;
+            double previousSpacerAfter = 0;
             var isSimplified = Owner?.LayoutMode == RibbonLayoutMode.Simplified;
             var isPerpendicular = orientation == global::Avalonia.Layout.Orientation.Vertical;
-            System.Collections.Generic.List<global::Avalonia.Controls.Control> kids = Children.Where(e => e.IsVisible).ToList();
-            for (int n = 0; n < kids.Count; n++)
+            System.Collections.Generic.List<global::Avalonia.Controls.Control> visibleChildren = Children.Where(e => e.IsVisible).ToList();
+            for (int n = 0; n < visibleChildren.Count; n++)
             {
-                global::Avalonia.Controls.Control k = kids[n];
-                BarsHelper.GetSpacerExtentAroundChild(k, out double sb, out double sa);
-                if (c++ > 0) 
+                global::Avalonia.Controls.Control child = visibleChildren[n];
+                BarsHelper.GetSpacerExtentAroundChild(child, out double spacerBefore, out double spacerAfter);
+                if (spacedChildCount++ > 0) 
                 {
                     // A zero-width child gets no leading gap, but it still advances the counter,
                     // so the next child is spaced as if this one were present.
-                    if (k.DesiredSize.Width > 0)
+                    if (child.DesiredSize.Width > 0)
                     {
-                        if (isPerpendicular && ChildPrecedingSeparator(kids, n) == ChildPrecedingSeparatorStatus.FullExtentSeparator)
+                        if (isPerpendicular && ChildPrecedingSeparator(visibleChildren, n) == ChildPrecedingSeparatorStatus.FullExtentSeparator)
                         {
                             // The margin on each side of a separator is at least 6, or the larger
                             // of the previous child's trailing spacer and this child's leading
                             // spacer. For example, with spacers of 4 and 8 the margin is 8, so x
                             // advances by 1 + 2 * 8 = 17.
-                            double margin = System.Math.Max(6, System.Math.Max(lh, sb));
+                            double margin = System.Math.Max(6, System.Math.Max(previousSpacerAfter, spacerBefore));
                             if (_separatorRects == null)
                             {
                                 _separatorRects = new System.Collections.Generic.List<global::Avalonia.Rect>();
@@ -80,7 +80,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
                         {
                             // Between ordinary neighbours the gap is at least 2, or the larger of
                             // the two adjacent spacers.
-                            x += System.Math.Max(2, System.Math.Max(lh, sb)); 
+                            x += System.Math.Max(2, System.Math.Max(previousSpacerAfter, spacerBefore)); 
                         }
                     }
                 }
@@ -88,13 +88,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
                 // In the simplified layout mode each child keeps its desired height and is centred
                 // vertically, rounded down. Otherwise it is stretched to the full panel height.
                 rec = isSimplified
-                    ? new global::Avalonia.Rect(x, ((finalSize.Height - k.DesiredSize.Height) / 2).Round(RoundMode.Floor), k.DesiredSize.Width, k.DesiredSize.Height) 
-                    : new global::Avalonia.Rect(x, 0, k.DesiredSize.Width, finalSize.Height);
-                ArrangeChildWithAnimation(k, rec, false); 
-                x += k.DesiredSize.Width;
+                    ? new global::Avalonia.Rect(x, ((finalSize.Height - child.DesiredSize.Height) / 2).Round(RoundMode.Floor), child.DesiredSize.Width, child.DesiredSize.Height) 
+                    : new global::Avalonia.Rect(x, 0, child.DesiredSize.Width, finalSize.Height);
+                ArrangeChildWithAnimation(child, rec, false); 
+                x += child.DesiredSize.Width;
                 // Remembers this child's trailing spacer so it can combine with the next child's
                 // leading spacer.
-                lh = sa;
+                previousSpacerAfter = spacerAfter;
             }
             // Rounds the width up so fractional spacing never truncates the last child.
             x = System.Math.Ceiling(x);
@@ -104,29 +104,29 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
         { 
             if (0 < index && index < children.Count)
             {
-                global::Avalonia.Controls.Control curr = null;
+                global::Avalonia.Controls.Control previousChild = null;
                 // Walks back to the nearest visible earlier child. The list passed in from layout
                 // already holds only visible children, so this finds index - 1.
-                for (int n = index - 1; curr == null && n >= 0; n--)
+                for (int n = index - 1; previousChild == null && n >= 0; n--)
                 {
                     global::Avalonia.Controls.Control neighbor = children[n];
                     if (neighbor.IsVisible)
                     {
-                        curr = neighbor;
+                        previousChild = neighbor;
                     }
                 }
-                if (curr != null)
+                if (previousChild != null)
                 {
                     // Null means the neighbour is not a RibbonControlGroup and has no opinion.
                     // False is a veto, and true asks for a separator.
-                    bool? showSeparatorBefore = (curr as RibbonControlGroup)?.SeparatorMode switch
+                    bool? showSeparatorBefore = (previousChild as RibbonControlGroup)?.SeparatorMode switch
                     {
                         null => null,
                         RibbonControlGroupSeparatorMode.Always => true,
                         RibbonControlGroupSeparatorMode.StackingNeighborDifferentVariantSize =>
-                            BarControlService.GetVariantSize(curr) != BarControlService.GetVariantSize(children[index]),
+                            BarControlService.GetVariantSize(previousChild) != BarControlService.GetVariantSize(children[index]),
                         RibbonControlGroupSeparatorMode.StackingNeighborSameVariantSize =>
-                            BarControlService.GetVariantSize(curr) == BarControlService.GetVariantSize(children[index]),
+                            BarControlService.GetVariantSize(previousChild) == BarControlService.GetVariantSize(children[index]),
                         _ => false
                     };
                     if (showSeparatorBefore != false)
@@ -136,9 +136,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
                             null => null,
                             RibbonControlGroupSeparatorMode.Always => true,
                             RibbonControlGroupSeparatorMode.StackingNeighborDifferentVariantSize =>
-                                BarControlService.GetVariantSize(curr) != BarControlService.GetVariantSize(children[index]),
+                                BarControlService.GetVariantSize(previousChild) != BarControlService.GetVariantSize(children[index]),
                             RibbonControlGroupSeparatorMode.StackingNeighborSameVariantSize =>
-                                BarControlService.GetVariantSize(curr) == BarControlService.GetVariantSize(children[index]),
+                                BarControlService.GetVariantSize(previousChild) == BarControlService.GetVariantSize(children[index]),
                             _ => false
                         };
                         // A separator is drawn only when neither side vetoes it and at least one
@@ -156,37 +156,37 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
         {
             double x = 0;
             double y = 0;
-            int c = 0;
-            double lh = 0;
+            int spacedChildCount = 0;
+            double previousSpacerAfter = 0;
             var isPerpendicular = orientation == global::Avalonia.Layout.Orientation.Vertical;
-            System.Collections.Generic.List<global::Avalonia.Controls.Control> kids = Children.Where(e => e.IsVisible).ToList();
-            for (int n = 0; n < kids.Count; n++)
+            System.Collections.Generic.List<global::Avalonia.Controls.Control> visibleChildren = Children.Where(e => e.IsVisible).ToList();
+            for (int n = 0; n < visibleChildren.Count; n++)
             {
-                global::Avalonia.Controls.Control k = kids[n];
+                global::Avalonia.Controls.Control child = visibleChildren[n];
                 // Width is unbounded so each child reports its natural width. Height is limited to
                 // what the panel was offered.
-                k.Measure(new global::Avalonia.Size(double.PositiveInfinity, availableSize.Height));
+                child.Measure(new global::Avalonia.Size(double.PositiveInfinity, availableSize.Height));
                 // Zero-width children are skipped entirely here. In contrast, PerformArrange still
                 // counts them, so measured and arranged widths can differ.
-                if (k.DesiredSize.Width > 0)
+                if (child.DesiredSize.Width > 0)
                 {
-                    BarsHelper.GetSpacerExtentAroundChild(k, out double sb, out double sa);
-                    if (c++ > 0) 
+                    BarsHelper.GetSpacerExtentAroundChild(child, out double spacerBefore, out double spacerAfter);
+                    if (spacedChildCount++ > 0) 
                     {
-                        if (isPerpendicular && ChildPrecedingSeparator(kids, n) == ChildPrecedingSeparatorStatus.FullExtentSeparator)
+                        if (isPerpendicular && ChildPrecedingSeparator(visibleChildren, n) == ChildPrecedingSeparatorStatus.FullExtentSeparator)
                         {
                             // This must use the same spacing rules as PerformArrange, so the
                             // measured width matches the arranged width.
-                            x += 1 + (2 * System.Math.Max(6, System.Math.Max(lh, sb)));
+                            x += 1 + (2 * System.Math.Max(6, System.Math.Max(previousSpacerAfter, spacerBefore)));
                         }
                         else
                         {
-                            x += System.Math.Max(2, System.Math.Max(lh, sb)); 
+                            x += System.Math.Max(2, System.Math.Max(previousSpacerAfter, spacerBefore)); 
                         }
                     }
-                    x += k.DesiredSize.Width;
-                    y = System.Math.Max(y, k.DesiredSize.Height);
-                    lh = sa;
+                    x += child.DesiredSize.Width;
+                    y = System.Math.Max(y, child.DesiredSize.Height);
+                    previousSpacerAfter = spacerAfter;
                 }
             }
             x = System.Math.Ceiling(x); 
