@@ -10,11 +10,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Mvvm;
 /// </summary>
 public class TextStyle : System.ICloneable {
 	// Fields
-	private bool boldportedValue;
-	private string fontFamilyNameportedValue;
-	private double fontSizeportedValue;
-	private bool italicportedValue;
-	private Color textColorportedValue;
+	private bool mBold;
+	private string mFontFamilyName;
+	private double mFontSize;
+	private bool mItalic;
+	private Color mTextColor;
 
 	// Constructors
 
@@ -48,7 +48,7 @@ public class TextStyle : System.ICloneable {
 	/// <summary>
 	/// Gets a value indicating if the text is bold.
 	/// </summary>
-	public bool Bold { get => boldportedValue; set => boldportedValue = value; }
+	public bool Bold { get => mBold; set => mBold = value; }
 
 	/// <summary>
 	/// Gets a copy of the current instance.
@@ -87,23 +87,23 @@ public class TextStyle : System.ICloneable {
 	/// <summary>
 	/// Gets a value indicating the number of pixels that the style uses.
 	/// </summary>
-	public double FontSize { get => fontSizeportedValue; set => fontSizeportedValue = value; }
+	public double FontSize { get => mFontSize; set => mFontSize = value; }
 
 	/// <summary>
 	/// Gets a value indicating the name of the font family that the style uses.
 	/// </summary>
-	public string FontFamilyName { get => fontFamilyNameportedValue; set => fontFamilyNameportedValue = value; }
+	public string FontFamilyName { get => mFontFamilyName; set => mFontFamilyName = value; }
 
 	/// <summary>
 	/// Gets a value indicating if the style is italic.
 	/// </summary>
-	public bool Italic { get => italicportedValue; set => italicportedValue = value; }
+	public bool Italic { get => mItalic; set => mItalic = value; }
 
 	/// <summary>
 	/// Gets the text color.
 	/// </summary>
 	/// <returns>The color.</returns>
-	public Color TextColor { get => textColorportedValue; set => textColorportedValue = value; }
+	public Color TextColor { get => mTextColor; set => mTextColor = value; }
 }
 
 #endregion
