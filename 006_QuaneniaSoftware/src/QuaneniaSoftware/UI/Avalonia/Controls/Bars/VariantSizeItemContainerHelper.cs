@@ -190,8 +190,8 @@ internal class VariantSizeItemContainerHelper {
 									var indexOfSetVariant = itemsCopy.FindIndex(x => x.Key == childItem.TargetKey);
 									if (indexOfSetVariant >= 0)
 									{
-										var siz = itemsCopy[indexOfSetVariant];
-										var stepCountOfSetVariant = Math.Max(1, siz.GetVariantStepCount(childItem.Size));
+										var setItem = itemsCopy[indexOfSetVariant];
+										var stepCountOfSetVariant = Math.Max(1, setItem.GetVariantStepCount(childItem.Size));
 										// Set members start at their largest step; the smaller
 										// steps are added after the whole set.
 										var stepIndex = (stepCountOfSetVariant - 1).ClampToNonnegative();
