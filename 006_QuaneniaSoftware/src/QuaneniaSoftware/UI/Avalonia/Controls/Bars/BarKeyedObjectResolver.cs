@@ -39,16 +39,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 				.Concat(GetItemsEnumerable(ribbon.Items))
 				.Concat(GetItemsEnumerable(ribbon.Backstage?.Items)),
 			BarButton => _empty,
-			ContentControl contentControl => GetContentContols(contentControl.Content),
+			ContentControl contentControl => GetContentEnumerable(contentControl.Content),
 			ItemsControl itemsControl => GetItemsEnumerable(itemsControl.Items),
-			_ => GetVisualChildrenChildren(obj as Visual),
+			_ => GetVisualChildrenEnumerable(obj as Visual),
 		};
 		
 		/// <summary>
 		/// Gets all visual children of a visual in enumerable form.
 		/// </summary>
 		/// <param name="obj">The parent object.</param>
-		private static IEnumerable<Visual> GetVisualChildrenChildren(Visual? obj)
+		private static IEnumerable<Visual> GetVisualChildrenEnumerable(Visual? obj)
 		{
 			// https://github.com/AvaloniaUI/Avalonia/issues/17397
 			if (obj is not null)
@@ -70,7 +70,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// Gets a content control's content in enumerable form.
 		/// </summary>
 		/// <param name="obj">The parent object.</param>
-		private static IEnumerable<AvaloniaObject> GetContentContols(object? obj) => (obj as AvaloniaObject)?.Wrap() ?? _empty;
+		private static IEnumerable<AvaloniaObject> GetContentEnumerable(object? obj) => (obj as AvaloniaObject)?.Wrap() ?? _empty;
 		
 		#endregion
 		
