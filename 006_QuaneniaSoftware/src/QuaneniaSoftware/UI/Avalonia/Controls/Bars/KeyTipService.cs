@@ -123,7 +123,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
         /// A shortcut whose next key up is consumed instead of stopping the mode, such as the
         /// release of the F10 press that started it.
         /// </summary>
-        KeyTipModeShortcuts uppedShortcutPressed;
+        KeyTipModeShortcuts shortcutAwaitingKeyUp;
         /// <summary>
         /// The Alt key being held in Select state; None whenever the mode is not persistent.
         /// </summary>
@@ -603,7 +603,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
                             var persistentShortcut = this.persistentShortcutTracker;
                             this.OnTextInput(sender, new TextInputEventArgs { Text = text });
                             if (this.KeyTipMode == KeyTipModeState.KeyTipsVisible)
-                                this.uppedShortcutPressed = persistentShortcut;
+                                this.shortcutAwaitingKeyUp = persistentShortcut;
                         }
                         break;
                 }
@@ -674,9 +674,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
                 e.Handled = true;
                 // A release matching the expected shortcut is consumed once; any other press of a
                 // shortcut key toggles the mode off.
-                if ((this.uppedShortcutPressed != KeyTipModeShortcuts.None) && (this.uppedShortcutPressed == shortcut))
+                if ((this.shortcutAwaitingKeyUp != KeyTipModeShortcuts.None) && (this.shortcutAwaitingKeyUp == shortcut))
                 {
-                    this.uppedShortcutPressed = KeyTipModeShortcuts.None;
+                    this.shortcutAwaitingKeyUp = KeyTipModeShortcuts.None;
                 }
                 else
                 {
@@ -962,17 +962,17 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
                 {
                     // F10 does not need to be held down, so ignore its next key up
                     this.persistentShortcutTracker = KeyTipModeShortcuts.None;
-                    this.uppedShortcutPressed = keyTipModeShortcut;
+                    this.shortcutAwaitingKeyUp = keyTipModeShortcut;
                 }
                 else
                 {
                     this.persistentShortcutTracker = keyTipModeShortcut;
-                    this.uppedShortcutPressed = KeyTipModeShortcuts.None;
+                    this.shortcutAwaitingKeyUp = KeyTipModeShortcuts.None;
                 }
             else
             {
                 this.persistentShortcutTracker = KeyTipModeShortcuts.None;
-                this.uppedShortcutPressed = KeyTipModeShortcuts.None;
+                this.shortcutAwaitingKeyUp = KeyTipModeShortcuts.None;
             }
 
             // Create the initial scope
@@ -1088,7 +1088,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 
             // Reset the shortcut tracking
             this.persistentShortcutTracker = KeyTipModeShortcuts.None;
-            this.uppedShortcutPressed = KeyTipModeShortcuts.None;
+            this.shortcutAwaitingKeyUp = KeyTipModeShortcuts.None;
 
             // Reset current settings
             this.currentTypedText = string.Empty;
