@@ -31,7 +31,7 @@ public class BarComboBoxDropDownButton : BarPopupButtonBase {
 	/// <summary>
 	/// Returns a value indicating whether the popup should set focus.
 	/// </summary>
-	private bool SetFocusForPopupToggle_ShouldSetFocus() {
+	private bool ShouldSetFocusOnPopup() {
 		var owner = Owner;
 		// With an editable, writable owner, focus goes to the text box instead of the popup.
 		return !(owner is { IsEditable: true, IsReadOnly: false });
@@ -181,7 +181,7 @@ public class BarComboBoxDropDownButton : BarPopupButtonBase {
 	/// </summary>
 	/// <returns>False to indicate focus should not be set, or true to indicate focus should be set.</returns>
 	protected override bool SetFocusForPopupTogglePointerPressed() {
-		if (this.SetFocusForPopupToggle_ShouldSetFocus())
+		if (this.ShouldSetFocusOnPopup())
 			return base.SetFocusForPopupTogglePointerPressed();
 		
 		var owner = this.Owner;
