@@ -19,7 +19,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Data;
 using Xunit;
 
-namespace Security.Tests.P006;
+namespace Security.Tests.Bars;
 
 public class BarsTests
 {

@@ -8,7 +8,7 @@ using QuaneniaSoftware.Properties.Bars.Mvvm;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Mvvm;
 using Xunit;
 
-namespace Security.Tests.P010;
+namespace Security.Tests.BarsMvvm;
 
 public class BarsMvvmTests
 {

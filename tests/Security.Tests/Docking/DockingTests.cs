@@ -15,7 +15,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 using Xunit;
 
-namespace Security.Tests.P012;
+namespace Security.Tests.Docking;
 
 public class DockingTests
 {

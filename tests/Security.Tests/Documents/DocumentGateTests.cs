@@ -6,7 +6,7 @@ using Avalonia.Controls.Documents.TextModel;
 using Avalonia.Headless.XUnit;
 using Xunit;
 
-namespace Security.Tests;
+namespace Security.Tests.Documents;
 
 public class DocumentGateTests
 {

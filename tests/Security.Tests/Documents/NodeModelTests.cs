@@ -11,7 +11,7 @@ using Avalonia.Media.Immutable;
 using Avalonia.Media.TextFormatting;
 using Xunit;
 
-namespace Security.Tests;
+namespace Security.Tests.Documents;
 
 public class NodeModelTests
 {

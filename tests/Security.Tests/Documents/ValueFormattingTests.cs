@@ -5,7 +5,7 @@ using Avalonia.Controls.Documents.TextModel.Formatting;
 using Avalonia.Media;
 using Xunit;
 
-namespace Security.Tests;
+namespace Security.Tests.Documents;
 
 public class ValueFormattingTests
 {

@@ -13,12 +13,12 @@ using Avalonia.Media;
 using Avalonia.Platform;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Validation;
-using Security.Tests.P007;
+using Security.Tests.Rtf;
 using Xunit;
 using A = DocumentFormat.OpenXml.Drawing;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
-namespace Security.Tests.P002;
+namespace Security.Tests.Docx;
 
 public class DocxTests
 {

@@ -11,7 +11,7 @@ using Avalonia.Controls.Documents.TextModel;
 using Markdig;
 using Xunit;
 
-namespace Security.Tests.P004;
+namespace Security.Tests.Markdown;
 
 public class MarkdownTests
 {

@@ -4,7 +4,7 @@ using Google.Protobuf.Reflection;
 using Vault;
 using Xunit;
 
-namespace Security.Tests.P013;
+namespace Security.Tests.Protocol;
 
 public class ProtocolMessageTests
 {

@@ -12,7 +12,7 @@ using Avalonia.Controls.Documents.TextModel.Formatting;
 using Avalonia.Media;
 using Xunit;
 
-namespace Security.Tests.P007;
+namespace Security.Tests.Rtf;
 
 public class RtfTests
 {
