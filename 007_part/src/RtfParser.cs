@@ -1514,31 +1514,7 @@ internal sealed class RtfParser
     }
     else
     {
-      if (this.paragraphPending && !this.state.InTable && !this.state.InList)
-      {
-        this.builder.SetPendingParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
-        this.builder.SetPendingParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-        this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
-        this.builder.AddParagraph();
-        this.paragraphPending = false;
-      }
-      if (this.state.InTable)
-        this.EnsureTableCellStarted();
-      if (this.state.InList)
-      {
-        int parentLeftIndent = 0;
-        if (this.listStack.Count >= 2)
-        {
-          (int Level, TextMarkerStyle Style, int ParentLeftIndentTwips, int ParentListKind)[] array = this.listStack.ToArray();
-          parentLeftIndent = array[array.Length - 2].ParentLeftIndentTwips;
-        }
-        this.state.ParentListLeftIndentTwips = parentLeftIndent;
-        this.EnsureListItemStarted();
-      }
-      this.builder.SetParagraphFormatting(RtfParser.BuildBlockFormatting(this.state));
-      this.builder.SetParagraphTextElementFormatting(RtfParser.BuildShadingFormatting(this.state));
-      this.builder.SetParagraphFormatMetadata(this.CreateParagraphMetadata(this.state));
-      this.builder.AddInline(lineBreakInlineDraft);
+      this.AddBodyInline(lineBreakInlineDraft);
       this.paragraphHasContent = true;
     }
   }
@@ -2581,8 +2557,8 @@ internal sealed class RtfParser
   }
 
   /// <summary>
-  /// Adds a finished inline (a link or an image) to the body, first starting any pending
-  /// paragraph, table cell and list item.
+  /// Adds a finished inline (a link, an image or a line break) to the body, first starting any
+  /// pending paragraph, table cell and list item.
   /// </summary>
   private void AddBodyInline(InlineDraft inline)
   {
