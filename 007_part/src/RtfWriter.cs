@@ -369,7 +369,14 @@ internal sealed partial class RtfWriter
                     }
                     else if (!rootHasDirectChildren)
                     {
-                        _writer.Write(@"\sect ");
+                        // \sect ends the section before, in place of the \par separator, so the
+                        // first section gets none and the next one starts without an empty paragraph.
+                        if (!isFirstParagraph)
+                        {
+                            _writer.Write(@"\sect ");
+                            isFirstParagraph = true;
+                        }
+
                         SerializeSectionBlocks(
                             snapshot,
                             child,
