@@ -215,6 +215,16 @@ internal sealed partial class RtfWriter
             RegisterColor(brushArgb);
         }
 
+        // The block's font and foreground are merged into its runs when they are written
+        if (!string.IsNullOrEmpty(node.TextElementFormatting.FontFamily))
+        {
+            RegisterFont(node.TextElementFormatting.FontFamily!);
+        }
+        if (node.TextElementFormatting.ForegroundArgb.HasValue)
+        {
+            RegisterColor(node.TextElementFormatting.ForegroundArgb.Value);
+        }
+
         // Register block background color
         if (node.TextElementFormatting.BackgroundArgb.HasValue)
         {
