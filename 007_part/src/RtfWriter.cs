@@ -3295,14 +3295,16 @@ internal sealed partial class RtfWriter
             return;
         }
 
-        // Overwrites an existing slot. The reverse map entry of the colour being replaced is
-        // dropped only if it still points at this slot. If the same ARGB value also sits in
-        // another slot, that entry is left in place.
+        // Overwrites an existing slot. The colour being replaced moves to a new slot at the end
+        // only if its reverse map entry still points at this slot, so what was registered keeps
+        // an index in the table. If the same ARGB value also sits in another slot, that entry is
+        // left in place.
         var previousColor = _colors[colorIndex - 1];
         _colors[colorIndex - 1] = argb;
         if (_colorTable.TryGetValue(previousColor, out var previousIndex) && previousIndex == colorIndex)
         {
-            _colorTable.Remove(previousColor);
+            _colors.Add(previousColor);
+            _colorTable[previousColor] = _colors.Count;
         }
 
         _colorTable[argb] = colorIndex;
