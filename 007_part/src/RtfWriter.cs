@@ -231,9 +231,7 @@ internal sealed partial class RtfWriter
             var bgIndex = RegisterColor(node.TextElementFormatting.BackgroundArgb.Value);
             _diagnostics?.Emit("BeforeMetadataUpdate", "Block", metadata: borderMetadata);
             // The metadata object is rebuilt field by field so that an existing shading background
-            // index wins and the block background is only a fallback. Fields that are not listed
-            // here, such as StyleIndex, KeepWithNext, KeepTogether, PageBreakBefore,
-            // WidowOrphanControl and the list-item indents, are not copied into the new object.
+            // index wins and the block background is only a fallback. Every field is copied.
             if (borderMetadata is not null)
             {
                 node.SetFormatMetadata(new ParagraphFormatMetadata
@@ -252,7 +250,20 @@ internal sealed partial class RtfWriter
                     LeftIndentTwips = borderMetadata.LeftIndentTwips,
                     RightIndentTwips = borderMetadata.RightIndentTwips,
                     SpaceBeforeTwips = borderMetadata.SpaceBeforeTwips,
-                    SpaceAfterTwips = borderMetadata.SpaceAfterTwips
+                    SpaceAfterTwips = borderMetadata.SpaceAfterTwips,
+                    Key = borderMetadata.Key,
+                    Alignment = borderMetadata.Alignment,
+                    OutlineLevel = borderMetadata.OutlineLevel,
+                    ListId = borderMetadata.ListId,
+                    ListLevel = borderMetadata.ListLevel,
+                    StyleIndex = borderMetadata.StyleIndex,
+                    ContextId = borderMetadata.ContextId,
+                    KeepTogether = borderMetadata.KeepTogether,
+                    KeepWithNext = borderMetadata.KeepWithNext,
+                    PageBreakBefore = borderMetadata.PageBreakBefore,
+                    WidowOrphanControl = borderMetadata.WidowOrphanControl,
+                    ListLeftIndentTwips = borderMetadata.ListLeftIndentTwips,
+                    ListFirstLineIndentTwips = borderMetadata.ListFirstLineIndentTwips
                 });
                 _diagnostics?.Emit("AfterMetadataUpdate.Preserved", "Block", metadata: node.FormatMetadata);
             }
