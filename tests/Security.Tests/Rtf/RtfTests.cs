@@ -28,6 +28,13 @@ public class RtfTests
     internal static SnapshotNode Find(DocumentSnapshot snapshot, TextDocumentNodeKind kind) =>
         snapshot.Root.EnumerateDescendants().First(n => n.Kind == kind);
 
+    internal static string Write(DocumentSnapshot snapshot)
+    {
+        using var stream = new MemoryStream();
+        new RtfWriter(stream, leaveOpen: true).WriteDocument(snapshot);
+        return System.Text.Encoding.ASCII.GetString(stream.ToArray());
+    }
+
     [Fact]
     public void LoadingRtfIntoAFlowDocumentIsRefusedByTheLicenceCheck()
     {
@@ -176,6 +183,31 @@ public class RtfTests
 
         var written = System.Text.Encoding.ASCII.GetString(stream.ToArray());
         Assert.All(new[] { @"\fi-360\li720", @"\sb120", @"\sl360\slmult1", @"\keepn", @"\nowidctlpar", @"\brdrb\brdrdb\brdrw15\brdrcf1" }, w => Assert.Contains(w, written));
+
+        var shaded = Write(Parse(@"{\rtf1{\colortbl;\red0\green128\blue0;}\pard\keepn\pagebb\shading10000\cbpat1 x\par}"));
+        Assert.All(new[] { @"\keepn", @"\pagebb" }, w => Assert.Contains(w, shaded));
+    }
+
+    [Fact]
+    public void ParagraphFontAndColoursPinnedByBordersKeepTheirTableEntries()
+    {
+        var paragraph = DocumentSnapshotBuilder.Create().AddParagraph("x")
+            .SetParagraphTextElementFormatting(new TextElementFormatting { FontFamily = "Courier New", ForegroundArgb = 0xFF0000FF }).Build();
+        var span = Find(Parse(Write(paragraph)), TextDocumentNodeKind.Span).TextElementFormatting;
+        Assert.Equal(("Courier New", 0xFF0000FFu), (span.FontFamily, span.ForegroundArgb!.Value));
+
+        // The run registers red first; the border then pins green to index 1.
+        var pinned = Parse(@"{\rtf1{\colortbl;\red0\green128\blue0;\red255\green0\blue0;}\pard {\cf2 red}\par\pard\brdrb\brdrs\brdrw15\brdrcf1 x\par}");
+        Assert.Equal(0xFFFF0000u, Find(Parse(Write(pinned)), TextDocumentNodeKind.Span).TextElementFormatting.ForegroundArgb);
+    }
+
+    [Fact]
+    public void SectionsAreSeparatedBySectionBreaksAlone()
+    {
+        var snapshot = DocumentSnapshotBuilder.Create().StartSection().AddParagraph("a").AddParagraph("b").EndSection()
+            .StartSection().AddParagraph("c").EndSection().Build();
+
+        Assert.EndsWith(@"{\listoverridetable}\pard\plain a\par \pard\plain b\sect \pard\plain c}", Write(snapshot));
     }
 
     [Theory]
