@@ -174,11 +174,11 @@ namespace QuaneniaSoftware.Internal
 					{
 						this.pendingToolWindow = toolWindow;
 						StartOpenTimer();
+						// The open is queued only if it is immediate or opens on hover; in every other
+						// case, including a popup that already shows this window, any pending open is
+						// cancelled.
+						return;
 					}
-					// The open is queued only if it is immediate or opens on hover; in every other
-					// case, including a popup that already shows this window, any pending open is
-					// cancelled.
-					return;
 				}
 			}
 			

@@ -9,6 +9,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Layout;
+using Avalonia.Threading;
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
@@ -102,6 +103,25 @@ public class DockingTests
 		Assert.Equal((window.UniqueId, new Size(120, 80)), (newer.UniqueId, newer.ContainerDockedSize));
 		var found = ArrangementHelper.GetNodes<DockingWindowBreadcrumb>(new Node(new Node(older), newer));
 		Assert.Equal(new[] { newer, older }, found.Select(n => n.GetNode()));
+	}
+
+	// Hovering back to the window the popup already shows cancels the open queued for another window.
+	[AvaloniaFact]
+	public void HoverBackToShownWindowCancelsPendingOpen()
+	{
+		var site = new DockSite { AutoHidePopupOpenDelay = 100 };
+		var host = new DockHost { DockSite = site };
+		ToolWindow shown = new(), other = new();
+		site.ToolWindows.Add(other);
+		var opening = false;
+		site.WindowsOpening += (_, _) => opening = true;
+		host.OpenAutoHidePopup(shown);
+		host.DockSiteAutoHideController.QueueOpen(other, false);
+		host.DockSiteAutoHideController.QueueOpen(shown, false);
+		var frame = new DispatcherFrame();
+		DispatcherTimer.RunOnce(() => frame.Continue = false, TimeSpan.FromMilliseconds(300));
+		Dispatcher.UIThread.PushFrame(frame);
+		Assert.False(opening);
 	}
 
 	[Theory]
