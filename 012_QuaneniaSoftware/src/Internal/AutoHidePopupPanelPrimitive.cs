@@ -167,7 +167,7 @@ namespace QuaneniaSoftware.Internal
 		internal void BackwardAnimationStart()
 		{
 			var dockSite = DockSite;
-			if (dockSite is not null && ShouldUseDockSiteAutoHideSettings(dockSite, true))
+			if (dockSite is not null && ShouldUseDockSiteAutoHideSettings(dockSite, false))
 			{
 				// Animate: fade out + slide toward target dock edge
 				var animationDuration = dockSite.AutoHidePopupCloseAnimationDuration;
@@ -183,7 +183,7 @@ namespace QuaneniaSoftware.Internal
 		internal void ForwardAnimationStart()
 		{
 			var dockSite = DockSite;
-			if (dockSite is not null && ShouldUseDockSiteAutoHideSettings(dockSite, false))
+			if (dockSite is not null && ShouldUseDockSiteAutoHideSettings(dockSite, true))
 			{
 				// Animate: fade in + slide from target dock edge to original position
 				var animationDuration = dockSite.AutoHidePopupOpenAnimationDuration;
