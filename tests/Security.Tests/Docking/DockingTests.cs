@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Avalonia;
+using Avalonia.Automation.Peers;
+using Avalonia.Automation.Provider;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Layout;
@@ -122,6 +124,17 @@ public class DockingTests
 		DispatcherTimer.RunOnce(() => frame.Continue = false, TimeSpan.FromMilliseconds(300));
 		Dispatcher.UIThread.PushFrame(frame);
 		Assert.False(opening);
+	}
+
+	[AvaloniaFact]
+	public void AutomationSelectMarksSwitcherItem()
+	{
+		var switcher = new StandardSwitcher();
+		StandardSwitcherItem first = new(), second = new();
+		switcher.MdiSwitcherPanel.Children.AddRange(new[] { first, second });
+		switcher.SetMarkedForWindowActivation(first);
+		((ISelectionItemProvider)ControlAutomationPeer.CreatePeerForElement(second)).Select();
+		Assert.Equal((false, true), (first.IsSelected, second.IsSelected));
 	}
 
 	[Theory]

@@ -5,6 +5,7 @@ using Avalonia.Automation.Peers;
 using Avalonia.Automation.Provider;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers;
@@ -45,6 +46,9 @@ public class StandardSwitcherItemAutomationPeer : ControlAutomationPeer, IInvoke
 			if (itemIndex != -1)
 				selectingControl.SelectedIndex = itemIndex;
 		}
+		// In a switcher the item sits in its panel, so the switcher marks it as a press would.
+		else
+			Owner.FindAncestorOfType<StandardSwitcher>()?.SetMarkedForWindowActivation(Owner);
 	}
 
 	/// <summary>
