@@ -428,8 +428,8 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
                 {
                     var module = modules[x, y];
 
-                    // Function modules are never inverted. The row index goes into the first
-                    // parameter and the column index into the second.
+                    // Function modules are never inverted. The matrix is indexed [row, column], so
+                    // the column index goes into the first parameter and the row index into the second.
                     if (!functionModules[x, y] && ShouldInvertModule(maskPattern, y, x))
                         module = !module;
 
