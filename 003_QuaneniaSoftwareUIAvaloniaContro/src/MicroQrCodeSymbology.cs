@@ -471,6 +471,10 @@ public partial class MicroQrCodeSymbology : QrCodeSymbologyBase
 
         // The terminator width grows with the version: 3, 5, 7 or 9 bits for M1 to M4.
         var dataBytes = QrCodeSymbologyBase.PadDataCodewords(encodedData.Bytes, encodedData.BitCount, dataCodewordCount, terminatorBitCount);
+        // In M1 and M3 the final data codeword carries only 4 bits, so when filling reaches it it
+        // is padded with 0000 rather than a filler codeword whose low bits would never be sent.
+        if (versionNumber is 1 or 3 && encodedData.BitCount + terminatorBitCount <= (dataCodewordCount - 1) * BitsPerCodeword)
+            dataBytes[^1] = 0;
 
         // Micro QR uses one block per level, so only group 1 is consulted.
         var errorCorrectionCodewordCount = levelInfo.Group1.ErrorCorrectionCodewordCountPerBlock;
