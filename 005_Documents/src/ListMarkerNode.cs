@@ -156,9 +156,9 @@ internal class ListMarkerNode : StackLayoutNode
             markerLeft = isRightAligned
                 ? firstLineLeft - markerSpacing - _marker.MarkerWidth
                 : firstLineLeft - markerOffset;
-            var firstLineTop = firstChild.Bounds.Y +
-                               firstChild.GetTopMargin();
-            markerTop = firstLineTop - _marker.Baseline;
+            var firstLineBaseline = firstChild.Bounds.Y +
+                                    firstChild.GetBaselineY();
+            markerTop = firstLineBaseline - _marker.Baseline;
         }
         else
         {
