@@ -172,6 +172,16 @@ public class BarsTests
         Assert.True(double.IsFinite(toolBar.DesiredSize.Width));
     }
 
+    // A separator in a vertical bar takes the vertical style.
+    [AvaloniaFact]
+    public void SeparatorFollowsItemLayoutOrientation()
+    {
+        var separator = new BarSeparator();
+        BarControlService.SetItemLayoutOrientation(separator, Orientation.Vertical);
+        Assert.True(separator.Classes.Contains(":vertical"));
+        Assert.False(separator.Classes.Contains(":horizontal"));
+    }
+
     private sealed class Item(string key) : IVariantSizeItem
     {
         public string Key => key;

@@ -27,7 +27,7 @@ public class BarSeparator : Separator {
 		BarControlService.IsVerticalLayoutOrientationSupportedProperty.OverrideDefaultValue<BarSeparator>(true);
 
 		// Update pseudo-classes
-		BarControlService.IsVerticalLayoutOrientationSupportedProperty.Changed.AddClassHandler<BarSeparator>((x, _) => x.UpdatePseudoClasses());
+		BarControlService.ItemLayoutOrientationProperty.Changed.AddClassHandler<BarSeparator>((x, _) => x.UpdatePseudoClasses());
 
 		// A change of separator mode registers as affecting measure on the StandaloneToolBar owner
 		// type, so the tool bar lays out again when a separator switches between separator and
@@ -57,9 +57,9 @@ public class BarSeparator : Separator {
 	/// Updates pseudo classes.
 	/// </summary>
 	private void UpdatePseudoClasses() {
-		// The orientation is fixed at horizontal here, so :horizontal is always set and :vertical
-		// is always cleared, regardless of the layout orientation support flag.
-		var isHorizontal = true;
+		// The orientation is read from the item layout orientation the owning bar sets on this
+		// element, so a separator in a vertical bar gets :vertical.
+		var isHorizontal = BarControlService.GetItemLayoutOrientation(this) == Orientation.Horizontal;
 
 		PseudoClasses.Set(":horizontal", isHorizontal);
 		PseudoClasses.Set(":vertical", !isHorizontal);
