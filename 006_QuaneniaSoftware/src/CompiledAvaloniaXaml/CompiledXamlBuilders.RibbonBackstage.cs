@@ -76,16 +76,16 @@ namespace CompiledAvaloniaXaml
                 context.PushParent(closeButton);
                 closeButton.Name = "PART_CloseButton";
                 context.AvaloniaNameScope.Register("PART_CloseButton", closeButton);
-                // The command comes from the templated parent of the close button, which is the
-                // backstage control itself, so pressing the button runs whatever command that
-                // control exposes. The path uses a property-changed accessor, so the binding
-                // follows a change of parent.
+                // The command is the CloseCommand of the templated parent of the close button,
+                // which is the backstage control itself, so pressing the button closes the
+                // backstage. The path uses a property-changed accessor, so the binding follows a
+                // change of parent.
                 var commandBinding = new CompiledBindingExtension
                 {
                     Path = new CompiledBindingPathBuilder()
                         .TemplatedParent()
                         .Property(
-                            new ClrPropertyInfo("TemplatedParent", o => ((StyledElement)o).TemplatedParent, null, typeof(AvaloniaObject)),
+                            new ClrPropertyInfo(nameof(QuaneniaSoftware.UI.Avalonia.Controls.Bars.RibbonBackstage.CloseCommand), o => ((QuaneniaSoftware.UI.Avalonia.Controls.Bars.RibbonBackstage)o).CloseCommand, null, typeof(System.Windows.Input.ICommand)),
                             PropertyInfoAccessorFactory.CreateInpcPropertyAccessor)
                         .Build(),
                 };
