@@ -286,12 +286,12 @@ internal partial class VlcMediaPlayerBackend : MediaBackend<StateActions>, Syste
 
     public override bool IsBuffering
     {
-        get => _canSeek;
+        get => _isBuffering;
     }
 
     public override bool CanSeek
     {
-        get => _isBuffering;
+        get => _canSeek;
     }
 
     public override double? BufferingProgress
