@@ -390,14 +390,10 @@ internal sealed partial class RtfWriter
                     }
                     else if (!rootHasDirectChildren)
                     {
-                        // \sect ends the section before, in place of the \par separator, so the
-                        // first section gets none and the next one starts without an empty paragraph.
-                        if (!isFirstParagraph)
-                        {
-                            _writer.Write(@"\sect ");
-                            isFirstParagraph = true;
-                        }
-
+                        // \sect opens the section and ends the paragraph before it, so the section's
+                        // first paragraph takes no \par separator.
+                        _writer.Write(@"\sect ");
+                        isFirstParagraph = true;
                         SerializeSectionBlocks(
                             snapshot,
                             child,

@@ -207,7 +207,7 @@ public class RtfTests
         var snapshot = DocumentSnapshotBuilder.Create().StartSection().AddParagraph("a").AddParagraph("b").EndSection()
             .StartSection().AddParagraph("c").EndSection().Build();
 
-        Assert.EndsWith(@"{\listoverridetable}\pard\plain a\par \pard\plain b\sect \pard\plain c}", Write(snapshot));
+        Assert.EndsWith(@"{\listoverridetable}\sect \pard\plain a\par \pard\plain b\sect \pard\plain c}", Write(snapshot));
     }
 
     [Theory]
