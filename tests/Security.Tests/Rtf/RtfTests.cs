@@ -177,11 +177,7 @@ public class RtfTests
     public void ParagraphMetadataSurvivesReadAndWrite()
     {
         var rtf = @"{\rtf1{\colortbl;\red0\green128\blue0;}\pard\li720\fi-360\sb120\sl360\slmult1\keepn\nowidctlpar\brdrb\brdrdb\brdrw15\brdrcf1 x\par}";
-        using var stream = new MemoryStream();
-
-        new RtfWriter(stream, leaveOpen: true).WriteDocument(Parse(rtf));
-
-        var written = System.Text.Encoding.ASCII.GetString(stream.ToArray());
+        var written = Write(Parse(rtf));
         Assert.All(new[] { @"\fi-360\li720", @"\sb120", @"\sl360\slmult1", @"\keepn", @"\nowidctlpar", @"\brdrb\brdrdb\brdrw15\brdrcf1" }, w => Assert.Contains(w, written));
 
         var shaded = Write(Parse(@"{\rtf1{\colortbl;\red0\green128\blue0;}\pard\keepn\pagebb\shading10000\cbpat1 x\par}"));
